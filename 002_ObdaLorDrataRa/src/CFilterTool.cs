@@ -1,0 +1,40 @@
+using System;
+using System.Data.SqlClient;
+using Wasabi.Runtime;
+using InternalInformation = Wasabi.Runtime.Information;
+using InternalVBColor = Wasabi.Runtime.VBColor;
+using InternalExpected = Wasabi.Runtime.Expected;
+using InternalConversion = Wasabi.Runtime.Conversion;
+using InternalFileSystem = Wasabi.Runtime.FileSystem;
+using InternalDates = Wasabi.Runtime.Dates;
+using InternalDatesLegacy = Wasabi.Runtime.DatesLegacy;
+using InternalStrings = Wasabi.Runtime.Strings;
+using InternalCollectionHelpers = Wasabi.Runtime.CollectionHelpers;
+using InternalVariants = Wasabi.Runtime.Variants;
+using InternalSerialization = Wasabi.Runtime.Serialization;
+using InternalIterator = Wasabi.Runtime.Iterator;
+namespace ObdaLor.DrataRa
+{
+	
+	/// <summary>
+	/// This object is supposed to represent a filter tool for filtering the Bugs page
+	/// </summary>
+	[Serializable]public sealed class CFilterTool
+	{
+		
+		/// <summary>
+		/// Plain data holder for a link in the filter tool: target URL, display text and image
+		/// source.
+		/// </summary>
+		public string sUrl;
+		public string sText;
+		public string sImageSrc;
+		
+		public CFilterTool(string sUrl, string sText, string sImageSrc)
+		{
+			this.sUrl = sUrl;
+			this.sImageSrc = sImageSrc;
+			this.sText = sText;
+		}
+	}
+}

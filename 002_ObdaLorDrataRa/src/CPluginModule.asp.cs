@@ -1,0 +1,13 @@
+using Wasabi.Runtime;
+using ObdaLor.DrataRa.Plugins;
+
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void CPluginModule_was()
+	{
+	}
+}
+}

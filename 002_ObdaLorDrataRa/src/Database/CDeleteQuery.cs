@@ -1,0 +1,59 @@
+using System;
+using ObdaLor.DrataRa;
+using ObdaLor.DrataRa.Api;
+using ObdaLor.DrataRa.Base;
+using ObdaLor.DrataRa.Params;
+using ObdaLor.DrataRa.Security;
+using ObdaLor.DrataRa.Subsystems;
+using ObdaLor.DrataRa.Subsystems.Editing;
+using ObdaLor.DrataRa.Subsystems.Querying;
+using ObdaLor.DrataRa.Subsystems.Reporting;
+using ObdaLor.DrataRa.Workflow;
+using Wasabi.Runtime;
+using Wasabi.Runtime.Utils;
+using BugWikiId = System.String;
+using ScoutUserName = System.String;
+namespace ObdaLor.DrataRa.Database
+{
+    /// <summary>
+    /// DELETE statement built from the base table plus the WHERE clause of CWhereQuery. With no
+    /// conditions added, the WHERE clause decides whether the whole table is affected.
+    /// </summary>
+    public class CDeleteQuery: CWhereQuery, ICloneable
+    {
+        internal CDeleteQuery(string sBaseTable) : base(sBaseTable, null)
+        {
+        }
+        public override object Clone()
+        {
+            CDeleteQuery functionReturnValue = null;
+            object result = null;
+
+            functionReturnValue = (CDeleteQuery)base.Clone();
+            result = functionReturnValue;
+            return result;
+        }
+        /// <summary>
+        /// The DELETE clause must come before the WHERE clause. BaseTable is inserted into the text
+        /// without checks here.
+        /// </summary>
+        internal override string ToStringSafe()
+        {
+            string functionReturnValue = null;
+            functionReturnValue = BuildDeleteClause() + BuildWhereClause();
+            return functionReturnValue;
+        }
+        public void Execute()
+        {
+            CCmd oDBCmd = null;
+            oDBCmd = GetCommand();
+            oDBCmd.ExecuteNonQuery(null);
+        }
+        private string BuildDeleteClause()
+        {
+            string functionReturnValue = null;
+            functionReturnValue = " DELETE FROM " + BaseTable + " ";
+            return functionReturnValue;
+        }
+    }
+}

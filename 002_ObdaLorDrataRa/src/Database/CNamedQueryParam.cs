@@ -1,0 +1,45 @@
+using System;
+using ObdaLor.DrataRa;
+using ObdaLor.DrataRa.Api;
+using ObdaLor.DrataRa.Base;
+using ObdaLor.DrataRa.Params;
+using ObdaLor.DrataRa.Security;
+using ObdaLor.DrataRa.Subsystems;
+using ObdaLor.DrataRa.Subsystems.Editing;
+using ObdaLor.DrataRa.Subsystems.Querying;
+using ObdaLor.DrataRa.Subsystems.Reporting;
+using ObdaLor.DrataRa.Workflow;
+using Wasabi.Runtime;
+using Wasabi.Runtime.Utils;
+using BugWikiId = System.String;
+using ScoutUserName = System.String;
+namespace ObdaLor.DrataRa.Database
+{
+    /// <summary>
+    /// A named query parameter: its name, its value and a one-letter type code such as "S", "T",
+    /// "I", "D", "F" or "B".
+    /// </summary>
+    [Serializable]
+    internal class CNamedQueryParam
+    {
+        public string sName;
+        public object value;
+        public string sType;
+        internal CNamedQueryParam(string sName, object value, string sType)
+        {
+            this.sName = sName;
+            this.value = value;
+            this.sType = sType;
+        }
+        /// <summary>
+        /// A shallow copy: the value reference is shared, so a byte array value is the same array
+        /// in both.
+        /// </summary>
+        internal CNamedQueryParam Clone()
+        {
+            CNamedQueryParam functionReturnValue = null;
+            functionReturnValue = new CNamedQueryParam(this.sName, this.value, this.sType);
+            return functionReturnValue;
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Runtime.InteropServices;
+using ObdaLor.DrataRa;
+using ObdaLor.DrataRa.Api;
+using ObdaLor.DrataRa.Base;
+using ObdaLor.DrataRa.Database;
+using ObdaLor.DrataRa.Params;
+using ObdaLor.DrataRa.Security;
+using ObdaLor.DrataRa.Subsystems;
+using ObdaLor.DrataRa.Subsystems.Editing;
+using ObdaLor.DrataRa.Subsystems.Querying;
+using ObdaLor.DrataRa.Subsystems.Reporting;
+using ObdaLor.DrataRa.Workflow;
+using Wasabi.Runtime;
+using Wasabi.Runtime.Utils;
+using BugWikiId = System.String;
+using ScoutUserName = System.String;
+namespace ObdaLor.DrataRa.Plugins.Api
+{
+    /// <summary>
+    /// Plugin-facing lock calls. Every lock name is prefixed with this plugin's prefix, so two
+    /// plugins using the same name get separate locks.
+    /// </summary>
+    [CodeGenerator("pluginapi")]
+    public class CLockApi: CMarshalByRefObject
+    {
+        private int ixPlugin;
+        private CPlugin plugin;
+        internal CLockApi()
+        {
+            ixPlugin = - 1;
+            plugin = null;
+        }
+        /// <summary>
+        /// When no plugin object is passed, it is looked up from the plugin cache by index.
+        /// </summary>
+        internal CLockApi(int ixPlugin, [Optional] CPlugin plugin)
+        {
+            if (null == plugin)
+            {
+                plugin = __Global.__Current.PluginCache(null, null).PluginByIx(ixPlugin);
+            }
+            this.ixPlugin = ixPlugin;
+            this.plugin = plugin;
+        }
+        /// <summary>
+        /// The same prefixed name must be passed to ReleaseLock later. Only the unprefixed name is
+        /// given here, because the prefix is added again on every call.
+        /// </summary>
+        public string GetLock(string sLock, int cSecondsValid, ref bool fBrokeLock, bool fForceTake)
+        {
+            string functionReturnValue = null;
+            functionReturnValue = CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, fForceTake);
+            return functionReturnValue;
+        }
+        public string GetLock(string sLock, int cSecondsValid, ref bool fBrokeLock)
+        {
+            string functionReturnValue = null;
+            // This overload passes null for the force flag instead of false, so the lock layer
+            // picks the default.
+            functionReturnValue = CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, null);
+            return functionReturnValue;
+        }
+        public string GetLockOrSpin(string sLock, int cSecondsValid, ref bool fBrokeLock, int cSecondsSpin)
+        {
+            string functionReturnValue = null;
+            functionReturnValue = CLock.GetLockOrSpin(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, cSecondsSpin);
+            return functionReturnValue;
+        }
+        /// <summary>
+        /// Pass the unprefixed name together with the key that GetLock returned. The prefix is
+        /// added here the same way it is added when taking the lock.
+        /// </summary>
+        public void ReleaseLock(string sLock, string sKey)
+        {
+            CLock.ReleaseLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, sKey);
+        }
+    }
+}

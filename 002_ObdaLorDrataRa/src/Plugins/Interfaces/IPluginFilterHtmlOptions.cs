@@ -1,0 +1,15 @@
+using ObdaLor.DrataRa.Plugins.Entity;
+
+namespace ObdaLor.DrataRa.Plugins.Interfaces
+{
+  /// <summary>
+  /// Generic filter options interface for HTML, allowing for multiple options on a single row.
+  /// </summary>
+  public interface IPluginFilterHtmlOptions : IPluginFilterViewOptions
+  {
+    /// <summary>
+    /// fHtmlAllowed says whether the returned options may contain Html.
+    /// </summary>
+    CFilterOption[] FilterHtmlOptions(CFilter filter, bool fHtmlAllowed); 
+  }
+}

@@ -1,0 +1,16 @@
+using ObdaLor.DrataRa.Plugins.Entity;
+
+namespace ObdaLor.DrataRa.Plugins.Interfaces
+{
+  /// <summary>
+  /// Interface for filter options plugins on View Filters page.
+  /// </summary>
+  public interface IPluginFilterViewOptions : IPluginFilterOptions
+  {
+    /// <summary>
+    /// Inherits every member of IPluginFilterOptions.
+    /// </summary>
+    CFilterStringList FilterViewOptionsString(CFilter filter);
+    CFilterStringList FilterViewMoreOptionsString(CFilter filter);
+  }
+}

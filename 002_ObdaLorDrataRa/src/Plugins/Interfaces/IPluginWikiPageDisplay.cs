@@ -1,0 +1,18 @@
+using ObdaLor.DrataRa.Plugins.Entity;
+using ObdaLor.UI.Html.Elements;
+
+namespace ObdaLor.DrataRa.Plugins.Interfaces
+{
+  /// <summary>
+  /// Interface for wiki page plugins.
+  /// </summary>
+  public interface IPluginWikiPageDisplay
+  {
+    /// <summary>
+    /// Each hook receives the contents and returns the Html to use in their place.
+    /// </summary>
+    string WikiPageDisplayView(CWikiPage page, string sContents);
+    string WikiPageDisplayEdit(CWikiPage page, string sContents);
+    string WikiPageDisplayDiff(CWikiPage page, string sContents);
+  }
+}

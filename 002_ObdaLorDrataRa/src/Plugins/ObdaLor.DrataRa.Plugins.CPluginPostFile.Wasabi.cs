@@ -1,0 +1,67 @@
+using System.Web;
+using System.Runtime.CompilerServices;
+
+namespace ObdaLor.DrataRa.Plugins
+{
+  /// <summary>
+  /// Wraps an uploaded file so plugins can read its name, size, type and content.
+  /// </summary>
+  public class CPluginPostFile : CMarshalByRefObject
+  {
+    private HttpPostedFile file;
+    
+    internal CPluginPostFile(HttpPostedFile file)
+    {
+      this.file = file;
+    }
+    
+    public string sFileName
+    {
+      get
+      {
+        string Return = null;
+        Return = this.file.FileName;
+        return Return;
+      }
+    }
+    
+    public int cbContentLength
+    {
+      get
+      {
+        int Return = 0;
+        Return = this.file.ContentLength;
+        return Return;
+      }
+    }
+    
+    public string sContentType
+    {
+      get
+      {
+        string Return = null;
+        Return = this.file.ContentType;
+        return Return;
+      }
+    }
+    
+    /// <summary>
+    /// Each read allocates a new array sized to ContentLength and reads from the input stream's
+    /// current position.
+    /// </summary>
+    public byte[] rgbData
+    {
+      get
+      {
+        byte[] rgbData = null;
+        byte[] Return = null;
+        // The expression ContentLength - 1 + 1 is simply ContentLength. A zero-length upload gives
+        // an empty array.
+        rgbData = new byte[this.file.ContentLength - 1 + 1];
+        this.file.InputStream.Read(rgbData, 0, this.file.ContentLength);
+        Return = rgbData;
+        return Return;
+      }
+    }
+  }
+}

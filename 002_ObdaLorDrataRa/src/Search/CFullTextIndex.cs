@@ -1,0 +1,41 @@
+using System;
+using ObdaLor.DrataRa;
+using ObdaLor.DrataRa.Api;
+using ObdaLor.DrataRa.Base;
+using ObdaLor.DrataRa.Database;
+using ObdaLor.DrataRa.Params;
+using ObdaLor.DrataRa.Security;
+using ObdaLor.DrataRa.Subsystems;
+using ObdaLor.DrataRa.Subsystems.Editing;
+using ObdaLor.DrataRa.Subsystems.Querying;
+using ObdaLor.DrataRa.Subsystems.Reporting;
+using ObdaLor.DrataRa.Workflow;
+using Wasabi.Runtime;
+using ObdaLor.Search.Interfaces;
+using Wasabi.Runtime.Utils;
+using BugWikiId = System.String;
+using ScoutUserName = System.String;
+namespace ObdaLor.DrataRa.Search
+{
+    /// <summary>
+    /// Base wrapper that lets plugins add text to a search document. A field-less call writes to
+    /// the "content" field.
+    /// </summary>
+    public abstract class CFullTextIndex: CMarshalByRefObject
+    {
+        private IDocument doc;
+        internal CFullTextIndex(IDocument doc)
+        {
+            this.doc = doc;
+        }
+        public void AddText(string sText)
+        {
+            AddText("content", sText);
+        }
+        public void AddText(string sField, string sText)
+        {
+            // The third argument is always null for text added by plugins.
+            doc.AddText(sField, sText, null);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Wasabi.Runtime;
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void Includes_was()
+	{
+
+	}
+}
+}

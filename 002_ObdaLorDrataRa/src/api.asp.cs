@@ -1,0 +1,30 @@
+using Wasabi.Runtime;
+
+
+using ObdaLor.Utilities;
+
+
+
+using FieldNameToValueDictionary = System.Collections.Generic.Dictionary<string, object>; // Field name -> Field value map
+using OrderedFieldNameToValueSet = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>; // An ordered collection of field name -> field value maps
+
+using ArgumentsMapping = System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, string>>; // The enumerator must return values in a consistent order
+
+using System.Net.Mail;
+
+using CommandDispatcher = System.Collections.Generic.Dictionary<string, ObdaLor.DrataRa.__Global.TryCommand_delegate>;
+
+using System.Web;
+
+
+using ObdaLor.DrataRa.Search;
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void api_was()
+	{
+	}
+}
+}

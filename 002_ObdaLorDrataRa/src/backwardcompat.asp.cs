@@ -1,0 +1,14 @@
+using Wasabi.Runtime;
+
+using ObdaLor.AppDomainTools;
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void backwardcompat_was()
+	{
+
+	}
+}
+}

@@ -1,0 +1,12 @@
+using Wasabi.Runtime;
+using ObdaLor.AppDomainTools;
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void jsDB_was()
+	{
+	}
+}
+}

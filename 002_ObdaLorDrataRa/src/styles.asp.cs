@@ -1,0 +1,11 @@
+using Wasabi.Runtime;
+
+namespace ObdaLor.DrataRa
+{
+partial class __Global : GlobalBase
+{
+	internal void styles_was()
+	{
+	}
+}
+}
