@@ -1,0 +1,38 @@
+#!/usr/bin/env bash
+# Builds DrataRa and starts it on this machine: MariaDB (db.sh), mono-fastcgi-server4 serving the
+# site folder 002_ObdaLorDrataRa (web.config, bin/), and nginx on 127.0.0.1:$DRATARA_PORT (8080).
+set -e
+cd "$(dirname "$0")"
+root=$PWD/002_ObdaLorDrataRa
+port=${DRATARA_PORT:-8080}
+run=${DRATARA_RUN:-/tmp/dratara-run}
+./db.sh
+dotnet build 002_ObdaLorDrataRa/ObdaLor.DrataRa.csproj -v q -nologo -clp:ErrorsOnly
+mkdir -p "$run"
+export MONO_IOMAP=all
+fport=${DRATARA_FASTCGI_PORT:-9000}
+pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$fport" 2>/dev/null || true
+nohup fastcgi-mono-server4 /applications=/:"$root" /socket=tcp:127.0.0.1:$fport >"$run/fastcgi.log" 2>&1 &
+cat > "$run/nginx.conf" <<CONF
+pid $run/nginx.pid;
+error_log $run/nginx-error.log;
+events {}
+http {
+  access_log $run/nginx-access.log;
+  client_body_temp_path $run; fastcgi_temp_path $run; proxy_temp_path $run; uwsgi_temp_path $run; scgi_temp_path $run;
+  server {
+    listen 127.0.0.1:$port;
+    location / {
+      root $root;
+      fastcgi_pass 127.0.0.1:$fport;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param PATH_INFO "";
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+    }
+  }
+}
+CONF
+[ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null && sleep 1 || true
+nginx -c "$run/nginx.conf"
+for i in $(seq 1 60); do curl -s -o /dev/null "http://127.0.0.1:$port/" && break; sleep 1; done
+echo "DrataRa: http://127.0.0.1:$port/default.asp"
