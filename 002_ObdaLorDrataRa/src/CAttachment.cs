@@ -645,7 +645,7 @@ namespace ObdaLor.DrataRa {
    /// <summary>
    /// Returns True if the person you pass as a parameter can view this.
    /// </summary>
-   [Wasabi.Runtime.ProxyRequireCanSee("ixPerson")]
+   [ProxyRequireCanSee("ixPerson")]
         public bool IsReadableByPerson(int ixPerson) {
             bool functionReturnValue = false;
             functionReturnValue = CanRead(ixPerson);
@@ -663,7 +663,7 @@ namespace ObdaLor.DrataRa {
    /// <summary>
    /// Returns True if the person you pass as a parameter can modify this.
    /// </summary>
-   [Wasabi.Runtime.ProxyRequireCanSee("ixPerson")]
+   [ProxyRequireCanSee("ixPerson")]
         internal bool IsWritableByPerson(int ixPerson) {
             bool functionReturnValue = false;
             functionReturnValue = CanWrite(ixPerson);

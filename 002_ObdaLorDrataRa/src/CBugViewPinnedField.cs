@@ -38,7 +38,6 @@ namespace ObdaLor.DrataRa
         /// CloseList closes it early.
         /// </summary>
         [System.NonSerialized()]
-        [NonSerialized()]
         [XmlNonSerialized()]
         private Wasabi.Runtime.ADO.RecordSet rsList = null;
 
@@ -47,7 +46,6 @@ namespace ObdaLor.DrataRa
         /// instead of skipping it.
         /// </summary>
         [System.NonSerialized()]
-        [NonSerialized()]
         [XmlNonSerialized()]
         private bool bBeforeFirstItem = true;
 

@@ -25,11 +25,9 @@ namespace ObdaLor.DrataRa
 		bool m_fLoaded = false;
 		#region ** INTERNAL MEMBERS
 		[System.NonSerialized()]
-		[NonSerialized()]
 		[XmlNonSerialized()]
 		Wasabi.Runtime.ADO.RecordSet rsList = null;
 		[System.NonSerialized()]
-		[NonSerialized()]
 		[XmlNonSerialized()]
 		bool bBeforeFirstItem = true;
 		[Wasabi.Runtime.ConvertToProperty()]

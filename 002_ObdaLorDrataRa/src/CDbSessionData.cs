@@ -29,9 +29,9 @@ namespace ObdaLor.DrataRa
         bool m_fSerialized;
         [XmlNonSerialized, NonSerialized]
         bool m_fLoaded; 
-        [System.NonSerialized, NonSerialized, XmlNonSerialized]
+        [System.NonSerialized, XmlNonSerialized]
         RecordSet rsList;
-        [System.NonSerialized, NonSerialized, XmlNonSerialized]
+        [System.NonSerialized, XmlNonSerialized]
         bool bBeforeFirstItem; 
         [NonSerialized, XmlNonSerialized, ConvertToProperty]
         WasabiDictionary<object> m_dictQueryFields;

@@ -722,13 +722,11 @@ namespace ObdaLor.DrataRa
 		}
 		
 		[System.NonSerialized()]
-		[NonSerialized()]
 		[XmlNonSerialized()]
 		private RecordSet rsList;
 		
 		[System.NonSerialized()]
 		[XmlNonSerialized()]
-		[NonSerialized()]
 		private bool bBeforeFirstItem;
 
 		/// <summary>

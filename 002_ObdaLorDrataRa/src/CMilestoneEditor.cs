@@ -24,6 +24,7 @@ namespace ObdaLor.DrataRa
 		private bool fAnyProject;
 		private WasabiDictionary<string> dictError;
 		private int ixFixForChanged;
+		private static __Global FB => __Global.__Current;
 
 		/// <summary>
 		/// ixProject -1 is accepted without a matching project; any other id must load a project or

@@ -36,10 +36,8 @@ namespace ObdaLor.DrataRa {
 		bool m_fLoaded = false;
 		[System.NonSerialized]
 		[XmlNonSerialized]
-		[NonSerialized]
 		RecordSet rsList = null;
 		[System.NonSerialized]
-		[NonSerialized]
 		[XmlNonSerialized]
 		bool bBeforeFirstItem = true;
 		[ConvertToProperty]

@@ -43,9 +43,9 @@ namespace ObdaLor.DrataRa
 		private bool m_fLoaded = false;
 		
 		//	List-related private, state member vars
-		[ System.NonSerialized, NonSerialized, XmlNonSerialized]
+		[ System.NonSerialized, XmlNonSerialized]
 		private RecordSet rsList;
-		[ System.NonSerialized, NonSerialized, XmlNonSerialized]
+		[ System.NonSerialized, XmlNonSerialized]
 		private bool bBeforeFirstItem;
 	
 		// Any query inherited from CRevision

@@ -26,11 +26,9 @@ namespace ObdaLor.DrataRa
 		[XmlNonSerialized]
 		bool m_fLoaded = false;
 		[System.NonSerialized]
-		[NonSerialized]
 		[XmlNonSerialized]
 		Wasabi.Runtime.ADO.RecordSet rsList = null;
 		[System.NonSerialized]
-		[NonSerialized]
 		[XmlNonSerialized]
 		bool bBeforeFirstItem = true;
 		[NonSerialized]

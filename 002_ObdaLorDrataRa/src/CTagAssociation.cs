@@ -37,9 +37,9 @@ namespace ObdaLor.DrataRa
         /// <summary>
         /// Member variables used for iteration.
         /// </summary>
-        [System.NonSerialized, NonSerialized, XmlNonSerialized]
+        [System.NonSerialized, XmlNonSerialized]
         private RecordSet rsList = null;
-        [System.NonSerialized, NonSerialized, XmlNonSerialized]
+        [System.NonSerialized, XmlNonSerialized]
         private bool bBeforeFirstItem = true;
 
         /// <summary>

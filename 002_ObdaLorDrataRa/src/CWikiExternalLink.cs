@@ -30,11 +30,11 @@ namespace ObdaLor.DrataRa {
         [NonSerialized, XmlNonSerialized]
         private bool m_fLoaded;
         
-        [System.NonSerialized, NonSerialized,
+        [System.NonSerialized,
          XmlNonSerialized]
         private RecordSet rsList;
         
-        [System.NonSerialized, NonSerialized,
+        [System.NonSerialized,
          XmlNonSerialized]
         private bool bBeforeFirstItem;
         

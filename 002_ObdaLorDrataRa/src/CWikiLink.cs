@@ -103,13 +103,11 @@ namespace ObdaLor.DrataRa
 		}
 		
 		[System.NonSerialized()]
-		[NonSerialized()]
 		[XmlNonSerialized()]
 		private RecordSet rsList;
 		
 		[System.NonSerialized()]
 		[XmlNonSerialized()]
-		[NonSerialized()]
 		private bool bBeforeFirstItem;
 		
 		

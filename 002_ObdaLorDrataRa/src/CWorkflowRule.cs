@@ -11,7 +11,6 @@ namespace ObdaLor.DrataRa
 		
 		[System.NonSerialized()]
 		[XmlNonSerializedAttribute()]
-		[NonSerializedAttribute()]
 		private bool bBeforeFirstItem;
 		
 		[ConvertToPropertyAttribute()]
@@ -43,7 +42,6 @@ namespace ObdaLor.DrataRa
 		private bool m_fLoaded;
 		
 		[System.NonSerialized()]
-		[NonSerializedAttribute()]
 		[XmlNonSerializedAttribute()]
 		private Wasabi.Runtime.ADO.RecordSet rsList;
 		

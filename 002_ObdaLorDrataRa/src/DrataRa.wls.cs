@@ -9,7 +9,6 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global : Wasabi.Runtime.GlobalBase
 	{
 		public bool fRegisteredaltpig;
-		bool res_altpig_lang_wasHasRun;
 		internal void res_altpig_lang_was()
 		{
 			// Guard makes registration run at most once per instance; later calls return without

@@ -1,7 +1,7 @@
 namespace ObdaLor.DrataRa {
     
     
-    internal class __Global : Wasabi.Runtime.GlobalBase {
+    internal partial class __Global : Wasabi.Runtime.GlobalBase {
         [Wasabi.Runtime.Picture()]
         internal void DlgListOfAreasImpl(int ixProject, string sFieldName, int iPermission, int ixArea, bool bUsersDefault, string sWildcard, bool bNoChange, string sClass, int dx, string sOnChange, bool bFakeArea, [System.Runtime.InteropServices.Optional()] string sTabIndex) {
             string sFunctionName = default(string);

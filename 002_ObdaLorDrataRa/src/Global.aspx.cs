@@ -21,8 +21,6 @@ namespace ObdaLor.DrataRa {
         // Have graphs display a minimum height, otherwise the legend looks all squeezed; this may change
         public const int MIN_GRAPH_HEIGHT = 400;
 
-        public string pg;
-
         /// <summary>
         /// Builds the query string handed to the graph renderer: the graph XML, or a no-data
         /// message when it is empty, plus a JS data block. The view is recorded either way.
@@ -156,19 +154,13 @@ namespace ObdaLor.DrataRa {
             XMLCDataElement("sJsRgShipDate", ShipDateJSRg(CFixFor.GetFixFor(ixFixFor).ixProject, ixPriority));
             AlaCarteStop(true);
         }
-        public string FB_CANCEL;
-        public string FB_CHANGE_HEADER;
         public string FB_CHANGES;
         public string FB_CLICK_TO_COMPARE;
         public string FB_COMPARE;
         public string FB_COMPARE_REVISION_TO;
         public string FB_COMPARE_TO;
-        public string FB_DATE;
-        public string FB_EDIT;
-        public string FB_EDIT_TEMPLATE;
         public string FB_EDITOR;
         public string FB_GO;
-        public string FB_GRAPH_NO_DATA;
         public string FB_LATEST;
         public string FB_PREVIOUS;
         public string FB_REVISION;

@@ -5,68 +5,29 @@ namespace ObdaLor.DrataRa {
     using Wasabi.Runtime.Functional;
     
     
-    internal class __Global : GlobalBase {
-        public string pg;
-
-        public string pre;
-
-        public string sCommand;
-
-        public string sBugs;
-
-        public string errMain;
-
-        public CBug goBug;
-
-        public string FB_CANCEL;
+    internal partial class __Global : GlobalBase {
 
         public string FB_DELETE_FILE_CONFIRM;
 
         public string FB_DISCUSS;
 
-        public string FB_DISCUSSION_GROUPS;
-
-        public string FB_ERROR_BUG_EDIT_TITLE;
-
         public string FB_FILTERS;
-
-        public string FB_LANGUAGE;
-
-        public string FB_LIST;
 
         public string FB_LIST_TITLE;
 
-        public string FB_LOADING;
-
         public string FB_MENU_REPORTS;
-
-        public string FB_NEW_BUG;
 
         public string FB_NEW_BUG_TITLE;
 
         public string FB_REPORTS_TITLE;
 
-        public string FB_SAVED_FILTER_LIST;
-
         public string FB_SCHEDULES;
-
-        public string FB_SEND_EMAIL;
 
         public string FB_SEND_EMAIL_TITLE;
 
-        public string FB_STARRED;
-
-        public string FB_STARRED_TITLE;
-
-        public string FB_SURE_DELETE;
-
         public string FB_TICKET_TITLE;
 
-        public string FB_WIKI;
-
         public string FB_WIKI_TITLE;
-
-        public CFragmentCache g_oFragmentCache;
 
         [UseAlias()]
         [Picture()]

@@ -8,20 +8,12 @@ using ObdaLor.DrataRa.Plugins.Interfaces;
 
 namespace ObdaLor.DrataRa {
 	internal partial class __Global : GlobalBase {
-		public string pg;
-		public string errContact;
 		public string FB_ADD_NEW_PERSON;
 		public string FB_ADMIN;
 		public string FB_COMMUNITY_USER;
-		public string FB_COPY;
 		public string FB_COPY_USER_ICON_TITLE;
-		public string FB_DESCRIPTION;
-		public string FB_EDIT;
 		public string FB_EDIT_PERSON;
-		public string FB_EMAIL;
 		public string FB_LAST_ACTIVITY;
-		public string FB_LICENSE_ERROR;
-		public string FB_NAME;
 		public string FB_NO_EMAIL;
 		public string FB_NO_PEOPLE;
 		public string FB_OPEN_BUGZ;
@@ -30,13 +22,7 @@ namespace ObdaLor.DrataRa {
 		public string FB_SHOWING_ALL_CLICK_TO_NARROW;
 		public string FB_TOTAL_LICENSES;
 		public string FB_TOTAL_PEOPLE;
-		public string FB_USER_ACTIVE;
-		public string FB_USER_INACTIVE;
-		public string FB_USER_STATUS;
-		public string FB_USERS;
 		public string FB_VIRTUAL_USER;
-		public CSiteConfiguration g_config;
-		public Connection dbGlobal;
 		internal void             ListPeople()
 		{
 		if (!(IsAdmin())) return;

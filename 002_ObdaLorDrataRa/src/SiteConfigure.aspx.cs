@@ -6,8 +6,6 @@ namespace ObdaLor.DrataRa
 	
 	internal partial class __Global : Wasabi.Runtime.GlobalBase
 	{
-		public string pre;
-		public CSiteConfiguration g_config;
 		public string FB_PASSWORD_POLICY_RULES;
 		public string FB_DOES_NOT_APPLY_TO_COMMUNITY_USERS;
 		public string FB_CHANGE_PASSWORD;
@@ -19,7 +17,6 @@ namespace ObdaLor.DrataRa
 		public string FB_MAILQUEUE_PENDING_SINGULAR;
 		public string FB_MAILQUEUE_PENDING_PLURAL;
 		public string FB_MAILQUEUE_INFORMATION;
-		public string FB_SMTP_SERVER;
 		public string FB_SMTP_NONE;
 		public string FB_SMTP_SSL;
 		public string FB_SMTP_SSL_TIP;
@@ -42,9 +39,6 @@ namespace ObdaLor.DrataRa
 		public string FB_CASE_PREFIX_INFO;
 		public string FB_USE_DRATARA_PASSWORD_POLICY;
 		
-		public string pg;
-		public bool g_fIE4;
-
 	internal void RenderMailOptions(bool fInitial)
 		{
 		

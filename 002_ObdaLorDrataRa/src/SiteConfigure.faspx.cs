@@ -6,13 +6,6 @@ using ObdaLor.DrataRa;
 
 namespace ObdaLor.DrataRa {
 internal partial class __Global : Wasabi.Runtime.GlobalBase {
-public const int MAX_EMAIL_TO_DELETE_OVERFLOW = 500;
-public const int MAX_HIT_STEP_COUNT = 1000;
-public string pg;
-public string pre;
-public string errMain;
-public string errDB;
-public string errNewUserCreate;
 public string FB_ADVANCED;
 public string FB_AUTHENTICATION;
 public string FB_CHECK_DATABASE_SCHEMA_LINK;
@@ -26,12 +19,9 @@ public string FB_DEFAULT_LOGO;
 public string FB_DIAGNOSTICS_LINK;
 public string FB_DIAGNOSTICS_TIP;
 public string FB_DRATARA_CONFIGURATION_INITIAL;
-public string FB_KILN;
 public string FB_LOGO;
 public string FB_LOGO_INSTRUCTIONS;
 public string FB_MAIL;
-public string FB_NO;
-public string FB_NONE;
 public string FB_PROTECT_ACTIONS;
 public string FB_PROTECT_ACTIONS_LABEL;
 public string FB_PROTECT_ACTIONS_TIP;
@@ -43,8 +33,6 @@ public string FB_RESET_SORTER;
 public string FB_RESET_SORTER_TIP;
 public string FB_SAFE_FILE_EXT;
 public string FB_SAFE_FILE_EXT_TIP;
-public string FB_SEARCH;
-public string FB_SITE_CONFIGURATION;
 public string FB_SITE_DIAGNOSTICS;
 public string FB_STATS_CASE_DONE;
 public string FB_STATS_CASE_REMAINING;
@@ -66,9 +54,7 @@ public string FB_UPLOAD_MAX;
 public string FB_UPLOAD_MAX_TIP;
 public string FB_URL_PREFIX;
 public string FB_URL_PREFIX_INFO;
-public string FB_YES;
 public CLocalizer Lang;
-public CSiteConfiguration g_config;
 internal void RenderSearchOptions(bool fInitial) {
 Wasabi.Runtime.Error e = new Wasabi.Runtime.Error();
 ObdaLor.DrataRa.CFullTextIndexer oIndexer = null;

@@ -25,6 +25,7 @@ namespace ObdaLor.DrataRa {
         
         /// <summary>
         /// Appended to plugin static-file URLs, so a new value gives those URLs a new address.
+        /// It is also included in the HTML that loads the external css and js files, for cache-busting.
         /// </summary>
         public const string JS_VERSION = "20101026095705";
         
@@ -34,22 +35,6 @@ namespace ObdaLor.DrataRa {
         /// </summary>
         public const int DB_VERSION = 770;
         
-        public string pg;
-
-        public string pre;
-
-        public string sCommand;
-
-        public string sBugs;
-
-        public string sTicket;
-
-        public int ixDiscussGroup;
-
-        public int g_ixWikiPage;
-
-        public bool fAlaCarte;
-
         private CPluginCache _PluginCache_s_PluginCache;
 
         private bool _PluginCache_s_PluginCache_inited;
@@ -79,10 +64,6 @@ namespace ObdaLor.DrataRa {
         public string FB_SEND_EMAIL;
 
         public string FB_UPGRADE_ACTION_NOT_SUPPORTED;
-
-        public CSiteConfiguration g_config;
-
-        public Connection dbGlobal;
 
         public bool g_fTrialNotFound;
 

@@ -14,9 +14,6 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global : GlobalBase
 	{
-		public String pg;
-
-		public String pre;
 
 		public String FB_ACCOUNT;
 
@@ -33,8 +30,6 @@ namespace ObdaLor.DrataRa
 		public String FB_EXTRAS;
 
 		public String FB_EXTRAS_TITLE;
-
-		public String FB_DRATARA;
 
 		public String FB_HELP;
 
@@ -77,8 +72,6 @@ namespace ObdaLor.DrataRa
 		public String FB_USERS;
 
 		public String FB_USERS_TITLE;
-
-		public CSiteConfiguration g_config;
 
 		//    ***********************************************************************
 		//    **		Copyright

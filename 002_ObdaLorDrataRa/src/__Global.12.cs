@@ -7,23 +7,6 @@ using Wasabi.Runtime.ADO;
 
 internal partial class __Global : GlobalBase
 {
-	public string pg;
-
-	public string pre;
-
-	public string sCommand;
-
-	public string sBugs;
-
-	public int ixDiscussTopic;
-
-	public int ixDiscussGroup;
-
-	public string errMain;
-
-	public string errFileTooLong;
-
-	public string errFileNotFound;
 
 	public string warnTitle;
 
@@ -35,15 +18,11 @@ internal partial class __Global : GlobalBase
 
 	public string FB_CANNOT_CREATE_BUG;
 
-	public string FB_CASE;
-
 	public string FB_FILE_NOT_FOUND_TITLE;
 
 	public string FB_FILE_TOO_LONG_TITLE;
 
 	public string FB_FROM;
-
-	public string FB_LICENSE_ERROR;
 
 	public string FB_MAILBOXES;
 
@@ -96,10 +75,6 @@ internal partial class __Global : GlobalBase
 	public string FB_WARNING_USER_CANNOT_WRITE_BUG;
 
 	public string FB_WRITE_LC;
-
-	public CSiteConfiguration g_config;
-
-	public Wasabi.Runtime.ADO.Connection dbGlobal;
 
 	public bool g_fExpert;
 

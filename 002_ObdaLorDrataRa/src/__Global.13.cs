@@ -41,11 +41,6 @@ namespace ObdaLor.DrataRa {
 		/// </summary>
 		public const string AJAX_TOKENS_EXTRA = "preSubmitBug";
 
-		public string sCommand;
-		public string sBugs;
-		public int ixDiscussTopic;
-		public string errMain;
-
 		/// <summary>
 		/// Disposable Static at the Function/Method level. 
 		/// This is a static field which is used in the body of a single routine in __Global --
@@ -55,11 +50,9 @@ namespace ObdaLor.DrataRa {
 		private Wasabi.Runtime.WasabiDictionary<bool> __AssertUniqueBugDisplayDialogItem_dictsId;
 		private bool __AssertUniqueBugDisplayDialogItem_dictsId_inited;
 		public ObdaLor.DrataRa.CBug goBug;
-		public string FB_BUG_DELETED;
 		public string FB_BULK_REPLY_PREVIEW_OUTGOING_EMAIL;
 		public string FB_ERROR_BUG_EDIT_TITLE;
 		public string FB_NO_IXBUG;
-		public string FB_NO_PERMISSION_ON_BUG;
 
 		/// <summary>
 		/// On the edit bug page, the hidden fields necessary to edit a bug or create

@@ -12,18 +12,12 @@ namespace ObdaLor.DrataRa
 		/// Page and pre-action names carried by the form posts, for example "preForgotPassword" and
 		/// "preResetPassword", which the account pages write into hidden "pre" fields.
 		/// </summary>
-		public string pg;
 		public string pre;
-		public bool fEmailSent;
-		public string sPasswordResetCode;
-		public string errName;
 		/// <summary>
 		/// Each err* field holds a validation message for one form area; an empty string means no
 		/// error, and a non-empty value marks the matching input with an error class.
 		/// </summary>
 		public string errEmail;
-		public string errPassword;
-		public string errAdmin;
 		public string FB_ADMIN_NAME;
 		public string FB_ADMIN_SETUP;
 		public string FB_BACK_TO_LOG_ON;

@@ -3,14 +3,6 @@ using System;
 
 namespace ObdaLor.DrataRa {
 	internal partial class __Global : GlobalBase {
-		public string pg;
-		public string errName;
-		public string errEmail;
-		public string errPassword;
-		public string errAdmin;
-		public string errLicense;
-		public string errHomepage;
-		public string errNewUserCreate;
 		private UI.CPersonEditor __PersonEditor_editor;
 		private bool __PersonEditor_editor_inited = false;
 		public string FB_ADMINISTER;
@@ -23,19 +15,14 @@ namespace ObdaLor.DrataRa {
 		public string FB_CASE_SORT;
 		public string FB_CASE_SORT_NEWEST_FIRST;
 		public string FB_CASE_SORT_OLDEST_FIRST;
-		public string FB_COMMUNITY;
 		public string FB_CONFIRM_ACCOUNT;
 		public string FB_CONFIRM_COMMUNITY_TIMEOUT;
 		public string FB_COPY_USER;
 		public string FB_COPY_USER_BOX_LABEL;
 		public string FB_COPY_USER_INSTRUCT;
-		public string FB_DISCUSSION_GROUP;
 		public string FB_DISCUSSION_GROUPS;
 		public string FB_EMAIL_PASSWORD_ON_CREATE;
 		public string FB_EMAIL_PASSWORD_ON_CREATE_NOT_REQUIRED;
-		public string FB_ENTER_EMAIL;
-		public string FB_ENTER_EMAIL_TIP;
-		public string FB_ENTER_FULL_NAME;
 		public string FB_ENTER_PASSWORD_WE_EMAILED;
 		public string FB_ESCALATION_REPORT;
 		public string FB_ESCALATION_REPORT_DAILY;
@@ -72,8 +59,6 @@ namespace ObdaLor.DrataRa {
 		public string FB_WIKI;
 		public string FB_WIKIS;
 		public string FB_WRITE;
-
-		public CSiteConfiguration g_config;
 
 		/// <summary>
 		/// Renders the community sign-up page, or the confirm-account page when a loadable ixPerson

@@ -14,15 +14,7 @@ namespace ObdaLor.DrataRa {
   
   internal partial class __Global : Wasabi.Runtime.GlobalBase {
     
-    public const int MIN_GRAPH_HEIGHT = 400;
-    
     public const int MAX_DB_INDEX_FETCH = 250;
-    
-    public string pg;
-    
-    public string pre;
-    
-    public string errName;
     
     public string FB_AREA;
     

@@ -8,10 +8,9 @@ namespace ObdaLor.DrataRa
 	using Wasabi.Runtime.TemplateSupport;
 	using Wasabi.Runtime.Text.RegularExpressions;
 
-	internal class __Global
+	internal partial class __Global
 		: Wasabi.Runtime.GlobalBase
 	{
-		public const int	MIN_GRAPH_HEIGHT = 400;
 
 		/// <summary>
 		/// These are used as maxlength values for the notes and replacement-text fields in both the
@@ -23,18 +22,10 @@ namespace ObdaLor.DrataRa
 		[Wasabi.Runtime.ExecuteAnywhereAttribute]
 		public const int	COLTYPE_WP_HEADLINE = 201;
 
-		public string pg;
-		public string pre;
-		public string	errName;
-		public string	errComment;
-		public string	errText;
-		public string	errGlobal;
 		public string	FB_COMMENT;
 		public string	FB_CREATE_A_NEW_SNIPPET;
 		public string	FB_CREATE_NEW_SNIPPET;
-		public string	FB_DELETE;
 		public string	FB_DELETE_SNIPPET;
-		public string	FB_EDIT;
 		public string	FB_EDIT_SNIPPET;
 		public string	FB_NO_PERMISSIONS_FOR_SNIPPET;
 		public string	FB_NO_SUCH_SNIPPET;

@@ -14,7 +14,6 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global : GlobalBase
 	{
-		public CSiteConfiguration g_config;
 
 	
 		/// <summary>

@@ -11,10 +11,6 @@ namespace ObdaLor.DrataRa {
 		/// input, and the form shows each beside its field.
 		/// </summary>
 		public string errName;
-		public string errEmail;
-		public string errPassword;
-		public string errServer;
-		public string errMain;
 		public string FB_DISPATCHO_ERROR_LOGIN;
 		public string FB_DISPATCHO_ERROR_PASSWORD_INCORRECT;
 		public string FB_DISPATCHO_ERROR_SERVER_UNREACHABLE;

@@ -6,30 +6,21 @@ namespace ObdaLor.DrataRa {
    using Wasabi.Runtime.Text.RegularExpressions;
 
    partial class __Global {
-      public const String msgContentType = "Content-Type";
       public const String msgContentDisposition = "Content-Disposition";
 
       public const Int32 MAX_EMAIL_TO_DELETE_OVERFLOW = 500;
 
-      public String pg;
-      public String errServer;
-      public String errGlobal;
-      public Int32 idEditableRow;
       public RepositoryType[] rgRepositoryTypes;
       public String FB_ADVERT_IN_RELEASE_NOTES;
       public String FB_ALL_PROJECTS;
-      public String FB_CASE;
       public String FB_CASES_WITH_ANYTHING;
       public String FB_CASES_WITH_WORK_DONE;
       public String FB_CHOOSE_A_PROJECT;
       public String FB_CHOOSE_A_RELEASE;
       public String FB_CHOOSE_RELEASE_NOTE_STYLE;
       public String FB_CREATE_NEW_REPOSITORY;
-      public String FB_DELETE;
-      public String FB_EDIT;
       public String FB_EDIT_REPOSITORY;
       public String FB_NO_CASES_IN_RELEASE;
-      public String FB_NO_TITLE;
       public String FB_NUM_REFERENCES;
       public String FB_REFERENCED_BY;
       public String FB_RELEASE;
@@ -38,14 +29,12 @@ namespace ObdaLor.DrataRa {
       public String FB_RELEASE_NOTE_SHOW_RESULTS;
       public String FB_RELEASE_NOTE_TITLE;
       public String FB_RELEASE_NOTE_UPDATE_RESULTS;
-      public String FB_RELEASE_NOTES;
       public String FB_RELEASE_NOTES_INFO;
       public String FB_RELEASE_NOTES_SORT_ORDER;
       public String FB_REPOSITORY;
       public String FB_SELECT_AT_LEAST_ONE_MILESTONE;
       public String FB_STATUS;
       public String FB_TITLE;
-      public String FB_TYPE;
 
 
       internal void ReleaseNotesExport(String srgsixFixFor, String sReleaseTitle, Int32 ixProject, Boolean fShowAnyStatus) {
@@ -354,8 +343,6 @@ namespace ObdaLor.DrataRa {
          Response.Write("</form>");
       }
 
-
-      public const Int32 MAX_HIT_STEP_COUNT = 1000;
 
       internal void ListReleaseNotesSingleRow(String sReleaseNotes, Int32 ixBug, String sTitle, Int32 ixCategory, Int32 ixStatus, Boolean fClosed, String sMilestoneTitle, Int32 ixProject) {
          String sBodyEditor = sReleaseNotes;

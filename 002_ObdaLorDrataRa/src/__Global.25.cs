@@ -12,11 +12,7 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global : GlobalBase
 	{
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_BUG = "Bug";
 
-		public string pg;
-		public bool g_fJS;
 		WasabiDictionary<string> __GridContentFixFor_dictSCleaned;
 		bool __GridContentFixFor_dictSCleaned_inited = false;
 		WasabiDictionary<string> __DottedEstimateLink_dictAttr;
@@ -28,7 +24,6 @@ namespace ObdaLor.DrataRa
 		public string FB_CLOSED;
 		public string FB_HOURS_THIS_CASE_AND_SUBCASES;
 		public string FB_NO;
-		public string FB_NO_TITLE;
 		public string FB_YES;
 		public int MAX_GRID_COLS;
 

@@ -10,15 +10,8 @@ namespace ObdaLor.DrataRa
 {
     internal partial class __Global : GlobalBase
     {
-        [ExecuteAnywhere]
-        public const string SEARCH_TYPE_BUG = "Bug";
-        public string pg;
-        public string sTicket;
-        public bool g_fJS;
         public string FB_ASSIGNED_TO_PERSON;
         public string FB_BUG_INFO_TITLE;
-        public string FB_CASE;
-        public string FB_CLOSED;
         public string FB_COMMUNITY_USER_NO_CASES;
         public string FB_COMMUNITY_USER_OPENED_BY;
         public string FB_DATE_OPENED;
@@ -26,18 +19,13 @@ namespace ObdaLor.DrataRa
         public string FB_FILTER;
         public string FB_FILTER_REFINE_FURTHER;
         public string FB_FIX_FOR_LC;
-        public string FB_DRATARA;
-        public string FB_LOADING;
         public string FB_NO_ESTIMATE;
         public string FB_OCCURRENCES;
         public string FB_OPEN;
         public string FB_OPENED;
         public string FB_REMAIN;
         public string FB_SEARCH;
-        public string FB_STATUS;
         public string FB_SWITCH_FILTER_TITLE;
-        public string FB_TITLE;
-        public bool g_fIE4;
         [Picture]
         internal void WriteBug(Hashtable data, int cBug)
         {

@@ -592,8 +592,6 @@ namespace ObdaLor.DrataRa {
         }
         [ExecuteAnywhere]
         public const string PGX_SAVE_FILTER = "FS";
-        public string pg;
-        public string pre;
         public string[] JS_THEMGR_HIDEALLPOPUPS;
         public string[] JS_CANCEL;
         public string[] JS_HANDLEFILTERSAVEASKEYDOWN;
@@ -601,7 +599,6 @@ namespace ObdaLor.DrataRa {
         public string[] JS_REPAIRFOCUS;
         public string[] JS_HANDLEFILTERCHANGEKEYDOWN;
         public string[] JS_GRIDCONTROL_ENABLECOLLINKS;
-        public string FB_CANCEL;
         public string FB_CASE_LIST;
         public string FB_CHANGES_OVER_TIME;
         public string FB_CHART;

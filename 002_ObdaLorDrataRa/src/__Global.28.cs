@@ -7,22 +7,15 @@ namespace ObdaLor.DrataRa
 
     using Wasabi.Runtime;
 
-    internal class __Global : GlobalBase
+    internal partial class __Global : GlobalBase
     {
         public const double cPixStatusBarHeight = 10d;
-
-        [ExecuteAnywhere()]
-        public const string SEARCH_TYPE_BUG = "Bug";
 
         [ExecuteAnywhere()]
         public const string SEARCH_TYPE_WIKIPAGE = "WikiPage";
 
         [ExecuteAnywhere()]
         public const string SEARCH_TYPE_DISCUSSTOPIC = "DiscussTopic";
-
-        public string pg;
-
-        public string pre;
 
         public string FB_ADD_SUBCASE;
 
@@ -31,10 +24,6 @@ namespace ObdaLor.DrataRa
         public string FB_BUGZ_NO_ESTIMATE;
 
         public string FB_CLOSE;
-
-        public string FB_EDIT;
-
-        public string FB_FLAT;
 
         public string FB_LIST_ALL;
 
@@ -49,8 +38,6 @@ namespace ObdaLor.DrataRa
         public string FB_NO_BUGZ_FOUND;
 
         public string FB_NO_BUGZ_FOUND_TIMEOUT;
-
-        public string FB_OUTLINE;
 
         public string FB_PAGE_OF;
 
@@ -81,14 +68,6 @@ namespace ObdaLor.DrataRa
         public string FB_TOTAL_ELAPSED;
 
         public string FB_TOTAL_ESTIMATE_REMAINING;
-
-        public CSiteConfiguration g_config;
-
-        public bool g_fMSSQL;
-
-        public bool g_fMySQL;
-
-        public bool g_fIE4;
 
         public bool g_fPrintedIncompleteError;
 

@@ -94,17 +94,8 @@ namespace ObdaLor.DrataRa {
 #endregion
     internal partial class __Global : Wasabi.Runtime.GlobalBase {
         // Declare public variables.
-        public string pg;
-        public string pre;
-        public string sCommand;
-        public string sBugs;
-        public bool   fPictureUpload;
-        public bool   fEmailSent;
-        public bool   fAlaCarte;
         public string sixPersonPasswordReset;
         public string sPasswordResetCode;
-        public string errMain;
-        public string errConflict;
         /// <summary>
         /// g_ixResult and g_sResult carry pre-phase results into the page phase, for example the
         /// uploaded wiki element shown by RawpgAlaCarteWikiUpload.

@@ -4,7 +4,6 @@ using Wasabi.Runtime;
 namespace ObdaLor.DrataRa {
     internal partial class __Global : GlobalBase {
 #line 1 "DrataRa/configuration.aspx"
-        public string errDB;
 #line 2 "DrataRa/configuration.aspx"
         public string FB_A_FIELD_NAMED;
 #line 3 "DrataRa/configuration.aspx"
@@ -20,11 +19,9 @@ namespace ObdaLor.DrataRa {
 #line 8 "DrataRa/configuration.aspx"
         public string FB_KILN_ODBC_SOURCE_INFO;
 #line 9 "DrataRa/configuration.aspx"
-        public string FB_LOCAL_DATE_FORMAT;
 #line 10 "DrataRa/configuration.aspx"
         public string FB_LOCAL_DRATARA_DEFAULT;
 #line 11 "DrataRa/configuration.aspx"
-        public string FB_LOCAL_LANGUAGE;
 #line 12 "DrataRa/configuration.aspx"
         public string FB_LOCAL_SITE_DATE_FORMAT_TIP;
 #line 13 "DrataRa/configuration.aspx"
@@ -50,13 +47,11 @@ namespace ObdaLor.DrataRa {
 #line 23 "DrataRa/configuration.aspx"
         public string FB_TIME_ZONE_SERVER_DEFAULT;
 #line 24 "DrataRa/configuration.aspx"
-        public string FB_TIME_ZONE_SETTING;
 #line 25 "DrataRa/configuration.aspx"
         public string FB_TIME_ZONE_SITE_SETTING_TIP;
 #line 26 "DrataRa/configuration.aspx"
         public string FB_TOOLTIP;
 #line 27 "DrataRa/configuration.aspx"
-        public CSiteConfiguration g_config;
 #line 31 "DrataRa/configuration.aspx"
         /// <summary>
         /// Renders the connection-type tabs, the optional Kiln note and the two custom case fields.

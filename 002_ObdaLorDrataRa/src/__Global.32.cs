@@ -1,19 +1,13 @@
 namespace ObdaLor.DrataRa {
 	internal partial class __Global : Wasabi.Runtime.GlobalBase {
-		public string pre;
-		public string errMain;
-		public string errDB;
-		public string errNewUserCreate;
 		private int __SiteConfigureTabBlock_cTabBlocks;
 		private bool __SiteConfigureTabBlock_cTabBlocks_inited;
-		public string FB_CANNOT_CREATE_COMMUNITY_EMAIL_OFF;
 		public string FB_EXTRA_FIELDS_NAME_REQUIRED;
 		public string FB_LANGUAGE;
 		public string FB_NEED_VALID_RETURN_EMAIL;
 		public string FB_SURE_RESET_SEARCH;
 		public string FB_SURE_RESET_SORTER;
 		public string FB_SURE_UNLOCK_FULL_TEXT_INDEX;
-		public CSiteConfiguration g_config;
 		public CFragmentCache g_oFragmentCache;
 
 		[Wasabi.Runtime.PictureAttribute()]

@@ -15,11 +15,6 @@ namespace ObdaLor.DrataRa
       public const int JS_WYSIWYG = 38;
       public const int JS_PROJECTHOMEPAGE = 39;
 
-      public string pg;
-      public string sCommand;
-      public string sBugs;
-      public bool fAlaCarte;
-      
       [ExecuteAnywhere]
       internal bool QueryPageNew(string sCommand)
       {
@@ -709,12 +704,10 @@ namespace ObdaLor.DrataRa
       public string FB_EXPLAIN_PARENT;
       public string FB_EXPLAIN_TAGS;
       public string FB_NEW_NOTE;
-      public string FB_NO_TITLE;
       public string FB_ONE_LINE_DESC;
       public string FB_RELATIVE_PRIORITY;
       public string FB_SCOUT_TITLE_NOVICE;
       public string FB_SCOUT_WILL_TOOLTIP;
       public string FB_WHO_ASSIGNED_TO;
-      public CSiteConfiguration g_config;
    }
 }

@@ -16,14 +16,7 @@ namespace ObdaLor.DrataRa
 {
     internal partial class __Global : Wasabi.Runtime.GlobalBase
     {
-        public string pg;
-        public string sCommand;
-        public string sBugs;
-        public int ixDiscussTopic;
-        public int ixDiscussGroup;
-        public bool fAlaCarte;
         public bool gfMultipleBugs;
-        public CBug goBug;
         public string FB_1_CHECKIN;
         public string FB_CHECKINS;
         public string FB_CONTINUE_REPORTS;
@@ -32,20 +25,15 @@ namespace ObdaLor.DrataRa
         public string FB_CVS_LOG_TITLE;
         public string FB_ELAPSED;
         public string FB_ELLIPSES;
-        public string FB_ESTIMATE;
         public string FB_ESTIMATE_INCLUDING_SUBCASES;
         public string FB_ESTIMATE_THIS_CASE_ONLY;
-        public string FB_LIST_ALL;
-        public string FB_LOADING;
         public string FB_NUMBER_OF_OCCURRENCES;
         public string FB_ORIGINAL;
         public string FB_OTHER_ELAPSED;
-        public string FB_REMAIN;
         public string FB_SCOUT_MESSAGE;
         public string FB_SCOUT_WILL;
         public string FB_STOP_REPORTS;
         public string FB_TIMESHEET_ELAPSED;
-        public string FB_VARIOUS;
         public string FB_X_CHECKINS;
 
         [ExecuteAnywhere]

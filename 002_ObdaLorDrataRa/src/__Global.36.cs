@@ -8,16 +8,6 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa {
     partial class __Global:GlobalBase {
-        [ExecuteAnywhere()]
-        public const string SEARCH_TYPE_BUG = "Bug";
-        public const int MAX_HIT_STEP_COUNT = 0x3e8;
-        public String pg;
-        public String pre;
-        public String sCommand;
-        public String sBugs;
-        public String sTicket;
-        public int ixDiscussTopicParent;
-        public int ixDiscussGroup;
 
         #pragma warning disable 0169
         #pragma warning disable 0219
@@ -26,7 +16,6 @@ namespace ObdaLor.DrataRa {
         public String FB_ALL_ACTIVE_STATUSES;
         public String FB_ALL_RESOLUTIONS;
         public String FB_BY;
-        public String FB_CLICK_FOR_FULL;
         public String FB_DELETED;
         public String FB_LATEST_COMMENT;
         public String FB_NO_CHANGE;
@@ -36,7 +25,6 @@ namespace ObdaLor.DrataRa {
         public String FB_SUBSCRIBE_TERSE;
         public String FB_SUBSCRIBE_WIKIPAGE;
         public String FB_UNSUBSCRIBE;
-        public CSiteConfiguration g_config;
         #pragma warning restore 0169
         #pragma warning restore 0219
 

@@ -9,25 +9,8 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global : GlobalBase
 	{
-		public const string msgContentDisposition = "Content-Disposition";
-		public string pg;
-		public string pre;
-		public string sTicket;
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_BUG = "Bug";
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_WIKIPAGE = "WikiPage";
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_DISCUSSTOPIC = "DiscussTopic";
-		public int ixDiscussGroup;
-		public string errMain;
-		public string errText;
-
-		public string FB_CASE;
 
 		public string FB_EDITED_BY;
-
-		public string FB_LOG_ON;
 
 		public string FB_RSS_CATEGORY_WIKI_PREFIX;
 
@@ -37,13 +20,9 @@ namespace ObdaLor.DrataRa
 
 		public string FB_RSS_LOG_ON;
 
-		public string FB_RSS_TITLE;
-
 		public string FB_RSS_UNABLE_TO_LOG_ON;
 
 		public string FB_TAG_HISTORY_FOR;
-
-		public CSiteConfiguration g_config;
 
 		internal void ForceError()
 		{

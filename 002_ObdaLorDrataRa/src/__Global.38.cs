@@ -23,18 +23,13 @@ using File = System.IO.File;
 
 namespace ObdaLor.DrataRa
 {
-	class __Global : GlobalBase
+	partial class __Global : GlobalBase
 	{
-		public String pg;
-		public Boolean fHTMLWrap;
 		public String FB_BATCHFILE;
-		public String FB_CANCEL;
 		public String FB_CVS;
 		public String FB_DOWNLOAD;
 		public String FB_MAC;
 		public String FB_MERCURIAL;
-		public String FB_NO;
-		public String FB_OK;
 		public String FB_OS;
 		public String FB_PERFORCE;
 		public String FB_PERFORCE_JOBS_INTEGRATION_WIN_INSTALL;
@@ -57,7 +52,6 @@ namespace ObdaLor.DrataRa
 		public String FB_VSS;
 		public String FB_WINDOWS;
 		public String FB_WINDOWS_SCRIPT;
-		public String FB_YES;
 		
 		/// <summary>
 		/// Writes the table of downloadable integration scripts, then a second table of Subversion

@@ -4,21 +4,11 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa {
 	internal partial class __Global : Wasabi.Runtime.GlobalBase {
-		public string pg;
-		public string pre;
-		public string sCommand;
-		public int g_ixWikiPage;
-		public int g_ixTemplate;
-		public string errName;
-		public string errMain;
-		public string errConflict;
-		public string g_sResult;
 		public CTemplate oTemplate;
 		public CRequestWrapper g_CReqWrap;
 		private CWikiEditor __WikiEditor_editor;
 		private bool __WikiEditor_editor_inited;
 		public string FB_ATTACHMENTS;
-		public string FB_CANCEL;
 		public string FB_CHANGE_HEADER;
 		public string FB_CONFIGURE;
 		public string FB_CONTENT;
@@ -26,17 +16,14 @@ namespace ObdaLor.DrataRa {
 		public string FB_COULD_NOT_FIND_WIKI;
 		public string FB_CREATE_NEW_TEMPLATE;
 		public string FB_CSS;
-		public string FB_DEFAULT;
 		public string FB_DEFAULT_CHANGED;
 		public string FB_DEFAULT_NOT_CHANGED;
-		public string FB_DELETE;
 		public string FB_DELETE_TEMPLATE;
 		public string FB_EDIT_TEMPLATE;
 		public string FB_HTML;
 		public string FB_IN_USE;
 		public string FB_LEARN_MORE_LINK;
 		public string FB_NEW_TEMPLATE;
-		public string FB_NO;
 		public string FB_NO_WIKIPAGE;
 		public string FB_RESOLVE_CONFLICTS;
 		public string FB_SAVE_AND_CLOSE;
@@ -53,11 +40,9 @@ namespace ObdaLor.DrataRa {
 		public string FB_TEMPLATE_SAVED;
 		public string FB_TEMPLATES;
 		public string FB_VARIABLE;
-		public string FB_WARNING_HEADLINE;
 		public string FB_WHAT_DID_YOU_CHANGE;
 		public string FB_WIKI_ACCESS_DENIED;
 		public string FB_WIKI_REVISION_LOAD_FAILURE;
-		public string FB_YES;
 
 		/// <summary>
 		/// This page requires at least level 3 access to the Wiki ACL section. Without it the

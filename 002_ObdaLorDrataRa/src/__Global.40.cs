@@ -31,29 +31,16 @@ namespace ObdaLor.DrataRa
 {
 internal partial class __Global : WRuntimeM::GlobalBase
 {
-	public string pg;
-	public string sCommand;
-	public int g_ixWikiPage;
-	public int g_ixTemplate;
 
-	public string errName;
-	public string errMain;
-
-	public string FB_CASE;
 	public string FB_DRAFT;
-	public string FB_EDIT;
-	public string FB_DRATARA;
 	public string FB_HISTORY;
 	public string FB_INFO;
 	public string FB_NEW;
 	public string FB_RSS_WIKI_TITLE;
-	public string FB_SEARCH;
 	public string FB_VIEW;
 	public string FB_WIKI_DIFF_TITLE;
 	public string FB_WIKI_HISTORY_TITLE;
 	public string FB_WIKI_INFO_TITLE;
-
-	[WRuntimeM::ExecuteAnywhere] public const string SEARCH_TYPE_WIKIPAGE = "WikiPage";
 
 	internal WRuntimeM::WasabiDictionary<string> CreateArticleBarLinks(bool fDraftAvailable)
 	{

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 
 namespace ObdaLor.DrataRa {
 	partial class __Global: GlobalBase {
-		public CFragmentCache g_oFragmentCache;
 
         /// <summary>
         /// Clears every entry under each simulation and task key, so the next forecast request

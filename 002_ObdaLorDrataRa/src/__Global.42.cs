@@ -9,7 +9,6 @@ namespace ObdaLor.DrataRa {
     internal partial class __Global : Wasabi.Runtime.GlobalBase {
         public const double PCT_MID = 50;
         public const int GRAPH_COLOR_LIGHT = 8630740;
-        public string pg;
         public string FB_5_PERCENT_CONFIDENCE;
         public string FB_50_PERCENT_CONFIDENCE;
         public string FB_95_PERCENT_CONFIDENCE;
@@ -27,7 +26,6 @@ namespace ObdaLor.DrataRa {
         public string FB_NO_TIME_WORKING;
         public string FB_OFFICIAL_DATE;
         public string FB_SHIP_DATE;
-        public string FB_USER;
 
         /// <summary>
         /// Returns the Low, Mid, High and, when fxGetOfficial is given, Official point series for a

@@ -3,11 +3,6 @@ using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 namespace ObdaLor.DrataRa {
 internal partial class __Global : GlobalBase {
-	public string pg;
-	public string pre;
-	public bool fAlaCarte;
-	public string errDate;
-	public string errMain;
 	[ExecuteAnywhere] internal int TIMESHEET_END_TIME_EM() {
 		int functionReturnValueTIMESHEET_END_TIME_EM;
 		functionReturnValueTIMESHEET_END_TIME_EM = Conversion.CLng(FB_CSS_TIMESHEET_END_TIME_EM);
@@ -22,25 +17,14 @@ internal partial class __Global : GlobalBase {
 
 	public string FB_ADD_INTERVAL;
 	public string FB_AUTO_RESOLVE;
-	public string FB_BUG_DELETED;
-	public string FB_CANCEL;
-	public string FB_CASE;
 	public string FB_CSS_TIMESHEET_END_TIME_EM;
-	public string FB_DELETE;
 	public string FB_DELETE_INTERVAL;
-	public string FB_EDIT;
 	public string FB_END;
 	public string FB_END_BEFORE_START;
 	public string FB_INTERVALS_CONFLICT;
-	public string FB_NO;
 	public string FB_NO_ESTIMATE_ENTERED;
 	public string FB_NO_INTERVALS_FOR_DATE;
-	public string FB_NO_PERMISSION_ON_BUG;
-	public string FB_OK;
-	public string FB_SAVE;
 	public string FB_START;
-	public string FB_TITLE;
-	public string FB_YES;
 	[Picture]
 	[ExecuteAnywhere] internal void EditIntervalPane() {
 		EditableTablePaneBegin("TimesheetTable");

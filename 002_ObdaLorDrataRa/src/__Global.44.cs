@@ -12,15 +12,6 @@ namespace ObdaLor.DrataRa
 		/// RGB value used for axis gridlines when a caller gives no colour.
 		/// </summary>
 		public const int GRAPH_COLOR_GRIDLINE = 0xd6d6d6;
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_BUG = "Bug";
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_WIKIPAGE = "WikiPage";
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_DISCUSSTOPIC = "DiscussTopic";
-		public string pre;
-		public int ixDiscussTopic;
-		public int ixDiscussGroup;
 		public string FB_GRAPH_LOADING_DATA;
 		public string FB_GRAPH_NO_DATA;
 		public string FB_GRAPH_PRINT_TIP;

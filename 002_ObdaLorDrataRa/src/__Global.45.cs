@@ -45,23 +45,13 @@ namespace ObdaLor.DrataRa
         [ExecuteAnywhere]
         public const String ACL_MAILBOX_SECTION_NAME = "Mailbox";
 
-        public bool g_fJS;
-
         public String FB_FLASH_COPYRIGHT;
 
         public String FB_GET_FLASH;
 
         public String FB_GET_FLASH_TITLE;
 
-        public String FB_LANGUAGE;
-
-        public CSiteConfiguration g_config;
-
         public bool g_fHiddenSpans;
-
-        public bool g_fExpert;
-
-        public CFragmentCache g_oFragmentCache;
 
         internal String GenPluginStaticJS(int ixPlugin)
         {

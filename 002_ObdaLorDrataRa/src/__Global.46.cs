@@ -11,11 +11,9 @@ namespace ObdaLor.DrataRa {
     using ObdaLor.TimeIt;
 
     
-    internal class __Global : GlobalBase {
+    internal partial class __Global : GlobalBase {
         #region Fields
-        public string sCommand;
         public string FB_ATTACHMENT;
-        public string FB_HISTORY;
         public string FB_ICON_COPY;
         public string FB_ICON_DELETE;
         public string FB_ICON_EDIT;
@@ -23,10 +21,8 @@ namespace ObdaLor.DrataRa {
         public string FB_ICON_NEW;
         public string FB_ICON_PLUS;
         public string FB_ICON_VIEW;
-        public string FB_INFO;
         public string FB_NOTIFICATIONS_EXIST;
         public string FB_PRINTABLE_STATEMENT;
-        public string FB_RSS_TITLE;
         public string FB_STARRED_TITLE;
         public string FB_UNDELETE;
   #endregion

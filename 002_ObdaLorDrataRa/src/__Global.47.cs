@@ -9,17 +9,8 @@ namespace ObdaLor.DrataRa
 {
 internal partial class __Global : GlobalBase
 {
-	public const string CURRENT_VERSION = "8.1.1";
-	public string pg;
-	public int ixDiscussTopicParent;
-	public int ixDiscussTopic;
-	public int ixDiscussTopicToReview;
-	public bool fReviewMode;
-	public int ixDiscussGroup;
-	public bool fEmailSent;
 	public string FB_DISCUSS_ARCHIVE;
 	public string FB_EMAIL_SENT;
-	public string FB_ICON_NEW;
 	public string FB_NEW_TOPIC;
 	public string FB_NO_TOPICS;
 	public string FB_OTHER_RECENT_TOPICS;

@@ -44,7 +44,6 @@ namespace ObdaLor.DrataRa {
 		}
 
 		#region Accordion windows
-		public string pre;
 		public bool g_fAccordionJSTagged;
 
 		internal void CAccordionBox_was() 
@@ -58,11 +57,9 @@ namespace ObdaLor.DrataRa {
 		#endregion
 		#region Constants
 		public const double cPixStatusBarWidth=200;
-		public const double cPixStatusBarHeight=10;
 		#endregion
 
 		#region DBVersion
-		public const int DB_VERSION=770;
 		public const int ALLOW_LOGIN_ABOVE_DB_VERSION=328;
 		int __DBVersion_nResultCached;
 		bool __DBVersion_nResultCached_inited=false;
@@ -791,8 +788,6 @@ namespace ObdaLor.DrataRa {
 			DlgEnd();
 		}
 		#endregion
-		public Wasabi.Runtime.ADO.Connection dbGlobal;
-		public ObdaLor.DrataRa.CSiteConfiguration g_config;
 		#region Localizations
 		public string FB_CLEANING_UP;
 		public string FB_COMPRESSING;
@@ -814,7 +809,6 @@ namespace ObdaLor.DrataRa {
 		public string FB_DB_COPY_SUCCESS;
 		public string FB_DB_UPGRADE_CORRECT_ERRORS;
 		public string FB_DB_UPGRADE_ROLLED_BACK;
-		public string FB_DRATARA;
 		public string FB_FTP_UPLOAD;
 		public string FB_INVALID_DATABASE;
 		public string FB_LINK_TO_NEW_SITE;
@@ -823,14 +817,11 @@ namespace ObdaLor.DrataRa {
 		public string FB_MYSQL_EXPORT_INITIALIZING;
 		public string FB_NEW_LOCATION_PROMPT;
 		public string FB_NO_DATABASE;
-		public string FB_OK;
 		public string FB_RESTORE_ACCESS;
 		public string FB_RESUME;
 		public string FB_ROW;
 		public string FB_TABLE;
 		public string FB_UPGRADE_THE_DATABASE;
 		#endregion
-		public bool g_fAdmin;
-		public ObdaLor.DrataRa.CDBUpdateLogger g_dul;
     }
 }

@@ -3,16 +3,8 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global : Wasabi.Runtime.GlobalBase
 	{
 		[Wasabi.Runtime.ExecuteAnywhere]
-		public const string ACL_PROJECT_SECTION_NAME = @"Project";
-		[Wasabi.Runtime.ExecuteAnywhere]
 		public const string ACL_WIKI_SECTION_NAME = @"Wiki";
-		public string pg;
-		public int ixDiscussGroup;
 		public int i_fDeleted;
-		public int ix_personID;
-		public CSiteConfiguration g_config;
-		public Wasabi.Runtime.ADO.Connection dbGlobal;
-		public bool g_fAdmin;
 		public CContactCache s_ccc;
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal bool IsAuthenticated()

@@ -10,13 +10,10 @@ namespace ObdaLor.DrataRa {
 		
 		#region Variables
 
-		public const string CURRENT_VERSION = "8.1.1";
 		public const string BUILD_NUMBER = "2370";
 		public string FB_COPY_LINK_LOC;
 		public string FB_COPY_LINK_LOC_IE;
 		public string FB_COPY_LINK_LOC_WEBKIT;
-		public string FB_LANGUAGE;
-		public CFragmentCache g_oFragmentCache;
 		
 		#endregion
 		
@@ -792,9 +789,6 @@ namespace ObdaLor.DrataRa {
 		return sReturn;
 	}
 
-
-		[ExecuteAnywhere] public const string ACL_PROJECT_SECTION_NAME = "Project";
-		[ExecuteAnywhere] public const string ACL_MAILBOX_SECTION_NAME = "Mailbox";
 
 		#endregion
 		

@@ -23,7 +23,6 @@ namespace ObdaLor.DrataRa {
         /// Holds RegisterLanguage's result for pt-BR; stays false until the method has run.
         /// </summary>
         public bool fRegisteredptBR;
-        private bool res_pt_BR_lang_wasHasRun;
 
         /// <summary>
         /// Runs at most once per instance.

@@ -19,7 +19,6 @@ namespace ObdaLor.DrataRa {
 		/// </summary>
 		public bool/*!*/ fRegisteredfrFR;
 		
-		private bool res_fr_FR_lang_wasHasRun;
 		internal void res_fr_FR_lang_was() {
 			if (res_fr_FR_lang_wasHasRun) return;
 			// The flag is set before registering, so a failing or re-entrant registration is never

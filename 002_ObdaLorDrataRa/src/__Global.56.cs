@@ -5,7 +5,6 @@ namespace ObdaLor.DrataRa
     internal partial class __Global : GlobalBase
     {
         public bool fRegisteredpig;
-        private bool res_pig_lang_wasHasRun;
 
         internal void res_pig_lang_was()
         {

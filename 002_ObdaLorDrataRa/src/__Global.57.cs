@@ -14,8 +14,6 @@ namespace ObdaLor.DrataRa
     public string FB_NOTIFICATION_DAILY_TASK;
     public string FB_NOTIFICATION_EMAIL;
     public string FB_NOTIFICATION_MAINTENANCE;
-    public CSiteConfiguration g_config;
-    public CFragmentCache g_oFragmentCache;
     /// <summary>
     /// Runs Bayesian training, heartbeat tasks, the full-text indexer and schedule maintenance, in
     /// that order, and each step can be skipped. Returns true when any step reports work is left

@@ -3,7 +3,7 @@ namespace ObdaLor.DrataRa
     using Wasabi.Runtime;
     
     
-    internal class __Global : GlobalBase
+    internal partial class __Global : GlobalBase
     {
         
         internal bool TestMergeBrutal()

@@ -25,10 +25,6 @@ namespace ObdaLor.DrataRa {
 
 		public const string CURRENT_VERSION = "8.1.1";
 
-		public string pre;
-
-		public string errName;
-		public string errEmail;
 		public string errPassword;
 		public string errAdmin;
 		public string errDate;
@@ -648,8 +644,5 @@ namespace ObdaLor.DrataRa {
 			}
 		}
 
-		[Picture]
-		internal void GenCSS() {
-		}
 	}
 }

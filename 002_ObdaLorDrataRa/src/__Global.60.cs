@@ -9,14 +9,6 @@ namespace ObdaLor.DrataRa
     
     internal partial class __Global : GlobalBase
     {
-        [ExecuteAnywhere()]
-        public const string SEARCH_TYPE_BUG = "Bug";
-        
-        public const int SNIPPET_COMMENT_MAX_LENGTH = 80;
-        
-        public bool g_fMSSQL;
-        
-        public bool g_fMySQL;
         
         internal string testFogUtil()
         {

@@ -758,23 +758,6 @@ namespace ObdaLor.DrataRa
 		}
 
 
-		private class Lambda_ActiveDirectoryDefaultDC_191 : ObdaLor.Core.Arrays.Function<String,String>
-		{
-			public Lambda_ActiveDirectoryDefaultDC_191 __Create(__Global _obj)
-			{
-				this. _obj = _obj;
-				return this;
-			}
-			
-			
-			public __Global _obj;
-			public override System.String Execute(System.String sPart)
-			{
-				// Each dot-separated part of the server name becomes one DC component. For
-				// example, "corp.example.com" becomes "DC=corp,DC=example,DC=com".
-				return "DC=" + sPart;
-			}
-		}
 		internal string ActiveDirectoryDefaultDC(string sLDAPServer)
 		{
 			string[] aDNs = null;

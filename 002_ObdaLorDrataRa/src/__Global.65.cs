@@ -1168,9 +1168,5 @@ namespace ObdaLor.DrataRa
       }
     }
 
-    internal partial class Lambda_StartTestCGraph_180
-    {
-      private __Global __this;
-    }
   } //End partial class __Global
 } //End namespace ObdaLor.DrataRa

@@ -13,21 +13,14 @@ namespace ObdaLor.DrataRa {
     using Microsoft.SourceSafe.Interop;
     
     
-    internal class __Global : Wasabi.Runtime.GlobalBase {
+    internal partial class __Global : Wasabi.Runtime.GlobalBase {
         
         [Wasabi.Runtime.ExecuteAnywhereAttribute()]
         public const string ACTION_TOKEN_NAME = "sActionToken";
         
-        [Wasabi.Runtime.ExecuteAnywhereAttribute()]
-        public const string ACL_PROJECT_SECTION_NAME = "Project";
-        
-        public string pg;
-        
         public string errToken;
         
         public string FB_SECURITY_RESUBMIT_MANUAL;
-        
-        public CSiteConfiguration g_config;
         
         [Wasabi.Runtime.UseAliasAttribute()]
         [Wasabi.Runtime.CodeGeneratorAttribute("DiagnosticStepGenerator", -10)]

@@ -11,22 +11,7 @@ namespace ObdaLor.DrataRa
 	{
 		public const String IGNORE_CRC = "|src-Website\\_Generated.was|";
 		
-		public const String CURRENT_VERSION = "8.1.1";
-		
-		[ExecuteAnywhere]
-		public const String ACTION_TOKEN_NAME = "sActionToken";
-		
-		[ExecuteAnywhere]
-		public const String SEARCH_TYPE_BUG = "Bug";
-		
 		///--- Global Variables --- ;
-		public String pg;
-		
-		public String errToken;
-		
-		public String FB_SECURITY_RESUBMIT_MANUAL;
-		
-		public CSiteConfiguration g_config;
 		
 		public Boolean g_fMSSQL;
 		

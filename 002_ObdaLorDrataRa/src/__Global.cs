@@ -13,8 +13,6 @@ partial class __Global : GlobalBase
     static private __Global __current;
 
     public string sAjaxError;
-    public string pg;
-    public string pre;
     public string sCommand;
     public string sBugs;
     public string sTicket;
@@ -66,12 +64,6 @@ partial class __Global : GlobalBase
 
     #endregion // Reset
 	#region ASP Page Properties
-	public string errName;
-	public string errPassword;
-	public string errLicense;
-	public string errMain;
-	public string errDB;
-	public string errNewUserCreate;
 	#endregion // ASP Page Properties
 
     public Wasabi.Runtime.WasabiDictionary<int> dictPreToPg;

@@ -3,10 +3,8 @@ using Wasabi.Runtime;
 using ADO = Wasabi.Runtime.ADO;
 namespace ObdaLor.DrataRa {
     internal partial class __Global : GlobalBase {
-        public string FB_ALL_PROJECTS;
         public string FB_ANY_TIME;
         public string FB_DATE;
-        public string FB_FIX_FOR;
         public string FB_LAST_MONTH;
         public string FB_LAST_WEEK;
         public string FB_LAST_YEAR;
@@ -21,7 +19,6 @@ namespace ObdaLor.DrataRa {
         public string FB_NEXT3_DAYS;
         public string FB_NEXT3_MONTHS;
         public string FB_NEXT6_MONTHS;
-        public string FB_NO_CHANGE;
         public string FB_NOJS_TAB;
         public string FB_PAST_DUE;
         public string FB_TODAY;

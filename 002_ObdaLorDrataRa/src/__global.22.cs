@@ -30,16 +30,8 @@ namespace ObdaLor.DrataRa
 	{
 		public const Int32 MAX_HIT_STEP_COUNT =  1000 ;
 		
-		public string pg;
-		public string pre;
-		public string sBugs;
-		public int ixDiscussGroup;
-		public string errFullName;
-		public string errURLName;
-		public string errDaysHomePage;
 		public int idEditableRow;
 		public string FB_COMMUNITY_USERS_CAN;
-		public string FB_DELETE;
 		public string FB_DELETE_THIS_DISCUSS_GROUP;
 		public string FB_DISCUSS_DAYSHOMEPAGE;
 		public string FB_DISCUSS_DAYSHOMEPAGE_INSTRUCT;
@@ -66,8 +58,6 @@ namespace ObdaLor.DrataRa
 		public string FB_DISPATCHO_INTRO;
 		public string FB_DISPATCHO_MAIL_SERVER;
 		public string FB_DISPATCHO_TITLE;
-		public string FB_EDIT;
-		public string FB_EMAIL;
 		public string FB_INITIAL_PERMISSIONS;
 		public string FB_INVALID_DAYSHOMEPAGE;
 		public string FB_INVALID_IXDISCUSSGROUP;
@@ -75,11 +65,9 @@ namespace ObdaLor.DrataRa
 		public string FB_PERMISSIONS;
 		public string FB_POST;
 		public string FB_PUBLIC_USERS_CAN;
-		public string FB_READ;
 		public string FB_RELEASE_NOTES;
 		public string FB_RELEASE_NOTES_FOR_CASE;
 		public string FB_TAGLINE;
-		public CSiteConfiguration g_config;
 		
 		internal void ListDispatchos() {
 			CMailboxList cMailbox = null;

@@ -687,51 +687,26 @@ namespace ObdaLor.DrataRa
 			XMLCDataStop("sHTML");
 
 		}
-		///<summary>
-		///Version of the global includes. This is included in HTML that loads
-		///external css and js files for cache-busting.
-		///</summary>
-		public const string JS_VERSION = "20101026095705";
 
 		/// <summary>
 		/// project global variable pg.
 		/// This is a global variable used to differentiate escaped page contexts.
 		/// </summary>
 		public string pg;
-		public string pre;
-		public string sCommand;
-		public string sBugs;
-		public string sTicket;
-		public CBug goBug;
-		public string FB_ASSIGN;
 		public string FB_ASSIGNED_TO;
-		public string FB_CANCEL;
 		public string FB_CATEGORY;
 		public string FB_CLICK_FOR_FULL;
-		public string FB_CLOSE;
 		public string FB_CORRESPONDENT;
 		public string FB_DROP_TO_ATTACH;
-		public string FB_EDIT;
-		public string FB_EMAIL;
 		public string FB_FIX_FOR;
 		public string FB_FORWARD;
-		public string FB_FROM;
-		public string FB_LANGUAGE;
 		public string FB_NEXT_BUG_TIP;
-		public string FB_OCCURRENCES;
-		public string FB_OK;
 		public string FB_PERMALINK;
 		public string FB_PREVIOUS_BUG_TIP;
 		public string FB_PRIORITY;
-		public string FB_REACTIVATE;
-		public string FB_REOPEN;
-		public string FB_REPLY;
-		public string FB_RESOLVE;
 		public string FB_RESOLVE_CLOSE;
 		public string FB_SEND;
 		public string FB_SEND_CLOSE;
-		public string FB_SPAM;
-		public string FB_STATUS;
 		/// <summary>
 		/// Constant representing search type.
 		/// </summary>

@@ -14,67 +14,28 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global : GlobalBase
 	{
-        public const string AJAX_TOKENS_EXTRA = "preSubmitBug";
-
-        [ExecuteAnywhere]
-        public const string ACTION_TOKEN_NAME = "sActionToken";
-
-        [ExecuteAnywhere]
-        public const string SEARCH_TYPE_BUG = "Bug";
 
 
 		//Wasabi compiler needs variables mentioned below to be un-inited
 		//because globals are not initialized, but assigned default values
 		//which cause bad code to be emitted
-		public string pg;
-		public string pre;
-		public string sCommand;
-		public string sBugs;
-		public string sTicket;
-		public int ixDiscussTopicParent;
-		public int ixDiscussTopic;
-		public int ixDiscussGroup;
-		public int g_ixWikiPage;
-		public bool fNewBugNotification;
-		public bool fEmailSent;
-		public bool fAlaCarte;
-		public bool fSpeedyEntry;
-		public int ixScreenshotTry;
-		public string errEmail;
-		public string errMain;
-		public string errDB;
-		public string errFileTooLong;
-		public string errFileNotFound;
-		public string errNewUserCreate;
-		public string warnTitle;
-		public string warnBody;
 		public string warnAttachment;
-		public string sRedirect;
-		public int g_ixResult;
-		public string g_sResult;
 		public string g_sResultSecondary;
 		public bool g_fAutoMerged;
-		public CTemplate oTemplate;
 		public bool fCancel;
-		public CRequestWrapper g_CReqWrap = null; 
      
-        public string FB_CANCEL;
         public string FB_DISPATCHO_ERROR_MESSAGE_RESTART;
         public string FB_ERROR_LICENSES_DELETED;
         public string FB_ERROR_MESSAGE_DELETED;
         public string FB_ERROR_POP_DELETED;
-        public string FB_NO;
-        public string FB_NO_EMAIL_ADDRESS;
         public string FB_NOT_LOGGED_ON_NO_BUG;
-
-        public CSiteConfiguration g_config;
 
 
 
 
 
 		[Public,UseAlias]
-        internal void preSubmitBug()
+        internal void RawpreSubmitBug()
         {
             bool fProtectAction;
             string sSubmittedBugs;
@@ -247,7 +208,7 @@ namespace ObdaLor.DrataRa
 		
 		
 		[Public,UseAlias]
-        internal void preWikiUpload()
+        internal void RawpreWikiUpload()
         {
             CWiki oWiki;
             CAttachment oUploadedAttachment;
@@ -283,7 +244,7 @@ namespace ObdaLor.DrataRa
 		
 
 		[Public,UseAlias]
-        internal void preWikiNewPage()
+        internal void RawpreWikiNewPage()
         {
             CWiki oWiki;
             CWikiPage oWikiPage;
@@ -316,14 +277,14 @@ namespace ObdaLor.DrataRa
 		
 		
 		[Public,UseAlias]
-        internal void preWikiIndex()
+        internal void RawpreWikiIndex()
         {
             CWikiViewIndex.HandlePre();
         }
 
 
 		[Public,UseAlias]
-        internal void preSendAdminMail()
+        internal void RawpreSendAdminMail()
         {
             if(Request["OK"] != FB_CANCEL)
             {
@@ -351,7 +312,7 @@ namespace ObdaLor.DrataRa
 
 		
 		[Public,UseAlias]
-        internal void preDiscussSubmitReply()
+        internal void RawpreDiscussSubmitReply()
         {
             CDiscussGroup oDiscussGroup;
             string sRedirectURL;
@@ -415,7 +376,7 @@ namespace ObdaLor.DrataRa
         }   // preDiscussSubmitReply
 
         [Public,UseAlias]
-        internal void preDiscussEmailReply()
+        internal void RawpreDiscussEmailReply()
         {
             // called by View New Discussion Topic page
             errEmail = "";
@@ -437,7 +398,7 @@ namespace ObdaLor.DrataRa
 
 
 		[Public,UseAlias]
-        internal void preSaveDraft()
+        internal void RawpreSaveDraft()
         {
             CDraft oDraft;
 
@@ -461,7 +422,7 @@ namespace ObdaLor.DrataRa
         }   //preSaveDraft
 
 		[Public,UseAlias]
-        internal void preDiscardDraft()
+        internal void RawpreDiscardDraft()
         {
             CDraft oDraft;
 
@@ -475,7 +436,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[Public,UseAlias]
-        internal void preSaveWikiPage()
+        internal void RawpreSaveWikiPage()
         {
             CWikiPage oWikiPage;
 
@@ -494,13 +455,13 @@ namespace ObdaLor.DrataRa
         }
 
         [AnyKindOfAdmin, UseAlias]
-        internal void preSaveTemplate()
+        internal void RawpreSaveTemplate()
         {
             SaveTemplateFromRequest(ref pg);
         }
 
         [AnyKindOfAdmin, UseAlias]
-        internal void preSaveWiki()
+        internal void RawpreSaveWiki()
         {
             CWiki oWiki;
             int ixTemplate;
@@ -577,7 +538,7 @@ namespace ObdaLor.DrataRa
         }
 
         [AnyKindOfAdmin, UseAlias]
-        internal void preDeleteTemplate()
+        internal void RawpreDeleteTemplate()
         {
             CTemplate oTemplate;
             int ixTemplate;
@@ -597,7 +558,7 @@ namespace ObdaLor.DrataRa
         }
 
         [AnyKindOfAdmin, UseAlias]
-        internal void preDeleteWiki()
+        internal void RawpreDeleteWiki()
         {
             CWiki oWiki;
 
@@ -617,13 +578,13 @@ namespace ObdaLor.DrataRa
         }
 
         [AnyKindOfAdmin, UseAlias]
-        internal void preUndeleteWiki()
+        internal void RawpreUndeleteWiki()
         {
             CWikiEditor.UndeleteWikiPost();
         }
 
 		[Admin,UseAlias]
-        internal void preReassignDeactivated()
+        internal void RawpreReassignDeactivated()
         {
             string sMode;
             // Opens the edit page in assign mode with every case assigned to the given person,
@@ -639,7 +600,7 @@ namespace ObdaLor.DrataRa
 
 
 		[Admin,UseAlias]
-        internal void preDeleteMessage()
+        internal void RawpreDeleteMessage()
         {
             CMailQueue oMailQueue;
             CNotification oNotification;
@@ -659,13 +620,13 @@ namespace ObdaLor.DrataRa
 
 
 		[Admin,UseAlias]
-        internal void preResetStuckMessages()
+        internal void RawpreResetStuckMessages()
         {
             CMailQueue.ResetStuckMessages();
         }   // preResetStuckMessages
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDeletePopMessage()
+        internal void RawpreDeletePopMessage()
         {
             CMailbox oMailbox;
 
@@ -687,7 +648,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preMessageStuck()
+        internal void RawpreMessageStuck()
         {
             CMailbox oMailbox;
 
@@ -710,7 +671,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[Admin,UseAlias]
-        internal void preDeleteLicenses()
+        internal void RawpreDeleteLicenses()
         {
             DeleteAllLicenses();
             pg = "pgBugTip";
@@ -720,7 +681,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDiscussDelete()
+        internal void RawpreDiscussDelete()
         {
             if(IsDiscussGroupAdmin(IntRequest("ixDiscussGroup")))
             {
@@ -734,7 +695,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDiscussReviewTopics()
+        internal void RawpreDiscussReviewTopics()
         {
             if(IsDiscussGroupAdmin(IntRequest("ixDiscussGroup")))
             {
@@ -747,7 +708,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preMoveDiscussReviewTopics()
+        internal void RawpreMoveDiscussReviewTopics()
         {
             if(IsDiscussGroupAdmin(IntRequest("ixDiscussGroup")))
             {
@@ -764,7 +725,7 @@ namespace ObdaLor.DrataRa
         }
 		
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDiscussCustomize()
+        internal void RawpreDiscussCustomize()
         {
             if(Request["OK"] != FB_CANCEL)
             {
@@ -776,7 +737,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDeleteNotification()
+        internal void RawpreDeleteNotification()
         {
             CNotification oNotification;
 
@@ -793,7 +754,7 @@ namespace ObdaLor.DrataRa
 		
 
 		[Admin,UseAlias]
-        internal void preDeleteLogo()
+        internal void RawpreDeleteLogo()
         {
             // -1 marks the site as having no logo attachment.
             g_config.ixAttachmentLogo = -1;
@@ -801,7 +762,7 @@ namespace ObdaLor.DrataRa
         }
 
         [Admin,UseAlias]
-        internal void preConfigure()
+        internal void RawpreConfigure()
         {
             bool fNeedPasswords;
             bool fNeedLDAPSetup;
@@ -851,7 +812,7 @@ namespace ObdaLor.DrataRa
         }
 		
 		[Admin,UseAlias]
-        internal void preFixHierarchy()
+        internal void RawpreFixHierarchy()
         {
             CBug oBug;
 
@@ -864,7 +825,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preUndeleteProject()
+        internal void RawpreUndeleteProject()
         {
             CProject oProject;
 
@@ -880,7 +841,7 @@ namespace ObdaLor.DrataRa
         } // preUndeleteProject
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preDeleteFixFor()
+        internal void RawpreDeleteFixFor()
         {
             CMilestoneEditor oMilestoneEditor;
 
@@ -890,7 +851,7 @@ namespace ObdaLor.DrataRa
         }
 
 		[AnyKindOfAdmin,UseAlias]
-        internal void preUndeleteFixFor()
+        internal void RawpreUndeleteFixFor()
         {
             CMilestoneEditor oMilestoneEditor;
 

@@ -3,8 +3,6 @@ namespace ObdaLor.DrataRa {
     
     internal partial class __Global : Wasabi.Runtime.GlobalBase {
         
-        public string errNewUserCreate;
-        
         public string FB_ACTIVE_DIRECTORY;
         
         public string FB_ANYBODY_NEW;
@@ -74,8 +72,6 @@ namespace ObdaLor.DrataRa {
         public string FB_SESSION_CONTROL;
         
         public string FB_SESSION_CONTROL_TIP;
-        
-        public CSiteConfiguration g_config;
         
         /// <summary>
         /// Renders the sign-in settings: the sign-in method tabs (built-in, Active Directory,

@@ -83,11 +83,6 @@ partial class __Global : GlobalBase
 		dictPreToPg = new WasabiDictionary<int>();
 		RunDrataRa();
 	}
-	internal void default_was()
-	{
-		// $This Attribute: Private
-
-	}
 	internal void StartDrataRa()
 	{
 		// $This Attribute: Private

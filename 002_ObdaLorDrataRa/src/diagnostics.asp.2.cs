@@ -22,8 +22,6 @@ namespace ObdaLor.DrataRa
 	partial class __Global : GlobalBase
 	{
 		#region Field Declarations
-		public string pg;
-		public string pre;
 		#endregion
 		#pragma warning disable 109
 		[Wasabi.Runtime.WebEntryPoint("diagnostics.asp")]

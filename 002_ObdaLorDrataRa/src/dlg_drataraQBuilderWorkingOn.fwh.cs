@@ -7,21 +7,13 @@ using Wasabi.Runtime.Functional;
 using Error=Wasabi.Runtime.Error;
 namespace ObdaLor.DrataRa {
 	internal partial class __Global : Wasabi.Runtime.GlobalBase {
-		[ExecuteAnywhere]
-		public const string SEARCH_TYPE_BUG = "Bug";
-		public string pg;
-		public string pre;
-		public string sBugs;
 		public string FB_AFTERHOURS_WARNING;
 		public string FB_DOWN;
 		public string FB_EDIT_TIMESHEET;
-		public string FB_NO;
 		public string FB_NOTHING;
-		public string FB_OK;
 		public string FB_RECENTLY_WORKED_ON;
 		public string FB_SCHEDULE_ITEMS;
 		public string FB_SELECTED_CASE;
-		public string FB_STARRED;
 		public string FB_THIS_CASE_WITH_TITLE;
 		public string FB_UP;
 		public string FB_VIEW_CASE;
@@ -29,7 +21,6 @@ namespace ObdaLor.DrataRa {
 		public string FB_WORKING_ON;
 		public string FB_WORKING_ON_LABEL;
 		public string FB_WORKING_ON_TITLE;
-		public string FB_YES;
 		internal void DocListToolbar(bool fNoJS, string sType, int ixItem, int ixDocList, int nPos, [Optional]string sIdPrefix)
 		{
 			if (sIdPrefix == null)

@@ -3,7 +3,6 @@ namespace ObdaLor.DrataRa {
 #pragma warning disable 414
 internal partial class __Global {
     public bool fRegisteredenUS;
-    bool res_en_US_lang_wasHasRun;
     internal void res_en_US_lang_was() {
         if (res_en_US_lang_wasHasRun) return;
         // Setting the flag before registering means a failing or re-entrant call never registers

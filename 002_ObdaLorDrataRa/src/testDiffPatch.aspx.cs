@@ -7,8 +7,6 @@ using System.Web.UI.WebControls;
 namespace ObdaLor.DrataRa {
 internal partial class __Global : Wasabi.Runtime.GlobalBase {
 
-    public const int MIN_GRAPH_HEIGHT = 400;
-
     /// <summary>
     /// Runs every diff, patch and merge check in order and stops at the first failure, writing
     /// which check failed to the response. Returns true only if all checks pass.

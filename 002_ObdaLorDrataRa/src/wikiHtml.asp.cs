@@ -13,21 +13,10 @@ using ObdaLor.HtmlParser;
 
 namespace ObdaLor.DrataRa {
 internal partial class __Global {
- public string pg;
- public string pre;
- public string sCommand;
- public int g_ixWikiPage;
- public bool g_fJS;
- public string errName;
- public string errConflict;
- public string errCookie;
- public string FB_CANCEL;
- public string FB_COMPARE;
  public string FB_COMPARE_TO_LATEST_REVISION;
  public string FB_DISABLED_ON_LAST_REVISION;
  public string FB_DRAFT_AVAILABLE;
  public string FB_DRAFT_RESTORED;
- public string FB_LOADING;
  public string FB_MERGE_FINAL_VERSION;
  public string FB_NEXT_REVISION;
  public string FB_PAGE_TITLE;
@@ -35,7 +24,6 @@ internal partial class __Global {
  public string FB_RESTORE;
  public string FB_RESTORE_OLD_REVISION;
  public string FB_RESTORING_REVISION;
- public string FB_REVISION;
  public string FB_SAVE_AS_NEW_REVISION;
  public string FB_TAGS;
  public string FB_WHY_ARE_YOU_RESTORING_THIS_REVISION;

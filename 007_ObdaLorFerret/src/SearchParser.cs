@@ -19,6 +19,13 @@ namespace ObdaLor.Ferret
 		AndTok = And,
 		OrTok = Or,
 		NotTok = Not,
+		QT_AND = And,
+		QT_OR = Or,
+		QT_NOT = Not,
+		QT_AXIS = Axis,
+		QT_TEXT = Term,
+		QT_STRING = Phrase,
+		QT_UNKNOWN = Error,
 
 	}
 
@@ -73,7 +80,7 @@ namespace ObdaLor.Ferret
 			if (tree.HasErrors())
 			{
 				StringBuilder ret = new StringBuilder();
-				foreach (Irony.Parsing.ParserMessage msg in tree.ParserMessages) { ret.AppendLine(msg.Message); }
+				foreach (Irony.LogMessage msg in tree.ParserMessages) { ret.AppendLine(msg.Message); }
 
 				retTok = new SearchToken();
 				retTok.type = TokenType.Error;
@@ -94,8 +101,8 @@ namespace ObdaLor.Ferret
 					// Irony hides the "and"/"or" keywords and the implied-and symbol behind the
 					// BinaryOp node, so the operator's name sits on its first child; anything not
 					// named "or" becomes And.
-					retVal.type = (node.ChildNodes[1].FirstChild.Term.Name == "or" ? TokenType.Or : TokenType.And);
-					retVal.value = node.ChildNodes[1].FirstChild.Term.Name;
+					retVal.type = (node.ChildNodes[1].ChildNodes[0].Term.Name == "or" ? TokenType.Or : TokenType.And);
+					retVal.value = node.ChildNodes[1].ChildNodes[0].Term.Name;
 					retVal.leftchild = NodeToToken(node.ChildNodes[0]);
 					retVal.rightchild = NodeToToken(node.ChildNodes[2]);
 					break;

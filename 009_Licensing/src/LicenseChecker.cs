@@ -13,6 +13,7 @@ using System.Reflection;
 using ObdaLor.Licensing;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
+using ADO = Wasabi.Runtime.ADO;
 
 //-------------------------------------------------
 // LicenseChecker
@@ -264,7 +265,7 @@ internal sealed class LicenseChecker
 					{
 						TraceLogger.Log(
 							1,
-							string.Format(StringDecoder.Decode("ᒶᓊᓌᓑᓒᓗᓎᒉᒲᒭᒉᓍᓒᓍᒉᓗᓘᓝᒉᓖᓊᓝᓌᓑᒣᒉᒋᓤᒙᓦᒋ"),order.License.FirstText));
+							string.Format(StringDecoder.Decode("ᒶᓊᓌᓑᓒᓗᓎᒉᒲᒭᒉᓍᓒᓍᒉᓗᓘᓝᒉᓖᓊᓝᓌᓑᒣᒉᒋᓤᒙᓦᒋ"),order.License.PrimaryLicense));
 						default_result.Info = 
 							default_result.Info + 
 							StringDecoder.Decode("ᒉᓄᓗᓘᓝᒉᓒᓗᒉᓞᓜᓎᒣᒉᓖᓊᓌᓑᓒᓗᓎᒉᒲᒭᒉᓍᓒᓍᒉᓗᓘᓝᒉᓖᓊᓝᓌᓑᓆᑳ");
@@ -276,7 +277,7 @@ internal sealed class LicenseChecker
 				{
 					TraceLogger.Log(5,
 						string.Format(StringDecoder.Decode("ᒭᓞᓙᓕᓒᓌᓊᓝᓎᒉᓕᓒᓌᓎᓗᓜᓎᒉᓏᓘᓞᓗᓍᒣᒉᒋᓤᒙᓦᒋ"),
-						order.License.FirstText));
+						order.License.PrimaryLicense));
 				}
 			}
 			else
@@ -284,7 +285,7 @@ internal sealed class LicenseChecker
 				TraceLogger.Log(1,
 					string.Format(
 					StringDecoder.Decode("ᒼᓒᓐᓗᓊᓝᓞᓛᓎᒉᓍᓒᓍᒉᓗᓘᓝᒉᓖᓊᓝᓌᓑᒣᒉᒋᓤᒙᓦᒋ"),
-					order.License.FirstText));
+					order.License.PrimaryLicense));
 			}
 		} // for each order
 		if(default_result.DrataRaLicenses>0)
@@ -407,9 +408,9 @@ internal sealed class LicenseChecker
 	{
 		// The second and third texts are optional; when
 		// empty they don't have to be verified.
-		if ((VerifySignature(order.License.FirstText,order.License.FirstSignature))
-			&&(order.License.SecondText.Length==0 || VerifySignature(order.License.SecondText,order.License.SecondSignature)) 
-			&&(order.License.ThirdText.Length==0 || VerifySignature(order.License.ThirdText,order.License.ThirdSignature)))
+		if ((VerifySignature(order.License.PrimaryLicense,order.License.PrimarySignature))
+			&&(order.License.SecondaryLicense.Length==0 || VerifySignature(order.License.SecondaryLicense,order.License.SecondarySignature)) 
+			&&(order.License.TertiaryLicense.Length==0 || VerifySignature(order.License.TertiaryLicense,order.License.TertiarySignature)))
 			return true;
 		else
 			return false; 
@@ -480,7 +481,7 @@ internal sealed class LicenseChecker
 		byte[] key = new byte[0];
 		try
 		{
-			key = ObdaLor.Licensing.Properties.Resources.GetPublicKey();
+			key = ObdaLor.Licensing.Properties.Resources.ResourceData;
 		}
 		catch(Exception exc)
 		{
@@ -759,15 +760,15 @@ internal sealed class LicenseChecker
 	//-------------------------------------------------
 	private static void LogOrderIDFields(OrderInfo order)
 	{
-		byte[] bFirstSignature = ExtractPartialPublicKey(order.License.FirstSignature);
-		byte[] bSecondSignature = ExtractPartialPublicKey(order.License.SecondSignature);
-		byte[] bThirdSignature = ExtractPartialPublicKey(order.License.ThirdSignature);
+		byte[] bFirstSignature = ExtractPartialPublicKey(order.License.PrimarySignature);
+		byte[] bSecondSignature = ExtractPartialPublicKey(order.License.SecondarySignature);
+		byte[] bThirdSignature = ExtractPartialPublicKey(order.License.TertiarySignature);
 		string[] results = new string[6]{
-			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.FirstText,order.License.FirstText.Length),
+			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.PrimaryLicense,order.License.PrimaryLicense.Length),
 			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒼᓒᓐᓗᓊᓝᓞᓛᓎᒣᒉᒋᓤᒙᒣᓡᓦᒗᒗᒗᒋᒉᒑᓤᒚᓦᒉᓋᓢᓝᓎᓜᒒ"),(((bFirstSignature.Length>0))?bFirstSignature[0]:0),bFirstSignature.Length),
-			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.SecondText,order.License.SecondText.Length),
+			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.SecondaryLicense,order.License.SecondaryLicense.Length),
 			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒼᓒᓐᓗᓊᓝᓞᓛᓎᒣᒉᒋᓤᒙᒣᓡᓦᒗᒗᒗᒋᒉᒑᓤᒚᓦᒉᓋᓢᓝᓎᓜᒒ"),(((bSecondSignature.Length>0))?bSecondSignature[0]:0),bSecondSignature.Length),
-			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.ThirdText,order.License.ThirdText.Length),
+			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒵᓒᓌᓎᓗᓜᓎᒣᒉᒋᓤᒙᓦᒋᒉᒑᓤᒚᓦᒉᓌᓑᓊᓛᓊᓌᓝᓎᓛᓜᒒ"),order.License.TertiaryLicense,order.License.TertiaryLicense.Length),
 			String.Format(StringDecoder.Decode("ᒻᓎᓊᓍᒉᒼᓒᓐᓗᓊᓝᓞᓛᓎᒣᒉᒋᓤᒙᒣᓡᓦᒗᒗᒗᒋᒉᒑᓤᒚᓦᒉᓋᓢᓝᓎᓜᒒ"),(((bThirdSignature.Length>0))?bThirdSignature[0]:0),bThirdSignature.Length)};
 		TraceLogger.Log(10,results);
 	}

@@ -8,6 +8,7 @@ namespace Wasabi.Runtime
         Global = 1,
         Class = 2,
         Function = 4,
-        Anywhere = 7
+        Anywhere = 7,
+        Instance = 8
     }
 }

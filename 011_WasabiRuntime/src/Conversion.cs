@@ -7,7 +7,7 @@ namespace Wasabi.Runtime {
     /// <para>Contains conversion functions used in VBScript, WASABI code, and every language that came from the BASIC language.</para>
     /// </summary>
     [Global]
-    public static class Conversion {
+    public static partial class Conversion {
 
         /// <summary>
         /// <para>Converts an expression to a string.</para>

@@ -1,13 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Wasabi.Runtime.Scripting;
-using Wasabi.Utilities;
 using System.Web;
-using Wasabi.Exceptions;
-using Wasabi.Web;
-using Wasabi.Exceptions.Database;
-using Wasabi.Exceptions.File;
-using Wasabi.Exceptions.Runtime;
 using System.Security.Cryptography;
 using System.Threading;
 

@@ -2,17 +2,8 @@ using System;
 using System.Collections;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Api;
-using ObdaLor.DrataRa.Base;
 using ObdaLor.DrataRa.Database;
-using ObdaLor.DrataRa.Params;
-using ObdaLor.DrataRa.Security;
-using ObdaLor.DrataRa.Subsystems;
-using ObdaLor.DrataRa.Subsystems.Editing;
-using ObdaLor.DrataRa.Subsystems.Querying;
-using ObdaLor.DrataRa.Subsystems.Reporting;
-using ObdaLor.DrataRa.Workflow;
 using Wasabi.Runtime;
-using Wasabi.Runtime.Utils;
 using BugWikiId = System.String;
 using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Database

@@ -20,7 +20,6 @@ namespace DrataRa
 {
 internal partial class __Global : Wasabi.Runtime.GlobalBase
 {
-    public string sBugs;
     public Wasabi.Runtime.WasabiDictionary<CSetInt32> s_CFixForDependencyCacheDict;
     private CProjectPercentTimeEditor __PercentTimeEditor_pte;
     private bool __PercentTimeEditor_pte_inited;

@@ -272,7 +272,7 @@ namespace Wasabi.Runtime.ADO
           (connection.IsMySQL && !connection.IsOdbcConnection && !connection.IsSqlite)
           || connection.IsSqlClient;
         int i = 0;
-        cmd.CommandText = paramMarkersAndQuotes.Replace(commandText, delegate (Match m)
+        cmd.CommandText = paramMarkersAndQuotes.Replace(commandText, delegate (System.Text.RegularExpressions.Match m)
         {
             // Leave quoted strings alone
             if (m.Value[0] == '\'')

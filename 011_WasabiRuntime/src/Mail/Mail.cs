@@ -6,11 +6,9 @@ using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Text;
 using System.Text.RegularExpressions;
-using Wasabi.Exceptions;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Scripting;
 using Wasabi.Runtime.Web;
-using Wasabi.Utilities;
 using System.Collections;
 using System.Web.Configuration;
 
@@ -501,7 +499,7 @@ namespace Wasabi.Runtime.Mail {
 			}
 
 			try {
-				SmtpClient client = new SmtpClient();
+				Wasabi.Mail.SmtpClient client = new Wasabi.Mail.SmtpClient();
 
 				// pickup from a folder drop
 				client.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.SpecifiedPickupDirectory;

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Web;
 using System.IO;
 using Microsoft.Win32;
-using Functional = Wasabi.Internals.Functional;
+using Functional = Wasabi.Runtime.Functional;
 
 namespace Wasabi.Runtime.Web {
 	/// <summary>

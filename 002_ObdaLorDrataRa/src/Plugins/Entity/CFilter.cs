@@ -28,7 +28,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity
 public class CFilter : CProxyBase
 {
     private ObdaLor.DrataRa.Plugins.Entity.CFilterSort[] m_sort;
-    private ObdaLor.DrataRa.Plugins.Entity.CPluginJoin pluginJoin;
+    private ObdaLor.DrataRa.Plugins.CPluginJoin pluginJoin;
     internal ObdaLor.DrataRa.CFilter inner;
     private int m_ixFilter;
     private string m_sFilterName;
@@ -74,7 +74,7 @@ public class CFilter : CProxyBase
         // Starts as an empty array so the field is never null, even though InitFields replaces it
         // right away.
         m_sort = new ObdaLor.DrataRa.Plugins.Entity.CFilterSort[] {  };
-        pluginJoin = (ObdaLor.DrataRa.Plugins.Entity.CPluginJoin)(null);
+        pluginJoin = (ObdaLor.DrataRa.Plugins.CPluginJoin)(null);
         this.inner = filter;
         this.m_ixFilter = filter.ixFilter;
         this.m_sFilterName = filter.sFilterName;

@@ -86,7 +86,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity {
 		Boolean m_fGridView;
 		Boolean m_fMostRecentEventFirst;
 		
-		CPluginJoin pluginJoin;
+		Plugins.CPluginJoin pluginJoin;
 		Wasabi.Runtime.WasabiDictionary<object> dictQueryFields;
 		
 		internal CPerson(
@@ -889,7 +889,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity {
 		}
 		
 		void InitFields() {
-			pluginJoin = new CPluginJoin(inner.pluginJoin);
+			pluginJoin = new Plugins.CPluginJoin(inner.pluginJoin);
 			dictQueryFields = inner.dictQueryFields;
 		}
 		

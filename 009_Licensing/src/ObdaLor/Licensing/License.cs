@@ -31,27 +31,27 @@ namespace ObdaLor.Licensing
         /// </summary>
         public static int GetDrataRaLicenseCount(Wasabi.Runtime.ADO.Connection db)
         {
-            return LicenseChecker.GetLicenseState(db).l;
+            return LicenseChecker.GetLicenseState(db).DrataRaLicenses;
         }
 
         public static int GetKilnLicenseCount(Wasabi.Runtime.ADO.Connection db)
         {
-            return LicenseChecker.GetLicenseState(db).b;
+            return LicenseChecker.GetLicenseState(db).KilnLicenses;
         }
 
         public static int GetUserCount(Wasabi.Runtime.ADO.Connection db)
         {
-            return LicenseChecker.GetLicenseState(db).c;
+            return LicenseChecker.GetLicenseState(db).UserCount;
         }
 
         public static string GetLicenseStrInfo(Wasabi.Runtime.ADO.Connection db)
         {
-            return LicenseChecker.GetLicenseState(db).m;
+            return LicenseChecker.GetLicenseState(db).Info;
         }
 
         public static System.Collections.Generic.List<OrderInfo> GetOrderList(Wasabi.Runtime.ADO.Connection db)
         {
-            return LicenseChecker.GetLicenseState(db).n;
+            return LicenseChecker.GetLicenseState(db).Orders;
         }
 
         public static string GetComputerName()

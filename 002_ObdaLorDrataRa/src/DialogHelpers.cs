@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+
+namespace ObdaLor.DrataRa
+{
+	internal partial class __Global : Wasabi.Runtime.GlobalBase
+	{
+		/// <summary>
+		/// Closes the row DlgItemBegin opened; the space keeps an empty cell its height.
+		/// </summary>
+		internal void DlgItemEnd()
+		{
+			Response.Write("&nbsp;</td></tr>\r\n");
+		}
+
+		internal void DlgItemEndNoNbsp()
+		{
+			Response.Write("</td></tr>\r\n");
+		}
+
+		/// <summary>
+		/// Opens a row whose one cell spans the label and field columns; DlgItemEnd closes it.
+		/// </summary>
+		internal void DlgItemBeginTabDialogContainer()
+		{
+			Response.Write("<tr><td class=\"dlg\" colspan=\"2\">");
+		}
+
+		internal void DlgItemHidden(string sName, string sValue)
+		{
+			Response.Write("<input type=\"hidden\" name=\"" + HtmlAttributeEncode(sName) + "\" id=\"" + HtmlAttributeEncode(sName) + "\" value=\"" + HtmlAttributeEncode(sValue) + "\" />");
+		}
+
+		/// <summary>
+		/// The help text under a field (HTML as given), 300 pixels wide.
+		/// </summary>
+		internal void DlgInstructions(string s)
+		{
+			DlgInstructionsWidth(s, "300");
+		}
+
+		internal void DlgInstructionsNoWidth(string s)
+		{
+			Response.Write("<div class=\"editInstructions\">" + s + "</div>");
+		}
+
+		internal void DlgInstructionsWidth(string s, string sWidth)
+		{
+			Response.Write("<div class=\"editInstructions\" style=\"width:" + sWidth + "px\">" + s + "</div>");
+		}
+
+		internal void DlgInstructionsWidthMargin(string s, int dxWidth, int dyMargin)
+		{
+			Response.Write("<div class=\"editInstructions\" style=\"width:" + dxWidth + "px; margin-top:" + dyMargin + "px; margin-bottom:" + dyMargin + "px\">" + s + "</div>");
+		}
+
+		/// <summary>
+		/// The error of a field under it, nothing when there is none.
+		/// </summary>
+		internal void DlgEditError(string sError)
+		{
+			if (!IsNothingOrEmpty(sError))
+			{
+				Response.Write("<div class=\"errorLabel\">" + sError + "</div>");
+			}
+		}
+
+		/// <summary>
+		/// An empty, hidden error line that script fills in and shows.
+		/// </summary>
+		internal void DlgEditErrorContainer(string sId, string sClass = null, int? dxWidth = null)
+		{
+			Response.Write("<div id=\"" + HtmlAttributeEncode(sId) + "\" class=\"errorLabel" + (IsNothingOrEmpty(sClass) ? "" : " " + sClass) + "\" style=\"display:none;" + (dxWidth.HasValue ? " width:" + dxWidth.Value + "px;" : "") + "\"></div>");
+		}
+
+		/// <summary>
+		/// The class an input takes when its field has an error.
+		/// </summary>
+		internal string DlgEditClass(string sError)
+		{
+			return IsNothingOrEmpty(sError) ? "" : "dlgError";
+		}
+
+		internal string DlgEditBorderClass(string sError)
+		{
+			return IsNothingOrEmpty(sError) ? "" : "dlgErrorBorderOnly";
+		}
+
+		/// <summary>
+		/// The buttons row of a dialog: each button posts its text as "OK", which the handlers
+		/// compare with FB_CANCEL, FB_NO...; the first letter is its hot key.
+		/// </summary>
+		private void DlgButtonRow(params string[] rgsLabels)
+		{
+			Response.Write("<tr><th class=\"dlg\"></th><td class=\"dlg\">");
+			foreach (string sLabel in rgsLabels)
+			{
+				Response.Write("<input type=\"submit\" name=\"OK\" class=\"dlgButton\" value=\"" + HtmlAttributeEncode(sLabel) + "\" cHotKey=\"" + HtmlAttributeEncode(IsNothingOrEmpty(sLabel) ? "" : sLabel.Substring(0, 1).ToLowerInvariant()) + "\" />&nbsp;");
+			}
+			Response.Write("</td></tr>\r\n");
+		}
+
+		internal void DlgOK()
+		{
+			DlgButtonRow(FB_OK);
+		}
+
+		internal void DlgOKCancel()
+		{
+			DlgButtonRow(FB_OK, FB_CANCEL);
+		}
+
+		internal void DlgYesNo()
+		{
+			DlgButtonRow(FB_YES, FB_NO);
+		}
+
+		internal void DlgDeleteCancel()
+		{
+			DlgButtonRow(FB_DELETE, FB_CANCEL);
+		}
+
+		internal void DlgSaveCloseCancel()
+		{
+			DlgButtonRow(FB_SAVE, FB_SAVE_AND_CLOSE, FB_CANCEL);
+		}
+
+		internal void DlgButtons(string sLabel)
+		{
+			DlgButtonRow(sLabel);
+		}
+
+		/// <summary>
+		/// A popup box, hidden until script shows it; PopupEnd closes it.
+		/// </summary>
+		internal void PopupBegin(string sId, bool fHidden, string sClass = null)
+		{
+			Response.Write("<div id=\"" + HtmlAttributeEncode(sId) + "\" class=\"popup" + (IsNothingOrEmpty(sClass) ? "" : " " + sClass) + "\"" + (fHidden ? " style=\"display:none;\"" : "") + ">");
+		}
+
+		internal void PopupEnd(string sId, bool fHidden, string sClass = null)
+		{
+			Response.Write("</div>");
+		}
+
+		/// <summary>
+		/// The script of a tab set written with TabItem: the variable sTabSetId lists its tab ids
+		/// (the first argument of showTab), and the tab whose radio is checked, else the first,
+		/// is shown. sJSClick runs on each change of tab.
+		/// </summary>
+		internal void TabJS(string sTabSetId, string[] rgsTabIds, string sJSClick = null)
+		{
+			List<string> rgs = new List<string>();
+			foreach (string s in rgsTabIds) rgs.Add(QuoteForJavaScript(s));
+			Response.Write("<script type=\"text/javascript\">\r\nvar " + sTabSetId + " = [" + string.Join(", ", rgs.ToArray()) + "];\r\n");
+			if (!IsNothingOrEmpty(sJSClick)) Response.Write(sTabSetId + ".onclick = function() { " + sJSClick + " };\r\n");
+			Response.Write("(function() { var sShow = " + sTabSetId + "[0]; for (var i = 0; i < " + sTabSetId + ".length; i++) { var rdo = document.getElementById('rdo_' + " + sTabSetId + "[i]); if (rdo && rdo.checked) sShow = " + sTabSetId + "[i]; } showTab(" + sTabSetId + ", sShow); })();\r\n</script>");
+		}
+
+		/// <summary>
+		/// Ties the element sId to tabs of the set: it shows only while one of the comma-separated
+		/// sTabIds is chosen.
+		/// </summary>
+		internal void TabTieJS(string sTabSetId, string sTabIds, string sId)
+		{
+			Response.Write("<script type=\"text/javascript\">" + sTabSetId + ".ties = (" + sTabSetId + ".ties || []).concat([[" + QuoteForJavaScript("," + sTabIds + ",") + ", " + QuoteForJavaScript(sId) + "]]);</script>");
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System.Web;
+using Wasabi.Runtime.Web;
+
+namespace Wasabi.Runtime {
+	/// <summary>
+	/// <para>Base of a program's __Global class: the ASP objects of the request being served.
+	/// A program makes one __Global per request (its __Current, dropped by __RESET), and the
+	/// objects come from the Context of the calling thread.</para>
+	/// </summary>
+	public abstract class GlobalBase {
+		/// <summary>
+		/// The request's sDebug marker, set by the program's HttpHandler.
+		/// </summary>
+		public string _sDebug;
+
+		/// <summary>
+		/// A thread that served an earlier request still holds that request's Context; it is
+		/// replaced when this one is made for another HttpContext.
+		/// </summary>
+		protected GlobalBase() {
+			if (Context.Current.webContext != HttpContext.Current)
+				Context.Current = new Context();
+		}
+
+		public Request Request {
+			get { return Context.Current.Request; }
+		}
+
+		public Response Response {
+			get { return Context.Current.Response; }
+		}
+
+		public Server Server {
+			get { return Context.Current.Server; }
+		}
+
+		public Session Session {
+			get { return Context.Current.Session; }
+		}
+
+		public Application Application {
+			get { return Context.Current.Application; }
+		}
+
+		/// <summary>
+		/// The ASP.NET trace of the request; null outside a web request.
+		/// </summary>
+		public TraceContext Trace {
+			get { return Context.Current.Trace; }
+		}
+
+		/// <summary>
+		/// The requested page relative to the application, for example "~/default.asp".
+		/// </summary>
+		public static string GetPath(HttpContext context) {
+			return context.Request.AppRelativeCurrentExecutionFilePath;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+// Stand-in for the ADODB COM library (Microsoft ActiveX Data Objects), which
+// Wasabi.Runtime.ADOXWrapper uses only to hand a connection to ADOX. ADO needs the Windows OLE DB
+// providers, which this platform lacks: opening a connection says so.
+using System;
+
+namespace ADODB
+{
+	public class Connection
+	{
+		public void Open(string ConnectionString, string UserID, string Password, int Options)
+		{
+			throw new PlatformNotSupportedException("ADODB (OLE DB) connections are not available on this platform: " + ConnectionString);
+		}
+
+		public void Close()
+		{
+		}
+	}
+
+	public class ConnectionClass : Connection
+	{
+	}
+}
