@@ -321,7 +321,7 @@ namespace ObdaLor.DrataRa {
 		}
 
 
-		internal void SetAttributes(string sNameInit, string sTypeInit, int nLengthInit, bool bNotNullInit, string sDefaultValInit, string sFunctionHookInit, string sDescInit) {
+		internal void SetAttributes(string sNameInit, string sTypeInit, int nLengthInit, bool bNotNullInit, string sDefaultValInit, string sFunctionHookInit = "", string sDescInit = "") {
 			sName = sNameInit;
 			sType = sTypeInit;
 			nLength = nLengthInit;

@@ -61,6 +61,66 @@ namespace ObdaLor.DrataRa
 			return IsNull(o) ? Wasabi.Runtime.Information.vbInvalidDate : Convert.ToDateTime(o, CultureInfo.CurrentCulture);
 		}
 
+		internal double NullToZeroDbl(object o)
+		{
+			o = ValueOf(o);
+			return IsNull(o) ? 0 : Convert.ToDouble(o, CultureInfo.CurrentCulture);
+		}
+
+		internal bool NullToBool(object o)
+		{
+			o = ValueOf(o);
+			return !IsNull(o) && Convert.ToBoolean(o, CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// A whole number from any value, 0 when it is none.
+		/// </summary>
+		internal int SafeCLng(object o)
+		{
+			int n;
+			return int.TryParse(SFromObject(o).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : 0;
+		}
+
+		internal string UrlEncode(object o)
+		{
+			return HttpUtility.UrlEncode(SFromObject(o));
+		}
+
+		/// <summary>
+		/// s with the characters XML does not allow taken out.
+		/// </summary>
+		internal string SafeForXML(string s)
+		{
+			return StripBelow32Static(s);
+		}
+
+		// The browser as its User-Agent names it.
+		private string UserAgent()
+		{
+			return Request.ServerVariables["HTTP_USER_AGENT"] ?? "";
+		}
+
+		internal bool IsIE()
+		{
+			return UserAgent().Contains("MSIE ");
+		}
+
+		internal bool IsIE6()
+		{
+			return UserAgent().Contains("MSIE 6.");
+		}
+
+		internal bool IsIE8()
+		{
+			return UserAgent().Contains("MSIE 8.");
+		}
+
+		internal bool IsWebKit()
+		{
+			return UserAgent().Contains("WebKit");
+		}
+
 		internal bool IsNothingOrEmpty(object o)
 		{
 			return SFromObject(o).Length == 0;
