@@ -1,11 +1,12 @@
 // Stand-in for the ADODB COM library (Microsoft ActiveX Data Objects), which
 // Wasabi.Runtime.ADOXWrapper uses only to hand a connection to ADOX. ADO needs the Windows OLE DB
-// providers, which this platform lacks: opening a connection says so.
+// providers, which this platform lacks: opening a connection says so. Declared inside
+// Wasabi.Runtime.ADOXWrapper, where Catalog.cs names it, so no global ADODB namespace leaves the runtime.
 using System;
 
-namespace ADODB
+namespace Wasabi.Runtime.ADOXWrapper.ADODB
 {
-	public class Connection
+	internal class Connection
 	{
 		public void Open(string ConnectionString, string UserID, string Password, int Options)
 		{
@@ -17,7 +18,7 @@ namespace ADODB
 		}
 	}
 
-	public class ConnectionClass : Connection
+	internal class ConnectionClass : Connection
 	{
 	}
 }

@@ -1,17 +1,18 @@
 // Stand-in for the ADOX COM library (ADO Extensions for DDL and Security), used by
 // Wasabi.Runtime.ADOXWrapper to create Microsoft Access (Jet) databases and read their tables.
 // Jet does not exist on this platform: creating or opening a catalog says so. Tables, columns,
-// indexes and properties are plain holders of what is set on them.
+// indexes and properties are plain holders of what is set on them. Declared inside
+// Wasabi.Runtime.ADOXWrapper, where Catalog.cs names it, so no global ADOX namespace leaves the runtime.
 using System;
 using System.Collections.Generic;
 
-namespace ADOX
+namespace Wasabi.Runtime.ADOXWrapper.ADOX
 {
-	public enum ColumnAttributesEnum { adColFixed = 1, adColNullable = 2 }
-	public enum DataTypeEnum { adEmpty = 0 }
-	public enum AllowNullsEnum { adIndexNullsAllow = 0, adIndexNullsDisallow = 1, adIndexNullsIgnore = 2, adIndexNullsIgnoreAny = 4 }
+	internal enum ColumnAttributesEnum { adColFixed = 1, adColNullable = 2 }
+	internal enum DataTypeEnum { adEmpty = 0 }
+	internal enum AllowNullsEnum { adIndexNullsAllow = 0, adIndexNullsDisallow = 1, adIndexNullsIgnore = 2, adIndexNullsIgnoreAny = 4 }
 
-	public class Catalog
+	internal class Catalog
 	{
 		public object ActiveConnection;
 
@@ -26,14 +27,14 @@ namespace ADOX
 		}
 	}
 
-	public class CatalogClass : Catalog
+	internal class CatalogClass : Catalog
 	{
 	}
 
 	/// <summary>
 	/// Items by position or by Name, as ADOX's collections give them.
 	/// </summary>
-	public class Collection<T>
+	internal class Collection<T>
 	{
 		internal List<T> list = new List<T>();
 
@@ -58,17 +59,17 @@ namespace ADOX
 		}
 	}
 
-	public class Columns : Collection<Column> { }
-	public class Indexes : Collection<Index> { }
-	public class Properties : Collection<Property> { }
+	internal class Columns : Collection<Column> { }
+	internal class Indexes : Collection<Index> { }
+	internal class Properties : Collection<Property> { }
 
-	public class Property
+	internal class Property
 	{
 		public string Name { get; set; }
 		public object Value { get; set; }
 	}
 
-	public class Column
+	internal class Column
 	{
 		public string Name { get; set; }
 		public ColumnAttributesEnum Attributes { get; set; }
@@ -79,9 +80,9 @@ namespace ADOX
 		public Properties Properties = new Properties();
 	}
 
-	public class ColumnClass : Column { }
+	internal class ColumnClass : Column { }
 
-	public class Index
+	internal class Index
 	{
 		public string Name { get; set; }
 		public bool Clustered { get; set; }
@@ -92,14 +93,14 @@ namespace ADOX
 		public Properties Properties = new Properties();
 	}
 
-	public class IndexClass : Index { }
+	internal class IndexClass : Index { }
 
-	public class Table
+	internal class Table
 	{
 		public string Name { get; set; }
 		public Indexes Indexes = new Indexes();
 		public Columns Columns = new Columns();
 	}
 
-	public class TableClass : Table { }
+	internal class TableClass : Table { }
 }

@@ -26,15 +26,15 @@ namespace ObdaLor.DrataRa {
     // other stuff
       [NonActiveRecord] private byte[] sData = null;
       [XmlNonSerialized]
-      [NonSerialized]
+      [@NonSerialized]
       new private bool m_fLoaded = false;
       [XmlNonSerialized]
-      [NonSerialized] RecordSet rsList = null;
+      [@NonSerialized] RecordSet rsList = null;
       [XmlNonSerialized]
-      [NonSerialized]
+      [@NonSerialized]
       private bool bBeforeFirstItem = true;
       [Wasabi.Runtime.ConvertToProperty]
-      [NonSerialized]
+      [@NonSerialized]
       [XmlNonSerialized]
       private WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
 

@@ -2,6 +2,7 @@ namespace ObdaLor.DrataRa {
     using System;
     using System.Collections;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
     using Wasabi.Runtime.ADO;
     using ObdaLor.Core;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Wasabi.Runtime.UnitTests;
 using ObdaLor.DrataRa.Database;
 using ObdaLor.DrataRa.Txts;
 using ObdaLor.DrataRa;

@@ -27,13 +27,13 @@ namespace ObdaLor.DrataRa
         string m_sKey;
         [ConvertToProperty]
         bool m_fSerialized;
-        [XmlNonSerialized, NonSerialized]
+        [XmlNonSerialized, @NonSerialized]
         bool m_fLoaded; 
         [System.NonSerialized, XmlNonSerialized]
         RecordSet rsList;
         [System.NonSerialized, XmlNonSerialized]
         bool bBeforeFirstItem; 
-        [NonSerialized, XmlNonSerialized, ConvertToProperty]
+        [@NonSerialized, XmlNonSerialized, ConvertToProperty]
         WasabiDictionary<object> m_dictQueryFields;
 
         internal CDbSessionData()

@@ -175,16 +175,16 @@ namespace ObdaLor.DrataRa
 		internal string[] DefaultXmlFields;
 		
 		[XmlNonSerialized]
-		[NonSerialized]
+		[@NonSerialized]
 		internal CPluginJoin m_pluginJoin;
 		
-		[NonSerialized]
+		[@NonSerialized]
 		[XmlNonSerialized]
 		private System.Collections.Stack stackPluginCommit;
 
 		[XmlNonSerialized]
 		[ConvertToProperty]
-		[NonSerialized]
+		[@NonSerialized]
 		private WasabiDictionary<object> m_dictQueryFields;
 
 		//Constructor

@@ -6,7 +6,6 @@ namespace ObdaLor.DrataRa
 	using Wasabi.Runtime.ADO;
 	using ObdaLor.DrataRa.Database;
 
-	using __Native = Wasabi.Runtime.ADO.INativeProvider;
 
 	/// <summary>
 	/// CDraft Class
@@ -136,7 +135,7 @@ namespace ObdaLor.DrataRa
 		}
 		
 		[XmlNonSerialized]
-		[NonSerialized]
+		[@NonSerialized]
 		private bool m_fLoaded;
 
 		public bool fLoaded
@@ -167,7 +166,7 @@ namespace ObdaLor.DrataRa
 		}
 
 		[ConvertToProperty]
-		[NonSerialized]
+		[@NonSerialized]
 		[XmlNonSerialized]
 		private WasabiDictionary<object> m_dictQueryFields;
 

@@ -2,17 +2,9 @@ using System;
 using System.Data.SqlClient;
 using Wasabi.Runtime;
 using InternalInformation = Wasabi.Runtime.Information;
-using InternalVBColor = Wasabi.Runtime.VBColor;
-using InternalExpected = Wasabi.Runtime.Expected;
 using InternalConversion = Wasabi.Runtime.Conversion;
-using InternalFileSystem = Wasabi.Runtime.FileSystem;
 using InternalDates = Wasabi.Runtime.Dates;
-using InternalDatesLegacy = Wasabi.Runtime.DatesLegacy;
 using InternalStrings = Wasabi.Runtime.Strings;
-using InternalCollectionHelpers = Wasabi.Runtime.CollectionHelpers;
-using InternalVariants = Wasabi.Runtime.Variants;
-using InternalSerialization = Wasabi.Runtime.Serialization;
-using InternalIterator = Wasabi.Runtime.Iterator;
 namespace ObdaLor.DrataRa
 {
 	

@@ -5,8 +5,6 @@ namespace ObdaLor.DrataRa {
   using System.Web;
   using Wasabi.Runtime;
   using Wasabi.Runtime.ADO;
-  using Wasabi.Runtime.Auth;
-  using Wasabi.Runtime.Services;
   
   using hres;
   using visCaseType = ObdaLor.DrataRa.DataService.ServiceVisibility;

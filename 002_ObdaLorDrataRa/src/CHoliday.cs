@@ -28,7 +28,7 @@ namespace ObdaLor.DrataRa
 		[ConvertToProperty()]
 		private DateTime m_dtHolidayEnd;
 		
-		[NonSerialized(), XmlNonSerialized()]
+		[@NonSerialized(), XmlNonSerialized()]
 		private bool m_fLoaded;
 		
 		[System.NonSerialized(), XmlNonSerialized()]
@@ -37,7 +37,7 @@ namespace ObdaLor.DrataRa
 		[System.NonSerialized(), XmlNonSerialized()]
 		private bool bBeforeFirstItem;
 
-		[ConvertToProperty(), NonSerialized(), XmlNonSerialized()]
+		[ConvertToProperty(), @NonSerialized(), XmlNonSerialized()]
 		private WasabiDictionary<object> m_dictQueryFields;
 		/// <summary>
 		/// If a recordset is given, it wins over ixHoliday. Otherwise -1 leaves an empty new

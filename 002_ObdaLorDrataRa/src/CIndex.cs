@@ -5,7 +5,6 @@ namespace ObdaLor.DrataRa
 	using Wasabi.Runtime.ADO;
 	using Wasabi.Runtime.ADOXWrapper;
 	using Wasabi.Runtime.Functional;
-	using Wasabi.Runtime.Refl;
 	using ObdaLor.Utilities;
 	
 	/// <summary>

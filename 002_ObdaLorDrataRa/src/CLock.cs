@@ -1,6 +1,6 @@
 namespace ObdaLor.DrataRa {
 using Wasabi.Runtime;
-using __Native = Wasabi.Runtime.ADO.INativeProvider;
+using Functional = Wasabi.Runtime.Functional;
 using ObdaLor.DrataRa.Database;
 
 /* 

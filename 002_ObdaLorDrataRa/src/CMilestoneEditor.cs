@@ -6,6 +6,7 @@ using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.UI.Dialog;
 using ObdaLor.DrataRa.UI.EditableTable;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 using Wasabi.Runtime.Web;

@@ -6,7 +6,6 @@ namespace ObdaLor.DrataRa
 	using ObdaLor.DrataRa.Database;
 	using ObdaLor.DrataRa.UI;
 
-	using __Native = Wasabi.Runtime.ADO.INativeProvider;
 	internal class CNavMenuLinkComparer : IComparer
 	{
 		public CNavMenuLinkComparer()

@@ -7,6 +7,7 @@ namespace ObdaLor.DrataRa
     using System.Collections;
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Functional;
 
@@ -16,7 +17,7 @@ namespace ObdaLor.DrataRa
     /// (or @a@ for any community user), and a list of ACL sections.
     /// </summary>
     [CodeGenerator("ActiveRecord", "PermissionGroup")]
-    internal class CPermissionGroup
+    internal partial class CPermissionGroup
     {
         private bool frgpersonMemberLoaded=false; CPerson[] m_rgpersonMember = new CPerson[0]; internal CPerson[] rgpersonMember
         {
@@ -55,7 +56,7 @@ namespace ObdaLor.DrataRa
             }        }
         [ConvertToProperty]
         private bool m_fCommunity=false; public bool fCommunity{get{return m_fCommunity;} set{ m_fCommunity = value; }}
-        [XmlNonSerialized, NonSerialized]
+        [XmlNonSerialized, @NonSerialized]
         private bool m_fLoaded=false; public bool fLoaded
         {
             get
@@ -69,9 +70,9 @@ namespace ObdaLor.DrataRa
                 m_fLoaded = value;
             }
         }
-        [NonSerialized, XmlNonSerialized]
+        [@NonSerialized, XmlNonSerialized]
         private Wasabi.Runtime.ADO.RecordSet rsList=null;
-        [NonSerialized, XmlNonSerialized]
+        [@NonSerialized, XmlNonSerialized]
         private bool bBeforeFirstItem=true;
         internal bool EOF
         {
@@ -87,7 +88,7 @@ namespace ObdaLor.DrataRa
                 }
                 return retVal;
             }        }
-        [ConvertToProperty, NonSerialized, XmlNonSerialized]
+        [ConvertToProperty, @NonSerialized, XmlNonSerialized]
         private WasabiDictionary<object> m_dictQueryFields=new WasabiDictionary<object>(); internal WasabiDictionary<object> dictQueryFields{get{return m_dictQueryFields;} set{ m_dictQueryFields = value; }}
                 /// <summary>
         /// \brief

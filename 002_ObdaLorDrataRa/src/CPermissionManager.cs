@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 using ObdaLor.Core;

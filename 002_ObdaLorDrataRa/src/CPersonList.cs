@@ -3,7 +3,6 @@ using System.Web;
 using System.Collections;
 using System.Collections.Generic;
 using Wasabi.Runtime;
-using Wasabi.Runtime.Data;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Mail;
 

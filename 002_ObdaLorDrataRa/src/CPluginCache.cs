@@ -1,6 +1,7 @@
 using System.Collections;
 using ObdaLor.AppDomainTools;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using System;
 using ObdaLor.DrataRa.Api;
 using ObdaLor.DrataRa.Plugins.Api;

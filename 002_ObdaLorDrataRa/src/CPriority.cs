@@ -21,13 +21,13 @@ namespace ObdaLor.DrataRa {
         [ConvertToProperty()][ProxyNameField("FB_PRIORITY")]private string m_sPriority;
         [ConvertToProperty()]private bool m_fDefault;
         [XmlNonSerialized]
-        [NonSerialized]bool m_fLoaded;
+        [@NonSerialized]bool m_fLoaded;
         [XmlNonSerialized]
-        [NonSerialized]RecordSet rsList = null;
+        [@NonSerialized]RecordSet rsList = null;
         [XmlNonSerialized]
-        [NonSerialized]bool bBeforeFirstItem = true;
+        [@NonSerialized]bool bBeforeFirstItem = true;
         [XmlNonSerialized]
-        [NonSerialized]
+        [@NonSerialized]
         [ConvertToProperty()]WasabiDictionary < object > m_dictQueryFields = new WasabiDictionary<object> ();
 
         /// <summary>

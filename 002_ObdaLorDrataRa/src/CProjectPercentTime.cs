@@ -31,7 +31,7 @@ namespace ObdaLor.DrataRa {
 		/// <summary>Get/Set method for the nPercent Property.</summary>
 		[ConvertToProperty]
 		int m_nPercent;
-		[NonSerialized]
+		[@NonSerialized]
 		[XmlNonSerialized]
 		bool m_fLoaded = false;
 		[System.NonSerialized]
@@ -41,7 +41,7 @@ namespace ObdaLor.DrataRa {
 		[XmlNonSerialized]
 		bool bBeforeFirstItem = true;
 		[ConvertToProperty]
-		[NonSerialized]
+		[@NonSerialized]
 		[XmlNonSerialized]
 		WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
 		#region Constructor

@@ -797,9 +797,9 @@ namespace ObdaLor.DrataRa {
 		private int m_ixFixFor = 0;
 		private int m_ixPriority = 0;
 		private int m_nGraphType = 0;
-		[NonSerialized][XmlNonSerialized] private bool m_fLoaded = false;
-		[NonSerialized][XmlNonSerialized] private RecordSet rsList = null;
-		[NonSerialized][XmlNonSerialized] private bool bBeforeFirstItem = true;
-		[NonSerialized][XmlNonSerialized] private WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
+		[@NonSerialized][XmlNonSerialized] private bool m_fLoaded = false;
+		[@NonSerialized][XmlNonSerialized] private RecordSet rsList = null;
+		[@NonSerialized][XmlNonSerialized] private bool bBeforeFirstItem = true;
+		[@NonSerialized][XmlNonSerialized] private WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
 	}
 }

@@ -36,7 +36,7 @@ namespace ObdaLor.DrataRa
         /// <summary>
         /// Left out of the JSON output below, which never writes this field.
         /// </summary>
-        [NonSerialized]
+        [@NonSerialized]
         public ObdaLor.DrataRa.Database.CSelectQuery query;
         public System.DateTime dtDateStart;
         public System.DateTime dtDateEnd;

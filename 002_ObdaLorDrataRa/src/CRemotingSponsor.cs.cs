@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Lifetime;
 using System.Security.Permissions;
 using ObdaLor.DrataRa;
 using Wasabi.Runtime;
+using Math = System.Math;
 
 namespace ObdaLor.DrataRa
 {

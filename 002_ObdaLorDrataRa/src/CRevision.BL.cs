@@ -3,9 +3,6 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Wasabi.Runtime.Collections;
-using Wasabi.Runtime.Win32Guts;
-using Wasabi.Runtime.ComClassShims;
     
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Database;
@@ -39,7 +36,7 @@ namespace ObdaLor.DrataRa
 		[ConvertToProperty] private int m_ixTagEventLatest;
 	
 		//	State member vars
-		[ NonSerialized, XmlNonSerialized]
+		[ @NonSerialized, XmlNonSerialized]
 		private bool m_fLoaded = false;
 		
 		//	List-related private, state member vars
@@ -49,7 +46,7 @@ namespace ObdaLor.DrataRa
 		private bool bBeforeFirstItem;
 	
 		// Any query inherited from CRevision
-		[ ConvertToProperty, NonSerialized, XmlNonSerialized]
+		[ ConvertToProperty, @NonSerialized, XmlNonSerialized]
 		private WasabiDictionary<Object> m_dictQueryFields;
 
 		//

@@ -22,7 +22,7 @@ namespace ObdaLor.DrataRa
 		string m_sSearchFor = "";
 		[ConvertToProperty]
 		int m_nLogType = 0;
-		[NonSerialized]
+		[@NonSerialized]
 		[XmlNonSerialized]
 		bool m_fLoaded = false;
 		[System.NonSerialized]
@@ -31,7 +31,7 @@ namespace ObdaLor.DrataRa
 		[System.NonSerialized]
 		[XmlNonSerialized]
 		bool bBeforeFirstItem = true;
-		[NonSerialized]
+		[@NonSerialized]
 		[ConvertToProperty]
 		[XmlNonSerialized]
 		WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();

@@ -24,7 +24,7 @@ namespace ObdaLor.DrataRa
 		private bool m_fDuplicate;
 		private bool m_fDeleted;
 		private int m_iOrder;
-		[NonSerialized, XmlNonSerialized] private bool m_fLoaded;
+		[@NonSerialized, XmlNonSerialized] private bool m_fLoaded;
 		[XmlNonSerialized] private WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
 
 		internal CStatus()

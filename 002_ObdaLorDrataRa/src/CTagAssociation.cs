@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Wasabi.Runtime.Aspnet;
-using Wasabi.Runtime.Html;
 using ObdaLor.DrataRa.Database;
 
 namespace ObdaLor.DrataRa
@@ -31,7 +29,7 @@ namespace ObdaLor.DrataRa
 
 
         // private fields not automatically included in the Load method
-        [NonSerialized, XmlNonSerialized]
+        [@NonSerialized, XmlNonSerialized]
         private bool m_fLoaded = false;
         
         /// <summary>
@@ -45,7 +43,7 @@ namespace ObdaLor.DrataRa
         /// <summary>
         ///  Stores the field selected in FillQuery.
         /// </summary>
-        [NonSerialized, XmlNonSerialized, ConvertToProperty]
+        [@NonSerialized, XmlNonSerialized, ConvertToProperty]
         private WasabiDictionary<object> m_dictQueryFields = new WasabiDictionary<object>();
         
         /// <summary>

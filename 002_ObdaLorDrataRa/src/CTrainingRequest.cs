@@ -1,4 +1,3 @@
-using Wasabi.Runtime.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 

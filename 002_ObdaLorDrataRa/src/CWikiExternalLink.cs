@@ -27,7 +27,7 @@ namespace ObdaLor.DrataRa {
         private string m_sHref;
         [ConvertToPropertyAttribute]
         private bool m_fToWikiPage;
-        [NonSerialized, XmlNonSerialized]
+        [@NonSerialized, XmlNonSerialized]
         private bool m_fLoaded;
         
         [System.NonSerialized,
@@ -38,7 +38,7 @@ namespace ObdaLor.DrataRa {
          XmlNonSerialized]
         private bool bBeforeFirstItem;
         
-        [NonSerialized, ConvertToPropertyAttribute,
+        [@NonSerialized, ConvertToPropertyAttribute,
          XmlNonSerialized]        
         private WasabiDictionary<object> m_dictQueryFields;        
         

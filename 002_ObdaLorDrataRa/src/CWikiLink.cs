@@ -24,7 +24,7 @@ namespace ObdaLor.DrataRa
 		private int m_ixWikiPageTo;
 		
 		[XmlNonSerialized()]
-		[NonSerialized()]
+		[@NonSerialized()]
 		private bool m_fLoaded;
 		
 		
@@ -145,7 +145,7 @@ namespace ObdaLor.DrataRa
 		
 		
 		
-		[NonSerialized()]
+		[@NonSerialized()]
 		[ConvertToProperty()]
 		[XmlNonSerialized()]
 		private WasabiDictionary<object> m_dictQueryFields;

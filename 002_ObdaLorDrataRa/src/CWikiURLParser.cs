@@ -1,5 +1,6 @@
 using System;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 
 
 using ObdaLor.Core;

@@ -760,7 +760,7 @@ namespace ObdaLor.DrataRa
 		[PictureAttribute()]
 		void IJSSerializable.Serialize()
 		{
-			Wasabi.Runtime.HttpResponse __withvar0 = __Global.__Current.Response;
+			Wasabi.Runtime.Web.Response __withvar0 = __Global.__Current.Response;
 			// This writes a script object literal straight to the response, with unquoted keys.
 			// Each value goes through EscapeForSerialization.
 			__withvar0.Write("{TypeName:\'ObdaLor.DrataRa.CWorkflowRule\'");

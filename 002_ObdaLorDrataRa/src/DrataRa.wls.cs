@@ -1,8 +1,3 @@
-using Wasabi.Core ;
-using Wasabi.Core.Compatibility ;
-using Wasabi.Core.Compatibility.Classic ;
-using Wasabi.Core.Compatibility.Classic.Collections ;
-using Wasabi.Core.Compatibility.CSharp ;
 
 namespace ObdaLor.DrataRa
 {

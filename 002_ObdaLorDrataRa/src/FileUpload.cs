@@ -3,10 +3,7 @@ using System.Web;
 using System.Web.SessionState;
 using System.Web.Security;
 using Wasabi.Runtime;
-using Wasabi.Runtime.Collections;
-using Wasabi.Runtime.Data;
 using Wasabi.Runtime.Scripting;
-using Wasabi.Runtime.Text.RegularExpressions;
 using _System = System;
 
 namespace ObdaLor.DrataRa

@@ -13,8 +13,6 @@ using System.Web.UI;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
-using template = Wasabi.Runtime.template;
-using string2 = Wasabi.Runtime.string2;
 
 namespace ObdaLor.DrataRa
 {

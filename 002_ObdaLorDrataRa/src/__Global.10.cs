@@ -12,11 +12,9 @@ namespace ObdaLor.DrataRa {
     using Wasabi.Runtime;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Functional;
-    using Wasabi.Runtime.Text;
     using static ObdaLor.Core.Arrays;
     using static ObdaLor.Core.Strings;
     using static ObdaLor.Version.Version;
-    using static Wasabi.Runtime.Functional.FList;
     
     /// <summary>
     /// Contains all global variables

@@ -1,7 +1,6 @@
 using System.Web;
 
 using Wasabi.Runtime;
-using Wasabi.Data;
 using ObdaLor.Plugins;
 
 namespace ObdaLor.DrataRa

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 
 namespace ObdaLor.DrataRa {
 	using Wasabi.Runtime;
-    using Bundle = Wasabi.Runtime.CompilerServices.Bundle;
 
 	partial class __Global
     {

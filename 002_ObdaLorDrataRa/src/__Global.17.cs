@@ -1,4 +1,5 @@
 using Wasabi.Runtime;
+using Functional = Wasabi.Runtime.Functional;
 using System;
 
 namespace ObdaLor.DrataRa {

@@ -3,12 +3,9 @@ namespace ObdaLor.DrataRa {
   using Wasabi.Runtime;
   using Wasabi.Runtime.ADO;
   using Conversion = Wasabi.Runtime.Conversion;
-  using FieldFlags = Wasabi.Runtime.Support.ADO.METADATA.FieldFlags;
-  using ErrorCodeConstants = Wasabi.Runtime.VBConstants.ErrorCodeConstants;
   using Information = Wasabi.Runtime.Information;
   using FileIOPermissionAccess = System.Security.Permissions.FileIOPermissionAccess;
   using Type = System.Type;
-  using Wasabi.Runtime.Layout;
   
   using CBL;
   

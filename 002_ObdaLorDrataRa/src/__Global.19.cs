@@ -2,11 +2,6 @@ namespace ObdaLor.DrataRa
 {
 	using Wasabi.Runtime;
 	using Wasabi.Runtime.ADO;
-	using Wasabi.Runtime.Collections;
-	using Wasabi.Runtime.Compatibility.Fmt;
-	using Wasabi.Runtime.Design;
-	using Wasabi.Runtime.TemplateSupport;
-	using Wasabi.Runtime.Text.RegularExpressions;
 
 	internal partial class __Global
 		: Wasabi.Runtime.GlobalBase

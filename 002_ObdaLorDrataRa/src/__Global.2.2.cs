@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Web;
 
 using Wasabi.Runtime;
-using Wasabi.Data;
-using Wasabi.Web;
 using ObdaLor.Plugins;
 
 using Person = ObdaLor.DrataRa.CPerson;

@@ -9,7 +9,6 @@
 
 using Wasabi;
 using Wasabi.Runtime;
-using Wasabi.Compatibility;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Mail;
 using Wasabi.Runtime.Web;

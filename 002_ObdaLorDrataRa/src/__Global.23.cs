@@ -3,7 +3,6 @@ namespace ObdaLor.DrataRa {
    using Wasabi.Runtime;
    using Wasabi.Runtime.ADO;
    using Wasabi.Runtime.Functional;
-   using Wasabi.Runtime.Text.RegularExpressions;
 
    partial class __Global {
       public const String msgContentDisposition = "Content-Disposition";

@@ -1,9 +1,7 @@
 #pragma warning disable 109
 using Strings = Wasabi.Runtime.Strings;
 using Information = Wasabi.Runtime.Information;
-using Versioned = Wasabi.Runtime.Versioned;
 using Conversion = Wasabi.Runtime.Conversion;
-using Collection = Wasabi.Runtime.Collection;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
 using Wasabi.Runtime.ADO;

@@ -12,7 +12,6 @@ namespace ObdaLor.DrataRa {
     using Ionic.Utils.Zip;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Web;
-    using Wasabi.Runtime.Web.Behaviors;
     using Wasabi.Runtime.Functional;
     using ObdaLor.Core;
     using ObdaLor.DrataRa.UberPulp;
@@ -26,8 +25,6 @@ namespace ObdaLor.DrataRa {
     using ObdaLor.DrataRa.Kayoko.Master;
     using ObdaLor.DrataRa.Kayoko.Html;
     using ObdaLor.ContinuousIntegration;
-    using Wasabi.Repository;
-    using Wasabi.WebService;
     using ObdaLor.DrataRa.UI;
     using ObdaLor.DrataRa.Cache;
     using ObdaLor.DrataRa.Cache;

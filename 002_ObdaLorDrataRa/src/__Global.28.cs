@@ -6,6 +6,7 @@ namespace ObdaLor.DrataRa
     using Wasabi.Runtime.Functional;
 
     using Wasabi.Runtime;
+    using Math = System.Math;
 
     internal partial class __Global : GlobalBase
     {

@@ -15,11 +15,6 @@
 using System;
 using Wasabi;
 using Wasabi.Runtime;
-using Wasabi.Compatibility;
-using Wasabi.Interop;
-using Wasabi.Parsing;
-using Wasabi.Planning;
-using Wasabi.Mvc;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Mail;
 using Wasabi.Runtime.Web;

@@ -1,8 +1,6 @@
 using System.Web;
 
 using Wasabi.Runtime;
-using Wasabi.Data;
-using Wasabi.Web;
 
 namespace ObdaLor.DrataRa
 {

@@ -4,7 +4,6 @@
 namespace ObdaLor.DrataRa {
     using static Wasabi.Runtime.Conversion;
     using static DrataRa.BasePage;
-    using static Wasabi.Runtime.Runtime;
     using static ObdaLor.DrataRa.AlaCarte;
     using static ObdaLor.DrataRa.BugListEditor;
     using static ObdaLor.DrataRa.DiscussCustomize;
@@ -88,8 +87,6 @@ namespace ObdaLor.DrataRa {
     using Wasabi.Runtime;
     using FCHtmlParser = ObdaLor.HtmlParser.FCHtmlParser;
     using SearchResults = ObdaLor.Search.SearchResults;
-    using CommonConversions = Wasabi.Runtime.CommonConversions;
-    using Google = Wasabi.Runtime.Google;
     using FaultException = ObdaLor.Licensing.LicensingClient.FaultException;
 #endregion
     internal partial class __Global : Wasabi.Runtime.GlobalBase {

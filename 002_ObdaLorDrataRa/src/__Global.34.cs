@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using ObdaLor.Applications;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Wasabi.Runtime.Data.Test;
 using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa

@@ -2,9 +2,7 @@ using System;
 using System.DirectoryServices;
 using System.Text.RegularExpressions;
 
-using Wasabi.Server;
 using WRuntimeM = Wasabi.Runtime;
-using WServerM = Wasabi.Server;
 using FCSearch = ObdaLor.Search;
 
 using ObdaLor.DrataRa.Ferret.Types;

@@ -1,5 +1,6 @@
 using ObdaLor.Core;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 using Wasabi.Runtime.Xml;

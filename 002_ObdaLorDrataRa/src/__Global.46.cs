@@ -1,11 +1,8 @@
 namespace ObdaLor.DrataRa {
-    using Wasabi.Core.Web; 
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Web.UI;
     using Wasabi.Runtime;
-    using Wasabi.Runtime.Expressions;
-    using Wasabi.Text;
     using System.Data.SqlClient;
     using ObdaLor.FBAuthentication;
     using ObdaLor.TimeIt;

@@ -1,5 +1,6 @@
 using System;
 using Wasabi.Runtime;
+using Math = System.Math;
 using static Wasabi.Runtime.Strings;
 using static Wasabi.Runtime.Dates;
 using static Wasabi.Runtime.Conversion;

@@ -2,7 +2,6 @@ using Wasabi.Runtime;
 using r = ObdaLor.DrataRa.Globalization.RegisteredString;
 using ObdaLor.DrataRa.Globalization;
 using Wasabi.Runtime.Functional;
-using Wasabi.Buffering;
 using System.Web;
 using ObdaLor.DateTime;
 using ObdaLor.Utilities;

@@ -12,6 +12,7 @@ using ObdaLor.Licensing;
 using ObdaLor.Plugins;
 using SourceSafe.Interop;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 using Wasabi.Runtime.Xml;

@@ -17,7 +17,6 @@ using QueryString = HtmlParser.QueryString;
 
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
-using Wasabi.Threading;
 using Convert = Wasabi.Runtime.Conversion;
 using Version = ObdaLor.Search.Version;
 using ObdaLor.DiffPatch;
@@ -28,7 +27,6 @@ using ObdaLor.DrataRa.UI.EditableTable;
 using System.DirectoryServices;
 using ObdaLor.DrataRa.Searching.Ast;
 using ObdaLor.Licensing;
-using SortOrders = Wasabi.Collections.CPriorityQueue<string, bool>;
 
 #region Lambda Classes
 namespace ObdaLor.DrataRa {

@@ -3,6 +3,7 @@ namespace ObdaLor.DrataRa {
     using System.Text;
     using ObdaLor.Core;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Functional;
     

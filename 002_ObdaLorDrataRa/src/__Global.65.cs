@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Wasabi.Runtime;
+using Match = System.Text.RegularExpressions.Match;
 using Wasabi.Runtime.Functional;
 
 

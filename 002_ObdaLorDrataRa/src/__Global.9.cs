@@ -3,7 +3,6 @@ namespace ObdaLor.DrataRa
 	using Wasabi.Runtime;
 	using Wasabi.Runtime.ADO;
 	using Wasabi.Runtime.Scripting;
-	using Wasabi.Runtime.Text.RegularExpressions;
 	using Wasabi.Runtime.Web;
 
 	///--- Global Variables Implementation --- ;

@@ -22,6 +22,7 @@ using ObdaLor.Utilities;
 
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
+using RecordSet = Wasabi.Runtime.ADO.RecordSet;
 
 
 namespace ObdaLor.DrataRa

@@ -7,7 +7,6 @@ using ObdaLor.DrataRa.UI;
 using ObdaLor.Plugins;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Web;
-using Wasabi.IO;
 using ObdaLor.Utilities;
 
 namespace ObdaLor.DrataRa

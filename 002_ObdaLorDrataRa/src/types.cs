@@ -6,6 +6,7 @@ namespace ObdaLor.DrataRa
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
     using Wasabi.Runtime;
+    using Functional = Wasabi.Runtime.Functional;
     using ObdaLor.Search2;
     using System.Runtime.InteropServices;
 

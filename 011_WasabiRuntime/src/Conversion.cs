@@ -15,7 +15,7 @@ namespace Wasabi.Runtime {
         /// <param name="exp">An object to convert to a string.</param>
         /// <returns>string</returns>
         [AlsoExistsOnClient]
-        public static string CStr([AllowDbNull]object exp) {
+        public static string CStr([AllowDbNull]this object exp) {
             // Null, DBNull and values that Information.IsInvalidValue rejects all become an empty
             // string, so callers never see null from here.
             if (exp == null || exp is DBNull || Information.IsInvalidValue(exp))

@@ -18,6 +18,10 @@ namespace Wasabi.Runtime {
 		public const int vbShortDate = 2;
 		public const int vbLongTime = 3;
 		public const int vbShortTime = 4;
+		/// <summary>
+		/// DateTime ticks in one millisecond.
+		/// </summary>
+		public const long MS_TICKS = TimeSpan.TicksPerMillisecond;
 
 		private static DateTime DT(object date) {
 			// Non-DateTime values go through Convert.ToDateTime, which follows the current culture

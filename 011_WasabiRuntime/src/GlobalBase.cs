@@ -49,6 +49,24 @@ namespace Wasabi.Runtime {
 			get { return Context.Current.Trace; }
 		}
 
+		// VBScript's built-in functions, callable unqualified from a program's __Global.
+		protected static int Len(string s) { return Strings.Len(s); }
+		protected static string Left(string s, int length) { return Strings.Left(s, length); }
+		protected static string Chr(int code) { return Strings.Chr(code); }
+		protected static string ChrW(int code) { return Strings.ChrW(code); }
+		protected static string[] Split(string s, string delimiter) { return Strings.Split(s, delimiter, null, null); }
+		protected static string Join(object[] list, string delimiter) { return Strings.Join(list, delimiter); }
+		protected static string Replace(string s, string find, string replaceWith, object start, object count, object compare) { return Strings.Replace(s, find, replaceWith, start, count, compare); }
+		protected static string CStr([AllowDbNull] object exp) { return Conversion.CStr(exp); }
+		protected static int CLng(object exp) { return Conversion.CLng(exp); }
+		protected static bool IsNumeric([AllowDbNull] object exp) { return Information.IsNumeric(exp); }
+		protected static int UBound(System.Array rg) { return Information.UBound(rg, null); }
+
+		/// <summary>
+		/// a when f is true, else b; both are evaluated.
+		/// </summary>
+		protected static object IIf(bool f, object a, object b) { return f ? a : b; }
+
 		/// <summary>
 		/// The requested page relative to the application, for example "~/default.asp".
 		/// </summary>

@@ -33,7 +33,7 @@ namespace Wasabi.Runtime {
         return matches[index];
       }
     }
-    IEnumerator IEnumerable.GetEnumerator() {
+    public IEnumerator GetEnumerator() {
       return ((IEnumerable)matches).GetEnumerator();
     }
     IEnumerator<Match> IEnumerable<Match>.GetEnumerator() {

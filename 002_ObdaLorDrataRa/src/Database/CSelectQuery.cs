@@ -3,6 +3,8 @@ using System.Collections;
 using System.Data;
 using System.Runtime.InteropServices;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
+using Functional = Wasabi.Runtime.Functional;
 using Wasabi.Runtime.ADO;
 using ObdaLor.Core;
 using ObdaLor.DrataRa.Database;

@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa.EBS
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
-    using Wasabi.Runtime.Collections;
-    using Wasabi.Runtime.Collections.Generic;
     using ObdaLor.Core;
     using Objects = ObdaLor.DrataRa.Objects;
     using System.Collections;

@@ -8,6 +8,7 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
 
     internal sealed class CUserTimelineGraph
     {
@@ -305,6 +306,7 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
 
     internal sealed class CEstimateImprovementGraph
     {
@@ -495,7 +497,7 @@ namespace ObdaLor.Core
         {
             // A "]]>" inside the text would end the CDATA section early. It is split into "]]" and
             // ">" across two sections, so "a]]>b" becomes "<![CDATA[a]]]]><![CDATA[>b]]>".
-            return ("<![CDATA[" + ObdaLor.DrataRa.__Global.__Current.SafeForXML(Strings.Replace(s, "]]>", "]]]]><![CDATA[>", null, null, null)) + "]]>");
+            return ("<![CDATA[" + ObdaLor.DrataRa.__Global.__Current.SafeForXML(Wasabi.Runtime.Strings.Replace(s, "]]>", "]]]]><![CDATA[>", null, null, null)) + "]]>");
         }
 
         public static string CDataElement(string sName, string sValue)
@@ -509,7 +511,7 @@ namespace ObdaLor.Core
         /// </summary>
         public static string CDataEncode(string s)
         {
-            return ObdaLor.DrataRa.__Global.__Current.SafeForXML(Strings.Replace(s, "]]>", "]]]]><![CDATA[>", null, null, null));
+            return ObdaLor.DrataRa.__Global.__Current.SafeForXML(Wasabi.Runtime.Strings.Replace(s, "]]>", "]]]]><![CDATA[>", null, null, null));
         }
 
         public static string Element(string sName, string sValue)
@@ -517,7 +519,7 @@ namespace ObdaLor.Core
             object[] args = new object[] { sName, sValue };
             // Neither the name nor the value is escaped, so sValue must already be valid XML
             // content.
-            return Strings.FormatString("<{0}>{1}</{0}>", args);
+            return Wasabi.Runtime.Strings.FormatString("<{0}>{1}</{0}>", args);
         }
 
         internal static string Error(string sError)
@@ -525,7 +527,7 @@ namespace ObdaLor.Core
             string str = null;
             // An empty or null message gives null rather than an empty element, so callers can
             // concatenate the result without adding a stray tag.
-            if (Strings.Len(sError) > 0)
+            if (Wasabi.Runtime.Strings.Len(sError) > 0)
             {
                 str = "<sError>" + CData(sError) + "</sError>";
             }
@@ -535,12 +537,12 @@ namespace ObdaLor.Core
         internal static string ErrorSpecific(string sError, string sID)
         {
             string str = null;
-            if (Strings.Len(sError) > 0)
+            if (Wasabi.Runtime.Strings.Len(sError) > 0)
             {
                 // The id and the message are each wrapped in their own CDATA section, so markup in
                 // either one cannot break the element.
                 object[] args = new object[] { CData(sID), CData(sError) };
-                str = Strings.FormatString("<Error><sId>{0}</sId><sError>{1}</sError></Error>", args);
+                str = Wasabi.Runtime.Strings.FormatString("<Error><sId>{0}</sId><sError>{1}</sError></Error>", args);
             }
             return str;
         }

@@ -1,15 +1,7 @@
 using Wasabi.Runtime;
-using _WSB = Wasabi.Runtime.Builtins;
-using _WSC = Wasabi.Runtime.Context;
-using _WSCv = Wasabi.Runtime.Converter;
 using _WSF = Wasabi.Runtime.Functional;
-using _WSI = Wasabi.Runtime.Iteration;
 using _WSM = Wasabi.Runtime.Math;
 using _WSS = Wasabi.Runtime.Strings;
-using _WST = Wasabi.Runtime.Time;
-using _WSX = Wasabi.Runtime.XML;
-using _WSIO = Wasabi.Runtime.IO;
-using _WSA = Wasabi.Runtime.Arrays;
 using _CV = Wasabi.Runtime.Conversion;
 using _Global = ObdaLor.DrataRa.__Global;
 #pragma warning disable 108, 162, 219, 414

@@ -3,6 +3,7 @@ using System.Collections; //INTELLISENSE
 using System.Text; //INTELLISENSE
 using System.Data; //INTELLISENSE
 using Wasabi.Runtime; //INTELLISENSE
+using Strings = Wasabi.Runtime.Strings;
 using WFuncLib = ObdaLor.DrataRa.Wasabi.CFuncLib; //INTELLISENSE
 using ObdaLor.Core;
 using ObdaLor.DrataRa;

@@ -12,7 +12,6 @@ using ObdaLor.DrataRa.Subsystems.Reporting;
 using ObdaLor.DrataRa.Workflow;
 using Wasabi.Runtime;
 using ObdaLor.Search.Interfaces;
-using Wasabi.Runtime.Utils;
 using BugWikiId = System.String;
 using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Search

@@ -8,6 +8,7 @@ using ObdaLor.DrataRa.Database.Entity;
 using ObdaLor.DrataRa.UI.Dialog;
 using ObdaLor.DrataRa.UI.EditableTable;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 

@@ -9,11 +9,13 @@ namespace Wasabi.Runtime.ADO {
 	[Global, WasabiAlias("ProgId:ADODB.Recordset")]
 	public sealed class RecordSet : IDisposable {
 		private Cursor cursor;
+		private string source;
 
 		/// <summary>
 		/// Reads the whole result of the command into memory.
 		/// </summary>
 		internal RecordSet(Command cmd) {
+			source = cmd.CommandText;
 			cursor = new TableCursor(cmd.GetCommand(), false);
 		}
 
@@ -21,6 +23,7 @@ namespace Wasabi.Runtime.ADO {
 		/// Reads through the open reader; with no reader the RecordSet waits for Open.
 		/// </summary>
 		public RecordSet(Command cmd, DbDataReader reader) {
+			source = cmd == null ? null : cmd.CommandText;
 			if (reader != null)
 				cursor = new DataReaderCursor(reader);
 		}
@@ -36,7 +39,15 @@ namespace Wasabi.Runtime.ADO {
 				cmd.ActiveConnection = ActiveConnection;
 				cmd.CommandText = Conversion.CStr(Source);
 			}
+			source = cmd.CommandText;
 			cursor = new TableCursor(cmd.GetCommand(), (LockType ?? LockTypeEnum.adLockReadOnly) != LockTypeEnum.adLockReadOnly);
+		}
+
+		/// <summary>
+		/// The SQL text the rows came from.
+		/// </summary>
+		public string Source {
+			get { return source; }
 		}
 
 		public bool EOF {

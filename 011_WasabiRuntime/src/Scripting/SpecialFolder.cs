@@ -22,3 +22,14 @@ namespace Wasabi.Runtime.Scripting
         public const int ForAppending = FileSystemConstants.ForAppending;
     }
 }
+
+namespace Wasabi.Runtime.Scripting
+{
+    /// <summary>
+    /// The IOMode values as an enum.
+    /// </summary>
+    public enum IOMODE
+    {
+        MODE_READ = FileSystemConstants.ForReading
+    }
+}

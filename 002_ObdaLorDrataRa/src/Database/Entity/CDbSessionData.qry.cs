@@ -1,10 +1,5 @@
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Wasabi.Runtime.Form;
-using Wasabi.Runtime.Form.Controls;
-using Wasabi.Runtime.Form.Interfaces;
-using Wasabi.Runtime.Form.Menu;
-using Wasabi.Runtime.LookNFeel;
 using ObdaLor.DrataRa.Database.Entity;
 
 namespace ObdaLor.DrataRa.Database.Entity {

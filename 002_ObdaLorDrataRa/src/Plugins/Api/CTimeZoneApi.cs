@@ -13,7 +13,6 @@ using ObdaLor.DrataRa.Subsystems.Reporting;
 using ObdaLor.DrataRa.Workflow;
 using ObdaLor.Utilities;
 using Wasabi.Runtime;
-using Wasabi.Runtime.Utils;
 using BugWikiId = System.String;
 using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Plugins.Api

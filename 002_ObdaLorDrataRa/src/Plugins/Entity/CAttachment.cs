@@ -10,8 +10,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity {
 	
 	using Wasabi;
 	using Wasabi.Runtime;
-	using Wasabi.Runtime.VB;
-	using W6 = Wasabi.Compatibility.ASP;
+	using Strings = Wasabi.Runtime.Strings;
 	
 	using ObdaLor.Core;
 	using ObdaLor.DateTime.Util;

@@ -3,6 +3,7 @@ using System.Data.Common;
 using System.Runtime.InteropServices;
 using ObdaLor.Core;
 using Wasabi.Runtime;
+using Strings = Wasabi.Runtime.Strings;
 using System.Web;
 using ObdaLor.Core.Exception;
 using ObdaLor.DrataRa.Exception;

@@ -10,7 +10,6 @@
 using System;
 using System.Runtime.InteropServices;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using Wasabi.Runtime.Database;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {

@@ -9,7 +9,6 @@
 
 using System;
 using System.Runtime.InteropServices;
-using Wasabi.Runtime.Database;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {

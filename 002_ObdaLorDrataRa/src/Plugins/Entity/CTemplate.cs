@@ -48,7 +48,6 @@ using ObdaLor.DrataRa.Web.LegacyCode;
 using System.Web.Configuration;
 using System.Security.Policy;
 using Wasabi.Runtime;
-using Wasabi.Web;
 using DocumentManipulation;
 using ObdaLor.DrataRa.Plugins.Integration.FogLynx;
 using ObdaLor.DrataRa.Plugins.Integration.FogLynx.AttachFile;

@@ -10,7 +10,6 @@
 using System;
 using System.Data;
 using System.Runtime.InteropServices;
-using Wasabi.Runtime.Database;
 using ObdaLor.Core;
 
 namespace ObdaLor.DrataRa.Plugins.Entity

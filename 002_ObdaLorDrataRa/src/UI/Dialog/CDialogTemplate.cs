@@ -27,14 +27,14 @@ namespace ObdaLor.DrataRa.UI.Dialog
     public class CDialogTemplate : IJSSerializable
     {
         #region Fields
-        [NonSerialized]
+        [@NonSerialized]
         CDialog dlgTemplate;
 
         /// <summary>
         /// Maps template placeholder names to a Hashtable of data to
         /// use in the replacement.
         /// </summary>
-        [NonSerialized]
+        [@NonSerialized]
         IDictionary dictData;
         #endregion
 

@@ -6,6 +6,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
     using ObdaLor.Core;
     using ObdaLor.DrataRa.UI.Dialog;
     using Wasabi.Runtime;
+    using Strings = Wasabi.Runtime.Strings;
     using Wasabi.Runtime.Functional;
 
     /// <summary>
