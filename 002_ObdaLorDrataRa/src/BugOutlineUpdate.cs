@@ -48,7 +48,7 @@ namespace ObdaLor.DrataRa {
 			// CanAppendToParent, so that check sees a stable tree.
 			keyLock = GetLockForRoot(ixBugRoot);
 			if (Strings.Len(keyLock) == 0) {
-				throw new Exception("Unable to get lock for update of nested set with root: " + bugChild.ixBugRoot + ".");
+				throw new System.Exception("Unable to get lock for update of nested set with root: " + bugChild.ixBugRoot + ".");
 			}
 			if (CanAppendToParent(bugChild, bugParent)) {
 				// If it already exists in one, remove it temporarily.
@@ -87,7 +87,7 @@ namespace ObdaLor.DrataRa {
 			ixBugRoot = bug.ixBugRoot;
 			keyLock = GetLockForRoot(ixBugRoot);
 			if (Strings.Len(keyLock) == 0) {
-				throw new Exception("Unable to get lock for update of nested set with root: " + bug.ixBugRoot + ".");
+				throw new System.Exception("Unable to get lock for update of nested set with root: " + bug.ixBugRoot + ".");
 			}
 			if (CanRemoveFromParent(bug)) {
 				InternalRemoveFromParent(bug);
@@ -282,7 +282,7 @@ namespace ObdaLor.DrataRa {
 			}
 			keyLock = GetLockForRoot(bug.ixBugRoot);
 			if (Strings.Len(keyLock) == 0) {
-				throw new Exception("Unable to get lock for update of nested set with root: " + bug.ixBugRoot + ".");
+				throw new System.Exception("Unable to get lock for update of nested set with root: " + bug.ixBugRoot + ".");
 			}
 			// Re-read under the lock. If the bug has moved to another tree, the lock held is for
 			// the wrong root, so nothing is rewritten.

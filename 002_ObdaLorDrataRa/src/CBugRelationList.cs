@@ -43,7 +43,7 @@ namespace ObdaLor.DrataRa {
 			try {
 				rs = cmd.Execute();
 			}
-			catch (Exception) {
+			catch (System.Exception) {
 				//wiki tables do not exist
 				cmd = __Global.__Current.GetCmd(
 					"  SELECT ixBugFrom as ixBugRel, ixWikiPageFrom, ixWikiPageTo, Bug.ixBugEventLatest as ixBugEventLatest, BugView.ixBugEvent as ixBugEventLastView FROM ((BugRelation INNER JOIN Bug on BugRelation.ixBugFrom = Bug.ixBug) LEFT JOIN (SELECT * FROM BugView WHERE BugView.ixPerson = ?) AS BugView ON Bug.ixBug = BugView.ixBug) WHERE ixBugTo = ? AND ixWikiPageFrom = 0 AND ixWikiPageTo = 0 AND Bug.ixProject IN ( " +

@@ -58,7 +58,7 @@ class CBugScoutInfo
         {
             rsBugEventInfo = cmd.Execute(null);
         }
-        catch (Exception __exception__0)
+        catch (System.Exception __exception__0)
         {
             exc.LoadFromException(__exception__0);
         }

@@ -1,3 +1,4 @@
+using System;
 using ObdaLor.DrataRa.Database;
 namespace ObdaLor.DrataRa
 {

@@ -172,7 +172,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				rs = adocmd.Execute(null, null, 1);
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -181,19 +181,19 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams + Wasabi.Runtime.Strings.vbCrLf + err1.StackTrace;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				} else {
 					try {
 						sError = "";
-					} catch(Exception ex3) {
+					} catch(System.Exception ex3) {
 						z1 = ex3;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.Resume = true; 
 				if (err1.Resume) {
@@ -205,7 +205,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex5) {
+			} catch(System.Exception ex5) {
 				z1 = ex5;
 				err1.LoadFromException(z1);
 			}
@@ -280,7 +280,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				nAffected = adocmd.ExecuteNonQuery();
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -289,12 +289,12 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex3) {
+			} catch(System.Exception ex3) {
 				z1 = ex3;
 				err1.Resume = true;
 				if (err1.Resume) {
@@ -306,7 +306,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.LoadFromException(z1);
 			}
@@ -340,7 +340,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				vValue = adocmd.ExecuteScalar(vDefault);
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -349,12 +349,12 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex3) {
+			} catch(System.Exception ex3) {
 				z1 = ex3;
 				err1.Resume = true;
 				if (err1.Resume) {
@@ -366,7 +366,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.LoadFromException(z1);
 			}
@@ -392,7 +392,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				vValue = ExecuteScalarDef(System.DBNull.Value);
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -401,12 +401,12 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex3) {
+			} catch(System.Exception ex3) {
 				z1 = ex3;
 				err1.Resume = true;
 				if (err1.Resume) {
@@ -418,7 +418,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.LoadFromException(z1);
 			}
@@ -492,7 +492,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				rs = adocmd.Execute(null, null, 1);
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -501,12 +501,12 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex3) {
+			} catch(System.Exception ex3) {
 				z1 = ex3;
 				err1.Resume = true;
 				if (err1.Resume) {
@@ -518,7 +518,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.LoadFromException(z1);
 			}
@@ -560,7 +560,7 @@ namespace ObdaLor.DrataRa {
 			System.Exception z1;
 			try {
 				GetCommand().Fill(ds);
-			} catch(Exception ex1) {
+			} catch(System.Exception ex1) {
 				z1 = ex1;
 				err1.LoadFromException(z1);
 			}
@@ -569,12 +569,12 @@ namespace ObdaLor.DrataRa {
 				if (err1.Number != 0) {
 					try {
 						sError = err1.Description + Wasabi.Runtime.Strings.vbCrLf + "SQL: " + sSQL + Wasabi.Runtime.Strings.vbCrLf + "Params: " + sParamTypes + Wasabi.Runtime.Strings.vbCrLf + sDebugParams;
-					} catch(Exception ex2) {
+					} catch(System.Exception ex2) {
 						z1 = ex2;
 						err1.LoadFromException(z1);
 					}
 				}
-			} catch(Exception ex3) {
+			} catch(System.Exception ex3) {
 				z1 = ex3;
 				err1.Resume = true;
 				if (err1.Resume) {
@@ -586,7 +586,7 @@ namespace ObdaLor.DrataRa {
 
 			try {
 				sDebugParams = "";
-			} catch(Exception ex4) {
+			} catch(System.Exception ex4) {
 				z1 = ex4;
 				err1.LoadFromException(z1);
 			}

@@ -240,7 +240,7 @@ namespace ObdaLor.DrataRa {
 					// WHERE 0 = 1 returns no rows, so this only checks whether the column exists.
 					// A failing query leaves rs null, and that means the column has to be added.
 					rs = __Global.__Current.dbGlobal.Execute("SELECT " + sName + " FROM " + sTableName + " WHERE 0 = 1");
-				} catch(Exception exc) {
+				} catch(System.Exception exc) {
           err.LoadFromException(exc);
 				}
 
@@ -370,7 +370,7 @@ namespace ObdaLor.DrataRa {
       try {
         	__Global.__Current.g_SQLRunner.RunSQL("UPDATE " + sTable + " SET " + sNameNew + " = " + sName + "");
       }
-      catch(Exception exc) {
+      catch(System.Exception exc) {
         err.LoadFromException(exc);
       }
 			try {
@@ -379,11 +379,11 @@ namespace ObdaLor.DrataRa {
 				if (bNotNull && Wasabi.Runtime.Strings.Len(sDefaultVal) > 0) {
 					try {
 						__Global.__Current.g_SQLRunner.RunSQL("UPDATE " + sTable + " SET " + sNameNew + " = " + sDefaultVal + " WHERE " + sNameNew + " IS NULL");
-					} catch(Exception exc) {
+					} catch(System.Exception exc) {
             err.LoadFromException(exc);
 					}
 				}
-			} catch(Exception exc) {
+			} catch(System.Exception exc) {
 				err.Resume = true;
         if (err.Resume) {
           err.LoadFromException(exc);
@@ -396,22 +396,22 @@ namespace ObdaLor.DrataRa {
 				if (0 != err.Number) {
 					try {
 						notify = new CNotification();
-					} catch(Exception exc) {
+					} catch(System.Exception exc) {
             err.LoadFromException(exc);
 					}
 					try {
 						notify.AddNotification(__Global.__Current.FB_NOTIFICATION_DATABASE_UPGRADE_ERROR, __Global.__Current.Swap3(__Global.__Current.FB_COLUMN_DEF_CHANGE_FAILED, sTable, sName, err.Description));
-					} catch(Exception exc) {
+					} catch(System.Exception exc) {
             err.LoadFromException(exc);
 					}
 					try {
 						__Global.__Current.g_SQLRunner.RunSQL("ALTER TABLE " + sTable + " DROP COLUMN " + sName + "New");
-					} catch(Exception exc) {
+					} catch(System.Exception exc) {
             err.LoadFromException(exc);
 					}
 					return TempChangeDefinition;
 				}
-			} catch(Exception exc) {
+			} catch(System.Exception exc) {
 				err.Resume = true;
         if (err.Resume) {
           err.LoadFromException(exc);
@@ -465,7 +465,7 @@ namespace ObdaLor.DrataRa {
       err.Resume = true;
       try {
         rs = __Global.__Current.dbGlobal.Execute("SELECT " + sColumn + " FROM " + sTable + " WHERE 0 = 1");
-      } catch (Exception exc) {
+      } catch (System.Exception exc) {
         err.LoadFromException(exc);
       }
 

@@ -74,7 +74,7 @@ rs = cmd.ExecuteKeyset();
  er.Resume = true;
         try {
                 PrintAction(oSb,  Conversion.CLng(rs["nChangeType"].Value),  __Global.__Current.NullToBlank(rs["sChangeText"]));
-        }catch (Exception e) {
+        }catch (System.Exception e) {
             er.LoadFromException(e);
         }
  er.Resume = false;
@@ -96,7 +96,7 @@ rs = cmd.ExecuteKeyset();
  er.Resume = true;
         try {
                 ReverseAction(Conversion.CLng(rs["nChangeType"].Value),  __Global.__Current.NullToBlank(rs["sChangeText"]));
-        }catch (Exception e) {
+        }catch (System.Exception e) {
             er.LoadFromException(e);
         }
  er.Resume = false;
@@ -211,7 +211,7 @@ __Global.__Current.g_SQLRunner.RunSQL("exec sp_fulltext_column '" + SqlLiteral(s
 er.Resume = true;
 try {
     __Global.__Current.g_SQLRunner.RunSQL("exec sp_fulltext_table '" + SqlLiteral(sTableName) + "', 'activate'");
-}catch (Exception e) {
+}catch (System.Exception e) {
     er.LoadFromException(e);
 }
 er.Resume = false;
@@ -236,7 +236,7 @@ try {
         // Undoing a hook queues a hook named "Reverse" plus the original hook's name; if that hook
         // cannot be found, the error is ignored.
         dispatch.AddHookFunction("Reverse" + sHookFunctionName);
-}catch (Exception e) {
+}catch (System.Exception e) {
         er.LoadFromException(e);
 }
 er.Resume = false;

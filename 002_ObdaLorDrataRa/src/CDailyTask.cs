@@ -4,6 +4,7 @@ using System.Collections;
 using System.Text;
 namespace ObdaLor.DrataRa
 {
+  using DateTime = System.DateTime;
   internal class CDailyTask
 {
 
@@ -28,7 +29,7 @@ namespace ObdaLor.DrataRa
         {
           MailEscalationReport();
         }
-        catch (Exception exc)
+        catch (System.Exception exc)
         {
           sError = "Problem mailing escalation report: " + exc.Message;
         }
@@ -74,7 +75,7 @@ namespace ObdaLor.DrataRa
           oPurger.Purge();
 
         }
-        catch (Exception exc)
+        catch (System.Exception exc)
         {
           sError = "Problem purging tokens: " + exc.Message;
         }
@@ -144,7 +145,7 @@ namespace ObdaLor.DrataRa
           {
             idailytask.DailyTask();
           }
-          catch (Exception exc)
+          catch (System.Exception exc)
           {
             UI.PluginErrors.Add(exc, plugin);
           }
@@ -781,7 +782,7 @@ namespace ObdaLor.DrataRa
         cmd.ExecuteNonQuery();
 
       }
-      catch (Exception)
+      catch (System.Exception)
       {
 
       }
@@ -806,7 +807,7 @@ namespace ObdaLor.DrataRa
       {
         fso = new Wasabi.Runtime.Scripting.FileSystem();
       }
-      catch (Exception exc)
+      catch (System.Exception exc)
       {
         er.LoadFromException(exc);
       }
@@ -826,7 +827,7 @@ namespace ObdaLor.DrataRa
       {
         folderTmp = fso.GetFolder(__Global.__Current.GetTempUploadDirectory());
       }
-      catch (Exception exc)
+      catch (System.Exception exc)
       {
         er.LoadFromException(exc);
       }
@@ -857,13 +858,13 @@ namespace ObdaLor.DrataRa
               {
                 fso.DeleteFile(file.Path);
               }
-              catch (Exception exc)
+              catch (System.Exception exc)
               {
                 er.LoadFromException(exc);
               }
             }
           }
-          catch (Exception exc)
+          catch (System.Exception exc)
           {
             if ((er.Resume))
             {
@@ -876,7 +877,7 @@ namespace ObdaLor.DrataRa
           }
         }
       }
-      catch (Exception exc)
+      catch (System.Exception exc)
       {
         if ((er.Resume))
         {

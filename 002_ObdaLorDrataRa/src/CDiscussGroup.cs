@@ -618,7 +618,7 @@ namespace ObdaLor.DrataRa {
             {
                 rsGroups = cmd.Execute();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }

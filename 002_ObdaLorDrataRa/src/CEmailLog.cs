@@ -7,6 +7,7 @@ using Wasabi.Runtime;
 using System.Xml.Serialization;
 using Wasabi.Runtime.Functional;
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 ////////////////
 //
 // CEmailLog -- for administering the EmailLog table

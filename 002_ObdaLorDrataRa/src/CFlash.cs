@@ -5,6 +5,7 @@ using Wasabi.Runtime;
 /// Flash messages, stored in the session.
 /// </summary>
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 internal class CFlash
 {
 	public CFlash(CDbSession session) {

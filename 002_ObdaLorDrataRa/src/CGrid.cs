@@ -1,6 +1,7 @@
 namespace ObdaLor.DrataRa
 {
 	using Wasabi.Runtime;
+	using ObdaLor.DrataRa.Database;
 	using ObdaLor.DrataRa.Plugins.Interfaces;
 
 	/// <summary>

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Active record for one row of the Holiday table. An ixHoliday of -1 marks a record that is
 	/// not yet stored; Commit inserts it and then sets the new key.

@@ -82,19 +82,19 @@ namespace ObdaLor.DrataRa {
             error.Resume = true;
             try {
                 this.oHttp.Open("GET", sURL, true, (string)null, (string)null);
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
                 error.LoadFromException(_exn);
             }
             
             try {
                 this.oHttp.Send("");
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
                 error.LoadFromException(_exn);
             }
                 
             try {
                 loop = 0;
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
                 error.LoadFromException(_exn);
             }
                 
@@ -105,16 +105,16 @@ namespace ObdaLor.DrataRa {
                      // Suspend until the Web page has fully returned, or until msTimeout is passed.          
                      try {
                             this.oHttp.WaitForResponse(250);
-                     } catch (Exception _exn) {
+                     } catch (System.Exception _exn) {
                          error.LoadFromException(_exn);
                      }
                      try {
                             loop = loop + 250;
-                     } catch (Exception _exn) {
+                     } catch (System.Exception _exn) {
                          error.LoadFromException(_exn);
                      }
                 }
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
                 error.Resume = true;
                 if ( error.Resume ) {
                     error.LoadFromException(_exn);
@@ -128,30 +128,30 @@ namespace ObdaLor.DrataRa {
                 if ( this.oHttp.ReadyState == 4 ) {
                     try {
                         this.iStatus = this.oHttp.Status;
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                     try {    
                         this.sResponse = this.oHttp.ResponseText;
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                     
                 } else {
                     try {
                         this.iStatus = 0;
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                     try {
                         this.sResponse = "";
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                     
                 }
 
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
 
                 error.Resume = true;
                 if ( error.Resume ) {
@@ -168,17 +168,17 @@ namespace ObdaLor.DrataRa {
                 if ( error.Number != 0 ) {
                     try {
                         this.iStatus = 0;
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                     try {
                         this.sResponse = "";
-                    } catch (Exception _exn) {
+                    } catch (System.Exception _exn) {
                         error.LoadFromException(_exn);
                     }
                 }
 
-            } catch (Exception _exn) {
+            } catch (System.Exception _exn) {
 
                 error.Resume = true;
                 if ( error.Resume ) {

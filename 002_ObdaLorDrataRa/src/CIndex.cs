@@ -83,7 +83,7 @@ namespace ObdaLor.DrataRa
 							{
 								__Global.__Current.g_SQLRunner.RunSQL("CREATE INDEX [" + sName + "] ON [" + sTableName + "] (" + sArg + ") INCLUDE (" + sInclude + " ) ON [PRIMARY]");
 							}
-							catch( Exception ex )
+							catch( System.Exception ex )
 							{
 								err.LoadFromException( ex );
 							}
@@ -93,13 +93,13 @@ namespace ObdaLor.DrataRa
 							{
 								__Global.__Current.g_SQLRunner.RunSQL("CREATE INDEX [" + sName + "] ON [" + sTableName + "] (" + fnIndexDef() + ") ON [PRIMARY]");
 							}
-							catch( Exception ex )
+							catch( System.Exception ex )
 							{
 								err.LoadFromException( ex );
 							}
 						}
 					}
-					catch( Exception ex )
+					catch( System.Exception ex )
 					{
 						err.Resume = true;
 						if( err.Resume )
@@ -125,7 +125,7 @@ namespace ObdaLor.DrataRa
 									{
 										sErrorAggregate = err.Description + Strings.vbCrLf + " -- " + __Global.__Current.FB_INDEX_BUILD_TIMEOUT + Strings.vbCrLf;
 									}
-									catch( Exception ex )
+									catch( System.Exception ex )
 									{
 										err.LoadFromException( ex );
 									}
@@ -135,13 +135,13 @@ namespace ObdaLor.DrataRa
 									{
 										sErrorAggregate = err.Description;
 									}
-									catch( Exception ex )
+									catch( System.Exception ex )
 									{
 										err.LoadFromException( ex );
 									}
 								}
 							}
-							catch( Exception ex )
+							catch( System.Exception ex )
 							{
 								err.Resume = true;
 								if( err.Resume )
@@ -155,7 +155,7 @@ namespace ObdaLor.DrataRa
 							}
 						}
 					}
-					catch( Exception ex )
+					catch( System.Exception ex )
 					{
 						err.Resume = true;
 						if( err.Resume )
@@ -225,7 +225,7 @@ namespace ObdaLor.DrataRa
 			{
 				rs = cmdCheck.Execute(null);
 			}
-			catch( Exception ex )
+			catch( System.Exception ex )
 			{
 				err.LoadFromException( ex );
 			}
@@ -233,7 +233,7 @@ namespace ObdaLor.DrataRa
 			{
 				fCheckReturn = false;
 			}
-			catch( Exception ex )
+			catch( System.Exception ex )
 			{
 				err.LoadFromException( ex );
 			}
@@ -241,7 +241,7 @@ namespace ObdaLor.DrataRa
 			{
 				fCheckReturn = !rs.EOF;
 			}
-			catch( Exception ex )
+			catch( System.Exception ex )
 			{
 				err.LoadFromException( ex );
 			}
@@ -249,7 +249,7 @@ namespace ObdaLor.DrataRa
 			{
 				__Global.__Current.CloseRS( ref rs );
 			}
-			catch( Exception ex )
+			catch( System.Exception ex )
 			{
 				err.LoadFromException( ex );
 			}
@@ -314,7 +314,7 @@ namespace ObdaLor.DrataRa
 							// reports the index as absent.
 							rs = __Global.__Current.dbGlobal.Execute("sp_help_fulltext_tables \'DrataRaCatalog\', \'" + SqlLiteral(sTableName) + "\'");
 						}
-						catch( Exception ex )
+						catch( System.Exception ex )
 						{
 							err.LoadFromException( ex );
 						}
@@ -373,7 +373,7 @@ namespace ObdaLor.DrataRa
 				{
 					cmd = __Global.__Current.GetCmd("SELECT fulltextserviceproperty('IsFulltextInstalled')", "");
 				}
-				catch( Exception ex )
+				catch( System.Exception ex )
 				{
 					err.LoadFromException( ex );
 				}
@@ -382,7 +382,7 @@ namespace ObdaLor.DrataRa
 					// ExecuteScalarDef falls back to false when the query yields nothing.
 					fInstalled = ( bool )cmd.ExecuteScalarDef(false);
 				}
-				catch( Exception ex )
+				catch( System.Exception ex )
 				{
 					err.LoadFromException( ex );
 				}
@@ -393,7 +393,7 @@ namespace ObdaLor.DrataRa
 					// database returns false.
 					fInstalled = true;
 				}
-				catch( Exception ex )
+				catch( System.Exception ex )
 				{
 					err.LoadFromException( ex );
 				}
@@ -467,7 +467,7 @@ namespace ObdaLor.DrataRa
 					// This branch always returns false.
 					__Global.__Current.g_SQLRunner.RunSQL("DROP INDEX " + sName + " ON " + sTableName);
 				}
-				catch( Exception ex )
+				catch( System.Exception ex )
 				{
 					err.LoadFromException( ex );
 				}

@@ -7,6 +7,7 @@ namespace ObdaLor.DrataRa
 	using ObdaLor.Database;
 	using ObdaLor.Search.Interfaces;
 	using Wasabi.Runtime;
+	using Match = System.Text.RegularExpressions.Match;
 
 	/// <summary>
 	/// The full-text index of one kind of item (Bug, WikiPage, DiscussTopic): for each item

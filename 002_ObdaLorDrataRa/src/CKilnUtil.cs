@@ -99,7 +99,7 @@ namespace ObdaLor.DrataRa
 					functionReturnValue = "";
 				}
 			}
-			catch (Exception)
+			catch (System.Exception)
 			{
 				functionReturnValue = "";
 			}

@@ -116,7 +116,7 @@ namespace ObdaLor.DrataRa
                         } finally {
                             System.Threading.Monitor.Exit(b);
                         }
-                    } catch(Exception h) {
+                    } catch(System.Exception h) {
                         // A failed write becomes a notification that names the path, instead of
                         // throwing.
                         i = new CNotification();
@@ -124,7 +124,7 @@ namespace ObdaLor.DrataRa
                                           h.Message, "");
                     }
                 }
-            } catch(Exception) {
+            } catch(System.Exception) {
                 
             }
         }
@@ -182,7 +182,7 @@ namespace ObdaLor.DrataRa
                                             "\\", "/") + "\\";
                 b = Conversion.CLng(ObdaLor.Utilities.Registry.RegRead(a, "nLogThreshold"));
             }
-            catch(Exception)
+            catch(System.Exception)
             {
                 // A missing or unreadable value gives threshold 0, which effectively turns logging
                 // off.

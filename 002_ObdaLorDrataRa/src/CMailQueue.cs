@@ -211,7 +211,7 @@ namespace ObdaLor.DrataRa
             {
                 oRS["sRecipients"].Value = "";
             }
-            catch (Exception)
+            catch (System.Exception)
             {
             }
             __Global.__Current.UpdateRS(oRS);

@@ -814,42 +814,42 @@ namespace ObdaLor.DrataRa{
                 ObdaLor.Utilities.Registry.RegDelete(((sDispatchoKey + this.ixMailbox) 
                                 + "\\"), "user");
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             try {
                 ObdaLor.Utilities.Registry.RegDelete(((sDispatchoKey + this.ixMailbox) 
                                 + "\\"), "pass");
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             try {
                 ObdaLor.Utilities.Registry.RegDelete(((sDispatchoKey + this.ixMailbox) 
                                 + "\\"), "server");
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             try {
                 ObdaLor.Utilities.Registry.RegDelete(((sDispatchoKey + this.ixMailbox) 
                                 + "\\"), "port");
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             try {
                 ObdaLor.Utilities.Registry.RegDelete(((sDispatchoKey + this.ixMailbox) 
                                 + "\\"), "url");
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             try {
                 // Removes the mailbox's own subkey once its values are gone.
                 ObdaLor.Utilities.Registry.RegDelete(sDispatchoKey, (this.ixMailbox + "\\"));
             }
-            catch (Exception ex) {
+            catch (System.Exception ex) {
                 err.LoadFromException(ex);
             }
             err.Resume = false;

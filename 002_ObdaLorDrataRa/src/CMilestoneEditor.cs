@@ -13,6 +13,7 @@ using Wasabi.Runtime.Web;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Builds the milestone list table and its create, edit and delete dialogs for one project, or
 	/// for project -1 when fAnyProject is set, and handles the posted edits. Errors collected in

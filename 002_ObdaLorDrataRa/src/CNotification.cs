@@ -312,7 +312,7 @@ namespace ObdaLor.DrataRa
 				{
 					pluginNotification.NotificationAddAfter(WrapWithProxy(this));
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					PluginErrors.Add(ex, plugin);
 				}
@@ -332,7 +332,7 @@ namespace ObdaLor.DrataRa
 				{
 					pluginNotification.NotificationRemoveAfter(WrapWithProxy(this));
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					PluginErrors.Add(ex, plugin);
 				}

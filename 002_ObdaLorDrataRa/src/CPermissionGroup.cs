@@ -1104,7 +1104,7 @@ namespace ObdaLor.DrataRa
                         // ixProject picks at most one row, so a count of exactly 1 means the flag
                         // is set. A failing query counts as not allowed.
                         retVal = cmd2.ExecuteScalarInt32(0) == 1;
-                    } catch (Exception) { retVal = false; }
+                    } catch (System.Exception) { retVal = false; }
                     return retVal;
                     
                 });
@@ -1240,7 +1240,7 @@ namespace ObdaLor.DrataRa
             resultArray = new ArrayList();
             try {
                 rs = query.GetCommand().Execute();
-            } catch (Exception) { retVal = resultArray; return retVal; }
+            } catch (System.Exception) { retVal = resultArray; return retVal; }
             while ((rs.EOF == false))
             {
                 ixSectionCurrent = __Global.__Current.NullToZero(rs["ix" + sSectionName]);
@@ -1286,7 +1286,7 @@ namespace ObdaLor.DrataRa
             }
             try {
                 rs = query.GetCommand().Execute();
-            } catch (Exception) { retVal = arGroupList; return retVal; }
+            } catch (System.Exception) { retVal = arGroupList; return retVal; }
 
             while ((rs.EOF == false))
             {

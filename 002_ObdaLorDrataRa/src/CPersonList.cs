@@ -10,6 +10,7 @@ using ObdaLor.DrataRa.Database;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     internal class CPersonList
     {
         internal static RecordSet ListNow(bool fIncludeActive, bool fIncludeDeleted, bool fIncludeNormal, bool fIncludeCommunity,
@@ -62,7 +63,7 @@ namespace ObdaLor.DrataRa
                 // so we have to try/catch it here.
                 rs = cmd.Execute();
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Each pair is {column name, literal to select in its place}. Numbers stand in for
                 // flags and ids, empty strings for text, and NULL for the date.
@@ -101,7 +102,7 @@ namespace ObdaLor.DrataRa
                 {
                     rs = cmd.Execute();
                 } 
-                catch (Exception)
+                catch (System.Exception)
                 {
                     // Last fallback. The clause is rebuilt with normal, community and virtual
                     // people all included, and with no name or e-mail search and no permission
@@ -259,7 +260,7 @@ namespace ObdaLor.DrataRa
             {
                 rs = cmd.Execute();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -273,7 +274,7 @@ namespace ObdaLor.DrataRa
                         // result instead of an exception when the viewCol columns cannot be read.
                         cmd = __Global.__Current.GetCmd("SELECT ixPerson FROM Person WHERE 1 = 0");
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -281,13 +282,13 @@ namespace ObdaLor.DrataRa
                     {
                         rs = cmd.Execute();
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
                 }
             }
-            catch (Exception e_EH)
+            catch (System.Exception e_EH)
             {
                 err.Resume = true;
                 if (err.Resume)
@@ -326,7 +327,7 @@ namespace ObdaLor.DrataRa
             {
                 rs = cmd.Execute();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -340,7 +341,7 @@ namespace ObdaLor.DrataRa
                         // people can appear, and fCommunityOnly is ignored.
                         cmd = __Global.__Current.GetCmd("SELECT ixPerson, sFullName   FROM Person  WHERE fDeleted = 0    AND ixPerson <> 1    AND ( sEmail = ? OR sFullName = ?) ", "SS");
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -348,7 +349,7 @@ namespace ObdaLor.DrataRa
                     {
                         cmd.SetParam(1, sSearch);
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -356,7 +357,7 @@ namespace ObdaLor.DrataRa
                     {
                         cmd.SetParam(2, sSearch);
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -364,13 +365,13 @@ namespace ObdaLor.DrataRa
                     {
                         rs = cmd.Execute();
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
                 }
             }
-            catch (Exception e_EH)
+            catch (System.Exception e_EH)
             {
                 err.Resume = true;
                 if (err.Resume)
@@ -499,7 +500,7 @@ namespace ObdaLor.DrataRa
                 // event below is raised even when the update fails.
                 cmd = __Global.__Current.GetCmd("UPDATE Person SET fConfirmed = 1 WHERE ixPerson = ?", "I");
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -507,7 +508,7 @@ namespace ObdaLor.DrataRa
             {
                 cmd.SetParam(1, ixPerson);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -515,7 +516,7 @@ namespace ObdaLor.DrataRa
             {
                 cmd.ExecuteNonQuery(CacheClear.None);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -587,7 +588,7 @@ namespace ObdaLor.DrataRa
                 {
                     rs = cmd.Execute();
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     err.LoadFromException(e);
                 }
@@ -604,7 +605,7 @@ namespace ObdaLor.DrataRa
                             " WHERE fDeleted = 0 " +
                             "   AND ixPerson = ?", "I");
                         }
-                        catch (Exception e1)
+                        catch (System.Exception e1)
                         {
                             err.LoadFromException(e1);
                         }
@@ -612,7 +613,7 @@ namespace ObdaLor.DrataRa
                         {
                             cmd.SetParam(1, ixPerson);
                         }
-                        catch (Exception e1)
+                        catch (System.Exception e1)
                         {
                             err.LoadFromException(e1);
                         }
@@ -620,13 +621,13 @@ namespace ObdaLor.DrataRa
                         {
                             rs = cmd.Execute();
                         }
-                        catch (Exception e1)
+                        catch (System.Exception e1)
                         {
                             err.LoadFromException(e1);
                         }
                     }
                 }
-                catch (Exception e_EH)
+                catch (System.Exception e_EH)
                 {
                     err.Resume = true;
                     if (err.Resume)
@@ -745,7 +746,7 @@ namespace ObdaLor.DrataRa
             {
                 rs = cmd.Execute();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -753,7 +754,7 @@ namespace ObdaLor.DrataRa
             {
                 __Global.__Current.CloseRS(ref rs);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -765,7 +766,7 @@ namespace ObdaLor.DrataRa
                     {
                         sCommunityWhere = "";
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -773,13 +774,13 @@ namespace ObdaLor.DrataRa
                     {
                         sVirtualClause = "";
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
                 }
             }
-            catch (Exception e_EH)
+            catch (System.Exception e_EH)
             {
                 err.Resume = true;
                 if (err.Resume)
@@ -999,7 +1000,7 @@ namespace ObdaLor.DrataRa
             {
                 n = cmd.ExecuteScalarInt32();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -1014,7 +1015,7 @@ namespace ObdaLor.DrataRa
                         cmd = __Global.__Current.GetCmd("  SELECT count(*) as n     FROM Person    WHERE fDeleted = 0 " +
                                                         "     AND ixPerson <> 1 ");
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
@@ -1022,13 +1023,13 @@ namespace ObdaLor.DrataRa
                     {
                         n = cmd.ExecuteScalarInt32();
                     }
-                    catch (Exception e1)
+                    catch (System.Exception e1)
                     {
                         err.LoadFromException(e1);
                     }
                 }
             }
-            catch (Exception e_EH)
+            catch (System.Exception e_EH)
             {
                 err.Resume = true;
                 if (err.Resume)
@@ -1157,7 +1158,7 @@ namespace ObdaLor.DrataRa
                 // by the Resume pattern.
                 cmd = __Global.__Current.GetCmd("UPDATE Person SET dtLastDailyTask = ? WHERE sTimeZoneKey = '*'", "D");
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -1165,7 +1166,7 @@ namespace ObdaLor.DrataRa
             {
                 cmd.SetParam(1, dt);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }
@@ -1173,7 +1174,7 @@ namespace ObdaLor.DrataRa
             {
                 cmd.ExecuteNonQuery(CacheClear.None);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 err.LoadFromException(e);
             }

@@ -43,7 +43,7 @@ namespace ObdaLor.DrataRa
             {
                 if (fCollected)
                 {
-                    throw new Exception("Attempted to increment reference count on collected resource");
+                    throw new System.Exception("Attempted to increment reference count on collected resource");
                 }
                 c = c + 1;
             }
@@ -55,7 +55,7 @@ namespace ObdaLor.DrataRa
             {
                 if (fCollected)
                 {
-                    throw new Exception("Attempted to decrement reference count on collected resource");
+                    throw new System.Exception("Attempted to decrement reference count on collected resource");
                 }
                 // The count is never checked against zero on Increment, so a Decrement without a
                 // matching Increment first drops to zero and collects early, or below zero and
@@ -426,7 +426,7 @@ namespace ObdaLor.DrataRa
                     instanceLocal = (ObdaLor.DrataRa.Plugins.Plugin)appdomain.CreateInstanceAndUnwrap(this.PluginByIx(ixPlugin).sAssemblyName, sType, false, System.Reflection.BindingFlags.Default, null, new object[] { pluginapiRemote }, null, null, AppDomain.CurrentDomain.Evidence);
 
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     instanceLocal = null;
                     PluginErrors.Add(e, this.PluginByIx(ixPlugin));

@@ -10,6 +10,7 @@ using Math = System.Math;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Leases are kept alive by doubling each renewal up to nMsMaxRenewal, and are dropped once
     /// nMsMaxLifespan has passed since registration.
@@ -189,7 +190,7 @@ namespace ObdaLor.DrataRa
 
                     try {
                         lease.Unregister(this);
-                    } catch (Exception) {
+                    } catch (System.Exception) {
                     }
                 }
             }

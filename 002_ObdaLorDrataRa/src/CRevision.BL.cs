@@ -13,6 +13,7 @@ using ObdaLor.DrataRa.WebParameters;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	[CodeGenerator("ActiveRecord", "Revision")]
 	internal class CRevision : CMarshalByRefObject
 	{

@@ -33,7 +33,7 @@ namespace ObdaLor.DrataRa {
                 try {
                     __Global.__Current.dbGlobal.ExecuteNonQuery(sCmd);
                 }
-                catch (Exception exception1) {
+                catch (System.Exception exception1) {
                     ErrObj.LoadFromException(exception1);
                 }
                 try {
@@ -41,7 +41,7 @@ namespace ObdaLor.DrataRa {
                         Description = ErrObj.Description + Strings.vbCrLf + Strings.vbCrLf + "SQL: " + sCmd;
                     }
                 }
-                catch (Exception exception) {
+                catch (System.Exception exception) {
                     ErrObj.LoadFromException(exception);
                 }
                 finally {
@@ -70,7 +70,7 @@ namespace ObdaLor.DrataRa {
                 try {
                     objTmpRS = __Global.__Current.dbGlobal.Execute(sCmd);
                 }
-                catch (Exception exception1) {
+                catch (System.Exception exception1) {
                     ErrObj.LoadFromException(exception1);
                 }
                 try {
@@ -78,7 +78,7 @@ namespace ObdaLor.DrataRa {
                         Description = ErrObj.Description + Strings.vbCrLf + Strings.vbCrLf + "SQL: " + sCmd;
                     }
                 }
-                catch (Exception exception) {
+                catch (System.Exception exception) {
                     ErrObj.LoadFromException(exception);
                 }
                 finally {

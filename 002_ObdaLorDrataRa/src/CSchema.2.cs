@@ -60,7 +60,7 @@ namespace ObdaLor.DrataRa {
 					// upgrade continues.
 					__Global.__Current.g_SQLRunner.RunSQL("DROP TABLE Dictionary");
 				}
-				catch (Exception e2) {
+				catch (System.Exception e2) {
 					e3.LoadFromException(e2);
 				}
 				e3.Resume = false;
@@ -83,19 +83,19 @@ namespace ObdaLor.DrataRa {
 						try {
 							__Global.__Current.g_SQLRunner.RunSQL("ALTER DATABASE DEFAULT CHARACTER SET latin1");
 						}
-						catch (Exception e2) {
+						catch (System.Exception e2) {
 							e3.LoadFromException(e2);
 						}
 						
 						try {
 							__Global.__Current.g_SQLRunner.RunSQL("ALTER TABLE FBLock CONVERT TO CHARACTER SET latin1");
 						}
-						catch (Exception e2) {
+						catch (System.Exception e2) {
 							e3.LoadFromException(e2);
 						}
 					}
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					// Resume was set just above, so this handler always records the error rather
 					// than rethrowing.
 					e3.Resume = true;
@@ -115,12 +115,12 @@ namespace ObdaLor.DrataRa {
 						try {
 							__Global.__Current.g_SQLRunner.RunSQL("ALTER TABLE Bug MODIFY sLatestTextSummary VARCHAR(512)");
 						}
-						catch (Exception e2) {
+						catch (System.Exception e2) {
 							e3.LoadFromException(e2);
 						}
 					}
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					e3.Resume = true;
 					if (e3.Resume)
 						e3.LoadFromException(ex);
@@ -136,7 +136,7 @@ namespace ObdaLor.DrataRa {
 				try {
 					__Global.__Current.g_SQLRunner.RunSQL("DROP TABLE TitleWord");
 				}
-				catch (Exception e2) {
+				catch (System.Exception e2) {
 					e3.LoadFromException(e2);
 				}
 				e3.Resume = false;
@@ -149,7 +149,7 @@ namespace ObdaLor.DrataRa {
 					try {
 						__Global.__Current.g_SQLRunner.RunSQL("ALTER TABLE Person MODIFY sEmail VARCHAR(200)");
 					}
-					catch (Exception ex) {
+					catch (System.Exception ex) {
 						e3.LoadFromException(ex);
 					}
 					e3.Resume = false;
@@ -162,7 +162,7 @@ namespace ObdaLor.DrataRa {
 				try {
 					CColumn.DropColumnIfExists("Duplicates", "ixDuplicate");
 				}
-				catch (Exception e2) {
+				catch (System.Exception e2) {
 					e3.LoadFromException(e2);
 				}
 				e3.Resume = false;

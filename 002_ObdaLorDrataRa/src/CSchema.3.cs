@@ -192,7 +192,7 @@ namespace ObdaLor.DrataRa
                     {
                         __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE SorterToken ADD sTokenNew nvarchar(40) COLLATE Latin1_General_CS_AI NULL");
                     }
-                    catch (Exception exception)
+                    catch (System.Exception exception)
                     {
                         err.LoadFromException(exception);
                     }
@@ -202,7 +202,7 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE SorterToken ADD sTokenNew nvarchar(40) NULL");
                         }
-                        catch (Exception exception)
+                        catch (System.Exception exception)
                         {
                             err.LoadFromException(exception);
                         }
@@ -220,7 +220,7 @@ namespace ObdaLor.DrataRa
                     {
                         __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE SorterToken ADD sToken nvarchar(40) COLLATE Latin1_General_CS_AI NULL");
                     }
-                    catch (Exception exception1)
+                    catch (System.Exception exception1)
                     {
                         err.LoadFromException(exception1);
                     }
@@ -230,7 +230,7 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE SorterToken ADD sToken nvarchar(40) NULL");
                         }
-                        catch (Exception exception2)
+                        catch (System.Exception exception2)
                         {
                             err.LoadFromException(exception2);
                         }
@@ -409,7 +409,7 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL("sp_changeobjectowner '" + aT[i].sName + "', 'dbo'");
                         }
-                        catch (Exception exception3)
+                        catch (System.Exception exception3)
                         {
                             err.LoadFromException(exception3);
                         }
@@ -421,7 +421,7 @@ namespace ObdaLor.DrataRa
                     {
                         __Global.__Current.g_SQLRunner.RunSQL(@"sp_changeobjectowner 'DBCopier', 'dbo'");
                     }
-                    catch (Exception exception4)
+                    catch (System.Exception exception4)
                     {
                         err.LoadFromException(exception4);
                     }
@@ -429,7 +429,7 @@ namespace ObdaLor.DrataRa
                     {
                         __Global.__Current.g_SQLRunner.RunSQL(@"sp_changeobjectowner 'DBUpdate', 'dbo'");
                     }
-                    catch (Exception exception5)
+                    catch (System.Exception exception5)
                     {
                         err.LoadFromException(exception5);
                     }
@@ -703,7 +703,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE WikiView");
                 }
-                catch (Exception exception6)
+                catch (System.Exception exception6)
                 {
                     err.LoadFromException(exception6);
                 }
@@ -711,7 +711,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE DiscussView");
                 }
-                catch (Exception exception7)
+                catch (System.Exception exception7)
                 {
                     err.LoadFromException(exception7);
                 }
@@ -727,7 +727,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"INSERT INTO DocListItem (ixDocList, sType, ixItem, nPos) SELECT ixDocList, 'Bug' AS sType, ixBug AS ixItem, nPos FROM BugListItem");
                 }
-                catch (Exception exception8)
+                catch (System.Exception exception8)
                 {
                     err.LoadFromException(exception8);
                 }
@@ -735,7 +735,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE BugListItem");
                 }
-                catch (Exception exception9)
+                catch (System.Exception exception9)
                 {
                     err.LoadFromException(exception9);
                 }
@@ -764,7 +764,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Person DROP COLUMN fForcePasswordChange");
                 }
-                catch (Exception exception10)
+                catch (System.Exception exception10)
                 {
                     err.LoadFromException(exception10);
                 }
@@ -780,7 +780,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Word DROP COLUMN sClassification");
                 }
-                catch (Exception exception11)
+                catch (System.Exception exception11)
                 {
                     err.LoadFromException(exception11);
                 }
@@ -788,7 +788,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Word DROP COLUMN lFrequency");
                 }
-                catch (Exception exception12)
+                catch (System.Exception exception12)
                 {
                     err.LoadFromException(exception12);
                 }
@@ -808,7 +808,7 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Status MODIFY sStatus VARCHAR(50)");
                         }
-                        catch (Exception exception13)
+                        catch (System.Exception exception13)
                         {
                             err.LoadFromException(exception13);
                         }
@@ -819,13 +819,13 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Status ALTER COLUMN sStatus VARCHAR(50)");
                         }
-                        catch (Exception exception14)
+                        catch (System.Exception exception14)
                         {
                             err.LoadFromException(exception14);
                         }
                     } 
                 }
-                catch (Exception exception15)
+                catch (System.Exception exception15)
                 {
                     err.LoadFromException(exception15);
                 }
@@ -844,7 +844,7 @@ namespace ObdaLor.DrataRa
                     // and From otherwise.
                     cmd5 = __Global.__Current.GetCmd("SELECT ixBug, sCustomerEmail FROM Bug WHERE sCustomerEmail LIKE '%?%'", "");
                 }
-                catch (Exception exception16)
+                catch (System.Exception exception16)
                 {
                     err.LoadFromException(exception16);
                 }
@@ -854,7 +854,7 @@ namespace ObdaLor.DrataRa
                     // Update while walking the result.
                     rs3 = cmd5.ExecuteKeyset();
                 }
-                catch (Exception exception17)
+                catch (System.Exception exception17)
                 {
                     err.LoadFromException(exception17);
                 }
@@ -866,7 +866,7 @@ namespace ObdaLor.DrataRa
                         {
                             evt = new CBugEvent();
                         }
-                        catch (Exception exception18)
+                        catch (System.Exception exception18)
                         {
                             err.LoadFromException(exception18);
                         }
@@ -882,7 +882,7 @@ namespace ObdaLor.DrataRa
                                         {
                                             rs3["sCustomerEmail"].Value = evt.sReplyTo;
                                         }
-                                        catch (Exception exception19)
+                                        catch (System.Exception exception19)
                                         {
                                             err.LoadFromException(exception19);
                                         }
@@ -893,19 +893,19 @@ namespace ObdaLor.DrataRa
                                         {
                                             rs3["sCustomerEmail"].Value = evt.sFrom;
                                         }
-                                        catch (Exception exception20)
+                                        catch (System.Exception exception20)
                                         {
                                             err.LoadFromException(exception20);
                                         }
                                     } 
                                 }
-                                catch (Exception exception21)
+                                catch (System.Exception exception21)
                                 {
                                     err.LoadFromException(exception21);
                                 }
                             } 
                         }
-                        catch (Exception exception22)
+                        catch (System.Exception exception22)
                         {
                             err.LoadFromException(exception22);
                         }
@@ -913,7 +913,7 @@ namespace ObdaLor.DrataRa
                         {
                             rs3.Update();
                         }
-                        catch (Exception exception23)
+                        catch (System.Exception exception23)
                         {
                             err.LoadFromException(exception23);
                         }
@@ -921,13 +921,13 @@ namespace ObdaLor.DrataRa
                         {
                             rs3.MoveNext();
                         }
-                        catch (Exception exception24)
+                        catch (System.Exception exception24)
                         {
                             err.LoadFromException(exception24);
                         }
                     } 
                 }
-                catch (Exception exception25)
+                catch (System.Exception exception25)
                 {
                     err.LoadFromException(exception25);
                 }
@@ -935,7 +935,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.CloseRS(ref rs3);
                 }
-                catch (Exception exception26)
+                catch (System.Exception exception26)
                 {
                     err.LoadFromException(exception26);
                 }
@@ -1046,7 +1046,7 @@ namespace ObdaLor.DrataRa
                     // Constraints must go before the column drop for the same reason.
                     __Global.__Current.DropColumnConstraints("MailQueue", "sRecipients");
                 }
-                catch (Exception exception27)
+                catch (System.Exception exception27)
                 {
                     err.LoadFromException(exception27);
                 }
@@ -1054,7 +1054,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE MailQueue DROP COLUMN sRecipients");
                 }
-                catch (Exception exception28)
+                catch (System.Exception exception28)
                 {
                     err.LoadFromException(exception28);
                 }
@@ -1081,7 +1081,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"UPDATE FixFor SET fDeleted = bDeleted");
                 }
-                catch (Exception exception29)
+                catch (System.Exception exception29)
                 {
                     err.LoadFromException(exception29);
                 }
@@ -1097,7 +1097,7 @@ namespace ObdaLor.DrataRa
                             // is dropped, because the drop fails while they remain.
                             __Global.__Current.DropColumnConstraints("FixFor", "bDeleted");
                         }
-                        catch (Exception exception30)
+                        catch (System.Exception exception30)
                         {
                             err.LoadFromException(exception30);
                         }
@@ -1105,13 +1105,13 @@ namespace ObdaLor.DrataRa
                         {
                             __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE FixFor DROP COLUMN bDeleted");
                         }
-                        catch (Exception exception31)
+                        catch (System.Exception exception31)
                         {
                             err.LoadFromException(exception31);
                         }
                     } 
                 }
-                catch (Exception exception32)
+                catch (System.Exception exception32)
                 {
                     err.LoadFromException(exception32);
                 }
@@ -1192,7 +1192,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DELETE FROM ACL WHERE ixPerson IN (SELECT ixPerson FROM Person WHERE fCommunity = 1)");
                 }
-                catch (Exception exception33)
+                catch (System.Exception exception33)
                 {
                     err.LoadFromException(exception33);
                 }
@@ -1200,7 +1200,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Groups DROP COLUMN iType");
                 }
-                catch (Exception exception34)
+                catch (System.Exception exception34)
                 {
                     err.LoadFromException(exception34);
                 }
@@ -1274,7 +1274,7 @@ namespace ObdaLor.DrataRa
                     __Global.__Current.g_SQLRunner.RunSQL(@"INSERT INTO PasswordResetCode (ixPerson, sPasswordResetCode) " +
                        @"     SELECT ixPerson, sPasswordResetCode FROM Person WHERE sPasswordResetCode <> ''");
                 }
-                catch (Exception exception35)
+                catch (System.Exception exception35)
                 {
                     err.LoadFromException(exception35);
                 }
@@ -1283,7 +1283,7 @@ namespace ObdaLor.DrataRa
                     // Constraints are removed here before the drop for the same reason.
                     __Global.__Current.DropColumnConstraints("Person", "sPasswordResetCode");
                 }
-                catch (Exception exception36)
+                catch (System.Exception exception36)
                 {
                     err.LoadFromException(exception36);
                 }
@@ -1291,7 +1291,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Person DROP COLUMN sPasswordResetCode");
                 }
-                catch (Exception exception37)
+                catch (System.Exception exception37)
                 {
                     err.LoadFromException(exception37);
                 }
@@ -1307,7 +1307,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE BugOutlineCollapsedNode");
                 }
-                catch (Exception exception38)
+                catch (System.Exception exception38)
                 {
                     err.LoadFromException(exception38);
                 }
@@ -1323,7 +1323,7 @@ namespace ObdaLor.DrataRa
                 {
                     AddTagsToWikiTemplates();
                 }
-                catch (Exception exception39)
+                catch (System.Exception exception39)
                 {
                     err.LoadFromException(exception39);
                 }
@@ -1339,7 +1339,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Plugin DROP COLUMN sVersionExchange");
                 }
-                catch (Exception exception40)
+                catch (System.Exception exception40)
                 {
                     err.LoadFromException(exception40);
                 }
@@ -1368,7 +1368,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"UPDATE Bug SET fAutoResponded = 1");
                 }
-                catch (Exception exception41)
+                catch (System.Exception exception41)
                 {
                     err.LoadFromException(exception41);
                 }
@@ -1387,7 +1387,7 @@ namespace ObdaLor.DrataRa
                     {
                         __Global.__Current.g_SQLRunner.RunSQL(@"UPDATE BugEvent SET fHTML = 0 WHERE fEmail = 1");
                     }
-                    catch (Exception exception42)
+                    catch (System.Exception exception42)
                     {
                         err.LoadFromException(exception42);
                     }
@@ -1404,7 +1404,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"UPDATE Plugin SET fEnabled = 0 WHERE sPluginId = 'WiderCases@plugin-author.example'");
                 }
-                catch (Exception exception43)
+                catch (System.Exception exception43)
                 {
                     err.LoadFromException(exception43);
                 }
@@ -1412,7 +1412,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.PluginCache(true);
                 }
-                catch (Exception exception44)
+                catch (System.Exception exception44)
                 {
                     err.LoadFromException(exception44);
                 }
@@ -1434,7 +1434,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"ALTER TABLE Wiki DROP COLUMN ixDictionary");
                 }
-                catch (Exception exception45)
+                catch (System.Exception exception45)
                 {
                     err.LoadFromException(exception45);
                 }
@@ -1442,7 +1442,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE Dictionary");
                 }
-                catch (Exception exception46)
+                catch (System.Exception exception46)
                 {
                     err.LoadFromException(exception46);
                 }
@@ -1450,7 +1450,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE Word");
                 }
-                catch (Exception exception47)
+                catch (System.Exception exception47)
                 {
                     err.LoadFromException(exception47);
                 }
@@ -1458,7 +1458,7 @@ namespace ObdaLor.DrataRa
                 {
                     __Global.__Current.g_SQLRunner.RunSQL(@"DROP TABLE IgnoredWord");
                 }
-                catch (Exception exception48)
+                catch (System.Exception exception48)
                 {
                     err.LoadFromException(exception48);
                 }
@@ -1535,7 +1535,7 @@ namespace ObdaLor.DrataRa
                        @" SELECT Attachment.ixAttachment, Attachment.ixBugEvent FROM Attachment WHERE Attachment.ixBugEvent > 0 " +
                        @" AND Attachment.ixAttachment NOT IN (SELECT ixAttachment FROM AttachmentReference WHERE ixBugEvent > 0) ");
                 }
-                catch (Exception exception49)
+                catch (System.Exception exception49)
                 {
                     err.LoadFromException(exception49);
                 }
@@ -1546,7 +1546,7 @@ namespace ObdaLor.DrataRa
                        @" SELECT Attachment.ixAttachment, Attachment.ixTemplate FROM Attachment WHERE Attachment.ixTemplate > 0 " +
                        @" AND Attachment.ixAttachment NOT IN (SELECT ixAttachment FROM AttachmentReference WHERE ixTemplate > 0) ");
                 }
-                catch (Exception exception50)
+                catch (System.Exception exception50)
                 {
                     err.LoadFromException(exception50);
                 }

@@ -25,7 +25,7 @@ namespace ObdaLor.DrataRa {
 			cmd.SetParam( 1, g.FB_SETUP_STATUS_ACTIVE );
 			cmd.ExecuteNonQuery();
         }
-        catch ( Exception ) { }
+        catch ( System.Exception ) { }
 	} // + FixStatusTable
 
 	internal void AddTagsToWikiTemplates () {
@@ -374,7 +374,7 @@ namespace ObdaLor.DrataRa {
 			try {
 				g.g_SQLRunner.RunSQL(" ALTER TABLE BugEvent ADD sHTML longtext, ADD fHTML smallint DEFAULT 0 NOT NULL, ADD ixPersonAssignedTo int DEFAULT 0 NOT NULL, ADD sStatus varchar(255) DEFAULT '' NOT NULL, DROP INDEX bugindex, DROP INDEX dtindex, DROP INDEX BugEventDtAsc, DROP INDEX BugEventDtDesc, ADD INDEX IX_BugCompound (ixBug, dt, ixBugEvent), ADD INDEX IX_Person (ixPerson, ixBug, ixBugEvent) " );
 			}
-			catch ( Exception e ) {
+			catch ( System.Exception e ) {
 				// Only timeouts are rethrown. Any other error, such as the columns or indexes
 				// already being in the state this ALTER expects, is swallowed, so a rerun does not
 				// stop the upgrade.

@@ -8,6 +8,7 @@ using ADODB = Wasabi.Runtime.ADO;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// A ShipDate object encapsulates a row in the ShipDate table.
 	/// The "ixShipDate" column is the primary key.

@@ -11,6 +11,7 @@ using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Scripting;
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Holds the site-wide settings. SetDefaults fills every field, the registry and the settings
 	/// table override them in that order, and Commit writes them back to both stores.
@@ -473,7 +474,7 @@ namespace ObdaLor.DrataRa
 				// signal that the settings table is not usable yet.
 				this.fRegistryCleanedFor40 = set.ReadBoolRaiseError("fRegistryCleanedFor40");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -487,7 +488,7 @@ namespace ObdaLor.DrataRa
 					{
 						this.fAllowCommit = false;
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -498,13 +499,13 @@ namespace ObdaLor.DrataRa
 					{
 						this.fAllowCommit = true;
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -677,7 +678,7 @@ namespace ObdaLor.DrataRa
 			{
 				this.sRegistryVersion = ObdaLor.Utilities.Registry.RegRead(sKey, "sRegistryVersion");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -812,7 +813,7 @@ namespace ObdaLor.DrataRa
 			{
 				temp = ObdaLor.Utilities.Registry.RegRead(sKey, sName);
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -824,13 +825,13 @@ namespace ObdaLor.DrataRa
 					{
 						var = temp;
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -862,7 +863,7 @@ namespace ObdaLor.DrataRa
 			{
 				temp = ObdaLor.Utilities.Registry.RegRead(sKey, sName);
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -874,13 +875,13 @@ namespace ObdaLor.DrataRa
 					{
 						var = (temp == "1");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -912,7 +913,7 @@ namespace ObdaLor.DrataRa
 			{
 				temp = ObdaLor.Utilities.Registry.RegRead(sKey, sName);
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -924,13 +925,13 @@ namespace ObdaLor.DrataRa
 					{
 						var = Conversion.CLng(temp);
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -1339,7 +1340,7 @@ namespace ObdaLor.DrataRa
 			{
 				sSubKeys = ObdaLor.Utilities.Registry.RegEnumKey(sKey + "\\dispatcho\\");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1357,7 +1358,7 @@ namespace ObdaLor.DrataRa
 					{
 						sSubKeyName = sKey + "\\dispatcho\\" + sSubKeys[lSubKey] + "\\";
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1365,7 +1366,7 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sSubKeyName, "user");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1373,7 +1374,7 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sSubKeyName, "pass");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1381,7 +1382,7 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sSubKeyName, "server");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1389,7 +1390,7 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sSubKeyName, "port");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1397,7 +1398,7 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sSubKeyName, "url");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1405,14 +1406,14 @@ namespace ObdaLor.DrataRa
 					{
 						ObdaLor.Utilities.Registry.RegDelete(sKey + "\\dispatcho\\", sSubKeys[lSubKey] + "\\");
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 					lSubKey += lStep;
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -1428,7 +1429,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "dispatcho\\");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1457,7 +1458,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCustom1");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1465,7 +1466,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCustom2");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1473,7 +1474,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCustom1Help");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1481,7 +1482,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCustom2Help");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1489,7 +1490,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fCustom1Visible");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1497,7 +1498,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fCustom2Visible");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1505,7 +1506,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fAnybodyCanCreateAccounts");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1513,7 +1514,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fCheckForUpdates");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1521,7 +1522,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fInitialConfigDone");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1529,7 +1530,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fLDAPCanCreateAccounts");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1537,7 +1538,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fLogOnTextBox");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1545,7 +1546,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fPasswordEnable");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1553,7 +1554,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "fRememberMeAllowed");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1561,7 +1562,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixRelBackfill");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1569,7 +1570,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixRelBackfillStop");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1577,7 +1578,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixBugEventAttachmentBackfill");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1585,7 +1586,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixBugEventAttachmentBackfillStop");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1593,7 +1594,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixBugEventLatestBackfill");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1601,7 +1602,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "ixBugEventLatestBackfillStop");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1609,7 +1610,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sLDAPServer");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1617,7 +1618,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sLDAPDomain");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1625,7 +1626,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sLDAPDC");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1633,7 +1634,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "cbUploadMax");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1641,7 +1642,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "iAuthType");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1649,7 +1650,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCVSDiff");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1657,7 +1658,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sCVSView");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1665,7 +1666,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sLocale");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1673,7 +1674,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sReplyEmail");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1681,7 +1682,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sForwardToFBSite");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1689,7 +1690,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sSMTPPassword");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1697,7 +1698,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sSMTPServer");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1705,7 +1706,7 @@ namespace ObdaLor.DrataRa
 			{
 				ObdaLor.Utilities.Registry.RegDelete(sKey, "sSMTPUser");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1735,7 +1736,7 @@ namespace ObdaLor.DrataRa
 			{
 				tempDB.Open(__Global.__Current.g_config.sConnectionString, "", "", default(int?));
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.LoadFromException(e);
 			}
@@ -1747,7 +1748,7 @@ namespace ObdaLor.DrataRa
 					{
 						lDBVersion = __Global.__Current.DBVersionForConnection(tempDB);
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1760,7 +1761,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrMain = __Global.__Current.FB_NEW_DB_ERROR;
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1768,7 +1769,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrDb = __Global.__Current.FB_INVALID_DATABASE;
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1779,7 +1780,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrMain = __Global.__Current.FB_NEW_DB_ERROR;
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1787,7 +1788,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrDb = __Global.__Current.Swap2(__Global.__Current.FB_DATABASE_VER_TOO_HIGH, Conversion.CStr(lDBVersion), Conversion.CStr(770));
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1798,7 +1799,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrMain = "";
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1806,7 +1807,7 @@ namespace ObdaLor.DrataRa
 							{
 								sErrDb = "";
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
@@ -1814,13 +1815,13 @@ namespace ObdaLor.DrataRa
 							{
 								functionReturnValue = true;
 							}
-							catch (Exception e)
+							catch (System.Exception e)
 							{
 								err.LoadFromException(e);
 							}
 						}
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.Resume = true;
 						if (err.Resume)
@@ -1836,7 +1837,7 @@ namespace ObdaLor.DrataRa
 					{
 						tempDB.Close();
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
@@ -1853,13 +1854,13 @@ namespace ObdaLor.DrataRa
 							err.Description
 						}));
 					}
-					catch (Exception e)
+					catch (System.Exception e)
 					{
 						err.LoadFromException(e);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				err.Resume = true;
 				if (err.Resume)
@@ -1991,7 +1992,7 @@ namespace ObdaLor.DrataRa
 				{
 					oPlugTemp.SiteConfigurationCommitBefore(CSiteConfiguration.WrapWithProxy(this));
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					PluginErrors.Add(e, oPlugin);
 				}
@@ -2015,7 +2016,7 @@ namespace ObdaLor.DrataRa
 				{
 					oPlugTemp.SiteConfigurationCommitAfter(CSiteConfiguration.WrapWithProxy(this));
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					PluginErrors.Add(e, oPlugin);
 				}

@@ -832,7 +832,7 @@ namespace ObdaLor.DrataRa
 
 			// Enforce read-only first
 			if ( !fIgnoreReadOnly && fReadOnly )
-				throw new Exception(__Global.__Current.FB_READ_ONLY_TEMPLATE_EDIT_ERROR);
+				throw new System.Exception(__Global.__Current.FB_READ_ONLY_TEMPLATE_EDIT_ERROR);
 
 			// Otherwise only admins can edit
 			if ( !fIgnoreReadOnly && !__Global.__Current.IsTemplateAdmin(ixTemplate) )
@@ -979,7 +979,7 @@ namespace ObdaLor.DrataRa
 			// The read-only check comes before the admin check, so built-in templates refuse
 			// deletion with an error even for admins.
 			if(fReadOnly)
-				throw new Exception(__Global.__Current.FB_READ_ONLY_TEMPLATE_DELETE_ERROR);
+				throw new System.Exception(__Global.__Current.FB_READ_ONLY_TEMPLATE_DELETE_ERROR);
 
 			// Only admins can do this
 			if(!__Global.__Current.IsAdmin())
@@ -1608,7 +1608,7 @@ namespace ObdaLor.DrataRa
 						sContent = placeholder.ArticleRender(CWikiPage.WrapWithProxy(wikiPage), nRenderType);
 					}
 				}
-				catch(Exception e)
+				catch(System.Exception e)
 				{
 					// A failing plugin is recorded against its own ID, and the rest of the
 					// template still renders.
@@ -1734,7 +1734,7 @@ namespace ObdaLor.DrataRa
 					(sView == oWikiView.sId) ? "wiki-page-current" : "",
 					oWikiView.ixPriority);
 				}
-				catch(Exception e)
+				catch(System.Exception e)
 				{
 					PluginErrors.Add(e, oWikiView.ixPlugin);
 				}
@@ -2182,7 +2182,7 @@ namespace ObdaLor.DrataRa
 								__PluginTemplatePlaceholders_dictPlaceholders[placeholder.sId] = placeholder;
 							}
 						}
-						catch(Exception e)
+						catch(System.Exception e)
 						{
 							// Log the exception as an exception to the user and continue processing the
 							// rest of the plugins - this one is corrupt.

@@ -8,6 +8,7 @@ using ADO = Wasabi.Runtime.ADO;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     class CTimeIntervalList
     {
 

@@ -135,7 +135,7 @@ namespace ObdaLor.DrataRa {
 							}
 						}
 					}
-					catch (Exception e) {
+					catch (System.Exception e) {
 						UI.PluginErrors.Add(e, oPlugin);
 					}
 				}
@@ -255,7 +255,7 @@ namespace ObdaLor.DrataRa {
 									}
 								}
 							}
-							catch (Exception e) 							{
+							catch (System.Exception e) 							{
 								UI.PluginErrors.Add(e, oPlugin);
 							}
 						}
@@ -686,7 +686,7 @@ namespace ObdaLor.DrataRa {
 						}
 					}
 				}
-				catch (Exception e) 				{
+				catch (System.Exception e) 				{
 					UI.PluginErrors.Add(e, oPlugin);
 				}
 			}

@@ -99,7 +99,7 @@ namespace ObdaLor.DrataRa
 							ixWiki, ixPage, cPages, sFilterText, fShowIncomplete);
 					}
 				}
-				catch (Exception exc)
+				catch (System.Exception exc)
 				{
 					// Add-on failures are recorded against the add-on rather than failing the
 					// request, and the page still renders.
@@ -268,7 +268,7 @@ namespace ObdaLor.DrataRa
 						dynamicList.Add(view);
 					}
 				}
-				catch (Exception exc)
+				catch (System.Exception exc)
 				{
 					PluginErrors.Add(exc, plugin);
 				}
@@ -301,7 +301,7 @@ namespace ObdaLor.DrataRa
 					if (view.sId == sId)
 						return view;
 				}
-				catch (Exception exc)
+				catch (System.Exception exc)
 				{
 					PluginErrors.Add(exc, view.ixPlugin);
 				}

@@ -109,6 +109,19 @@ namespace ObdaLor.DrataRa
 			return true;
 		}
 
+		/// <summary>Writes the schedule as a JavaScript object, for the page's scripts.</summary>
+		internal void Serialize()
+		{
+			__Global g = __Global.__Current;
+			string[] rgs = new string[7];
+			for (int i = 0; i < 7; i++)
+				rgs[i] = g.EscapeForSerialization(rgWorkdays[i]);
+			g.Response.Write("{rgWorkdays:[" + string.Join(",", rgs) + "],nWorkdayStarts:" + g.EscapeForSerialization(nWorkdayStarts)
+				+ ",nWorkdayEnds:" + g.EscapeForSerialization(nWorkdayEnds) + ",fHasLunch:" + g.EscapeForSerialization(fHasLunch)
+				+ ",nLunchStarts:" + g.EscapeForSerialization(nLunchStarts) + ",hrsLunchLength:" + g.EscapeForSerialization(hrsLunchLength)
+				+ ",dtLastUpdated:" + g.EscapeForSerialization(dtLastUpdated) + "}");
+		}
+
 		/// <summary>Whether the weekday named in the site's language (FB_MONDAY...) is worked.</summary>
 		internal bool IsWorking(string sDayFB)
 		{

@@ -231,7 +231,7 @@ namespace ObdaLor.DrataRa {
 							cErr.Resume = true;
 							try {
 								j = Conversion.CLng(rgsBugs[i]);
-							} catch(Exception ex) {
+							} catch(System.Exception ex) {
 								cErr.LoadFromException(ex);
 							}
 							cErr.Resume = false;

@@ -154,8 +154,17 @@ namespace ObdaLor.DrataRa
 			foreach (string s in rgsTabIds) rgs.Add(QuoteForJavaScript(s));
 			Response.Write("<script type=\"text/javascript\">\r\nvar " + sTabSetId + " = [" + string.Join(", ", rgs.ToArray()) + "];\r\n");
 			if (!IsNothingOrEmpty(sJSClick)) Response.Write(sTabSetId + ".onclick = function() { " + sJSClick + " };\r\n");
-			Response.Write("(function() { var sShow = " + sTabSetId + "[0]; for (var i = 0; i < " + sTabSetId + ".length; i++) { var rdo = document.getElementById('rdo_' + " + sTabSetId + "[i]); if (rdo && rdo.checked) sShow = " + sTabSetId + "[i]; } showTab(" + sTabSetId + ", sShow); })();\r\n</script>");
+			Response.Write(ShowCheckedTabJS(sTabSetId) + "\r\n</script>");
 		}
+
+		// Shows the tab of the set whose radio is checked, else the first.
+		private static string ShowCheckedTabJS(string sTabSetId)
+		{
+			return "(function() { var sShow = " + sTabSetId + "[0]; for (var i = 0; i < " + sTabSetId + ".length; i++) { var rdo = document.getElementById('rdo_' + " + sTabSetId + "[i]); if (rdo && rdo.checked) sShow = " + sTabSetId + "[i]; } showTab(" + sTabSetId + ", sShow); })();";
+		}
+
+		// The ties written between BeginTabTieJS and EndTabTieJS, by tab set; null outside.
+		private Dictionary<string, List<string>> g_dictTabTies;
 
 		/// <summary>
 		/// Ties the element sId to tabs of the set: it shows only while one of the comma-separated
@@ -163,7 +172,37 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void TabTieJS(string sTabSetId, string sTabIds, string sId)
 		{
-			Response.Write("<script type=\"text/javascript\">" + sTabSetId + ".ties = (" + sTabSetId + ".ties || []).concat([[" + QuoteForJavaScript("," + sTabIds + ",") + ", " + QuoteForJavaScript(sId) + "]]);</script>");
+			string sJS = sTabSetId + ".ties = (" + sTabSetId + ".ties || []).concat([[" + QuoteForJavaScript("," + sTabIds + ",") + ", " + QuoteForJavaScript(sId) + "]]);";
+			if (g_dictTabTies != null)
+			{
+				if (!g_dictTabTies.ContainsKey(sTabSetId)) g_dictTabTies[sTabSetId] = new List<string>();
+				g_dictTabTies[sTabSetId].Add(sJS);
+				return;
+			}
+			Response.Write("<script type=\"text/javascript\">" + sJS + "</script>");
+		}
+
+		/// <summary>
+		/// Ties written after the tab set was shown: TabTieJS gathers them until EndTabTieJS
+		/// writes them in one script and shows the chosen tab again, so the tied elements take
+		/// their state from it at once.
+		/// </summary>
+		internal void BeginTabTieJS()
+		{
+			g_dictTabTies = new Dictionary<string, List<string>>();
+		}
+
+		internal void EndTabTieJS()
+		{
+			Dictionary<string, List<string>> dict = g_dictTabTies;
+			g_dictTabTies = null;
+			if (dict == null || dict.Count == 0) return;
+			Response.Write("<script type=\"text/javascript\">\r\n");
+			foreach (KeyValuePair<string, List<string>> kv in dict)
+			{
+				Response.Write(string.Join("\r\n", kv.Value.ToArray()) + "\r\n" + ShowCheckedTabJS(kv.Key) + "\r\n");
+			}
+			Response.Write("</script>");
 		}
 	}
 }

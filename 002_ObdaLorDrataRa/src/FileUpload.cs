@@ -144,7 +144,7 @@ namespace ObdaLor.DrataRa
 					fso = new FileSystem();
 					// The path parts and bad characters are removed so the file always lands
 					// directly in sTempFolder.
-					sPath = fso.BuildPath(sTempFolder, __Global.__Current.StripInvalidFileNameChars(fso.GetFileName(__Global.__Current.StripInvalidPathChars(sFileName))));
+					sPath = fso.BuildPath(sTempFolder, __Global.__Current.RemoveInvalidFileNameChars(fso.GetFileName(__Global.__Current.RemoveInvalidPathChars(sFileName))));
 				
 					try {
 						err.Resume = true;

@@ -11,7 +11,6 @@ using ObdaLor.Plugins;
 using ObdaLor.HtmlParser;
 using ObdaLor.DateTime;
 using ObdaLor.DiffPatch;
-using ObdaLor.Search.Models;
 using ObdaLor.DrataRa.Database;
 using SourceSafeTypeLib;
 using Ionic.Utils.Zip;

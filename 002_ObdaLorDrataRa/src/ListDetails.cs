@@ -1,6 +1,5 @@
 namespace ObdaLor.DrataRa
 {
-	using ObdaLor.Search2;
 
 	/// <summary>
 	/// Holds list and search display options for one request; the constructor reads the search

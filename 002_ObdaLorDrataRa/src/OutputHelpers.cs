@@ -506,8 +506,13 @@ namespace ObdaLor.DrataRa
 				|| (!IsNothingOrEmpty(g_config.sSiteSecretOld) && sToken == ActionTokenWithSecret(g_config.sSiteSecretOld, sAction));
 		}
 
+		/// <summary>
+		/// Whether the request may run sAction: always when the site does not protect actions or
+		/// the pages send sAction without a token, else only with its token.
+		/// </summary>
 		internal bool CheckRequestToken(string sAction)
 		{
+			if (!g_config.fProtectActions || Array.IndexOf(s_rgsPreWithoutToken, sAction) >= 0) return true;
 			return CheckToken(sAction, Request[ACTION_TOKEN_NAME]);
 		}
 	}

@@ -7,6 +7,7 @@ using ObdaLor.HtmlParser;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 	internal partial class __Global : GlobalBase {
 		public string FB_ADD_NEW_PERSON;
 		public string FB_ADMIN;
@@ -235,7 +236,7 @@ if (fLicenseWarning) {
 				}
 			}
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 				ObdaLor.DrataRa.UI.PluginErrors.Add(e,pn);
 				}
 			}
@@ -395,7 +396,7 @@ if (fLicenseWarning) {
 				}
 			}
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 				ObdaLor.DrataRa.UI.PluginErrors.Add(e,pn);
 				}
 			}

@@ -16,6 +16,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     internal partial class __Global : GlobalBase
     {
         #region Lambda_RssForTagHistory_82

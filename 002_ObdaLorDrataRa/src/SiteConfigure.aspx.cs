@@ -60,7 +60,7 @@ namespace ObdaLor.DrataRa
 				{
 				objComMailQueue = new  CMailQueue();
 				}
-			catch (Exception ex)
+			catch (System.Exception ex)
 				{
 				er.LoadFromException((object)ex);
 				}
@@ -68,7 +68,7 @@ namespace ObdaLor.DrataRa
 				{
 				iTotalMessages = objComMailQueue.Count();
 				}
-			catch (Exception ex)
+			catch (System.Exception ex)
 				{
 				er.LoadFromException((object)ex);
 				}
@@ -76,7 +76,7 @@ namespace ObdaLor.DrataRa
 				{
 				iMailQueueCount = objComMailQueue.CountMessagesToSend();
 				}
-			catch (Exception ex)
+			catch (System.Exception ex)
 				{
 				er.LoadFromException((object)ex);
 				}
@@ -87,7 +87,7 @@ namespace ObdaLor.DrataRa
 				// er.Number is already set, so nothing is shown.
 				iMailStuckCount = iTotalMessages - iMailQueueCount;
 				}
-			catch (Exception ex)
+			catch (System.Exception ex)
 				{
 				er.LoadFromException((object)ex);
 				}
@@ -106,7 +106,7 @@ namespace ObdaLor.DrataRa
 							       null, /*fExtend*/
 							       null  /*sRowClass*/);
 						}
-						catch (Exception ex)
+						catch (System.Exception ex)
 							{
 							er.LoadFromException((object)ex) ;
 							}
@@ -116,7 +116,7 @@ namespace ObdaLor.DrataRa
 						// take the plural form with the number swapped in.
 						Response.Write((object)(iMailQueueCount == 1 ? FB_MAILQUEUE_PENDING_SINGULAR : Swap1(FB_MAILQUEUE_PENDING_PLURAL,Wasabi.Runtime.Conversion.CStr(iMailQueueCount)) )  );
 						}
-						catch (Exception ex)
+						catch (System.Exception ex)
 							{
 							er.LoadFromException((object)ex) ;
 							}
@@ -128,7 +128,7 @@ namespace ObdaLor.DrataRa
 							{
 							try
 								{Response.Write((object)"<br />");}
-								catch (Exception ex)
+								catch (System.Exception ex)
 									{
 									er.LoadFromException((object)ex) ;
 									}
@@ -141,13 +141,13 @@ namespace ObdaLor.DrataRa
 									"default.asp?pg=pgSiteConfigure&pre=preResetStuckMessages"
 									));
 								}
-								catch (Exception ex)
+								catch (System.Exception ex)
 									{
 									er.LoadFromException((object)ex) ;
 									}
 							} // IF
 						}
-						catch (Exception ex)
+						catch (System.Exception ex)
 							{
 							// Resume is forced to true just before it is tested, so the else
 							// branch cannot run and the exception is always recorded.
@@ -165,13 +165,13 @@ namespace ObdaLor.DrataRa
 						{
 						DlgItemEnd();
 						}
-						catch (Exception ex)
+						catch (System.Exception ex)
 							{
 							er.LoadFromException((object)ex) ;
 							}
 					} // IF not Number
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 					{
 					er.Resume =  true;
 					if (er.Resume)

@@ -113,8 +113,8 @@ namespace ObdaLor.DrataRa {
                             // error text as the note.
                             this.UpgradeDatabaseVersion(false);
                         }
-                        catch (Exception failure1) {
-                            Exception e = failure1;
+                        catch (System.Exception failure1) {
+                            System.Exception e = failure1;
                             err.LoadFromException(e);
                         }
                         try {
@@ -124,21 +124,21 @@ namespace ObdaLor.DrataRa {
                                 try {
                                     fCommit = false;
                                 }
-                                catch (Exception failure2) {
-                                    Exception e = failure2;
+                                catch (System.Exception failure2) {
+                                    System.Exception e = failure2;
                                     err.LoadFromException(e);
                                 }
                                 try {
                                     sNote = err.Description;
                                 }
-                                catch (Exception failure3) {
-                                    Exception e = failure3;
+                                catch (System.Exception failure3) {
+                                    System.Exception e = failure3;
                                     err.LoadFromException(e);
                                 }
                             }
                         }
-                        catch (Exception failure) {
-                            Exception e = failure;
+                        catch (System.Exception failure) {
+                            System.Exception e = failure;
                             err.Resume = true;
                             if (err.Resume) {
                                 err.LoadFromException(e);

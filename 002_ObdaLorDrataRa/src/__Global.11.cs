@@ -12,6 +12,7 @@ using WeakReference = System.WeakReference;
 using ObdaLor.DrataRa.License;
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	internal partial class __Global : GlobalBase
 	{
 
@@ -909,7 +910,7 @@ namespace ObdaLor.DrataRa
 						alLinks.AddRange(rgLinks);
 					}
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					PluginErrors.Add(ex, plugin);
 				}

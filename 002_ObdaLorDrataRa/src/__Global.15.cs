@@ -792,7 +792,7 @@ namespace ObdaLor.DrataRa
 						}
 					}
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					// A failing plugin is logged and skipped, so one bad plugin does not stop the
 					// rest of the form.

@@ -593,7 +593,7 @@ namespace ObdaLor.DrataRa {
 							}
 						}
 					}
-				} catch (Exception ex) {
+				} catch (System.Exception ex) {
 					UI.PluginErrors.Add(ex, plug);
 				}
 			}

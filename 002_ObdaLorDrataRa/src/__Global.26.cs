@@ -8,6 +8,7 @@ using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     internal partial class __Global : GlobalBase
     {
         public string FB_ASSIGNED_TO_PERSON;
@@ -285,7 +286,7 @@ namespace ObdaLor.DrataRa
                                 }
                             }
                         }
-                        catch (Exception ex)
+                        catch (System.Exception ex)
                         {
                             // A failing plugin is recorded and skipped, so one bad plugin does not
                             // stop the rest of the page.
@@ -396,7 +397,7 @@ namespace ObdaLor.DrataRa
                 }
                 Response.Write("\r\n\t\t<br /><br />\r\n\t\t");
             }
-            catch (Exception)
+            catch (System.Exception)
             {
             }
             finally

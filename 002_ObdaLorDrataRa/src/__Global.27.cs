@@ -150,7 +150,7 @@ namespace ObdaLor.DrataRa {
                     // plugin never removes the other views.
                     try {
                         pluginViews = pluginAsView.ViewMenuItems();
-                    } catch(Exception e) {
+                    } catch(System.Exception e) {
                         ObdaLor.DrataRa.UI.PluginErrors.Add(e, plugin);
                     }
                     if(pluginViews != null) {
@@ -203,7 +203,7 @@ namespace ObdaLor.DrataRa {
                     if(rgFilterTool != null) {
                         rgfilt.AddRange(rgFilterTool);
                     }
-                } catch(Exception e) {
+                } catch(System.Exception e) {
                     ObdaLor.DrataRa.UI.PluginErrors.Add(e, plugin);
                 }
             }

@@ -21,8 +21,6 @@ using Wasabi.Runtime.Web;
 using ObdaLor.DrataRa.SourceSafe;
 
 using ObdaLor.Ferret;
-using ObdaLor.Ferret.Query;
-using ObdaLor.Ferret.Documents;
 using ObdaLor.AppDomainTools;
 using ObdaLor.Authentication.SamlCore;
 
@@ -32,6 +30,7 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     partial class __Global : GlobalBase
     {
         /// <summary>

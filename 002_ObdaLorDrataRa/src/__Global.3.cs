@@ -86,7 +86,6 @@ namespace ObdaLor.DrataRa {
     using ObdaLor.DrataRa.Globals;
     using Wasabi.Runtime;
     using FCHtmlParser = ObdaLor.HtmlParser.FCHtmlParser;
-    using SearchResults = ObdaLor.Search.SearchResults;
     using FaultException = ObdaLor.Licensing.LicensingClient.FaultException;
 #endregion
     internal partial class __Global : Wasabi.Runtime.GlobalBase {

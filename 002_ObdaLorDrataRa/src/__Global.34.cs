@@ -13,6 +13,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa
 {
+    using DateTime = System.DateTime;
     internal partial class __Global : Wasabi.Runtime.GlobalBase
     {
         public bool gfMultipleBugs;

@@ -7,6 +7,7 @@ using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa {
+    using DateTime = System.DateTime;
     partial class __Global:GlobalBase {
 
         #pragma warning disable 0169

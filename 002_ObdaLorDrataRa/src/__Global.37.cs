@@ -7,6 +7,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	internal partial class __Global : GlobalBase
 	{
 

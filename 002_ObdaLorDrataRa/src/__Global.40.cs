@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using WRuntimeM = Wasabi.Runtime;
 using FCSearch = ObdaLor.Search;
 
-using ObdaLor.DrataRa.Ferret.Types;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.DataTypes;
 using ObdaLor.DrataRa.Database;
@@ -17,7 +16,6 @@ using ObdaLor.DrataRa.Utilities;
 using ObdaLor.DrataRa.Facade;
 using ObdaLor.DrataRa.Log;
 using FogPerforce;
-using ObdaLor.DrataRa.Ferret;
 using ObdaLor.Plugins;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 using ObdaLor.DrataRa.Utilities.Collections;
@@ -473,7 +471,7 @@ internal partial class __Global : WRuntimeM::GlobalBase
 					blockList.Add(blocks);
 				}
 			}
-			catch (Exception exc)
+			catch (System.Exception exc)
 			{
 				ObdaLor.DrataRa.UI.PluginErrors.Add(exc, plugin);
 			}

@@ -2,6 +2,7 @@ using System;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 internal partial class __Global : GlobalBase {
 	[ExecuteAnywhere] internal int TIMESHEET_END_TIME_EM() {
 		int functionReturnValueTIMESHEET_END_TIME_EM;

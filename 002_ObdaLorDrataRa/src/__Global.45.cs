@@ -85,7 +85,7 @@ namespace ObdaLor.DrataRa
                         else {
                             throw new ArgumentException(("Invalid filename: " + sJSFile));
                         }
-                    }catch (Exception e) {
+                    }catch (System.Exception e) {
                         oRetVal.Append(("/*" + Strings.vbLf));
                         oRetVal.Append(Strings.Replace(e.ToString(), "*/", "* /", null, null, null));
                         oRetVal.Append((Strings.vbLf + ("*/" + Strings.vbLf)));
@@ -125,7 +125,7 @@ namespace ObdaLor.DrataRa
                         else {
                             throw new ArgumentException(("Invalid filename: " + sJSFile));
                         }
-                    }catch (Exception e) {
+                    }catch (System.Exception e) {
                         oRetVal.Append(("/*" + Strings.vbLf));
                         oRetVal.Append(Strings.Replace(e.ToString(), "*/", "* /", null, null, null));
                         oRetVal.Append((Strings.vbLf + ("*/" + Strings.vbLf)));

@@ -9,6 +9,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa
 {
+	using DateTime = System.DateTime;
 	internal partial class __Global : GlobalBase
 	{
 		#region Methods
@@ -151,7 +152,7 @@ namespace ObdaLor.DrataRa
 			{
 				rtn = "";
 			}
-			catch (Exception __exception)
+			catch (System.Exception __exception)
 			{
 				err.LoadFromException(__exception);
 			}
@@ -159,7 +160,7 @@ namespace ObdaLor.DrataRa
 			{
 				sDotDot = "";
 			}
-			catch (Exception __exception)
+			catch (System.Exception __exception)
 			{
 				err.LoadFromException(__exception);
 			}
@@ -167,7 +168,7 @@ namespace ObdaLor.DrataRa
 			{
 				sDotDot = this.Server.MapPath("..");
 			}
-			catch (Exception __exception)
+			catch (System.Exception __exception)
 			{
 				err.LoadFromException(__exception);
 			}
@@ -176,7 +177,7 @@ namespace ObdaLor.DrataRa
 				if (Strings.StrComp(sDotDot, "", null) == 0)
 					return rtn;
 			}
-			catch (Exception __exception)
+			catch (System.Exception __exception)
 			{
 				if (err.Resume = true)
 					err.LoadFromException(__exception);
@@ -187,7 +188,7 @@ namespace ObdaLor.DrataRa
 			{
 				rtn = sDotDot;
 			}
-			catch (Exception __exception)
+			catch (System.Exception __exception)
 			{
 				err.LoadFromException(__exception);
 			}

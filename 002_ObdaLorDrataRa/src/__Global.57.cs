@@ -8,6 +8,7 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa
 {
+  using DateTime = System.DateTime;
   internal partial class __Global : GlobalBase
   {
     public const string testDictionaryExpected = @"The Edge is in the band. He does: Lead Guitar<br><br>--Keys--<br>Bono<br>The Edge<br>Adam Clayton<br><br>--Items--<br>Vocals<br>Lead Guitar<br>Bass<br>";
@@ -233,7 +234,7 @@ namespace ObdaLor.DrataRa
             {
               heartbeat.HeartbeatTask();
             }
-            catch (Exception e) 
+            catch (System.Exception e) 
             {
               PluginErrors.Add(e, plugin);
             }
@@ -336,7 +337,7 @@ namespace ObdaLor.DrataRa
         {
           Strings.SetLocale(localeTest);
         }
-        catch (Exception ex) 
+        catch (System.Exception ex) 
         {
           err.LoadFromException(ex);
         }
@@ -347,7 +348,7 @@ namespace ObdaLor.DrataRa
           {
             sFormattedTime = OurFormatDateTime(dtTime, 2);
           }
-          catch (Exception ex) 
+          catch (System.Exception ex) 
           {
             err.LoadFromException(ex);
           }
@@ -357,7 +358,7 @@ namespace ObdaLor.DrataRa
             // output lacks it are left out, as are the three locales listed below.
             fHasHour = Strings.InStr(sFormattedTime, "11") > 0;
           }
-          catch (Exception ex) 
+          catch (System.Exception ex) 
           {
             err.LoadFromException(ex);
           }
@@ -372,7 +373,7 @@ namespace ObdaLor.DrataRa
                 sResult = sResult + " " + localeTest + ": " + sFormattedTime;
               }
             }
-            catch (Exception ex) 
+            catch (System.Exception ex) 
             {
               err.LoadFromException(ex);
             }
@@ -383,7 +384,7 @@ namespace ObdaLor.DrataRa
                 sResult = sResult + " " + localeTest + ": START " + DayStart(dtTime) + " - END " + DayEnd(dtTime);
               }
             }
-            catch (Exception ex) 
+            catch (System.Exception ex) 
             {
               err.LoadFromException(ex);
             }

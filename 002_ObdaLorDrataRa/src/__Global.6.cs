@@ -20,6 +20,7 @@ using ArrayList = System.Collections.ArrayList;
 using HashTable = System.Collections.Hashtable;
 
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 	internal partial class __Global : GlobalBase
 	{
 		public const int lngMaxFormBytes = 800;

@@ -371,7 +371,7 @@ namespace ObdaLor.DrataRa
 
             try{
             	sResult = Strings.Join(ParseCGraphTest(s).TopoSort(), ",");
-            }catch(Exception ex){
+            }catch(System.Exception ex){
             	sResult = ex.Message;
             }
             return sResult;
@@ -446,7 +446,7 @@ namespace ObdaLor.DrataRa
             error.Resume = true;
             try{
             	dbGlobal.Open(g_config.sConnectionString);
-            }catch(Exception ex){
+            }catch(System.Exception ex){
             	error.LoadFromException(ex);
             }
             try{
@@ -458,34 +458,34 @@ namespace ObdaLor.DrataRa
             			{
             				try{
             					description = error.Number + ": " + error.Description;
-            				}catch(Exception ex){
+            				}catch(System.Exception ex){
             					error.LoadFromException(ex);
             				}
             				try{
             					// Language strings are loaded here because the no-database page
             					// needs them and normal language loading happens later.
             					LoadLanguage();
-            				}catch(Exception ex){
+            				}catch(System.Exception ex){
             					error.LoadFromException(ex);
             				}
             				try{
             					NoDatabase(description);
-            				}catch(Exception ex){
+            				}catch(System.Exception ex){
             					error.LoadFromException(ex);
             				}
             			}
-            		}catch(Exception ex){
+            		}catch(System.Exception ex){
             			error.LoadFromException(ex);
             		}
             		return SetupDBGlobal;
             	}
-            }catch(Exception ex){
+            }catch(System.Exception ex){
             	error.LoadFromException(ex);
             }
             try{
             	// Two minutes per command, so long queries are not cut off by the default timeout.
             	dbGlobal.CommandTimeout = 120;
-            }catch(Exception ex){
+            }catch(System.Exception ex){
             	error.LoadFromException(ex);
             }
             // From here on errors throw normally again; the open error left in the object is
@@ -638,7 +638,7 @@ namespace ObdaLor.DrataRa
                 ConvertDBIfNecessary();
                 try{
                 	sDrataRaLicenseMessage = License.GetLicenseStrInfo(dbGlobal);
-                }catch(Exception ex){
+                }catch(System.Exception ex){
                 	// An access-denied license read gets its own error page only with UI; any
                 	// other failure is rethrown.
                 	if (fShowUI && Strings.LCase(Strings.Trim(ex.Message)) == "access denied")

@@ -50,7 +50,7 @@ namespace ObdaLor.DrataRa
 							g_me.SetDtLastActivity(Dates.UTCNow());
 						}
 					}
-					catch (Exception)
+					catch (System.Exception)
 					{
 						// If the full load throws, a minimal load still gives the request a person
 						// object for the same id.
@@ -814,7 +814,7 @@ namespace ObdaLor.DrataRa
 						return res;
 					}
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					// Only the last exception message is kept. When every entry fails, null is
 					// returned and errPassword holds that message.

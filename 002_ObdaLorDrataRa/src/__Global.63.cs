@@ -10,7 +10,6 @@ using ObdaLor.Ferret;
 using ObdaLor.DrataRa.Plugins;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Search;
-using ObdaLor.DrataRa.Search.Terms;
 using ObdaLor.HtmlParser;
 using ObdaLor.Ionic.Utils.Zip;
 using QueryString = HtmlParser.QueryString;
@@ -18,14 +17,12 @@ using QueryString = HtmlParser.QueryString;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
 using Convert = Wasabi.Runtime.Conversion;
-using Version = ObdaLor.Search.Version;
 using ObdaLor.DiffPatch;
 using ObdaLor.DrataRa.Utilities;
 
 using ObdaLor.DrataRa.UI.EditableTable;
 
 using System.DirectoryServices;
-using ObdaLor.DrataRa.Searching.Ast;
 using ObdaLor.Licensing;
 
 #region Lambda Classes

@@ -9,6 +9,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa
 {
+  using DateTime = System.DateTime;
 
   internal partial class __Global : GlobalBase
   {
@@ -345,7 +346,7 @@ namespace ObdaLor.DrataRa
           // escape.
           ixCaseNumSub = Conversion.CLng(gCaseNumSub.Value);
         }
-        catch (Exception)
+        catch (System.Exception)
         {
           sResult = match.Value;
           return sResult;

@@ -75,13 +75,13 @@ namespace ObdaLor.DrataRa {
                     // below.
                     cmd = GetCmd("INSERT INTO Licenses  (sLicense, sSignature, sLicense2, sSignature2, sLicense3, sSignature3)  values(\'testsig\', 0x123456890123456789123456890123456789123456890123456789,\'testsig\', 0x123456890123456789123456890123456789123456890123456789,\'testsig\', 0x123456890123456789123456890123456789123456890123456789 )", "");
                 }
-                catch (Exception e) {
+                catch (System.Exception e) {
                     diagnosticError.LoadFromException(e);
                 }
                 try {
                     cmd.ExecuteNonQuery();
                 }
-                catch (Exception e) {
+                catch (System.Exception e) {
                     diagnosticError.LoadFromException(e);
                 }
                 // Clearing here drops any insert error, so a failed insert still reaches the count
@@ -282,11 +282,11 @@ namespace ObdaLor.DrataRa {
                             Return = true;
                             return Return;
                         }
-                        catch (Exception e) {
+                        catch (System.Exception e) {
                             DiagnosticError(("Couldn\'t construct the mail message. Error: " + e.ToString()), "http://www.obdalor.com/DrataRa/KB/trouble/NotificationProblems.html");
                         }
                     }
-                    catch (Exception e) {
+                    catch (System.Exception e) {
                         DiagnosticError(("Could not create SMTP client: " + e.ToString()), "http://www.obdalor.com/DrataRa/KB/trouble/NotificationProblems.html");
                     }
                     // Reached only after one of the catches above has reported an error.
@@ -353,7 +353,7 @@ namespace ObdaLor.DrataRa {
                         try {
                             objClient.Login();
                         }
-                        catch (Exception e) {
+                        catch (System.Exception e) {
                             DiagnosticError(("Could not login.  Error (from Pop): " + e.ToString()), "");
                             fso = new Wasabi.Runtime.Scripting.FileSystem();
                             fi = fso.OpenTextFile((GetTempUploadDirectory() + "/trace.txt"), ((System.Nullable<System.Int32>)(1)), ((System.Nullable<System.Boolean>)(null)), ((System.Nullable<System.Int32>)(null)));
@@ -397,7 +397,7 @@ namespace ObdaLor.DrataRa {
                                                 + ("<br />" + UnicodeClean(oMsg.Body))), "");
                             }
                         }
-                        catch (Exception e) {
+                        catch (System.Exception e) {
                             Info(("There was an error getting msg: " + e.ToString()), "");
                             objClient.Logout();
                             Return = false;
@@ -406,7 +406,7 @@ namespace ObdaLor.DrataRa {
                     }
                     Return = true;
                 }
-                catch (Exception e) {
+                catch (System.Exception e) {
                     Info(("There was an error: " + e.ToString()), "");
                     Return = false;
                 }
@@ -536,13 +536,13 @@ namespace ObdaLor.DrataRa {
             try {
                 xmlHttp.Open("GET", sURL, ((System.Nullable<System.Boolean>)(false)), ((string)(null)), ((string)(null)));
             }
-            catch (Exception e) {
+            catch (System.Exception e) {
                 diagnosticError.LoadFromException(e);
             }
             try {
                 xmlHttp.Send("");
             }
-            catch (Exception e) {
+            catch (System.Exception e) {
                 diagnosticError.LoadFromException(e);
             }
             try {
@@ -552,7 +552,7 @@ namespace ObdaLor.DrataRa {
                     try {
                         Return = false;
                     }
-                    catch (Exception e) {
+                    catch (System.Exception e) {
                         diagnosticError.LoadFromException(e);
                     }
                 }
@@ -560,12 +560,12 @@ namespace ObdaLor.DrataRa {
                     try {
                         Return = (xmlHttp.Status == 200);
                     }
-                    catch (Exception e) {
+                    catch (System.Exception e) {
                         diagnosticError.LoadFromException(e);
                     }
                 }
             }
-            catch (Exception e) {
+            catch (System.Exception e) {
                 diagnosticError.Resume = true;
                 if (diagnosticError.Resume) {
                     diagnosticError.LoadFromException(e);

@@ -1,5 +1,6 @@
 namespace ObdaLor.DrataRa
 {
+	using System;
 	using Wasabi.Runtime;
 	using Wasabi.Runtime.ADO;
 	using Wasabi.Runtime.Scripting;

@@ -9,11 +9,8 @@ using Wasabi;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 
-using ObdaLor.Ferret.Configuration;
 using ObdaLor.DrataRa.Data;
 using ObdaLor.DrataRa.Search;
-using ObdaLor.DrataRa.Search.Parse;
-using ObdaLor.DrataRa.Search.Persistence;
 using ObdaLor.Licensing;
 using System.Collections.Generic;
 
@@ -208,14 +205,14 @@ namespace ObdaLor.DrataRa {
 										"'" + DoubleQuote(sTertiaryKey) + "', " + sTertiarySignature + ")", ""
 										);
 					}
-					catch (Exception eX) {
+					catch (System.Exception eX) {
 						applicationError.LoadFromException(eX);
 					}
 
 					try {
 						licCmd.ExecuteNonQuery();
 					}
-					catch (Exception eX) {
+					catch (System.Exception eX) {
 						// perhaps that was a dupe?
 						applicationError.LoadFromException(eX);
 					}
@@ -226,7 +223,7 @@ namespace ObdaLor.DrataRa {
 							try {
 								oNotify = new CNotification();
 							}
-							catch (Exception eX) {
+							catch (System.Exception eX) {
 								// cannot instantiate?
 								applicationError.LoadFromException(eX);
 							}
@@ -234,7 +231,7 @@ namespace ObdaLor.DrataRa {
 							try {
 								oNotify.EnsureSiteLanguage();
 							}
-							catch (Exception eX) {
+							catch (System.Exception eX) {
 								// who knows?
 								applicationError.LoadFromException(eX);
 							}
@@ -246,7 +243,7 @@ namespace ObdaLor.DrataRa {
 										"http://www.vendor.example/DrataRa/KB/trouble/InstallLicenses.html"
 									);
 							}
-							catch (Exception eX) {
+							catch (System.Exception eX) {
 								// could be a million reasons; swallow it, it's okay
 								applicationError.LoadFromException(eX);
 							}
@@ -254,13 +251,13 @@ namespace ObdaLor.DrataRa {
 							try {
 								oNotify.RestoreLanguage();
 							}
-							catch (Exception eX) {
+							catch (System.Exception eX) {
 								// we did the best we could
 								applicationError.LoadFromException(eX);
 							}
 						}
 					}
-					catch (Exception eX) {
+					catch (System.Exception eX) {
 						// Don't fail if there was a problem with the notification.
 						applicationError.Resume = true;
 						if (applicationError.Resume) {

@@ -14,7 +14,6 @@ using ObdaLor.DrataRa.Mailboxes;
 using ObdaLor.DrataRa.Permissions;
 using ObdaLor.DrataRa.Schema;
 using ObdaLor.DrataRa.Search;
-using ObdaLor.DrataRa.Search.UI;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.HtmlParser;
 using ObdaLor.Plugins;

@@ -239,7 +239,7 @@ internal class CFilterSort : CMarshalByRefObject
 				if (ixPlugin == -1)
 				{
 					// Built-in aliases are computed from iType, so there is nothing to store.
-					throw new Exception("Can't set search alias for built-in sort types");
+					throw new System.Exception("Can't set search alias for built-in sort types");
 				}
 				else
 				{
@@ -266,7 +266,7 @@ internal class CFilterSort : CMarshalByRefObject
 			{
 				if (ixPlugin == -1)
 				{
-					throw new Exception("Can't set search alias for built-in sort types");
+					throw new System.Exception("Can't set search alias for built-in sort types");
 				}
 				else
 				{
@@ -295,7 +295,7 @@ internal class CFilterSort : CMarshalByRefObject
 				if (ixPlugin == -1)
 				{
 					// Built-in names come from SortName(iType) and cannot be overridden.
-					throw new Exception("Can't set sort name for a built-in sort types");
+					throw new System.Exception("Can't set sort name for a built-in sort types");
 				}
 				else
 				{

@@ -117,7 +117,7 @@ partial class __Global : GlobalBase
 				{
 					fLoggedOn = CPersonList.LogonLDAP(Request["sPerson"], Request["sPassword"], BoolRequest("fRememberPassword"));
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					err.LoadFromException(ex);
 				}
@@ -132,7 +132,7 @@ partial class __Global : GlobalBase
 					{
 						fLoggedOn = CPersonList.LogonWithName(sPerson, Request["sPassword"], BoolRequest("fRememberPassword"), ref fMultipleMatches, true);
 					}
-					catch (Exception ex)
+					catch (System.Exception ex)
 					{
 						err.LoadFromException(ex);
 					}
@@ -149,7 +149,7 @@ partial class __Global : GlobalBase
 				{
 					fLoggedOn = CPersonList.LogonWithName(sPerson, Request["sPassword"], BoolRequest("fRememberPassword"), ref fMultipleMatches, false);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					err.LoadFromException(ex);
 				}
@@ -160,13 +160,13 @@ partial class __Global : GlobalBase
 				{
 					fLoggedOn = CPersonList.Logon(IntRequest("ixPerson", default(int?)), Request["sPassword"], BoolRequest("fRememberPassword"));
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					err.LoadFromException(ex);
 				}
 			}
 		}
-		catch (Exception ex)
+		catch (System.Exception ex)
 		{
 			err.LoadFromException(ex);
 		}
@@ -208,7 +208,7 @@ partial class __Global : GlobalBase
 					errMain = err.Source + ": " + err.Description;
 				}
 			}
-			catch (Exception ex)
+			catch (System.Exception ex)
 			{
 				err.LoadFromException(ex);
 			}

@@ -37,12 +37,12 @@ namespace ObdaLor.DrataRa
 			
 			StartPreHeader();
 			errDiagnostics.Resume = true;
-			Exception ex;
+			System.Exception ex;
 			try {
 				// get current directory for registry key
 				strRegKeyPrefix = RegistryKeyPrefix() + Strings.Replace(this.Server.MapPath("."), "\\", "/") + "\\";
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -50,7 +50,7 @@ namespace ObdaLor.DrataRa
 				// read from that registry
 				strRegServer = ObdaLor.Utilities.Registry.RegRead(strRegKeyPrefix, "sConnectionString");
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -60,7 +60,7 @@ namespace ObdaLor.DrataRa
 					try {
 						DiagnosticError("Could not read the sConnectionString from the registry key: <br />" + strRegKeyPrefix + "sConnectionString", "http://kb.example/dratara/KB/errors/InvalidRoot.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
@@ -68,7 +68,7 @@ namespace ObdaLor.DrataRa
 						// provide multiple references for error on machines that might be different.
 						DiagnosticError("If you are running 2003, see the following kb article.", "http://kb.example/DrataRa/KB/setup/DrataRaAcct/RightAccountXP2003Leg.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
@@ -76,13 +76,13 @@ namespace ObdaLor.DrataRa
 						// need to die here to avoid generating errors
 						this.Response.End();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -95,20 +95,20 @@ namespace ObdaLor.DrataRa
 					try {
 						DiagnosticError("A problem happened while processing the usual DrataRa include files: " + errDiagnostics.Description, "");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -119,14 +119,14 @@ namespace ObdaLor.DrataRa
 			try {
 				Response.Write("<html>");
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
 			try {
 				Response.Write("<style type=\"text/css\">\r\n\t\t\t@import url(styles.asp?diagnostic);\r\n\t\t\tbody { \t\r\n\t\t\t\tbackground-color:\twhite;\r\n\t\t\t\tcolor:\t\t\t\tblack;\r\n\t\t\t}\r\n\t\t</style>\r\n\t\t<div id=\"mainArea\">\r\n\t\t");
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -135,20 +135,20 @@ namespace ObdaLor.DrataRa
 					try {
 						DiagnosticError("A problem happened while connecting to the database or logging in: " + errDiagnostics.Description, "");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -308,11 +308,11 @@ internal bool RawTestFileWrite()
 			fPassOnAll = false;
 			Info("<b>Now checking to see if we have file write permissions...</b> If this page stops here, see the following article.", "http://kb.example/DrataRa/KB/trouble/Browserhangs.html");
 			errDiagnostics.Resume = true;
-			Exception ex;
+			System.Exception ex;
 			try {
 				fso = new FileSystem();
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -321,20 +321,20 @@ internal bool RawTestFileWrite()
 					try {
 						DiagnosticError("Could not create FileSystemObject class.", "http://kb.example/dratara/KB/errors/CreateObject.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -347,13 +347,13 @@ internal bool RawTestFileWrite()
 					try {
 						fso.CreateFolder(GetTempUploadDirectory());
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -364,7 +364,7 @@ internal bool RawTestFileWrite()
 			try {
 				strTemp = GetTempUploadDirectory() + "\\deleteme.tmp";
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -373,13 +373,13 @@ internal bool RawTestFileWrite()
 					try {
 						strTemp = Strings.Replace(strTemp, @"\\", "/");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -393,13 +393,13 @@ internal bool RawTestFileWrite()
 					try {
 						fso.DeleteFile(strTemp);
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -412,20 +412,20 @@ internal bool RawTestFileWrite()
 					try {
 						DiagnosticError("Test file (" + strTemp + ") already existed.  Error trying to delete it.", "http://kb.example/dratara/KB/howto/SetPermissions.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -437,7 +437,7 @@ internal bool RawTestFileWrite()
 			try {
 				ft =  fso.OpenTextFile(strTemp, 2, true);
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -446,20 +446,20 @@ internal bool RawTestFileWrite()
 					try {
 						DiagnosticError("Error trying to create the test file '" + strTemp + "'.", "http://kb.example/dratara/KB/howto/SetPermissions.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -470,7 +470,7 @@ internal bool RawTestFileWrite()
 			try {
 				ft.Close();
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -480,14 +480,14 @@ internal bool RawTestFileWrite()
 					try {
 						Info("<b>File write permissions test succeeded.</b>");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						fPassOnAll = true;
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
@@ -495,13 +495,13 @@ internal bool RawTestFileWrite()
 						// cleanup right away.
 						fso.DeleteFile(strTemp);
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -530,25 +530,25 @@ internal bool RawTestRegistryWrite()
 			fPassOnAll = false;
 			Info("<b>Checking to see if we have registry permissions...</b>  If this page stops here, see the following article.", "http://kb.example/DrataRa/KB/trouble/Browserhangs.html");
 			errDiagnostics.Resume = true;
-			Exception ex;
+			System.Exception ex;
 			try {
 				strRegKeyPrefix = RegistryKeyPrefix() + Strings.Replace(this.Server.MapPath("."), "\\", "/") + "\\";
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
 			try {
 				fRegInitOK = true;
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
 			try {
 				ObdaLor.Utilities.Registry.RegWrite(strRegKeyPrefix, "TestKey", "TestValue");
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -557,7 +557,7 @@ internal bool RawTestRegistryWrite()
 					try {
 						DiagnosticError("Could not write a value to the registry key: <br />" + strRegKeyPrefix + "TestKey", "http://kb.example/dratara/KB/errors/InvalidRoot.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
@@ -565,27 +565,27 @@ internal bool RawTestRegistryWrite()
 						// provide another ref here for 2003 problems
 						DiagnosticError("If you are running 2003, see the following kb article.", "http://kb.example/DrataRa/KB/setup/DrataRaAcct/RightAccount2003.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						fRegInitOK = false;
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -596,7 +596,7 @@ internal bool RawTestRegistryWrite()
 			try {
 				strGetRegValueTest = ObdaLor.Utilities.Registry.RegRead(strRegKeyPrefix, "TestKey");
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.LoadFromException(ex);
 			}
@@ -605,7 +605,7 @@ internal bool RawTestRegistryWrite()
 					try {
 						DiagnosticError("Could not read a testkey from the registry key: <br />" + strRegKeyPrefix + "TestKey", "http://kb.example/dratara/KB/errors/InvalidRoot.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
@@ -613,20 +613,20 @@ internal bool RawTestRegistryWrite()
 						// provide another ref here for 2003 problems
 						DiagnosticError("If you are running 2003, see the following kb article.", "http://kb.example/DrataRa/KB/setup/DrataRaAcct/RightAccount2003.html");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						errDiagnostics.Clear();
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -639,20 +639,20 @@ internal bool RawTestRegistryWrite()
 					try {
 						Info("<b>Registry permission test succeeded</b>");
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 					try {
 						fPassOnAll = true;
 					}
-					catch (Exception _ex) {
+					catch (System.Exception _ex) {
 						ex = _ex;
 						errDiagnostics.LoadFromException(ex);
 					}
 				}
 			}
-			catch (Exception _ex) {
+			catch (System.Exception _ex) {
 				ex = _ex;
 				errDiagnostics.Resume = true;
 				if (errDiagnostics.Resume)
@@ -700,18 +700,18 @@ internal bool RawTestRegistryInfo()
 				}
 				Response.Write("\r\n\t\t\r\n\t\t<tr><td colspan=\"2\"><b>Data in Database</b></td></tr>\r\n\t\t");
 				errDiagnostics.Resume = true;
-				Exception ex;
+				System.Exception ex;
 				try {
 					cmd = GetCmd("SELECT * FROM Setting");
 				}
-				catch (Exception _ex) {
+				catch (System.Exception _ex) {
 					ex = _ex;
 					errDiagnostics.LoadFromException(ex);
 				}
 				try {
 					rs = cmd.Execute();
 				}
-				catch (Exception _ex) {
+				catch (System.Exception _ex) {
 					ex = _ex;
 					errDiagnostics.LoadFromException(ex);
 				}
@@ -720,48 +720,48 @@ internal bool RawTestRegistryInfo()
 						try {
 							Response.Write("<tr><td>");
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 						try {
 							Response.Write(UnicodeClean(Wasabi.Runtime.Conversion.CStr(rs["sKey"].Value)));
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 						try {
 							Response.Write("</td><td>");
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 						try {
 							Response.Write(UnicodeClean(Wasabi.Runtime.Conversion.CStr(rs["sValue"].Value)));
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 						try {
 							Response.Write("</td></tr>");
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 						try {
 							rs.MoveNext();
 						}
-						catch (Exception _ex) {
+						catch (System.Exception _ex) {
 							ex = _ex;
 							errDiagnostics.LoadFromException(ex);
 						}
 					}
 				}
-				catch (Exception _ex) {
+				catch (System.Exception _ex) {
 					ex = _ex;
 					errDiagnostics.Resume = true;
 					if (errDiagnostics.Resume)

@@ -7,7 +7,6 @@ namespace ObdaLor.DrataRa
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
     using Wasabi.Runtime;
-    using ObdaLor.Search2;
 
     #region Standard Wasabi Types
     /// <summary>

@@ -7,7 +7,6 @@ namespace ObdaLor.DrataRa
     using System.Web.UI.HtmlControls;
     using Wasabi.Runtime;
     using Functional = Wasabi.Runtime.Functional;
-    using ObdaLor.Search2;
     using System.Runtime.InteropServices;
 
     #region Standard Wasabi Types

@@ -12,6 +12,7 @@ using ObdaLor.HtmlParser;
 
 
 namespace ObdaLor.DrataRa {
+	using DateTime = System.DateTime;
 internal partial class __Global {
  public string FB_COMPARE_TO_LATEST_REVISION;
  public string FB_DISABLED_ON_LAST_REVISION;

@@ -50,7 +50,7 @@ namespace Wasabi.Runtime {
 			Description = ex.Message;
 		}
 
-		public void Raise(int Number, [Optional] string Source, [Optional] string Description, [Optional] string HelpFile, [Optional] object HelpContext) {
+		public void Raise(int Number, [Optional] string Source, [Optional] string Description, [Optional] string HelpFile, object HelpContext = null) {
 			RaiseException(Number, Source, Description, HelpFile);
 		}
 

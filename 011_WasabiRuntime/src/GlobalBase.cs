@@ -9,9 +9,11 @@ namespace Wasabi.Runtime {
 	/// </summary>
 	public abstract class GlobalBase {
 		/// <summary>
-		/// The request's sDebug marker, set by the program's HttpHandler.
+		/// The request's sDebug marker, set by the program's HttpHandler. Code compares debug ids
+		/// against it with EndsWith, so until a handler sets it, it holds the marker the handler
+		/// stores for a missing sDebug, which no id ends with.
 		/// </summary>
-		public string _sDebug;
+		public string _sDebug = " * * * UNSET/NULL * * * ";
 
 		/// <summary>
 		/// A thread that served an earlier request still holds that request's Context; it is

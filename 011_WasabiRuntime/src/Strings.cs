@@ -83,11 +83,11 @@ namespace Wasabi.Runtime {
 		/// 1-based position of find in s, 0 when absent. compare 1 ignores case.
 		/// </summary>
 		[AlsoExistsOnClient]
-		public static int InStr(string s, string find, [Optional] object compare) {
+		public static int InStr(string s, string find, object compare = null) {
 			return InStr(1, s, find, compare);
 		}
 
-		public static int InStr(int start, string s, string find, [Optional] object compare) {
+		public static int InStr(int start, string s, string find, object compare = null) {
 			return VB.Strings.InStr(start, s, find, CompareMethod(compare));
 		}
 
@@ -100,7 +100,7 @@ namespace Wasabi.Runtime {
 		/// part from start on is returned, as in VBScript.
 		/// </summary>
 		[AlsoExistsOnClient]
-		public static string Replace(string s, string find, string replaceWith, [Optional] object start, [Optional] object count, [Optional] object compare) {
+		public static string Replace(string s, string find, string replaceWith, object start = null, object count = null, object compare = null) {
 			if (string.IsNullOrEmpty(s))
 				return "";
 			return VB.Strings.Replace(s, find ?? "", replaceWith ?? "", start == null ? 1 : Conversion.CLng(start), count == null ? -1 : Conversion.CLng(count), CompareMethod(compare)) ?? "";

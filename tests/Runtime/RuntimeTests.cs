@@ -32,6 +32,7 @@ namespace Tests.Runtime
 			Assert.Equal("a-b,c", Strings.Replace("a,b,c", ",", "-", 1, 1, null));
 			Assert.Equal("b-c", Strings.Replace("a,b,c", ",", "-", 3, null, null));
 			Assert.Equal("", Strings.Replace(null, ",", "-", null, null, null));
+			Assert.Equal("ab", Strings.Replace("a\rb", Strings.vbCr, ""));
 		}
 
 		[Fact]

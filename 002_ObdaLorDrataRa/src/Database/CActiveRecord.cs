@@ -71,7 +71,7 @@ namespace ObdaLor.DrataRa
 						}
 						catch (System.Exception e)
 						{
-							PluginErrors.Add(e, plugin);
+							UI.PluginErrors.Add(e, plugin);
 						}
 					}
 					m_pluginJoin = new CPluginJoin(sTable, rgSchemas);
@@ -99,7 +99,7 @@ namespace ObdaLor.DrataRa
 			set { FieldFor(sKeyColumn).SetValue(this, value); }
 		}
 
-		private FieldInfo FieldFor(string sColumn)
+		internal FieldInfo FieldFor(string sColumn)
 		{
 			Dictionary<string, FieldInfo> dict;
 			FieldInfo fi;
@@ -159,7 +159,7 @@ namespace ObdaLor.DrataRa
 		{
 			CSelectQuery query;
 			RecordSet rs = null;
-			if (ix < 1 && ix != -2)
+			if (ix < 1)
 			{
 				m_fLoaded = false;
 				return false;

@@ -78,7 +78,7 @@ namespace ObdaLor.DrataRa.Database
         {
             InsertParam(sColumn, val, "I");
         }
-        public void InsertDate(string sColumn, DateTime val)
+        public void InsertDate(string sColumn, System.DateTime val)
         {
             InsertParam(sColumn, val, "D");
         }

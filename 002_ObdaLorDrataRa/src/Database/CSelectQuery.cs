@@ -12,6 +12,7 @@ using ObdaLor.DrataRa.Exception;
 
 namespace ObdaLor.DrataRa.Database
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Builds a SELECT on one base table. Joins, extra tables, unions and subqueries that touch
     /// schema tables set UsesUnsafeDrataRaTable, and GetDataSet and GetScalarValue refuse to run

@@ -74,7 +74,7 @@ namespace ObdaLor.DrataRa.Database
             this.UpdateParam(sColumn, val, "I");
         }
 
-        public void UpdateDate(string sColumn, DateTime val)
+        public void UpdateDate(string sColumn, System.DateTime val)
         {
             this.UpdateParam(sColumn, val, "D");
         }

@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
     using ObdaLor.Core;
-    using Objects = ObdaLor.DrataRa.Objects;
-    using Xml = ObdaLor.DrataRa.Xml;
 
     /// <summary>
     /// A date on which a release is pushed, with the reason and the release causing it; ordered by

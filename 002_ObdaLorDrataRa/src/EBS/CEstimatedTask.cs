@@ -7,7 +7,6 @@ namespace ObdaLor.DrataRa.EBS
 	using Wasabi.Runtime.ADO;
 
 	using ObdaLor.Core;
-	using Objects = ObdaLor.DrataRa.Objects;
 	using System.Collections;
 
 	/// <summary>

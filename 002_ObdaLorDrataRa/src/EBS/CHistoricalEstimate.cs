@@ -5,7 +5,6 @@ using ObdaLor.Core;
 
 namespace ObdaLor.DrataRa.EBS
 {
-	using Objects = DrataRa.Objects;
 
 	/// <summary>
 	/// One past estimate; Ratio gives elapsed over original estimate, e.g. 6 hours spent on a 4

@@ -5,7 +5,6 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
     using ObdaLor.Core;
-    using Objects = ObdaLor.DrataRa.Objects;
     using System.Collections;
 
     /// <summary>

@@ -5,8 +5,6 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
     using ObdaLor.Core;
-    using Objects = ObdaLor.DrataRa.Objects;
-    using Xml = ObdaLor.DrataRa.Xml;
 
     /// <summary>
     /// One simulation result for a release and person: hours, delays, end dates, warnings, plus

@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa.EBS
 	using System.Runtime.InteropServices;
     using Wasabi.Runtime;
     using ObdaLor.Core;
-	using Objects = ObdaLor.DrataRa.Objects;
-	using Xml = ObdaLor.DrataRa.Xml;
 
     /// <summary>
     /// The simulations for one person and one project percentage, written as a simulationTimeline

@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa.EBS
     using System.Runtime.InteropServices;
     using Wasabi.Runtime;
     using ObdaLor.Core;
-    using Objects = ObdaLor.DrataRa.Objects;
-    using Xml = ObdaLor.DrataRa.Xml;
 
     /// <summary>
     /// A warning about one person, optionally within one project; equality uses all three fields so

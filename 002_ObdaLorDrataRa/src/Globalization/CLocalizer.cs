@@ -1,7 +1,6 @@
 namespace ObdaLor.DrataRa.Globalization
 {
     using System;
-    using ObdaLor.Ferret.SearchLib;
     using System.Web;
 
     using ObdaLor.Utilities;
@@ -10,7 +9,6 @@ namespace ObdaLor.DrataRa.Globalization
 
     using ObdaLor.DrataRa.DatabaseLayer;
     using ObdaLor.DrataRa.Localization;
-    using ObdaLor.DrataRa.SearchLib;
     using Wasabi;
     using ObdaLor.DrataRa.Rendering;
 

@@ -5,6 +5,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa.UI
 {
+    using Exception = System.Exception;
     public class Icons 
     {
 				#region PRIVATE CONSTRUCTOR

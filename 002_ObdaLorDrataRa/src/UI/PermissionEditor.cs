@@ -14,6 +14,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa.UI
 {
+	using Exception = System.Exception;
 
 	// Connect the permission fields from the backend with our permission "tables" in the GUI.
 	internal class PermissionEditor

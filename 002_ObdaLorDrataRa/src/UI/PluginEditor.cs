@@ -8,6 +8,7 @@ using Wasabi.Runtime.Functional;
 
 namespace ObdaLor.DrataRa.UI
 {
+	using Exception = System.Exception;
 	class PluginEditor
 	{
 		public const string PRE = "preEditPlugin";

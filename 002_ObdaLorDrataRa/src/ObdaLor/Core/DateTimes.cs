@@ -4,6 +4,7 @@ using ObdaLor.Core;
 
 namespace ObdaLor.Core
 {
+	using DateTime = System.DateTime;
 	public class DateTimes
 	{
 		#region Private constructor

@@ -17,6 +17,7 @@ using BugWikiId = System.String;
 using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Plugins.Api
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Plugin-facing time zone helpers. CTZ is the client time zone and STZ is the server time
     /// zone. Formatting methods expect dates already in client time.

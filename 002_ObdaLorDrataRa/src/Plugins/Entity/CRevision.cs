@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Proxy for <see cref="ObdaLor.DrataRa.CRevision"/>.
     /// </summary>

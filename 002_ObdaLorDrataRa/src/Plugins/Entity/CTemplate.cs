@@ -35,7 +35,6 @@ using ObdaLor.DrataRa.Logging;
 using ObdaLor.DrataRa.xml;
 using ObdaLor.Ferret;
 using ObdaLor.DrataRa.Database;
-using ChangeList=ObdaLor.DrataRa.ProxyFactory.FilterCollection<CHistory>;
 using ObdaLor.DrataRa.LegacyCode.Files;
 using ObdaLor.DrataRa.LegacyCode.Repositories;
 using ObdaLor.DrataRa.Plugins.Integration;
@@ -55,6 +54,7 @@ using ObdaLor.DrataRa.Datasources;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Wraps a core page template for plugins. Reads need read rights and writes need write rights
     /// unless IgnorePermissions is set. Date, read-only flag, id and name are cached, and the other

@@ -35,7 +35,6 @@ using ObdaLor.DrataRa.Logging;
 using ObdaLor.DrataRa.xml;
 using ObdaLor.Ferret;
 using ObdaLor.DrataRa.Database;
-using ChangeList=ObdaLor.DrataRa.ProxyFactory.FilterCollection<CHistory>;
 using ObdaLor.DrataRa.LegacyCode.Files;
 using ObdaLor.DrataRa.LegacyCode.Repositories;
 using ObdaLor.DrataRa.Plugins.Integration;

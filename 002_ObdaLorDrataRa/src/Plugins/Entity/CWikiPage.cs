@@ -38,7 +38,6 @@ using ObdaLor.DrataRa.Logging;
 using ObdaLor.DrataRa.xml;
 using ObdaLor.Ferret;
 using ObdaLor.DrataRa.Database;
-using ChangeList=ObdaLor.DrataRa.ProxyFactory.FilterCollection<CHistory>;
 using ObdaLor.DrataRa.LegacyCode.Files;
 using ObdaLor.DrataRa.LegacyCode.Repositories;
 using ObdaLor.DrataRa.Plugins.Integration;
@@ -58,6 +57,7 @@ using ObdaLor.DrataRa.Datasources;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Wraps a core wiki page for plugin code. Every member first checks read, write, visibility or
     /// admin rights unless IgnorePermissions is set, then forwards to inner and keeps the cached m_

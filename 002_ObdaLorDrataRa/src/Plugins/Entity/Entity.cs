@@ -6,6 +6,7 @@ using Fog = ObdaLor.DrataRa;
 using ObdaLor.DrataRa;
 
 namespace ObdaLor.DrataRa.Plugins.Entity {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Plugin-facing wrapper around a mailbox record. Each read checks read permission and each
 	/// write checks write permission unless IgnorePermissions is set. Setters write through to the

@@ -1,4 +1,5 @@
 using ObdaLor.DrataRa.Plugins.Entity;
+using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
