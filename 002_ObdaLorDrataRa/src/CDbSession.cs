@@ -14,7 +14,7 @@ namespace ObdaLor.DrataRa
 	/// temporary session (UseTempSession, for requests from scripts) is kept in memory only.
 	/// Sessions not used for a day are deleted by the daily task.
 	/// </summary>
-	internal class CDbSession
+	internal class CDbSession : ObdaLor.Licensing.ISession
 	{
 		private const string sCookieName = "sDbSessionId";
 		private const int cHoursToExpire = 24;
@@ -100,7 +100,7 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>The value stored under sKey, null when there is none; setting saves it.</summary>
-		internal object this[string sKey]
+		public object this[string sKey]
 		{
 			get
 			{

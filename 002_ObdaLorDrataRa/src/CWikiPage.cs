@@ -4,6 +4,7 @@ using System.Text;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using ObdaLor.DrataRa.Database;
+using ObdaLor.DrataRa.Database.Entity;
 
 namespace ObdaLor.DrataRa
 {
@@ -36,6 +37,15 @@ namespace ObdaLor.DrataRa
 		[NonActiveRecord] private bool m_fDraftLoaded;
 		[NonActiveRecord] private string[] m_rgsTagsAdded = new string[0];
 		[NonActiveRecord] private string[] m_rgsTagsRemoved = new string[0];
+
+		internal CWikiPage()
+		{
+		}
+
+		internal CWikiPage(int ixWikiPage)
+		{
+			Load(ixWikiPage);
+		}
 
 		internal override string sTable { get { return "WikiPage"; } }
 		internal override string[] rgsColumns { get { return rgsCols; } }
@@ -169,7 +179,7 @@ namespace ObdaLor.DrataRa
 		/// with fRecordView the view is recorded, and with fCheckRead a page the user may not read
 		/// is not loaded.
 		/// </summary>
-		internal bool Load(int ixWikiPage, bool? fLoadDraft, bool? fRecordView, bool? fCheckRead)
+		internal bool Load(int ixWikiPage, bool? fLoadDraft, bool? fRecordView, bool? fCheckRead = null)
 		{
 			if (!Load(ixWikiPage) || (fCheckRead == true && !CanRead()))
 			{

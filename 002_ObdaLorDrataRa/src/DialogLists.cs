@@ -27,7 +27,7 @@ namespace ObdaLor.DrataRa
 		private void DlgSelectSpecialOptions(bool bNoChange, string sWildcard)
 		{
 			if (bNoChange) Response.Write("<option value=\"0\">-- " + FB_NO_CHANGE + " --</option>");
-			if (Strings.Len(sWildcard) > 0) Response.Write("<option value=\"-1\">-- " + sWildcard + " --</option>");
+			if (!IsNothingOrEmpty(sWildcard)) Response.Write("<option value=\"-1\">-- " + sWildcard + " --</option>");
 		}
 
 		private void DlgSelectOption(int ix, int ixSelected, string sText, string sAttrs = null)

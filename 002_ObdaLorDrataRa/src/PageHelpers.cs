@@ -64,7 +64,6 @@ namespace ObdaLor.DrataRa
 
 	internal partial class __Global : Wasabi.Runtime.GlobalBase
 	{
-		private string g_sSearchString;
 		private HashSet<string> g_setJSPackages;
 
 		/// <summary>
@@ -184,16 +183,6 @@ namespace ObdaLor.DrataRa
 		// ------------------------------------------------------------------
 
 		/// <summary>
-		/// The text searched for: set by sOverride when given, else the searchFor of the request.
-		/// </summary>
-		internal string GetSearchString(string sOverride = null)
-		{
-			if (sOverride != null) g_sSearchString = sOverride;
-			if (g_sSearchString == null) g_sSearchString = Request["searchFor"] ?? "";
-			return g_sSearchString;
-		}
-
-		/// <summary>
 		/// The tags typed in the form (comma-separated).
 		/// </summary>
 		internal string[] TagsRequest()
@@ -230,6 +219,30 @@ namespace ObdaLor.DrataRa
 				else list.RemoveAll(s => !listBug.Exists(sBug => string.Equals(s, sBug, StringComparison.OrdinalIgnoreCase)));
 			}
 			return list.ToArray();
+		}
+
+		// ------------------------------------------------------------------
+		// Discussion groups
+		// ------------------------------------------------------------------
+
+		private Dictionary<string, CDiscussGroup> g_dictReadonlyDiscussGroups;
+
+		/// <summary>
+		/// Discussion group ixDiscussGroup, loaded once a request for reading; null when there is
+		/// none (or it is deleted, unless fAllowDeleted).
+		/// </summary>
+		internal CDiscussGroup GetReadonlyDiscussGroup(int ixDiscussGroup, bool? fAllowDeleted = null)
+		{
+			CDiscussGroup dg;
+			string sKey = ixDiscussGroup + ":" + fAllowDeleted.GetValueOrDefault();
+			if (g_dictReadonlyDiscussGroups == null) g_dictReadonlyDiscussGroups = new Dictionary<string, CDiscussGroup>();
+			if (!g_dictReadonlyDiscussGroups.TryGetValue(sKey, out dg))
+			{
+				dg = new CDiscussGroup();
+				if (!dg.Load(ixDiscussGroup, fAllowDeleted.GetValueOrDefault())) dg = null;
+				g_dictReadonlyDiscussGroups[sKey] = dg;
+			}
+			return dg;
 		}
 
 		// ------------------------------------------------------------------
@@ -299,7 +312,7 @@ namespace ObdaLor.DrataRa
 			DlgButtons(FB_LOG_ON);
 			DlgEnd();
 			Response.Write("</form>");
-			if (fForgotLink) Response.Write(InsertURL(FB_FORGOT_PASSWORD, "default.asp?pg=pgForgotPassword"));
+			if (fForgotLink) Response.Write(InsertURL(FB_FORGOT_YOUR_PASSWORD, "default.asp?pg=pgForgotPassword"));
 			Response.Write("</li>");
 		}
 	}

@@ -393,7 +393,7 @@ namespace ObdaLor.DrataRa
 		internal string InlineStyleLoadingDiv(bool bVisible, int iZIndex)
 		{
 			string rtn = null;
-			rtn = "position:absolute;" + StyleOpacity(0.4) + "z-index:" + iZIndex + ";" + sIif(bVisible, "", "display:none;");
+			rtn = "position:absolute;" + ObdaLor.Core.Css.StyleOpacity(0.4) + "z-index:" + iZIndex + ";" + sIif(bVisible, "", "display:none;");
 			return rtn;
 		}
 		internal void NextPage(string pgNext, string sArgs, bool fRedir)

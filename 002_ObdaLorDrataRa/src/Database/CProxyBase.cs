@@ -14,7 +14,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity
 		protected bool fReadable;
 		protected bool fWritable;
 		protected bool fDirty;
-		protected ObdaLor.DrataRa.CPerson personUser;
+		private protected ObdaLor.DrataRa.CPerson personUser;
 		private bool m_fIgnorePermissions;
 
 		internal CProxyReadOnlyBase(bool fReadable, ObdaLor.DrataRa.CPerson personUser = null)

@@ -5,7 +5,6 @@ using ObdaLor.Core;
 using Wasabi.Runtime;
 using Strings = Wasabi.Runtime.Strings;
 using System.Web;
-using ObdaLor.Core.Exception;
 using ObdaLor.DrataRa.Exception;
 
 namespace ObdaLor.DrataRa.Plugins.Entity

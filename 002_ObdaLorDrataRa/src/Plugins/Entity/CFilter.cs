@@ -12,8 +12,6 @@ using ObdaLor.DiffPatch;
 using ObdaLor.Search;
 using ObdaLor.Plugins;
 using ObdaLor.Ferret;
-using Ionic.Utils.Zip;
-using SourceSafe.Interop;
 using System.Reflection;
 
 namespace ObdaLor.DrataRa.Plugins.Entity

@@ -11,9 +11,6 @@ using ObdaLor.DiffPatch;
 using ObdaLor.Search;
 using ObdaLor.Plugins;
 using ObdaLor.Ferret;
-using Ionic.Utils.Zip;
-using SourceSafe.Interop;
-using ObdaLor.DrataRa.GridSettings;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {

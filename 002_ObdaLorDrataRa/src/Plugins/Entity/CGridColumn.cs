@@ -197,9 +197,9 @@ namespace ObdaLor.DrataRa.Plugins.Entity
                 {
                     AssertReadable();
                 }
-                return (ixPlugin == -1 && iType == (int)GridColumnType.ixArea) ||
-                    iType == (int)GridColumnType.Milestone ||
-                    iType == (int)GridColumnType.iCategory;
+                return (ixPlugin == -1 && iType == (int)GridColumnType.Area) ||
+                    iType == (int)GridColumnType.FixFor ||
+                    iType == (int)GridColumnType.Category;
             }
         }
 

@@ -6,7 +6,6 @@ using ObdaLor.Core;
 using Wasabi.Runtime;
 using Strings = Wasabi.Runtime.Strings;
 using System.Web;
-using ObdaLor.Core.Exception;
 
 namespace ObdaLor.DrataRa.Plugins.Entity
 {

@@ -3,6 +3,7 @@ using ObdaLor.DrataRa.Plugins.Entity;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for bug commit plugins.
   /// </summary>

@@ -3,6 +3,7 @@ using ObdaLor.DrataRa.UI.Dialog;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for bug display plugins.
   /// </summary>

@@ -2,6 +2,7 @@ using ObdaLor.DrataRa.Plugins.Entity;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for plugins which integrate with how bug events are displaying.  This
   /// interface allows plugins to modify the HTML used to display events on a bug.

@@ -4,6 +4,7 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for BugView plugin links.
   /// </summary>

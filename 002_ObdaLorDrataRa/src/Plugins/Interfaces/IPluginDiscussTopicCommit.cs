@@ -2,6 +2,7 @@ using ObdaLor.DrataRa.Plugins.Entity;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for discussion topic commit plugins.
   /// </summary>

@@ -3,6 +3,7 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Generic filter options interface for HTML, allowing for multiple options on a single row.
   /// </summary>

@@ -5,6 +5,7 @@ using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for filter options plugins.
   /// </summary>

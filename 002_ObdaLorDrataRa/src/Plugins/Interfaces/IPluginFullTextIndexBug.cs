@@ -3,6 +3,7 @@ using ObdaLor.DrataRa.Search;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface to allow plugins to provide custom indexing of bugs for full text searches.
   /// </summary>

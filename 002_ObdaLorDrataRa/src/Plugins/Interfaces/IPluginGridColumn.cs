@@ -3,6 +3,7 @@ using ObdaLor.DrataRa.Database.Entity;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for grid column plugins.
   /// </summary>

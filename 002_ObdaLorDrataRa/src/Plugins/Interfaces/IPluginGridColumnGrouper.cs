@@ -6,6 +6,7 @@ using ObdaLor.UI.Html.Elements;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for grouping grid columns plugins.
   /// </summary>

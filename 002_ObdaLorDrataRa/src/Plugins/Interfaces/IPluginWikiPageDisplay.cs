@@ -3,6 +3,7 @@ using ObdaLor.UI.Html.Elements;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {
+  using ObdaLor.DrataRa.Plugins.Entity;
   /// <summary>
   /// Interface for wiki page plugins.
   /// </summary>
