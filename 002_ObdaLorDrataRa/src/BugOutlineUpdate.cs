@@ -3,7 +3,6 @@ using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Database;
-using ObdaLor.DrataRa.DrataRaCommon;
 using System.Data.SqlClient;
 using static Wasabi.Runtime.Conversion;
 

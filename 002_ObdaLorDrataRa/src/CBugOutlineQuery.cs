@@ -3,9 +3,7 @@ using System.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using ObdaLor.DrataRa.Database;
-using ObdaLor.DrataRa.Txts;
 using ObdaLor.DrataRa;
-using ObdaLor.DrataRa.DrataRaCommon;
 using ObdaLor.Licensing;
 using static Wasabi.Runtime.Conversion;
 

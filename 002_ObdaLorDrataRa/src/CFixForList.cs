@@ -6,12 +6,6 @@ namespace ObdaLor.DrataRa {
   using Wasabi.Runtime;
   using Wasabi.Runtime.ADO;
   
-  using hres;
-  using visCaseType = ObdaLor.DrataRa.DataService.ServiceVisibility;
-  using visFixForType = ObdaLor.DrataRa.DataService.ServiceVisibility;
-  using CchResultType = ObdaLor.DrataRa.DataService.CchResultType;
-  using CkResultTickets = ObdaLor.DrataRa.DataService.CkResultTickets;
-  using CkResultTicketsFull = ObdaLor.DrataRa.DataService.CkResultTicketsFull;
   
   internal class CFixForList {
     private CFixForList() {}

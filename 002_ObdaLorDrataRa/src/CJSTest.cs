@@ -2,11 +2,6 @@ using Wasabi.Runtime;
 using Wasabi.Runtime.Web;
 
 using ObdaLor.Core;
-using ObdaLor.Core.HTML;
-using ObdaLor.Core.Security;
-using ObdaLor.Core.External;
-using ObdaLor.Core.IO;
-using ObdaLor.Core.Web;
 
 namespace ObdaLor.DrataRa {
 	/// <summary>

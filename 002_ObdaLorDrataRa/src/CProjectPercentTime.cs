@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using System.Web.Services;
-using ObdaLor.DrataRa.Schema;
 
 namespace ObdaLor.DrataRa {
 	[CodeGenerator("ActiveRecord", "ProjectPercentTime" )]

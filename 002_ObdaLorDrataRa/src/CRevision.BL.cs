@@ -9,7 +9,6 @@ using ObdaLor.DrataRa.Database;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.Plugins;
 using ObdaLor.DrataRa.Plugins.Entity;
-using ObdaLor.DrataRa.WebParameters;
 
 namespace ObdaLor.DrataRa
 {

@@ -17,7 +17,7 @@ namespace ObdaLor.DrataRa
 	[AlsoExistsOnClient]
 	[CodeGenerator("ActiveRecord", "ShipDate")]
 	[CodeGenerator("xmlserializable", "shipDate"), CodeGenerator("Serializable")]
-	internal class CShipDate : CMarshalByRefObject, IJSSerializable, IXmlSerializable
+	internal partial class CShipDate : CMarshalByRefObject, IJSSerializable, IXmlSerializable
 	{
 		[@NonSerialized, XmlNonSerialized]
 		private string sFieldsJoin;

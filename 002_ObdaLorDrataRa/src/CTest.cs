@@ -3,12 +3,8 @@ using System.Runtime.InteropServices;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Web;
 using ObdaLor.Core;
-using ObdaLor.Core.IO;
-using ObdaLor.Core.External;
-using ObdaLor.Core.Security;
 
 using ObdaLor.Plugins;
-using ObdaLor.Plugins.CollectionsDLL;
 
 namespace ObdaLor.DrataRa {
 	/// <summary>

@@ -11,7 +11,6 @@ using Wasabi.Runtime;
 using RecordSet = Wasabi.Runtime.ADO.RecordSet;
 using Field = Wasabi.Runtime.ADO.Field;
 
-using ObdaLor.DrataRa.Bugs;
 using ObdaLor.DrataRa.Database;
 using ObdaLor.DrataRa.Exception;
 using ObdaLor.DrataRa.Plugins.Entity;

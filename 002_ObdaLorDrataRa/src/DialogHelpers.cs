@@ -204,5 +204,31 @@ namespace ObdaLor.DrataRa
 			}
 			Response.Write("</script>");
 		}
+
+		/// <summary>
+		/// A dialog item (a plugin's, say) as a row of the dialog DlgBegin opened.
+		/// </summary>
+		internal string DialogItemTableHtml(ObdaLor.DrataRa.UI.Dialog.CDialogItem item, string sWidth = null)
+		{
+			return Response.PictureOf<ObdaLor.DrataRa.UI.Dialog.CDialogItem, string>(WriteDialogItemRow, item, sWidth);
+		}
+
+		private void WriteDialogItemRow(ObdaLor.DrataRa.UI.Dialog.CDialogItem item, string sWidth)
+		{
+			DlgItemBegin(item.sLabel ?? "", item.sId, sWidth, null, !IsNothingOrEmpty(item.sErrorMessage), item.CssClasses());
+			Response.Write(item.sContent);
+			DlgEditError(item.sErrorMessage);
+			if (!IsNothingOrEmpty(item.sInstructions)) DlgInstructionsNoWidth(item.sInstructions);
+			DlgItemEnd();
+		}
+
+		/// <summary>
+		/// An address field (To, CC, BCC) whose addresses can be picked from the people and
+		/// correspondents list; sAttrs are the input's other attributes.
+		/// </summary>
+		internal void DlgAddressBookTextBox(string sFieldName, string sAttrs, bool fEnabled)
+		{
+			Response.Write("<div class=\"wideInputWrapper\"><span><input type=\"text\" name=\"" + HtmlAttributeEncode(sFieldName) + "\" id=\"" + HtmlAttributeEncode(sFieldName) + "\" autocomplete=\"off\" fAddressBook=\"1\" " + sAttrs + (fEnabled ? "" : " disabled=\"true\"") + " /></span></div>");
+		}
 	}
 }

@@ -207,5 +207,51 @@ namespace ObdaLor.DrataRa
 			Response.Write("<input type=\"text\" id=\"" + HtmlAttributeEncode(sId) + "\" name=\"" + HtmlAttributeEncode(sName) + "\" value=\"" + HtmlAttributeEncode(sValue)
 				+ "\" class=\"" + HtmlAttributeEncode(sClass ?? "dlgText") + "\" autocomplete=\"off\" fBugSearch=\"1\" " + (sAttrs ?? "") + " />");
 		}
+
+		// ------------------------------------------------------------------
+		// Date and time fields (dates in UTC, shown in the user's zone)
+		// ------------------------------------------------------------------
+
+		/// <summary>
+		/// A date field sName with the calendar button that fills it (and the time field
+		/// sTimeName with fWithTime); an empty field shows the date format (GetLocaleDate), which
+		/// the handlers take as no date.
+		/// </summary>
+		internal void ShowCalendar(string sName, string sTimeName, System.DateTime dt, bool fWithTime, string sClass, string sOnChange, string sId = null, bool? fDisabled = null, string sTabIndex = null, string sTabIndexButton = null)
+		{
+			string sValue = dt == Information.vbInvalidDate ? GetLocaleDate() : CTZsDateRawFromUTC(dt);
+			sId = sId ?? sName;
+			Response.Write("<input type=\"text\" name=\"" + HtmlAttributeEncode(sName) + "\" id=\"" + HtmlAttributeEncode(sId) + "\" size=\"12\" maxlength=\"40\" class=\"dlgText " + HtmlAttributeEncode(sClass) + "\" value=\"" + HtmlAttributeEncode(sValue) + "\" title=\"" + HtmlAttributeEncode(Swap1(FB_CALENDAR_TIP, GetLocaleDate())) + "\""
+				+ (IsNothingOrEmpty(sOnChange) ? "" : " onchange=\"" + HtmlAttributeEncode(sOnChange) + "\"")
+				+ (IsNothingOrEmpty(sTabIndex) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndex) + "\"") + " " + DisabledIfTrue(fDisabled.GetValueOrDefault(), "disabled") + " />");
+			Response.Write("<a href=\"#\" class=\"calendarButton\"" + (IsNothingOrEmpty(sTabIndexButton) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndexButton) + "\"")
+				+ " onclick=\"return cal.show(document.getElementById(" + HtmlAttributeEncode(QuoteForJavaScript(sId)) + "), " + HtmlAttributeEncode(QuoteForJavaScript(fWithTime ? sTimeName : "")) + ");\">"
+				+ "<img src=\"" + StaticContentUrl("images/calendar.gif") + "\" width=\"16\" height=\"16\" border=\"0\" alt=\"\" title=\"" + HtmlAttributeEncode(FB_CALENDAR_TODAY) + "\" /></a>");
+		}
+
+		/// <summary>
+		/// A time field sName with the clock button; empty, it shows the time format
+		/// (GetLocaleTime).
+		/// </summary>
+		internal void ShowTime(string sName, System.DateTime dt, string sClass, bool? fDisabled = null, string sTabIndex = null, string sTabIndexButton = null)
+		{
+			string sValue = dt == Information.vbInvalidDate ? GetLocaleTime() : CTZsTimeFromUTC(dt);
+			Response.Write("<input type=\"text\" name=\"" + HtmlAttributeEncode(sName) + "\" id=\"" + HtmlAttributeEncode(sName) + "\" size=\"10\" maxlength=\"20\" class=\"dlgText " + HtmlAttributeEncode(sClass) + "\" value=\"" + HtmlAttributeEncode(sValue) + "\""
+				+ (IsNothingOrEmpty(sTabIndex) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndex) + "\"") + " " + DisabledIfTrue(fDisabled.GetValueOrDefault(), "disabled") + " />");
+			Response.Write("<a href=\"#\" class=\"clockButton\"" + (IsNothingOrEmpty(sTabIndexButton) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndexButton) + "\"")
+				+ " onclick=\"return clo.show(document.getElementById(" + HtmlAttributeEncode(QuoteForJavaScript(sName)) + "));\">"
+				+ "<img src=\"" + StaticContentUrl("images/clock.gif") + "\" width=\"16\" height=\"16\" border=\"0\" alt=\"\" title=\"" + HtmlAttributeEncode(FB_CLOCK) + "\" /></a>");
+		}
+
+		/// <summary>
+		/// The dialog row of the "all day" box: ticked, the time fields beside the dates hide
+		/// (setAllDayCB).
+		/// </summary>
+		internal void AllDayCheckBox(bool fChecked)
+		{
+			DlgItemBegin("");
+			Response.Write("<input type=\"checkbox\" name=\"fAllDay\" id=\"fAllDay\" value=\"1\" " + CheckedIfTrue(fChecked) + " onclick=\"setAllDayCB(this.checked);\" /><label for=\"fAllDay\">" + FB_ALL_DAY + "</label>");
+			DlgItemEnd();
+		}
 	}
 }

@@ -181,6 +181,16 @@ namespace ObdaLor.DrataRa
 				case "pgWorkOnThisLink": RunPgAs(PgAccess.Normal, RawpgWorkOnThisLink); break;
 				case "pgWorkingOnAlaCarte": RunPgAs(PgAccess.Normal, RawpgWorkingOnAlaCarte); break;
 				case "pgWorkingOnMenu": RunPgAs(PgAccess.Normal, RawpgWorkingOnMenu); break;
+				// Pages with a Raw handler and no pg* wrapper, at their handler's access level.
+				case "pgPlugins": RunPgAs(PgAccess.Admin, RawpgPlugins); break;
+				case "pgPlugin": RunPgAs(PgAccess.Public, RawpgPlugin); break;
+				case "pgPluginRaw": RunPgAs(PgAccess.Public, RawpgPluginRaw); break;
+				case "pgPluginBinary": RunPgAs(PgAccess.Public, RawpgPluginBinary); break;
+				case "pgPluginStatic": RunPgAs(PgAccess.Public, RawpgPluginStatic); break;
+				case "pgPluginConfig": RunPgAs(PgAccess.Admin, RawpgPluginConfig); break;
+				case "pgSQL": RunPgAs(PgAccess.Admin, RawpgSQL); break;
+				case "pgAlaCarteErrorOnly": RunPgAs(PgAccess.Public, RawpgAlaCarteErrorOnly); break;
+				case "pgLoadParent": RunPgAs(PgAccess.Public, RawpgLoadParent); break;
 				default: RawpgElse(); break;
 			}
 		}

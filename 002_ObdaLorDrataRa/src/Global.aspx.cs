@@ -12,8 +12,6 @@ using ObdaLor.HtmlParser;
 using ObdaLor.DateTime;
 using ObdaLor.DiffPatch;
 using ObdaLor.DrataRa.Database;
-using SourceSafeTypeLib;
-using Ionic.Utils.Zip;
 
 namespace ObdaLor.DrataRa {
     partial class __Global {

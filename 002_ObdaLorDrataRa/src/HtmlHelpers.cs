@@ -209,8 +209,107 @@ namespace ObdaLor.DrataRa
 		}
 
 		// ------------------------------------------------------------------
+		// Uploads
+		// ------------------------------------------------------------------
+
+		/// <summary>
+		/// The file types the site serves as they are unless set otherwise (sSafeExtList).
+		/// </summary>
+		public string g_SAFE_FILE_TYPES = "bmp,csv,doc,docx,gif,jpeg,jpg,log,pdf,png,ppt,pptx,rtf,txt,xls,xlsx,xml,zip";
+
+		/// <summary>
+		/// Whether a file sent by the public has a type of the site's safe list
+		/// (sSafeExtList: extensions separated by commas, semicolons or spaces).
+		/// </summary>
+		internal bool TrustFromPublic(string sFile)
+		{
+			string sExt = Path.GetExtension(sFile ?? "").TrimStart('.');
+			if (sExt.Length == 0) return false;
+			foreach (string s in (g_config.sSafeExtList ?? "").Split(new char[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (string.Equals(s.Trim().TrimStart('*').TrimStart('.'), sExt, StringComparison.OrdinalIgnoreCase)) return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The name an untrusted file is kept under, so that it is never served as its type.
+		/// </summary>
+		internal string AppendUnsafe(string sFile)
+		{
+			return sFile + ".unsafe";
+		}
+
+		/// <summary>
+		/// The content type of a file by its extension (application/octet-stream when unknown).
+		/// </summary>
+		internal string GetMimeType(string sFileName)
+		{
+			return MimeMapping.GetMimeMapping(sFileName ?? "");
+		}
+
+		/// <summary>
+		/// Whether a download of this type is shown in the browser (pictures, plain text, PDF)
+		/// rather than saved; pages and scripts never are.
+		/// </summary>
+		internal bool ContentTypeIsInline(string sContentType)
+		{
+			string s = (sContentType ?? "").ToLowerInvariant();
+			if (s.StartsWith("image/")) return !s.StartsWith("image/svg");
+			return s.StartsWith("text/plain") || s.StartsWith("application/pdf");
+		}
+
+		/// <summary>
+		/// The size in bytes of attachment ixAttachment (sFileName and ixBugEvent name it as the
+		/// case shows it); 0 when it is not there.
+		/// </summary>
+		internal int GetFileSize(string sFileName, int ixBugEvent, int ixAttachment)
+		{
+			CCmd cmd = GetCmd("SELECT " + (g_fMySQL ? "LENGTH" : "DATALENGTH") + "(sData) FROM Attachment WHERE ixAttachment = ?", "I");
+			cmd.SetParam(1, ixAttachment);
+			return NullToZero(cmd.ExecuteScalarDef(0));
+		}
+
+		// ------------------------------------------------------------------
 		// The person signed in and passwords
 		// ------------------------------------------------------------------
+
+		/// <summary>
+		/// The sColumn of the row of sTable whose sKeyColumn is ix, as stored (not translated);
+		/// "" when there is none. The names are the callers' own words, never a request's.
+		/// </summary>
+		internal string LookupEnglish(string sTable, string sColumn, string sKeyColumn, int ix)
+		{
+			CCmd cmd = GetCmd("SELECT " + sColumn + " FROM " + sTable + " WHERE " + sKeyColumn + " = ?", "I");
+			cmd.SetParam(1, ix);
+			return NullToBlank(cmd.ExecuteScalarDef(""));
+		}
+
+		/// <summary>
+		/// s as a value in an LDAP search filter: * ( ) \ and NUL as \2a \28 \29 \5c \00.
+		/// </summary>
+		internal string LdapFilterEscape(string s)
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (char ch in s ?? "")
+			{
+				switch (ch)
+				{
+					case '*': sb.Append("\\2a"); break;
+					case '(': sb.Append("\\28"); break;
+					case ')': sb.Append("\\29"); break;
+					case '\\': sb.Append("\\5c"); break;
+					case '\0': sb.Append("\\00"); break;
+					default: sb.Append(ch); break;
+				}
+			}
+			return sb.ToString();
+		}
+
+		internal string LdapEscape(string s)
+		{
+			return LdapFilterEscape(s);
+		}
 
 		internal string GetFullName()
 		{

@@ -421,11 +421,12 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// A link that runs sJS when clicked (sURL stays the address to open without script).
+		/// A link with the script attributes sJSAttrs ("onclick=\"...\"", as HelpJS gives); sURL
+		/// stays the address to open without script.
 		/// </summary>
-		internal string InsertJSURL(string s, string sURL, string sJS)
+		internal string InsertJSURL(string s, string sURL, string sJSAttrs)
 		{
-			return InsertLink(s, "href=\"" + HtmlAttributeEncode(sURL) + "\" onclick=\"" + HtmlAttributeEncode(sJS) + "\"");
+			return InsertLink(s, "href=\"" + HtmlAttributeEncode(sURL) + "\" " + sJSAttrs);
 		}
 
 		internal string InsertJsClassURL(string s, string sURL, string sJsAttrs, string sClass)

@@ -127,6 +127,22 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// The end of a page HtmlHeader began: the header leaves only the document open.
+		/// </summary>
+		internal void HtmlFooter()
+		{
+			HtmlFooterEnd();
+		}
+
+		/// <summary>
+		/// Closes the document any of the HtmlHeader functions opened.
+		/// </summary>
+		internal void HtmlFooterEnd()
+		{
+			Response.Write("</body></html>");
+		}
+
+		/// <summary>
 		/// The script tag of a package of script files (staticJS.asp?sPackage=...), once a page.
 		/// </summary>
 		internal void JSPackageTag(string sPackage)
@@ -163,6 +179,21 @@ namespace ObdaLor.DrataRa
 		private string SingleQuote(string s)
 		{
 			return "'" + SingleQuoteForJavascript(s) + "'";
+		}
+
+		/// <summary>
+		/// Whether the item (sType "Bug", "WikiPage" or "DiscussTopic") is on the favorites list of
+		/// the person signed in.
+		/// </summary>
+		internal bool IsFavorite(string sType, int ixItem)
+		{
+			CCmd cmd;
+			if (GetPersonID() <= 0) return false;
+			cmd = GetCmd("SELECT COUNT(*) FROM DocListItem INNER JOIN DocList ON DocList.ixDocList = DocListItem.ixDocList WHERE DocList.ixPerson = ? AND DocList.fFavorites = 1 AND DocListItem.sType = ? AND DocListItem.ixItem = ?", "ISI");
+			cmd.SetParam(1, GetPersonID());
+			cmd.SetParam(2, sType);
+			cmd.SetParam(3, ixItem);
+			return NullToZero(cmd.ExecuteScalarDef(0)) > 0;
 		}
 
 		/// <summary>
@@ -267,6 +298,25 @@ namespace ObdaLor.DrataRa
 			return CanSiteSendEmail();
 		}
 
+		/// <summary>
+		/// The small log-on box of the main menu for a visitor not signed in.
+		/// </summary>
+		internal void MiniLogOn()
+		{
+			Response.Write("<div class=\"miniLogOn\"><p class=\"headline\">" + FB_LOG_ON + "</p><ul class=\"menu\">");
+			LogOn(false, false, true);
+			Response.Write("</ul></div>");
+		}
+
+		/// <summary>
+		/// Whether the browser is IE 6 with more cookies for the site than it keeps (4 KB), so
+		/// that signing in would fail without a word.
+		/// </summary>
+		internal bool IE6CookieBug()
+		{
+			return IsIE6() && (Request.ServerVariables["HTTP_COOKIE"] ?? "").Length >= 4096;
+		}
+
 		internal void SetResponseCookie(string sName, string sValue, System.DateTime? dtExpires = null)
 		{
 			HttpCookie cookie = new HttpCookie(sName, sValue);
@@ -296,7 +346,7 @@ namespace ObdaLor.DrataRa
 			}
 			else
 			{
-				DlgItemBegin(FB_LOG_ON_TEXTBOX + ":");
+				DlgItemBegin(FB_EMAIL + ":");
 				Response.Write("<input type=\"text\" name=\"sPerson\" id=\"sPerson\" class=\"dlgText\" style=\"width:200px\" value=\"" + HtmlAttributeEncode(sPerson) + "\" />");
 			}
 			DlgItemEnd();

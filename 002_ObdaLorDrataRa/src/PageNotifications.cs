@@ -95,6 +95,11 @@ namespace ObdaLor.DrataRa
 		{
 			__Global.__Current.AddPageError(sError, ex == null ? "" : "<pre>" + HttpUtility.HtmlEncode(ex.ToString()) + "</pre>", true);
 		}
+
+		internal static void Add(string sError, string sDetailsHtml, CPlugin plugin = null)
+		{
+			__Global.__Current.AddPageError(sError, sDetailsHtml, true);
+		}
 	}
 
 	internal partial class __Global : Wasabi.Runtime.GlobalBase

@@ -36,6 +36,17 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global : Wasabi.Runtime.GlobalBase
 	{
 		public CPerson g_me;
+		public const string ACL_DISCUSS_GROUP_SECTION_NAME = "DiscussGroup";
+
+		// What the person signed in may do, worked out once a request (__Global.62.cs) and
+		// cleared when the person changes.
+		public CPermissionManager g_pm;
+		public CPermissionToken g_securitytoken;
+		public CFilter g_my_filter;
+		public CFilter g_my_saved_filter;
+		public Wasabi.Runtime.WasabiDictionary<bool> g_VisiblePeople;
+		public Wasabi.Runtime.WasabiDictionary<bool> g_AssignablePeople;
+		public Wasabi.Runtime.WasabiDictionary<bool> g_WritableProjects;
 
 		/// <summary>
 		/// The person (the one signed in when ixPerson is not given), or null for nobody.

@@ -417,5 +417,310 @@ namespace ObdaLor.DrataRa
 		{
 			ShowUpdates();
 		}
+			// -------------------------------------------------------------
+		// Wikis, templates, the event log
+		// -------------------------------------------------------------
+
+		/// <summary>
+		/// Deletes the wiki page ConfirmDeleteWikiPage asked about, then lists the wiki's orphan
+		/// pages again.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
+		internal void RawpreDeleteWikiPage()
+		{
+			CWikiPage oWikiPage = new CWikiPage(IntRequest("ixWikiPage"));
+
+			if (Request["OK"] == FB_YES && oWikiPage.fLoaded && IsWikiAdmin(oWikiPage.ixWiki))
+			{
+				oWikiPage.Delete();
+			}
+			pg = "pgWikiPageList";
+		}
+
+		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
+		internal void RawpreSetDefaultTemplate()
+		{
+			SetDefaultTemplate(IntRequest("ixTemplate"));
+		}
+
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgTestWikiDiff()
+		{
+			ShowWikiDiff(IntRequest("ixWikiPage"), IntRequest("nRevision1"), IntRequest("nRevision2"));
+		}
+
+		/// <summary>
+		/// Writes a test entry to the server's event log.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
+		internal void RawpreTestEventLog()
+		{
+			DrataRaEventLog.TryWriteError("DrataRa event log test", EventLogCode.Unknown);
+		}
+
+		/// <summary>
+		/// Makes the plugin page show the error of plugin ixPlugin (PluginsUrlShowError).
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpreShowError()
+		{
+			g_sPluginEditorView = PluginEditor.VIEW_ERROR;
+		}
+
+		// -------------------------------------------------------------
+		// Versions and the support contract, for the pages' scripts
+		// -------------------------------------------------------------
+
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpgIsNewVersionAvailable()
+		{
+			Response.Clear();
+			Response.Write(IsNewVersionAvailable(Apps().DrataRa) || IsNewVersionAvailable(Apps().Kiln) ? "1" : "0");
+			Response.End();
+		}
+
+		/// <summary>
+		/// The end of the support contract as last learned (dtSupportContractExpires).
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpgGetSupportContractState()
+		{
+			Response.Clear();
+			Response.Write(getAppVar("dtSupportContractExpires") ?? "");
+			Response.End();
+		}
+
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgRedirectToSupportContract()
+		{
+			Response.Redirect(BuyMoreLicensesUrl());
+		}
+
+		// -------------------------------------------------------------
+		// Source control
+		// -------------------------------------------------------------
+
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgRepositories()
+		{
+			DoListRepositories();
+		}
+
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgAlaCarteRepositoryList()
+		{
+			AlaCarteStart();
+			ListRepositoriesAlaCarte(IntRequest("idEditableRow"), errGlobal, errServer);
+			AlaCarteStop();
+		}
+
+		/// <summary>
+		/// How to hook repository ixRepository up, by its kind.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgRepositoryFirstEdit()
+		{
+			CRepository repo = new CRepository(IntRequest("ixRepository"));
+
+			switch (repo.Type)
+			{
+				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
+				case RepositoryType.Mercurial: RepositoryFirstEditMercurial(); break;
+				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
+				default: RepositoryFirstEditContent(repo, "", "", ""); break;
+			}
+		}
+
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgAlaCarteRepositoryFirstEdit()
+		{
+			AlaCarteStart();
+			XMLCDataStart("sHTML");
+			RawpgRepositoryFirstEdit();
+			XMLCDataStop("sHTML");
+			AlaCarteStop();
+		}
+
+		/// <summary>
+		/// The hook scripts of repository ixRepository to download.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
+		internal void RawpgDownloadScript()
+		{
+			ScriptDownloadLinks(new CRepository(IntRequest("ixRepository")), 420, "0px");
+		}
+
+		/// <summary>
+		/// The check-ins of case ixBug; ala carte, as the sHTML the case page's popup loads.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpgShowCVS()
+		{
+			string sixBug = Conversion.CStr(IntRequest("ixBug"));
+
+			if (fAlaCarte)
+			{
+				AlaCarteStart();
+				XMLCDataStart("sHTML");
+				BugViewCVSPopup("view", sixBug);
+				XMLCDataStop("sHTML");
+				AlaCarteStop();
+			}
+			else
+			{
+				BugViewCVSPopup("view", sixBug);
+			}
+		}
+
+		/// <summary>
+		/// The source control links lead here until the site's source control is set up.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpgInvalidSourceControl()
+		{
+			BugError(FB_INVALID_URL);
+		}
+			// -------------------------------------------------------------
+		// Projects
+		// -------------------------------------------------------------
+
+		/// <summary>
+		/// The projects, each linking to its page, and a link to make a new one.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
+		internal void RawpgProjects()
+		{
+			Wasabi.Runtime.ADO.RecordSet rs = new CProjectList().ListNow();
+
+			DlgBegin(FB_PROJECTS);
+			while (!rs.EOF)
+			{
+				DlgItemBegin("");
+				Response.Write("<a href=\"default.asp?pg=pgEditProject&amp;ixProject=" + Conversion.CLng(rs["ixProject"].Value) + "\">" + UnicodeClean(Conversion.CStr(rs["sProject"].Value)) + "</a>");
+				DlgItemEnd();
+				rs.MoveNext();
+			}
+			CloseRS(ref rs);
+			if (IsAdmin())
+			{
+				DlgItemBegin("");
+				NewIcon("default.asp?pg=pgEditProject&amp;ixProject=-1");
+				DlgItemEnd();
+			}
+			DlgEnd();
+		}
+
+		/// <summary>
+		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
+		/// existing project also shows its areas and milestones.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
+		internal void RawpgEditProject()
+		{
+			int ixProject = IntRequest("ixProject");
+			bool fNew = ixProject <= 0;
+			CProject oProject = fNew ? new CProject() : CProject.GetProject(ixProject);
+
+			if (oProject == null || (fNew ? !IsAdmin() : !IsProjectAdmin(ixProject)))
+			{
+				NoPermissionsPg();
+				return;
+			}
+			if (Strings.Len(errName) > 0)
+			{
+				oProject.sProject = Request["sProject"];
+				oProject.ixPersonOwner = IntRequest("ixPersonOwner");
+			}
+			Response.Write("<form method=\"post\" action=\"default.asp\">");
+			Response.Write(ProtectedFormPre(fNew ? "preNewProject" : "preEditProject"));
+			Response.Write("<input type=\"hidden\" name=\"ixProject\" value=\"" + (fNew ? -1 : ixProject) + "\" /><input type=\"hidden\" name=\"pgBack\" value=\"pgProjects\" />");
+			DlgBegin(FB_PROJECT_NAME);
+			DlgItemBegin(FB_PROJECT_NAME);
+			Response.Write("<input type=\"text\" name=\"sProject\" size=\"40\" maxlength=\"128\" class=\"dlgText " + DlgEditClass(errName) + "\" value=\"" + UnicodeClean(oProject.sProject) + "\" />");
+			DlgEditError(errName);
+			DlgItemEnd();
+			DlgItemBegin(FB_PRIMARY_CONTACT);
+			DlgListOfNames("ixPersonOwner", fNew ? GetPersonID() : oProject.ixPersonOwner, FB_PROJECT_PRIMARY_CONTACT, false, false, true, false, "filter", MAX_DB_INDEX_FETCH);
+			DlgItemEnd();
+			DlgOKCancel();
+			DlgEnd();
+			Response.Write("</form>");
+			if (!fNew)
+			{
+				DoListAreas(ixProject);
+				MilestoneEditor(ixProject, false).PgListFixFors();
+			}
+		}
+
+		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
+		internal void RawpgDeleteProject()
+		{
+			CProject oProject = CProject.GetProject(IntRequest("ixProject"));
+
+			if (oProject == null || !IsProjectAdmin(oProject.ixProject))
+			{
+				NoPermissionsPg();
+				return;
+			}
+			Response.Write("<p>" + Swap1(FB_SURE_DELETE, UnicodeClean(oProject.sProject)) + "</p><form method=\"post\" action=\"default.asp\">");
+			Response.Write("<input type=\"hidden\" name=\"ixProject\" value=\"" + oProject.ixProject + "\" /><input type=\"hidden\" name=\"pgBack\" value=\"pgProjects\" />");
+			Response.Write(ProtectedFormPre("preDeleteProject"));
+			Response.Write("<table border=\"0\" cellspacing=\"0\"><tbody>");
+			DlgYesNo();
+			Response.Write("</tbody></table></form>");
+		}
+
+		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
+		internal void RawpreNewProject()
+		{
+			CProject oProject = new CProject();
+
+			pg = Request["pgBack"];
+			if (Request["OK"] != FB_CANCEL && IsAdmin())
+			{
+				if (!oProject.CreateNewProject(Request["sProject"], IntRequest("ixPersonOwner"), false, null, ref errName, ref errMain))
+				{
+					pg = "pgEditProject";
+				}
+			}
+		}
+
+		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
+		internal void RawpreEditProject()
+		{
+			CProject oProject = CProject.GetProject(IntRequest("ixProject"));
+			string sProject = Strings.Trim(Request["sProject"] ?? "");
+
+			pg = Request["pgBack"];
+			if (Request["OK"] == FB_CANCEL || oProject == null || !IsProjectAdmin(oProject.ixProject))
+			{
+				return;
+			}
+			if (sProject.Length == 0 || (sProject != oProject.sProject && CProject.ExistsWithName(sProject)))
+			{
+				errName = FB_PROJECT_NAME;
+				pg = "pgEditProject";
+				return;
+			}
+			oProject.sProject = sProject;
+			oProject.ixPersonOwner = IntRequest("ixPersonOwner");
+			oProject.Commit();
+		}
+
+		/// <summary>
+		/// Marks the project deleted (preUndeleteProject brings it back); its cases stay.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
+		internal void RawpreDeleteProject()
+		{
+			CProject oProject = CProject.GetProject(IntRequest("ixProject"));
+
+			pg = Request["pgBack"];
+			if (Request["OK"] == FB_YES && oProject != null && IsAdmin())
+			{
+				oProject.fDeleted = true;
+				oProject.Commit();
+			}
+		}
 	}
 }

@@ -400,6 +400,29 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// How to search: the search box and the axes a search can name ("axis:value").
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Community,Normal"), UseAlias]
+		internal void RawpgSearchHelp()
+		{
+			string sAxis;
+
+			SearchBar();
+			DlgBegin(FB_SEARCH_TITLE);
+			foreach (int iType in System.Enum.GetValues(typeof(CGrid.SortTypes)))
+			{
+				sAxis = CFilterSort.SearchAliasLocalized(iType);
+				if (Strings.Len(sAxis) > 0)
+				{
+					DlgItemBegin(UnicodeClean(sAxis) + ":");
+					Response.Write(UnicodeClean(CFilterSort.SearchAliasInvariant(iType)) + ":");
+					DlgItemEnd();
+				}
+			}
+			DlgEnd();
+		}
+
+		/// <summary>
 		/// The user's saved filters: each loads the list, and may be shared or deleted.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]

@@ -1,4 +1,3 @@
-using Ionic.Utils.Zip;
 using System.Collections;
 using ObdaLor.DrataRa.Globalization;
 using ObdaLor.DrataRa;

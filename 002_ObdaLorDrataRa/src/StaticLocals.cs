@@ -16,7 +16,8 @@ namespace ObdaLor.DrataRa
 		private Wasabi.Runtime.RegExp __ContainsAdvancedTables_reAdvancedTable;
 		private bool __ContainsAdvancedTables_reAdvancedTable_inited;
 
-		// __Global.51.cs
+		// __Global.51.cs (the server's offset is read once a request)
+		private object g_nServerTimeZoneOffset;
 		private ObdaLor.DateTime.TimeZoneHelper __ListTimeZones_o;
 		private bool __ListTimeZones_o_inited;
 		private ObdaLor.DateTime.TimeZoneHelper __GetTimeZoneDisplayName_o;

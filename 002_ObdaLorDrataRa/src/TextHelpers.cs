@@ -46,6 +46,14 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// How many items a comma-separated list has ("" has none).
+		/// </summary>
+		internal int ItemCount(string sList)
+		{
+			return IsNothingOrEmpty(sList) ? 0 : sList.Split(',').Length;
+		}
+
+		/// <summary>
 		/// Whether the comma-separated id list sList (as the SQLUsers* functions give) holds n.
 		/// </summary>
 		internal bool StringContainsInt(string sList, int n)
@@ -249,6 +257,68 @@ namespace ObdaLor.DrataRa
 			if (i >= rgs.Length) return 0;
 			Match m = Regex.Match(rgs[i], "^\\s*[0-9]+");
 			return m.Success && long.TryParse(m.Value.Trim(), out n) ? n : 0;
+		}
+
+		/// <summary>
+		/// Whether s starts with a scheme ("http:", "mailto:"...).
+		/// </summary>
+		internal bool StartsWithProtocol(string s)
+		{
+			return s != null && Regex.IsMatch(s.Trim(), "^[A-Za-z][A-Za-z0-9+.-]+:");
+		}
+
+		/// <summary>
+		/// Whether a link typed in a wiki page is an address on the web rather than a page name:
+		/// it has a scheme or starts with "www.".
+		/// </summary>
+		internal bool IsLikelyURL(string s)
+		{
+			return StartsWithProtocol(s) || (s ?? "").Trim().StartsWith("www.", StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>
+		/// s as a full address: as it is with a scheme, "www..." on http, a path from this
+		/// server's root, anything else under the site's address.
+		/// </summary>
+		internal string GetCompleteURL(string s)
+		{
+			s = (s ?? "").Trim();
+			if (StartsWithProtocol(s)) return s;
+			if (s.StartsWith("www.", StringComparison.OrdinalIgnoreCase)) return "http://" + s;
+			if (s.StartsWith("/")) return GetServerPrefixRequest() + s;
+			return GetURLPrefix() + "/" + s;
+		}
+
+		/// <summary>
+		/// A new id no other visitor has (32 hex digits).
+		/// </summary>
+		internal string VeryUniqueID()
+		{
+			return Guid.NewGuid().ToString("N");
+		}
+
+		private static uint[] s_rgCrcTable;
+
+		/// <summary>
+		/// The CRC-32 of the UTF-8 bytes of s (as a signed number), the checksum of the
+		/// installation's files.
+		/// </summary>
+		internal int GetCRC(string s)
+		{
+			uint crc = 0xFFFFFFFF;
+			if (s_rgCrcTable == null)
+			{
+				uint[] rg = new uint[256];
+				for (uint n = 0; n < 256; n++)
+				{
+					uint c = n;
+					for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
+					rg[n] = c;
+				}
+				s_rgCrcTable = rg;
+			}
+			foreach (byte b in Encoding.UTF8.GetBytes(s ?? "")) crc = s_rgCrcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+			return unchecked((int)(crc ^ 0xFFFFFFFF));
 		}
 	}
 }

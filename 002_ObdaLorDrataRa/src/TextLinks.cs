@@ -15,7 +15,8 @@ namespace ObdaLor.DrataRa
 		private const string REPLACE_X_OK = " \t\r\n\u00a0(>[{,;:.!?\"'*-";
 
 		private static readonly Regex s_reTag = new Regex("<[^>]*>");
-		private static readonly Regex s_reURL = new Regex("\\b((?:https?|ftp)://[^\\s<>\"']+|www\\.[^\\s<>\"']+)", RegexOptions.IgnoreCase);
+		// An address ends at white space, a quote or an escaped bracket (&lt; &gt; &quot;).
+		private static readonly Regex s_reURL = new Regex("\\b(?:(?:https?|ftp)://|www\\.)(?:(?!&lt;|&gt;|&quot;)[^\\s<>\"'])+", RegexOptions.IgnoreCase);
 		private static readonly Regex s_reEmail = new Regex("\\b[A-Za-z0-9._%+-]+@[A-Za-z0-9.-]+\\.[A-Za-z]{2,}\\b");
 
 		/// <summary>
@@ -132,11 +133,23 @@ namespace ObdaLor.DrataRa
 		private string LinksInText(string s, bool fCaseLinks, bool fWikiLinks)
 		{
 			if (s.Length == 0) return s;
-			s = s_reURL.Replace(s, m => "<a href=\"" + (m.Value.StartsWith("www.", StringComparison.OrdinalIgnoreCase) ? "http://" : "") + m.Value + "\" target=\"_blank\"><fb:x>" + m.Value + "</fb:x></a>");
+			s = s_reURL.Replace(s, m => URLLink(m.Value));
 			s = s_reEmail.Replace(s, m => IsInsideMarked(s, m.Index) ? m.Value : "<a href=\"mailto:" + m.Value + "\"><fb:x>" + m.Value + "</fb:x></a>");
 			if (fWikiLinks) s = ReplaceWikiString(s);
 			if (fCaseLinks) s = ReplaceBugString(s);
 			return s;
+		}
+
+		// The link of an address found in text; punctuation that ends the sentence stays after it.
+		private static string URLLink(string sURL)
+		{
+			string sAfter = "";
+			while (sURL.Length > 0 && ".,;:!?)".IndexOf(sURL[sURL.Length - 1]) >= 0 && !sURL.EndsWith("&amp;"))
+			{
+				sAfter = sURL[sURL.Length - 1] + sAfter;
+				sURL = sURL.Substring(0, sURL.Length - 1);
+			}
+			return "<a href=\"" + (sURL.StartsWith("www.", StringComparison.OrdinalIgnoreCase) ? "http://" : "") + sURL + "\" target=\"_blank\"><fb:x>" + sURL + "</fb:x></a>" + sAfter;
 		}
 
 		// Whether position ich of s lies in a link made above (inside <a ...> or <fb:x>...</fb:x>).

@@ -7,14 +7,11 @@ namespace ObdaLor.DrataRa {
     using System.Xml.Schema;
     using ObdaLor.Core;
     using ObdaLor.Licensing;
-    using ObdaLor.Tokenizing;
-    using SourceSafe.Interop;
     using Wasabi.Runtime;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Functional;
     using static ObdaLor.Core.Arrays;
     using static ObdaLor.Core.Strings;
-    using static ObdaLor.Version.Version;
     
     /// <summary>
     /// Contains all global variables

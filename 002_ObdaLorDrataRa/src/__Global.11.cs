@@ -2,14 +2,10 @@ using System;
 using System.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
-using CTZ = ObdaLor.DrataRa.CTimeZoneInformation;
-using FTZ = ObdaLor.DrataRa.FBTimeZoneInfo;
 using SysIO = System.IO;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using ObdaLor.DrataRa.OData;
 using WeakReference = System.WeakReference;
-using ObdaLor.DrataRa.License;
 namespace ObdaLor.DrataRa
 {
 	using DateTime = System.DateTime;

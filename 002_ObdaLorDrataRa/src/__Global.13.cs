@@ -15,17 +15,9 @@ using System.Xml.XPath;
 using ObdaLor;
 using ObdaLor.HtmlParser;
 using ObdaLor.Licensing;
-using ObdaLor.DrataRa.BugEventLogic;
-using ObdaLor.DrataRa.DB;
 using ObdaLor.DrataRa.Exception;
-using ObdaLor.DrataRa.Notifiers;
-using ObdaLor.DrataRa.MobilePages;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using ObdaLor.DrataRa.Security;
 using ObdaLor.DrataRa.UI;
-using ObdaLor.DrataRa.UI.Menu;
-using ObdaLor.DrataRa.UI.Schedule.GroupBy;
-using ObdaLor.DrataRa.Xml;
 using ObdaLor.DrataRa.UI.Dialog;
 using ObdaLor.Core;
 
@@ -258,12 +250,12 @@ namespace ObdaLor.DrataRa {
 
 			if (IsViewCommand(sCommand)) {
 				dialog.Items.AddRange(PluginBugDialogItems(delegate(IPluginBugDisplay plugin) {
-					return plugin.BugViewTop(rgoBug, fIsPublic);
+					return plugin.BugDisplayViewTop(CBug.WrapWithProxyArray(rgoBug), fIsPublic);
 				}));
 			} else {
 				BugEditMode editMode = BugEditModeFromString(sCommand);
 				dialog.Items.AddRange(PluginBugDialogItems(delegate(IPluginBugDisplay plugin) {
-					return plugin.BugEditTop(rgoBug, editMode, fIsPublic);
+					return plugin.BugDisplayEditTop(CBug.WrapWithProxyArray(rgoBug), editMode, fIsPublic);
 				}));
 			}
 
@@ -285,12 +277,12 @@ namespace ObdaLor.DrataRa {
 
 			if (IsViewCommand(sCommand)) {
 				displayDialog.Items.AddRange(PluginBugDialogItems(delegate(IPluginBugDisplay plugin) {
-					return plugin.BugViewLeft(rgoBug, fIsPublic);
+					return plugin.BugDisplayViewLeft(CBug.WrapWithProxyArray(rgoBug), fIsPublic);
 				}));
 			} else {
 				BugEditMode editMode = BugEditModeFromString(sCommand);
 				displayDialog.Items.AddRange(PluginBugDialogItems(delegate(IPluginBugDisplay plugin) {
-					return plugin.BugEditLeft(rgoBug, editMode, fIsPublic);
+					return plugin.BugDisplayEditLeft(CBug.WrapWithProxyArray(rgoBug), editMode, fIsPublic);
 				}));
 			}
 

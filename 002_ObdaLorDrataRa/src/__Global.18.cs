@@ -7,7 +7,6 @@ namespace ObdaLor.DrataRa {
   using FileIOPermissionAccess = System.Security.Permissions.FileIOPermissionAccess;
   using Type = System.Type;
   
-  using CBL;
   
   internal partial class __Global : Wasabi.Runtime.GlobalBase {
     

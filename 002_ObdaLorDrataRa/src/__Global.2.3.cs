@@ -12,7 +12,6 @@ using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Mail;
 using Wasabi.Runtime.Web;
-using ObdaLor.DrataRa.SourceSafe;
 using ObdaLor.DrataRa.UI;
 
 using System.Collections;

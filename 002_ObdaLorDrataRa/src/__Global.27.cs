@@ -3,34 +3,19 @@ namespace ObdaLor.DrataRa {
     using System.Collections;
     using ObdaLor.DrataRa.Plugins;
     using ObdaLor.DrataRa.Plugins.Entity;
-    using ObdaLor.DrataRa.Plugins.Entity.Internal;
-    using ObdaLor.DrataRa.Plugins.Enumeration;
     using ObdaLor.DrataRa.Plugins.Interfaces;
-    using ObdaLor.DrataRa.Plugins.Util;
     using Wasabi.Runtime;
     using System.Web;
-    using Ionic.Utils.Zip;
     using Wasabi.Runtime.ADO;
     using Wasabi.Runtime.Web;
     using Wasabi.Runtime.Functional;
     using ObdaLor.Core;
-    using ObdaLor.DrataRa.UberPulp;
     using ObdaLor.Search;
     using ObdaLor.Utilities;
     using ObdaLor.AppDomainTools;
-    using ObdaLor.DrataRa.AspNet;
-    using ObdaLor.DrataRa.Kayoko;
-    using ObdaLor.DrataRa.Kayoko.Extensibility;
-    using ObdaLor.DrataRa.Kayoko.Script;
-    using ObdaLor.DrataRa.Kayoko.Master;
-    using ObdaLor.DrataRa.Kayoko.Html;
-    using ObdaLor.ContinuousIntegration;
     using ObdaLor.DrataRa.UI;
-    using ObdaLor.DrataRa.Cache;
-    using ObdaLor.DrataRa.Cache;
     using ObdaLor.DiffPatch;
     using ObdaLor.DiffPatch;
-    using ObdaLor.DrataRa.Localization;
     using System.Xml.Serialization;
     internal partial class __Global : GlobalBase {
         /// <summary>
@@ -93,10 +78,10 @@ namespace ObdaLor.DrataRa {
             // conditions written into the URL.
             rgfilt.Add(RssFilterTool(RssUrlFilter(ixFilterSaved, filterCurrent)));
             rgfilt.Add(PermalinkFilterTool(filterCurrent.ToUrl()));
-            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbar", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbar)plugin).PluginFilterTools(fGridView))));
+            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbar", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbar)plugin).FilterToolbarItems(fGridView))));
             // Menu plugins receive a proxy of the current filter, not the filter itself.
             filterProxy = CFilter.WrapWithProxy(filterCurrent);
-            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbarMenu", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbarMenu)plugin).ToolbarMenuFilterTools(filterProxy))));
+            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbarMenu", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbarMenu)plugin).FilterToolbarMenuItems(filterProxy, false))));
             rgFilterTool = (CFilterTool[]) ObdaLor.Core.Arrays.ArrayFromICollectionCFilterTool(rgfilt);
             return rgFilterTool;
         }
@@ -112,9 +97,9 @@ namespace ObdaLor.DrataRa {
             rgfilt = new ArrayList();
             rgfilt.Add(RssFilterTool(RssUrlSearch(sSearchFor)));
             rgfilt.Add(PermalinkFilterTool(PermalinkUrlSearch(sSearchFor)));
-            rgfilt.AddRange(PluginFilterTools("IPluginSearchToolbar", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginSearchToolbar)plugin).PluginSearchTools(sSearchFor))));
+            rgfilt.AddRange(PluginFilterTools("IPluginSearchToolbar", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginSearchToolbar)plugin).SearchToolbarItems(sSearchFor))));
             filterProxy = CFilter.WrapWithProxy(filterCurrent);
-            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbarMenu", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbarMenu)plugin).ToolbarMenuFilterTools(filterProxy))));
+            rgfilt.AddRange(PluginFilterTools("IPluginFilterToolbarMenu", new Function<Plugin, CFilterTool[]>((Plugin plugin) => ((IPluginFilterToolbarMenu)plugin).FilterToolbarMenuItems(filterProxy, true))));
             rgFilterTool = (CFilterTool[]) ObdaLor.Core.Arrays.ArrayFromICollectionCFilterTool(rgfilt);
             return rgFilterTool;
         }

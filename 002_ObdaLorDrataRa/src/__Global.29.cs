@@ -18,13 +18,10 @@ using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Mail;
 using Wasabi.Runtime.Web;
-using ObdaLor.DrataRa.SourceSafe;
 
 using ObdaLor.Ferret;
 using ObdaLor.AppDomainTools;
-using ObdaLor.Authentication.SamlCore;
 
-using Ionic.Utils.Zip;
 using Exception=System.Exception;
 using ObdaLor.DrataRa.UI;
 

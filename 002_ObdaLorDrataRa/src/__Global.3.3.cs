@@ -11,8 +11,6 @@ using Wasabi;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Web;
-using ObdaLor.Authentication.SamlCore;
-using ObdaLor.DrataRa.SourceSafe;
 using ObdaLor.Licensing;
 using System;
 using ObdaLor.DrataRa.UI;

@@ -3,90 +3,11 @@
 #region Usings
 namespace ObdaLor.DrataRa {
     using static Wasabi.Runtime.Conversion;
-    using static DrataRa.BasePage;
-    using static ObdaLor.DrataRa.AlaCarte;
-    using static ObdaLor.DrataRa.BugListEditor;
-    using static ObdaLor.DrataRa.DiscussCustomize;
-    using static ObdaLor.DrataRa.DiscussEmailReply;
-    using static ObdaLor.DrataRa.DiscussReviewTopics;
-    using static ObdaLor.DrataRa.DiscussSubmitReply;
-    using static ObdaLor.DrataRa.EditPermissions;
-    using static ObdaLor.DrataRa.Estimates;
-    using static ObdaLor.DrataRa.FixForFileState;
-    using static ObdaLor.DrataRa.FixHierarchy;
-    using static ObdaLor.DrataRa.ForgotPassword;
-    using static ObdaLor.DrataRa.GroupFileState;
-    using static ObdaLor.DrataRa.Install;
-    using static ObdaLor.DrataRa.Logon;
-    using static ObdaLor.DrataRa.Messaging;
-    using static ObdaLor.DrataRa.PagePlugin;
-    using static ObdaLor.DrataRa.PersonalInfo;
-    using static ObdaLor.DrataRa.ProjectPercentTime;
-    using static ObdaLor.DrataRa.QuickAdmin;
-    using static ObdaLor.DrataRa.ReassignDeactivated;
-    using static ObdaLor.DrataRa.ResetPassword;
-    using static ObdaLor.DrataRa.SaveDraft;
-    using static ObdaLor.DrataRa.SaveWiki;
-    using static ObdaLor.DrataRa.SaveWikiPage;
-    using static ObdaLor.DrataRa.SettingsHere;
-    using static ObdaLor.DrataRa.SignUp;
-    using static ObdaLor.DrataRa.SourceControlEditor;
-    using static ObdaLor.DrataRa.SubmitBug;
-    using static ObdaLor.DrataRa.Templates;
-    using static ObdaLor.DrataRa.TwoFactorAuth;
-    using static ObdaLor.DrataRa.Wiki;
-    using static ObdaLor.DrataRa.WikiEditor;
-    using static ObdaLor.DrataRa.WikiTemplates;
-    using static ObdaLor.DrataRa.Wire;
-    using static ObdaLor.DrataRa.AlaCarte_;
-    using static ObdaLor.DrataRa.BTND;
-    using static ObdaLor.DrataRa.BugListEditor_;
-    using static ObdaLor.DrataRa.DiscussCustomize_;
-    using static ObdaLor.DrataRa.DiscussEmailReply_;
-    using static ObdaLor.DrataRa.DiscussReviewTopics_;
-    using static ObdaLor.DrataRa.DiscussSubmitReply_;
-    using static ObdaLor.DrataRa.EditPermissions_;
-    using static ObdaLor.DrataRa.Estimates_;
-    using static ObdaLor.DrataRa.FixForFileState_;
-    using static ObdaLor.DrataRa.FixHierarchy_;
-    using static ObdaLor.DrataRa.ForgotPassword_;
-    using static ObdaLor.DrataRa.GroupFileState_;
-    using static ObdaLor.DrataRa.Install_;
-    using static ObdaLor.DrataRa.Logon_;
-    using static ObdaLor.DrataRa.Messaging_;
-    using static ObdaLor.DrataRa.Ntlm_;
-    using static ObdaLor.DrataRa.PagePlugin_;
-    using static ObdaLor.DrataRa.PersonalInfo_;
-    using static ObdaLor.DrataRa.ProjectPercentTime_;
-    using static ObdaLor.DrataRa.QuickAdmin_;
-    using static ObdaLor.DrataRa.ReassignDeactivated_;
-    using static ObdaLor.DrataRa.ResetPassword_;
-    using static ObdaLor.DrataRa.SaveDraft_;
-    using static ObdaLor.DrataRa.SaveWiki_;
-    using static ObdaLor.DrataRa.SaveWikiPage_;
-    using static ObdaLor.DrataRa.SettingsHere_;
-    using static ObdaLor.DrataRa.SignUp_;
-    using static ObdaLor.DrataRa.SourceControlEditor_;
-    using static ObdaLor.DrataRa.SortCondition_;
-    using static ObdaLor.DrataRa.SubmitBug_;
-    using static ObdaLor.DrataRa.Templates_;
-    using static ObdaLor.DrataRa.TwoFactorAuth_;
-    using static ObdaLor.DrataRa.Wiki_;
-    using static ObdaLor.DrataRa.WikiEditor_;
-    using static ObdaLor.DrataRa.WikiTemplates_;
-    using static ObdaLor.DrataRa.Wire_;
-    using static ObdaLor.DrataRa.ConfigPage;
-    using static ObdaLor.DrataRa.NTLMSSO;
-    using static DrataRa.Globals.Globals;
     using System;
     using ObdaLor.Utilities;
     using ObdaLor.Licensing;
     using ObdaLor.Plugins;
-    using ObdaLor.AuthAPI;
-    using ObdaLor.DrataRa.Globals;
     using Wasabi.Runtime;
-    using FCHtmlParser = ObdaLor.HtmlParser.FCHtmlParser;
-    using FaultException = ObdaLor.Licensing.LicensingClient.FaultException;
 #endregion
     internal partial class __Global : Wasabi.Runtime.GlobalBase {
         // Declare public variables.
@@ -149,7 +70,7 @@ namespace ObdaLor.DrataRa {
         internal void RawpgDeleteTemplate() {
             // Template pages need Wiki complete control in addition to the AnyKindOfAdmin level in
             // the attribute. Callers without it get the main menu.
-            if(GetSecurityToken().AssertAny(ACLSection.Wiki, PermissionLevel.CompleteControl)) {
+            if(GetSecurityToken().AssertAny(ACLSection.Wiki, ACLPermission.Administer)) {
                 ConfirmDeleteTemplate(IntRequest("ixTemplate"));
             }
             else {
@@ -162,7 +83,7 @@ namespace ObdaLor.DrataRa {
             // errConflict being set means the pre-phase save found a conflict. The extra g_sResult
             // argument makes the template editor redisplay that result instead of starting from
             // stored data. sCommand comes from the request-handling setup, not from this method.
-            if(GetSecurityToken().AssertAny(ACLSection.Wiki, PermissionLevel.CompleteControl)) {
+            if(GetSecurityToken().AssertAny(ACLSection.Wiki, ACLPermission.Administer)) {
                 if (Strings.Len(errConflict) > 0) {
                     HandleTemplateRequest(sCommand, g_sResult);
                 }
@@ -177,7 +98,7 @@ namespace ObdaLor.DrataRa {
         [CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
         [CodeGenerator("defaultrunner", "AnyKindOfAdmin")]
         internal void RawpgListTemplates() {
-            if(GetSecurityToken().AssertAny(ACLSection.Wiki, PermissionLevel.CompleteControl)) {
+            if(GetSecurityToken().AssertAny(ACLSection.Wiki, ACLPermission.Administer)) {
                 ShowTemplateList();
             }
             else {
@@ -187,7 +108,7 @@ namespace ObdaLor.DrataRa {
         [CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
         [CodeGenerator("defaultrunner", "AnyKindOfAdmin")]
         internal void RawpgCopyTemplate() {
-            if(GetSecurityToken().AssertAny(ACLSection.Wiki, PermissionLevel.CompleteControl)) {
+            if(GetSecurityToken().AssertAny(ACLSection.Wiki, ACLPermission.Administer)) {
                 CopyTemplate(IntRequest("ixTemplate"));
             }
             else {
@@ -200,7 +121,7 @@ namespace ObdaLor.DrataRa {
             AlaCarteStart();
             // Without Wiki complete-control rights, the start and stop wrapper is still written,
             // so the caller gets an empty result rather than an error.
-            if(GetSecurityToken().AssertAny(ACLSection.Wiki, PermissionLevel.CompleteControl)) {
+            if(GetSecurityToken().AssertAny(ACLSection.Wiki, ACLPermission.Administer)) {
                 CWikiEditor.ShowInboundLinksAlaCarte(IntRequest("ixWikiPage"));
             }
             AlaCarteStop();

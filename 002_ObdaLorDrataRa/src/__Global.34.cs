@@ -6,7 +6,6 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using ObdaLor.Applications;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;

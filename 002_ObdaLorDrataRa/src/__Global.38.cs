@@ -13,7 +13,6 @@ using ObdaLor.DiffPatch;
 using ObdaLor.Plugins;
 using ObdaLor.DrataRa;
 using ObdaLor.Core;
-using ObdaLor.Core.Text;
 using ObdaLor.Licensing;
 using ObdaLor.Search;
 

@@ -6,19 +6,10 @@ using WRuntimeM = Wasabi.Runtime;
 using FCSearch = ObdaLor.Search;
 
 using ObdaLor.DrataRa.UI;
-using ObdaLor.DrataRa.DataTypes;
 using ObdaLor.DrataRa.Database;
 using ObdaLor.DrataRa.Database.Entity;
-using ObdaLor.DrataRa.Jobs;
-using ObdaLor.DrataRa.Transport.Replication;
-using ObdaLor.DrataRa.RegistryManagers;
-using ObdaLor.DrataRa.Utilities;
-using ObdaLor.DrataRa.Facade;
-using ObdaLor.DrataRa.Log;
-using FogPerforce;
 using ObdaLor.Plugins;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using ObdaLor.DrataRa.Utilities.Collections;
 
 
 

@@ -685,11 +685,11 @@ namespace ObdaLor.DrataRa {
         internal string URLBurnDownChart(int ixFixFor, int ixPriority) {
             string sURL;
             sURL = URLBurnDownChartBase(ixFixFor, ixPriority, (CShipDate sd) => {
-                return sd.nShipDateLow;
+                return sd.hrsLow;
             }, (CShipDate sd) => {
-                return sd.nShipDateMid;
+                return sd.hrsMid;
             }, (CShipDate sd) => {
-                return sd.nShipDateHigh;
+                return sd.hrsHigh;
             }
             );
             return sURL;

@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa {
     using System.Web.UI;
     using Wasabi.Runtime;
     using System.Data.SqlClient;
-    using ObdaLor.FBAuthentication;
-    using ObdaLor.TimeIt;
 
     
     internal partial class __Global : GlobalBase {

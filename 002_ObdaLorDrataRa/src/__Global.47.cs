@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using Wasabi.Runtime;
-using ObdaLor.Plugins.DrataRa;
 using ObdaLor.Search;
 using System.Data.SqlClient;
 

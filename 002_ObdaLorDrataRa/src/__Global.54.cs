@@ -3,20 +3,13 @@ namespace ObdaLor.DrataRa {
     using System.Security.Cryptography;
     using System.Web;
     using System.Web.Security;
-    using Ionic.Utils.Zip;
-    using SourceSafeTypeLib;
-    using ObdaLor.Logging;
     using ObdaLor.DiffPatch;
     using ObdaLor.Ferret;
     using ObdaLor.HtmlParser;
     using ObdaLor.Licensing;
-    using ObdaLor.Notifications;
     using ObdaLor.Search;
     using ObdaLor.Utilities;
-    using ObdaLor.Wiki;
-    using ObdaLor.Wikifier;
     using ObdaLor.DrataRa;
-    using ObdaLor.DrataRa.Xml;
 
     internal partial class __Global : Wasabi.Runtime.GlobalBase {
         /// <summary>

@@ -1,5 +1,4 @@
 using Wasabi.Runtime;
-using r = ObdaLor.DrataRa.Globalization.RegisteredString;
 using ObdaLor.DrataRa.Globalization;
 using Wasabi.Runtime.Functional;
 using System.Web;

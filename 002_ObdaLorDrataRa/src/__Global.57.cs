@@ -65,16 +65,7 @@ namespace ObdaLor.DrataRa
         oHeartbeat = new CHeartbeatTask();
         sEmailURLtoLog = "";
         sMessageToLog = "";
-        fHeartbeat = (sTable, sURL, nCount) => 
-        {
-          // Non-short-circuit AND is used, so both comparisons always run. A notification is added
-          // only when there is a nonzero count and a URL.
-          if ((nCount != 0) & (sURL != "")) 
-          {
-            oNotification.AddNotificationUniqueURL(sTable, sURL, "" + nCount + " emails were bounced");
-          }
-          return 0;
-        };
+        fHeartbeat = new Lambda_SingleHeartbeatDrataRa_145().__Create(this, oNotification);
         // The heartbeat's more-work flag is only read when PerformTask returns true.
         if (oHeartbeat.PerformTask(fHeartbeat, nEmailTimeout)) 
         {

@@ -10,7 +10,6 @@ using ObdaLor.DiffPatch;
 using ObdaLor.Ferret;
 using ObdaLor.Licensing;
 using ObdaLor.Plugins;
-using SourceSafe.Interop;
 using Wasabi.Runtime;
 using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;

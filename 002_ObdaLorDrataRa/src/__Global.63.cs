@@ -11,14 +11,11 @@ using ObdaLor.DrataRa.Plugins;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Search;
 using ObdaLor.HtmlParser;
-using ObdaLor.Ionic.Utils.Zip;
-using QueryString = HtmlParser.QueryString;
 
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
 using Convert = Wasabi.Runtime.Conversion;
 using ObdaLor.DiffPatch;
-using ObdaLor.DrataRa.Utilities;
 
 using ObdaLor.DrataRa.UI.EditableTable;
 

@@ -6,11 +6,8 @@ namespace ObdaLor.DrataRa {
     using System.Web;
     using System.Xml;
     using System.Data.Common;
-    using ObdaLor.DrataRa.Licensing;
     using Wasabi.Runtime;
     using ObdaLor.DrataRa;
-    using Ionic.Utils.Zip;
-    using Microsoft.SourceSafe.Interop;
     
     
     internal partial class __Global : Wasabi.Runtime.GlobalBase {

@@ -9,7 +9,6 @@ using Wasabi;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
 
-using ObdaLor.DrataRa.Data;
 using ObdaLor.DrataRa.Search;
 using ObdaLor.Licensing;
 using System.Collections.Generic;

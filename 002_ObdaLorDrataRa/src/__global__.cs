@@ -1,7 +1,6 @@
 using System;
 using System.DirectoryServices;
 
-using Ionic.Utils.Zip;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.Plugins;

@@ -4,7 +4,6 @@ using System;
 
 using ObdaLor.DrataRa;
 using System.Security.Cryptography;
-using ObdaLor.Hermes;
 using ObdaLor.Utilities;
 using ObdaLor.Plugins;
 

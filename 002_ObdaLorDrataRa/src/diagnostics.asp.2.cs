@@ -16,7 +16,6 @@ using ObdaLor.Ferret;
 using ObdaLor.Plugins;
 using ObdaLor.Search;
 using ObdaLor.HtmlParser;
-using Ionic.Utils.Zip; 
 namespace ObdaLor.DrataRa
 {
 	partial class __Global : GlobalBase

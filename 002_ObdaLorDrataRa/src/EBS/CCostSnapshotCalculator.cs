@@ -1,10 +1,8 @@
 using System;
 using Wasabi.Runtime;
 using ObdaLor.DrataRa.Database.Entity;
-using ObdaLor.DrataRa.Database.Schema;
 using fcu = ObdaLor.Utilities;
 using _Convert = System.Convert;
-using _Date = ObdaLor.Date;
 
 namespace ObdaLor.DrataRa.EBS
 {

@@ -7,10 +7,7 @@ namespace ObdaLor.DrataRa.Globalization
     using ObdaLor.Ferret;
     using ObdaLor.AppDomainTools;
 
-    using ObdaLor.DrataRa.DatabaseLayer;
-    using ObdaLor.DrataRa.Localization;
     using Wasabi;
-    using ObdaLor.DrataRa.Rendering;
 
     public partial class CLocalizer
     {

@@ -4,18 +4,14 @@ using System.Text; //INTELLISENSE
 using System.Data; //INTELLISENSE
 using Wasabi.Runtime; //INTELLISENSE
 using Strings = Wasabi.Runtime.Strings;
-using WFuncLib = ObdaLor.DrataRa.Wasabi.CFuncLib; //INTELLISENSE
 using ObdaLor.Core;
 using ObdaLor.DrataRa;
-using ObdaLor.ifengine;
 using ObdaLor.Search;
 using ObdaLor.DrataRa.Plugins;
-using ObdaLor.InterOp;
 using System.Runtime.InteropServices;
 using System.Reflection;
 using System.Resources;
 using System.Runtime.CompilerServices;
-using ObdaLor.Backburner.Web.Controls;
 
 
 namespace ObdaLor.DrataRa.Plugins

@@ -13,30 +13,10 @@ namespace ObdaLor.DrataRa.Plugins.Entity {
 	using Strings = Wasabi.Runtime.Strings;
 	
 	using ObdaLor.Core;
-	using ObdaLor.DateTime.Util;
 	using ObdaLor.DrataRa;
 
-	using ObdaLor.DrataRa.Attachments;
-	using ObdaLor.DrataRa.Ci;
-	using ObdaLor.DrataRa.ComponentModel;
-	using ObdaLor.DrataRa.Core;
-	using ObdaLor.DrataRa.Core.ComponentModel;
-	using ObdaLor.DrataRa.DiffPatch;
-	using ObdaLor.DrataRa.EmailParse;
-	using ObdaLor.DrataRa.Extensions;
-	using ObdaLor.DrataRa.Obdalor;
-	using ObdaLor.DrataRa.Kiln;
-	using ObdaLor.DrataRa.Kiln.LibGit2Sharp;
-	using ObdaLor.DrataRa.Logging;
-	using ObdaLor.DrataRa.Native;
-	using ObdaLor.DrataRa.Persistence;
 	using ObdaLor.DrataRa.Plugins;
 	using ObdaLor.DrataRa.Plugins.Entity;
-	using ObdaLor.DrataRa.Searching;
-	using ObdaLor.DrataRa.Tags;
-	using ObdaLor.DrataRa.Testing;
-	using ObdaLor.DrataRa.VersionControl;
-	using __Global = ObdaLor.DrataRa.Plugins.__Global;
 	
 	/// <summary>
 	/// ObdaLor.DrataRa.Plugins.Entity.CAttachment

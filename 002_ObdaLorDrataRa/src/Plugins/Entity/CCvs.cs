@@ -2,8 +2,6 @@ using System;
 using System.Web;
 using System.Data;
 using ObdaLor.Core;
-using ObdaLor.Data;
-using ObdaLor.IO;
 
 namespace ObdaLor.DrataRa.Plugins.Entity {
 	/// <summary> proxy for <see cref="ObdaLor.DrataRa.CCVS"/></summary>

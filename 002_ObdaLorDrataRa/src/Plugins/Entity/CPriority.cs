@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 using ObdaLor.Core;
-using ObdaLor.Data;
-using ObdaLor.IO;
 
 namespace ObdaLor.DrataRa.Plugins.Entity {
 	/// <summary> proxy for <see cref="ObdaLor.DrataRa.CPriority"/></summary>

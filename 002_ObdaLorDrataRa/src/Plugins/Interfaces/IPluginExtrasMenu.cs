@@ -1,5 +1,4 @@
 using ObdaLor.DrataRa.Plugins.Entity;
-using ObdaLor.DrataRa.Database.Schema;
 using ObdaLor.DrataRa.Search;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.UI.Dialog;

@@ -2,7 +2,6 @@ using System.Data;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Database;
 using ObdaLor.DrataRa.Database.Entity;
-using ObdaLor.UI.Html.Elements;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {

@@ -1,5 +1,4 @@
 using ObdaLor.DrataRa.Plugins.Entity;
-using ObdaLor.UI.Html.Elements;
 
 namespace ObdaLor.DrataRa.Plugins.Interfaces
 {

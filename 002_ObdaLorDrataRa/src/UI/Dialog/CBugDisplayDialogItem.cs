@@ -1,6 +1,5 @@
 using Wasabi.Runtime;
 using ObdaLor.DrataRa.Exception;
-using ObdaLor.DrataRa.Plugin.Request;
 using System;
 using System.Runtime.InteropServices;
 namespace ObdaLor.DrataRa.UI.Dialog {

@@ -1,7 +1,6 @@
 using Wasabi.Runtime;
 using ObdaLor.Core;
 using ObdaLor.DrataRa.Exception;
-using ObdaLor.DrataRa.Util;
 namespace ObdaLor.DrataRa.UI.Dialog {
     internal class CBugDisplayEditDialog : CBugDisplayDialog {
         public CBugDisplayEditDialog() {

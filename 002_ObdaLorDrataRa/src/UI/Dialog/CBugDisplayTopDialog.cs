@@ -1,7 +1,6 @@
 using Wasabi.Runtime;
 using ObdaLor.Core;
 using ObdaLor.DrataRa.Exception;
-using ObdaLor.DrataRa.Util;
 using System;
 using System.Text;
 namespace ObdaLor.DrataRa.UI.Dialog {

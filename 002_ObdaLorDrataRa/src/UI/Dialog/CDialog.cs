@@ -1,7 +1,6 @@
 using Wasabi.Runtime;
 using ObdaLor.Core;
 using ObdaLor.DrataRa.Exception;
-using ObdaLor.DrataRa.Plugin.Request;
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;

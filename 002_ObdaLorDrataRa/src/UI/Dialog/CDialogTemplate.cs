@@ -4,18 +4,10 @@ using System.Runtime.InteropServices;
 using Wasabi.Runtime;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Database.Entity;
-using ObdaLor.DrataRa.Database.Schema;
 using ObdaLor.DrataRa.Plugins.Api;
-using ObdaLor.DrataRa.Plugins.Constants;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 using ObdaLor.Licensing;
-using ObdaLor.UI.Html;
-using ObdaLor.UI.Html.Dialog;
-using ObdaLor.UI.Html.Elements;
-using ObdaLor.UI.Html.Entity;
-using ObdaLor.UI.Html.TextElements;
-using ObdaLor.UI.Html.FormFields;
 
 namespace ObdaLor.DrataRa.UI.Dialog
 {

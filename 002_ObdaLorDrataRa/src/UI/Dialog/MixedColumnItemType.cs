@@ -1,13 +1,9 @@
 using Wasabi.Runtime;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Database.Entity;
-using ObdaLor.DrataRa.Database.Schema;
 using ObdaLor.DrataRa.Plugins.Api;
-using ObdaLor.DrataRa.Plugins.Constants;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using ObdaLor.UI.Html;
-using ObdaLor.UI.Html.FormFields;
 
 namespace ObdaLor.DrataRa.UI.Dialog
 {
