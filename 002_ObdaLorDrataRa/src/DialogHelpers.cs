@@ -230,5 +230,54 @@ namespace ObdaLor.DrataRa
 		{
 			Response.Write("<div class=\"wideInputWrapper\"><span><input type=\"text\" name=\"" + HtmlAttributeEncode(sFieldName) + "\" id=\"" + HtmlAttributeEncode(sFieldName) + "\" autocomplete=\"off\" fAddressBook=\"1\" " + sAttrs + (fEnabled ? "" : " disabled=\"true\"") + " /></span></div>");
 		}
+
+		/// <summary>
+		/// A block of options shown folded as sLabelHtml (what they are set to now), which opens
+		/// them when clicked; DynamicOptionEnd closes it.
+		/// </summary>
+		internal void DynamicOptionBegin(string sId, string sLabelHtml)
+		{
+			string sJS = "document.getElementById(" + QuoteForJavaScript("idDynamicOptionLabel_" + sId) + ").style.display = 'none'; document.getElementById(" + QuoteForJavaScript("idDynamicOption_" + sId) + ").style.display = ''; return false;";
+			Response.Write("<span id=\"idDynamicOptionLabel_" + HtmlAttributeEncode(sId) + "\" class=\"dynamicOptionLabel\"><a href=\"#\" onclick=\"" + HtmlAttributeEncode(sJS) + "\">" + sLabelHtml + "</a></span>");
+			Response.Write("<span id=\"idDynamicOption_" + HtmlAttributeEncode(sId) + "\" class=\"dynamicOption\" style=\"display:none\">");
+		}
+
+		internal void DynamicOptionEnd(string sId)
+		{
+			Response.Write("</span>");
+		}
+
+		/// <summary>
+		/// A short notice ("saved") shown for a moment by the page script's Info box once the page
+		/// has loaded.
+		/// </summary>
+		internal void ShowJSInfo(string sHtml)
+		{
+			Response.Write("<script type=\"text/javascript\">$(document).ready(function() { Info.showBriefly(" + QuoteForJavaScript(sHtml) + "); });</script>");
+		}
+
+		/// <summary>
+		/// The empty popups every page has for the script that shows a case's or a wiki page's
+		/// summary while the mouse is over a link to it.
+		/// </summary>
+		internal void CaseIdPopup()
+		{
+			PopupBegin("idCaseIdPopup", true, "caseIdPopup");
+			PopupEnd("idCaseIdPopup", true, "caseIdPopup");
+		}
+
+		internal void WikiPopupPrototype()
+		{
+			PopupBegin("idWikiPopupPrototype", true, "wikiPopup");
+			PopupEnd("idWikiPopupPrototype", true, "wikiPopup");
+		}
+
+		/// <summary>
+		/// The page the scripts send their requests to.
+		/// </summary>
+		internal string sDefaultURI()
+		{
+			return "default.asp";
+		}
 	}
 }

@@ -20,5 +20,7 @@ namespace ObdaLor.DrataRa
 		internal void CDiffEngine_was() { }
 		internal void CDocList_was() { }
 		internal void CWikiPageInfoBlock_was() { }
+		internal void CGrid_was() { }
+		internal void CMiniGrid_was() { }
 	}
 }

@@ -320,5 +320,17 @@ namespace ObdaLor.DrataRa
 			foreach (byte b in Encoding.UTF8.GetBytes(s ?? "")) crc = s_rgCrcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
 			return unchecked((int)(crc ^ 0xFFFFFFFF));
 		}
+
+		/// <summary>
+		/// A new global, case-blind regular expression for sPattern.
+		/// </summary>
+		internal Wasabi.Runtime.RegExp GetREGlobalIgnoreCaseCopy(string sPattern)
+		{
+			Wasabi.Runtime.RegExp re = new Wasabi.Runtime.RegExp();
+			re.Pattern = sPattern;
+			re.Global = true;
+			re.IgnoreCase = true;
+			return re;
+		}
 	}
 }

@@ -314,20 +314,7 @@ namespace ObdaLor.DrataRa
 				SendErrorFeed(FB_RSS_ERROR_ARGS);
 			}
 			else
-WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Sub(() =>{
-			CTagHistory history = new CTagHistory();
-			List(history, "dt DESC", null, "ixTagHistory, ixTag, sTag, ixTagHistoryOld, ixTagOld, ixPerson, dt, sChange", null);
-			while (history.MoveNext()) {
-				string sUrl = "";
-				// When the history row has a nonzero ixTagOld, the entry links to the tag's short
-				// page; otherwise it links to the tag history page.
-				if (history.ixTagOld != 0) {
-					sUrl = GetURLPrefix() + "/default.asp?W" + tag.ixTag;
-				} else
-					sUrl = GetURLPrefix() + "/default.asp?pg=pgTagHistory&amp;ixTag=" + tag.ixTag;
-				FeedEntry(Request["feed"] == "atom", UnicodeClean(history.sChange), sUrl, "", "", "", "tag" + history.ixTagHistory + "@" + GetURLPrefix(), history.dt, history.dt, history.dt, "", "", "");
-			}
-}));
+WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Lambda_RssForTagHistory_82().__Create(this, tag));
 		}
 
 		internal void WrapAsFeed(string sName, Sub fxnFeedContent)

@@ -13,6 +13,12 @@ namespace ObdaLor.DrataRa
 		public string g_sPluginEditorView;
 		public string errPluginEditorInstall;
 
+		// The plugin modules' start-ups, which DrataRaClasses_inc calls once per request; none has start-up work.
+		internal void CPlugin_was() { }
+		internal void CPluginRequest_was() { }
+		internal void CPluginResponse_was() { }
+		internal void CPluginArrange_was() { }
+
 		/// <summary>
 		/// A plugin in its own application domain calls back into the API on the request's thread
 		/// but without the request's HttpContext; every API entry puts it back first.
