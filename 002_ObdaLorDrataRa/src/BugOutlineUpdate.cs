@@ -36,10 +36,10 @@ namespace ObdaLor.DrataRa {
 			}
 			bugChild = new CBug();
 			bugParent = new CBug();
-			if (!bugChild.LoadNonEditable(CStr(ixBug))) {
+			if (!bugChild.LoadNonEditable(Conversion.CStr(ixBug))) {
 				return;
 			}
-			if (!bugParent.LoadNonEditable(CStr(ixBugParent))) {
+			if (!bugParent.LoadNonEditable(Conversion.CStr(ixBugParent))) {
 				return;
 			}
 			ixBugRoot = bugChild.ixBugRoot;
@@ -56,8 +56,8 @@ namespace ObdaLor.DrataRa {
 					// InternalAppendToParent relies on. Removal also shifts coordinates in the old
 					// tree, so both bugs are reloaded before use.
 					InternalRemoveFromParent(bugChild);
-					bugChild.LoadNonEditable(CStr(bugChild.ixBug));
-					bugParent.LoadNonEditable(CStr(bugParent.ixBug));
+					bugChild.LoadNonEditable(Conversion.CStr(bugChild.ixBug));
+					bugParent.LoadNonEditable(Conversion.CStr(bugParent.ixBug));
 				}
 
 				// Now append to the new one.
@@ -77,7 +77,7 @@ namespace ObdaLor.DrataRa {
 			String keyLock = null;
 
 			bug = new CBug();
-			if (!bug.LoadNonEditable(CStr(ixBug))) {
+			if (!bug.LoadNonEditable(Conversion.CStr(ixBug))) {
 				return;
 			}
 			if (!(bug.ixBugParent > 0)) {
@@ -111,9 +111,9 @@ namespace ObdaLor.DrataRa {
 			bugCurrentParent = new CBug();
 			// Re-reads both bugs after the lock is held. A change to either bug's parent or root
 			// since loading means another update intervened, and nothing is done.
-			if (!bugCurrent.LoadNonEditable(CStr(bug.ixBug)) || bugCurrent.ixBugParent != bug.ixBugParent || bugCurrent.ixBugRoot != bug.ixBugRoot) {
+			if (!bugCurrent.LoadNonEditable(Conversion.CStr(bug.ixBug)) || bugCurrent.ixBugParent != bug.ixBugParent || bugCurrent.ixBugRoot != bug.ixBugRoot) {
 				fCanAppendToParent = false;
-			} else if (!bugCurrentParent.LoadNonEditable(CStr(bugParent.ixBug)) || bugCurrentParent.ixBugParent != bugParent.ixBugParent || bugCurrentParent.ixBugRoot != bugParent.ixBugRoot) {
+			} else if (!bugCurrentParent.LoadNonEditable(Conversion.CStr(bugParent.ixBug)) || bugCurrentParent.ixBugParent != bugParent.ixBugParent || bugCurrentParent.ixBugRoot != bugParent.ixBugRoot) {
 				fCanAppendToParent = false;
 			} else {
 				fCanAppendToParent = bugCurrent.CanAppendToParent(bugCurrentParent);
@@ -195,7 +195,7 @@ namespace ObdaLor.DrataRa {
 			bool fCanRemoveFromParent = false;
 
 			bugCurrent = new CBug();
-			if (!bugCurrent.LoadNonEditable(CStr(bug.ixBug)) || bugCurrent.ixBugParent != bug.ixBugParent || bugCurrent.ixBugRoot != bug.ixBugRoot) {
+			if (!bugCurrent.LoadNonEditable(Conversion.CStr(bug.ixBug)) || bugCurrent.ixBugParent != bug.ixBugParent || bugCurrent.ixBugRoot != bug.ixBugRoot) {
 				fCanRemoveFromParent = false;
 			} else if (!(bugCurrent.ixBugParent > 0)) {
 				fCanRemoveFromParent = false;
@@ -276,7 +276,7 @@ namespace ObdaLor.DrataRa {
 			Object[] rgBugs = null;
 
 			bug = new CBug();
-			if (!bug.LoadNonEditable(CStr(ixBug))) {
+			if (!bug.LoadNonEditable(Conversion.CStr(ixBug))) {
 				return;
 			}
 			keyLock = GetLockForRoot(bug.ixBugRoot);
@@ -286,7 +286,7 @@ namespace ObdaLor.DrataRa {
 			// Re-read under the lock. If the bug has moved to another tree, the lock held is for
 			// the wrong root, so nothing is rewritten.
 			bugCheckMembership = new CBug();
-			if (!bugCheckMembership.LoadNonEditable(CStr(ixBug))) {
+			if (!bugCheckMembership.LoadNonEditable(Conversion.CStr(ixBug))) {
 				return;
 			}
 			if (!(bugCheckMembership.ixBugRoot == bug.ixBugRoot)) {
@@ -318,8 +318,8 @@ namespace ObdaLor.DrataRa {
 			while (outline.MoveNext()) {
 				CBugOutlineNode bugCurrent = (CBugOutlineNode)outline.Current;
 				CCmd cmd = __Global.__Current.GetCmd("UPDATE Bug SET iSetLeft = ?, iSetRight = ? WHERE ixBug = ?", "III");
-				cmd.SetParam(1, CLng(dictLeft[CStr(bugCurrent.ixBug)]));
-				cmd.SetParam(2, CLng(dictRight[CStr(bugCurrent.ixBug)]));
+				cmd.SetParam(1, CLng(dictLeft[Conversion.CStr(bugCurrent.ixBug)]));
+				cmd.SetParam(2, CLng(dictRight[Conversion.CStr(bugCurrent.ixBug)]));
 				cmd.SetParam(3, bugCurrent.ixBug);
 				cmd.ExecuteNonQuery();
 			}
@@ -345,7 +345,7 @@ namespace ObdaLor.DrataRa {
 
 			// Each node takes one slot on entry and one after its children. A root with one leaf
 			// child gets root 0..3 and child 1..2.
-			dictLeft[CStr(node.ixBug)] = iSetLeftCurrent;
+			dictLeft[Conversion.CStr(node.ixBug)] = iSetLeftCurrent;
 			foreach (CBugOutlineNode currentNode in node.Children) {
 				nodeChild = currentNode;
 				// The value returned is the child's right, and the next sibling starts one past
@@ -353,7 +353,7 @@ namespace ObdaLor.DrataRa {
 				iSetLeftCurrent = RegenerateNestedSetPropertiesForNode(nodeChild, dictLeft, dictRight, iSetLeftCurrent + 1);
 			}
 			iSetLeftCurrent++;
-			dictRight[CStr(node.ixBug)] = iSetLeftCurrent;
+			dictRight[Conversion.CStr(node.ixBug)] = iSetLeftCurrent;
 			iSetRight = iSetLeftCurrent;
 
 			return iSetRight;

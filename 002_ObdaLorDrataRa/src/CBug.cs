@@ -1009,6 +1009,95 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// Sends mail from the case (sCommand "reply", "forward" or "email"): the message, with
+		/// the attachments sAttachments (comma-separated ixAttachment) and those of event
+		/// ixBugEventAttachment not in sOmitAtt, goes to the mail queue and is recorded on the case
+		/// as its text. Returns the new ixBugEvent, 0 with sError set when the message cannot be
+		/// made (a bad address).
+		/// </summary>
+		internal int Email(string sCommand, int ixPerson, string sEvent, string sSubject, string sFrom, string sTo, string sCC, string sBCC, string sInReplyTo, string sAttachments, int ixBugEventAttachment, string sOmitAtt, ref string sError, bool fEmail, bool fExternal, bool? fNotify = null)
+		{
+			Wasabi.Runtime.Mail.MailMessage msg = new Wasabi.Runtime.Mail.MailMessage();
+			ArrayList listAttachments = new ArrayList();
+			ArrayList listOmit = new ArrayList((sOmitAtt ?? "").Replace(" ", "").Split(','));
+			CAttachment att;
+			CCmd cmd;
+			RecordSet rs = null;
+			string sRaw, sAtt;
+			int ix, ixBugEvent;
+			BugAction nAction = sCommand == "reply" ? BugAction.EmailReply : sCommand == "forward" ? BugAction.EmailForward : BugAction.Email;
+			if (ixBug < 1)
+			{
+				return 0;
+			}
+			foreach (string s in (sAttachments ?? "").Split(','))
+			{
+				if (int.TryParse(s.Trim(), out ix) && ix > 0)
+				{
+					listAttachments.Add(Conversion.CStr(ix));
+				}
+			}
+			if (ixBugEventAttachment > 0)
+			{
+				cmd = g.GetCmd("SELECT ixAttachment FROM AttachmentReference WHERE ixBugEvent = ?", "I");
+				cmd.SetParam(1, ixBugEventAttachment);
+				try
+				{
+					for (rs = cmd.Execute(); !rs.EOF; rs.MoveNext())
+					{
+						sAtt = Conversion.CStr(g.NullToZero(rs["ixAttachment"]));
+						if (!listOmit.Contains(sAtt) && !listAttachments.Contains(sAtt))
+						{
+							listAttachments.Add(sAtt);
+						}
+					}
+				}
+				finally
+				{
+					g.CloseRS(ref rs);
+				}
+			}
+			try
+			{
+				msg.SetFrom(sFrom, true);
+				msg.AddAddresses(msg.To, sTo, true);
+				msg.AddAddresses(msg.CC, sCC, true);
+				msg.AddAddresses(msg.Bcc, sBCC, true);
+				msg.Subject = sSubject ?? "";
+				if (Strings.Len(sInReplyTo) > 0)
+				{
+					msg.Headers["In-Reply-To"] = sInReplyTo;
+					msg.Headers["References"] = sInReplyTo;
+				}
+				msg.SetBody(sEvent ?? "");
+				foreach (string s in listAttachments)
+				{
+					att = new CAttachment();
+					if (att.Load(Conversion.CLng(s)))
+					{
+						msg.Attachments.Add(new System.Net.Mail.Attachment(new System.IO.MemoryStream(att.rgbData ?? new byte[0]), att.sFileName));
+					}
+				}
+				sRaw = msg.Raw();
+			}
+			catch (FormatException e)
+			{
+				sError = e.Message;
+				return 0;
+			}
+			ixBugEvent = Save(nAction, nAction == BugAction.EmailReply ? "Replied" : nAction == BugAction.EmailForward ? "Forwarded" : "Emailed", ixPerson, sRaw,
+				string.Join(",", (string[])listAttachments.ToArray(typeof(string))), fEmail, fExternal, null);
+			if (nAction != BugAction.Email)
+			{
+				cmd = g.GetCmd("UPDATE Bug SET " + (nAction == BugAction.EmailReply ? "fReplied" : "fForwarded") + " = 1 WHERE ixBug = ?", "I");
+				cmd.SetParam(1, ixBug);
+				cmd.ExecuteNonQuery();
+			}
+			new CMailQueue().QueueRawMessage(sRaw, MailType.EmailEvent, ixBug);
+			return ixBugEvent;
+		}
+
+		/// <summary>
 		/// Notes on the case that mail for it could not be delivered.
 		/// </summary>
 		internal void ErrorSending(string sError)

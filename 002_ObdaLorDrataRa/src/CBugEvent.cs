@@ -38,6 +38,12 @@ namespace ObdaLor.DrataRa
 		[NonActiveRecord] public string sFrom = "", sTo = "", sCC = "", sBCC = "", sReplyTo = "", sForwardFrom = "", sSubject = "", sDate = "", sMessageId = "", sBodyText = "", sUnescapedBodyText = "", sBodyHTML = "";
 		[NonActiveRecord] public string[] rgsCC = new string[0];
 
+		// An entry of a case's feed, filled by CBugEventList.FillFromEvent: what happened, who did
+		// it (for mail: the sender) and to whom mail went; an attachment of the event is an entry
+		// of its own (ixBugEventTop: the event) with the file's address, type and size.
+		[NonActiveRecord] public string sEvent = "", sPerson = "", sEmailAddress = "", sSendTo = "", sUrl = "", sUrlMime = "";
+		[NonActiveRecord] public int ixBugEventTop, ixBugEventLetter, nbytAttachment;
+
 		private RecordSet rsList;
 
 		static private __Global g { get { return __Global.__Current; } }
@@ -161,6 +167,22 @@ namespace ObdaLor.DrataRa
 		/// <summary>
 		/// Loads the next listed event; false (and the list closed) past the last.
 		/// </summary>
+		/// <summary>A copy, for a feed entry made from this event.</summary>
+		internal CBugEvent Copy()
+		{
+			return (CBugEvent)MemberwiseClone();
+		}
+
+		/// <summary>The feed entry's unique id: the address of the event on its case (of the file for an attachment).</summary>
+		internal string sFullName()
+		{
+			if (Strings.Len(sUrl) > 0)
+			{
+				return sUrl;
+			}
+			return g.GetURLPrefix() + "/default.asp?" + ixBug + "#BugEvent." + ixBugEvent;
+		}
+
 		internal bool MoveNext()
 		{
 			if (rsList == null)

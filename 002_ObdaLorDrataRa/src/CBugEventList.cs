@@ -13,7 +13,7 @@ namespace ObdaLor.DrataRa {
 	/// This class is never returned to an external caller;
 	/// instead, we use the standard Enumerators pattern.
 	/// </remarks>
-	internal class CBugEventList {
+	internal partial class CBugEventList {
 		
 		/// <summary>
 		/// Container for the collection of bug events

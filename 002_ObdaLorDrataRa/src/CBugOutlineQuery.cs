@@ -310,7 +310,7 @@ namespace ObdaLor.DrataRa {
 		}
 
 		internal string BuildInQuerySelect() {
-			return "(" + __Global.__Current.GetSqlIIF("Bug.ixBug IN (" + this.BuildInIxBugString() + ")", CStr(1), CStr(0)) + ")"
+			return "(" + __Global.__Current.GetSqlIIF("Bug.ixBug IN (" + this.BuildInIxBugString() + ")", Conversion.CStr(1), Conversion.CStr(0)) + ")"
 				+ " As " + sColumnMatchesQuery + " ";
 		}
 

@@ -400,7 +400,7 @@ namespace ObdaLor.DrataRa {
             err.LoadFromException(exc);
 					}
 					try {
-						notify.AddNotification(__Global.__Current.FB_NOTIFICATION_DATABASE_UPGRADE_ERROR, __Global.__Current.Swap3(__Global.__Current.FB_COLUMN_DEF_CHANGE_FAILED, sTable, sName, err.Description));
+						notify.AddNotification(__Global.__Current.FB_NOTIFICATION_DATABASE_UPGRADE_ERROR, __Global.__Current.Swap3(__Global.__Current.FB_COLUMN_DEF_CHANGE_FAILED, sTable, sName, err.Description), "");
 					} catch(System.Exception exc) {
             err.LoadFromException(exc);
 					}

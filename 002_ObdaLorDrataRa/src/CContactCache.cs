@@ -4,7 +4,7 @@ using Wasabi.Runtime.ADO;
 
 namespace ObdaLor.DrataRa {
 [ExecuteAnywhere()]
-internal class CContactCache {
+internal partial class CContactCache {
 private WasabiDictionary<CContactInfo> dictContactInfo = null;
 private bool fTriedAuthentication;
 private bool fAuthenticated;

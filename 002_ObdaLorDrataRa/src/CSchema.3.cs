@@ -397,7 +397,7 @@ namespace ObdaLor.DrataRa
                     iFirstTable = 0;
                     // On SQL Server, every known table, plus DBCopier and DBUpdate, is moved to
                     // owner dbo. A table that fails is skipped.
-                    iLastTable = Information.UBound(aT);
+                    iLastTable = Information.UBound(Tables);
                     iTableStep = 1;
                     i = iFirstTable;
                     for (
@@ -407,7 +407,7 @@ namespace ObdaLor.DrataRa
                         err.Resume = true;
                         try
                         {
-                            __Global.__Current.g_SQLRunner.RunSQL("sp_changeobjectowner '" + aT[i].sName + "', 'dbo'");
+                            __Global.__Current.g_SQLRunner.RunSQL("sp_changeobjectowner '" + Tables[i].sName + "', 'dbo'");
                         }
                         catch (System.Exception exception3)
                         {

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Wasabi.Runtime;
+using Match = System.Text.RegularExpressions.Match;
 
 namespace ObdaLor.DrataRa
 {
@@ -35,9 +36,11 @@ namespace ObdaLor.DrataRa
 		internal void AddNonHTMLTokens(string s, string sPrefix)
 		{
 			string sLead = Strings.Len(sPrefix) > 0 ? sPrefix + ":" : "";
+			string sWord;
 			foreach (Match m in reWord.Matches(s ?? ""))
 			{
-				tokenBag.Add(sLead + m.Value.Trim('\'', '-'));
+				sWord = m.Value.Trim('\'', '-');
+				if (sWord.Length > 0) tokenBag.Add(sLead + sWord);
 			}
 		}
 

@@ -212,7 +212,7 @@ namespace ObdaLor.DrataRa
 			Response.Expires = 720 * 60;
 			InitializeMinimalDrataRa();
 			arrPluginIds = Strings.Split(Request["rgixPlugins"] ?? "", ",");
-			SendDeflated(Strings.Join(Arrays.MapString(arrPluginIds, new Lambda_StaticJS_7().__Create(this)), Strings.vbLf), null, true, null);
+			SendDeflated(Strings.Join(ObdaLor.Core.Arrays.MapString(arrPluginIds, new Lambda_StaticJS_7().__Create(this)), Strings.vbLf), null, true, null);
 		}
 
 		// -------------------------------------------------------------

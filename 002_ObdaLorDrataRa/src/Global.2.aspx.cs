@@ -390,7 +390,7 @@ namespace ObdaLor.DrataRa {
                                         ? cdt.ixDiscussTopicParent : cdt.ixDiscussTopic));
                         this.Response.Write("&nbsp;");
                     }
-                    this.Response.Write(this.DiscussTopicLinkWithClass(this.GetThreadURL(cdg, cdt), cdt.sHeadline, sClass, cdt.ixDiscussTopicLatest, cdt.ixDiscussTopicLastView));
+                    this.Response.Write(this.DiscussTopicLinkWithClass(this.GetThreadURL(cdg, cdt), sHeadline, sClass, cdt.ixDiscussTopicLatest, cdt.ixDiscussTopicLastView));
                     this.Response.Write("\r\n\t\t\t<em>");
                     this.Response.Write(this.UnicodeClean(cdt.sFullName));
                     this.Response.Write("</em>\r\n\t\t\t<span style=\"color:#aaa\">\r\n\t\t\t");

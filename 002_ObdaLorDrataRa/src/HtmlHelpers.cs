@@ -311,6 +311,24 @@ namespace ObdaLor.DrataRa
 			return LdapFilterEscape(s);
 		}
 
+		/// <summary>
+		/// The key that, typed before a snippet's name, puts the snippet in: the person's own,
+		/// "`" when nobody is signed in.
+		/// </summary>
+		internal string GetSnippetKey()
+		{
+			CPerson me = GetPersonID() > 0 ? GetMe() : null;
+			return me == null || IsNothingOrEmpty(me.sSnippetKey) ? "`" : me.sSnippetKey;
+		}
+
+		/// <summary>
+		/// GetSnippetKey inside a single-quoted script string.
+		/// </summary>
+		internal string GetSnippetKeyForJS()
+		{
+			return SingleQuoteForJavascript(GetSnippetKey());
+		}
+
 		internal string GetFullName()
 		{
 			CPerson me = GetPersonID() > 0 ? GetMe() : null;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Web;
+using Wasabi.Runtime;
 
 namespace ObdaLor.DrataRa
 {
@@ -127,6 +128,22 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// A link of the navigation bar or of one of its menus (sText is HTML).
+		/// </summary>
+		internal void NavMenuLink(string sUrl, string sText)
+		{
+			Response.Write("<a class=\"navlink\" href=\"" + HtmlAttributeEncode(sUrl) + "\">" + sText + "</a>");
+		}
+
+		/// <summary>
+		/// The name of the person signed in on the navigation bar, a link to their options.
+		/// </summary>
+		internal void NavPersonLink(string sName, string sUrl)
+		{
+			Response.Write("<a class=\"navlink navPerson\" id=\"Menu_Person\" href=\"" + HtmlAttributeEncode(sUrl) + "\">" + UnicodeClean(sName) + "</a>");
+		}
+
+		/// <summary>
 		/// The end of a page HtmlHeader began: the header leaves only the document open.
 		/// </summary>
 		internal void HtmlFooter()
@@ -166,6 +183,39 @@ namespace ObdaLor.DrataRa
 			}
 			Response.Write(File.ReadAllText(sPath));
 			Response.Write("\r\n");
+		}
+
+		/// <summary>
+		/// The style sheets of plugin sIxPlugin (a number, as styles.asp's rgixPlugins has it)
+		/// joined, for CSSJoiner.
+		/// </summary>
+		internal string GetCssPathForPlugin(string sIxPlugin)
+		{
+			return GenPluginStaticCSS(Conversion.CLng(sIxPlugin));
+		}
+
+		// ------------------------------------------------------------------
+		// The internal error page
+		// ------------------------------------------------------------------
+
+		internal string GetOSVersion()
+		{
+			return Environment.OSVersion.VersionString + (Environment.Is64BitOperatingSystem ? " (64-bit)" : "");
+		}
+
+		/// <summary>
+		/// The runtime the site runs on: its version and, on Mono, Mono's own.
+		/// </summary>
+		internal string GetCLRVersions()
+		{
+			Type typeMono = Type.GetType("Mono.Runtime");
+			string sMono = "";
+			if (typeMono != null)
+			{
+				System.Reflection.MethodInfo mi = typeMono.GetMethod("GetDisplayName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+				sMono = mi == null ? "Mono" : "Mono " + Convert.ToString(mi.Invoke(null, null));
+			}
+			return Environment.Version.ToString() + (sMono.Length > 0 ? "; " + sMono : "");
 		}
 
 		/// <summary>

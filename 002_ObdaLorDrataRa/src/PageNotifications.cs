@@ -127,6 +127,16 @@ namespace ObdaLor.DrataRa
 			Response.Write(GetPageNotificationList().RenderHtml());
 		}
 
+		/// <summary>
+		/// How many notifications wait for the site's administrators (pgNotifications); 0 for
+		/// anybody else.
+		/// </summary>
+		internal int AdminNotificationCount()
+		{
+			if (!IsSiteAdmin()) return 0;
+			return NullToZero(GetCmd("SELECT COUNT(*) FROM Notification").ExecuteScalarDef(0));
+		}
+
 		internal void CPageNotificationList_was()
 		{
 		}

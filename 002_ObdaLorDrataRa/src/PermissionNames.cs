@@ -41,6 +41,19 @@ namespace ObdaLor.DrataRa
 		public const int View = ACLPermission.Read;
 	}
 
+	// What GetPersonIDsForPerson returns at each index: who the person sees, who they may assign.
+	internal enum GetPeopleIDsResult
+	{
+		visible = 0,
+		assignable = 1
+	}
+
+	// The level a change to a section's ACL rows asks for.
+	internal static class GetDesiredPermission
+	{
+		public const int FOR_DELETE = ACLPermission.Administer;
+	}
+
 	// The level SQLUsersProjects takes for the projects a person can see.
 	internal static class UAP
 	{
@@ -61,6 +74,19 @@ namespace ObdaLor.DrataRa
 			if (!bug.fOpen) return -2;
 			if (bug.hrsCurrEst <= 0) return -3;
 			return 1;
+		}
+
+		/// <summary>
+		/// Whether people not logged on may submit cases to project ixProject (-1: to some
+		/// project): the public group has write access to it and it is not deleted.
+		/// </summary>
+		internal bool AllowPublicSubmission(int ixProject)
+		{
+			CCmd cmd = GetCmd("SELECT COUNT(*) FROM ACL INNER JOIN Project ON ACL.ixProject = Project.ixProject WHERE ACL.ixPermissionGroup = ? AND ACL.iPermission >= ? AND Project.fDeleted = 0" + (ixProject == -1 ? "" : " AND Project.ixProject = ?"), ixProject == -1 ? "II" : "III");
+			cmd.SetParam(1, CPermissionCollection.PUBLIC);
+			cmd.SetParam(2, ACLPermission.Write);
+			if (ixProject != -1) cmd.SetParam(3, ixProject);
+			return cmd.ExecuteScalarInt32(0) > 0;
 		}
 
 		/// <summary>What a discussion group page shows when the group cannot be read.</summary>

@@ -97,5 +97,25 @@ namespace ObdaLor.DrataRa
 			string s = g_config == null ? null : g_config.sSMTPServer;
 			return !IsNothingOrEmpty(s) && !string.Equals(s.Trim(), "NONE", StringComparison.OrdinalIgnoreCase);
 		}
+
+		/// <summary>
+		/// The Admin menu is for anybody who administers something: the site, a project, a wiki
+		/// or a discussion group.
+		/// </summary>
+		internal bool ShouldShowAdminSettings()
+		{
+			return IsAnyKindOfAdmin();
+		}
+
+		/// <summary>
+		/// Whether a visitor may make an account: a full one where the site's own passwords are
+		/// used and anybody may, or a community one where community accounts are on and anybody
+		/// may make them.
+		/// </summary>
+		internal bool IsRegisterEnabled()
+		{
+			return (g_config.iAuthType == 0 && g_config.fAnybodyCanCreateAccounts)
+				|| (IsCommunityOn() && g_config.fAnybodyCanCreateCommunityAccounts);
+		}
 	}
 }

@@ -510,7 +510,8 @@ namespace ObdaLor.DrataRa
 		internal void RawpgAlaCarteRepositoryList()
 		{
 			AlaCarteStart();
-			ListRepositoriesAlaCarte(IntRequest("idEditableRow"), errGlobal, errServer);
+			// A new repository (RawpreNewRepository) comes back as the row to edit first.
+			ListRepositoriesAlaCarte(idEditableRow > 0 ? idEditableRow : IntRequest("idEditableRow"), errGlobal, errServer);
 			AlaCarteStop();
 		}
 

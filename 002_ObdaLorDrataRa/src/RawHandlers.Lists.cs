@@ -313,22 +313,50 @@ namespace ObdaLor.DrataRa
 			log.Commit();
 		}
 
+		/// <summary>
+		/// Empties the search indexes (ResetSearch asked), so the heartbeat builds them again.
+		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpreResetSearch()
 		{
-			ResetSearch();
+			pg = Request["pgBack"];
+			if (Request["OK"] == FB_YES)
+			{
+				new CFullTextIndexer().Reset(null, true);
+			}
 		}
 
+		/// <summary>
+		/// Frees the update locks of the search indexes (UnlockSearch asked).
+		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpreForceUnlockSearch()
 		{
-			UnlockSearch();
+			CIndexerInterop index;
+
+			pg = Request["pgBack"];
+			if (Request["OK"] == FB_YES)
+			{
+				foreach (string sType in new string[] { SEARCH_TYPE_BUG, SEARCH_TYPE_WIKIPAGE, SEARCH_TYPE_DISCUSSTOPIC })
+				{
+					index = new CIndexerInterop(sType);
+					index.Load();
+					index.Unlock();
+				}
+			}
 		}
 
+		/// <summary>
+		/// Makes the mail sorter forget what it learned (ResetSorter asked).
+		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpreResetSorter()
 		{
-			ResetSorter();
+			pg = Request["pgBack"];
+			if (Request["OK"] == FB_YES)
+			{
+				new CBayesianLearner().Reset();
+			}
 		}
 
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]

@@ -520,8 +520,8 @@ namespace ObdaLor.DrataRa {
 			tone.sWidth = "100%";
 			cellMaker = (sClass, sText) => {
 				UI.EditableTable.CEditableTableCell _temp0 = new UI.EditableTable.CEditableTableCell();
-				_temp0.content = sText;
-				_temp0.sClass = sClass;
+				_temp0.sHtml = sText;
+				_temp0.sCssClass = sClass;
 				return _temp0;
 			};
 			tone2 = tone;
@@ -646,8 +646,8 @@ namespace ObdaLor.DrataRa {
 			t.sWidth = "100%";
 			cellMaker = (sClass, sText) => {
 				UI.EditableTable.CEditableTableCell _temp2 = new UI.EditableTable.CEditableTableCell();
-				_temp2.content = sText;
-				_temp2.sClass = sClass;
+				_temp2.sHtml = sText;
+				_temp2.sCssClass = sClass;
 				return _temp2;
 			};
 			t.Header.Cells.Add(cellMaker("nowrap", sSection));

@@ -353,7 +353,7 @@ namespace ObdaLor.DrataRa
 		
 		//XML with <DrataraXML>, location declared as xml mime type, normal http errors, 
 		//wrapping done with text/html mime type if fHTMLWrap, otherwise text/xml
-		void AlaCarteStart( [Optional] Nullable<bool> fPicture )
+		internal void AlaCarteStart( [Optional] Nullable<bool> fPicture )
 		{
 			if (!fPicture.HasValue)
 			{
@@ -384,7 +384,7 @@ namespace ObdaLor.DrataRa
 			}
 		}
 		
-		void AlaCarteStop( [Optional] Nullable<bool> fPicture )
+		internal void AlaCarteStop( [Optional] Nullable<bool> fPicture )
 		{
 			CPageNotificationList oPageNotificationList = null;
 			
@@ -439,7 +439,7 @@ namespace ObdaLor.DrataRa
 		{
 			Response.Write( Core.Xml.Error( sError ) );
 		}
-		void XMLErrorSpecific(String sError, String sId) //sId: id of an error-containing div
+		internal void XMLErrorSpecific(String sError, String sId) //sId: id of an error-containing div
 		{
 			Response.Write( Core.Xml.ErrorSpecific( sError, sId ) );
 		}
@@ -448,32 +448,32 @@ namespace ObdaLor.DrataRa
 		/// Pairs with XMLCDataStop. Text written between the two is not escaped and must not
 		/// contain "]]&gt;".
 		/// </summary>
-		void XMLCDataStart(String sName)
+		internal void XMLCDataStart(String sName)
 		{
 			Response.Write( "<" + sName + "><![CDATA[");
 		}
 		
-		void XMLCDataStop(String sName)
+		internal void XMLCDataStop(String sName)
 		{
 			Response.Write( "]]></" + sName + ">" );
 		}
 		
-		void XMLCDataElement(String sName,String sValue)
+		internal void XMLCDataElement(String sName,String sValue)
 		{
 			Response.Write( Core.Xml.CDataElement( sName, sValue ) );
 		}
 		
-		void XMLElement(String sName,String sValue)
+		internal void XMLElement(String sName,String sValue)
 		{
 			Response.Write( Core.Xml.Element( sName, sValue ) );
 		}
 		
-		void XMLElementStart(String sName)
+		internal void XMLElementStart(String sName)
 		{
 			Response.Write( Core.Xml.ElementStart( sName ) );
 		}
 		
-		void XMLElementStop(String sName)
+		internal void XMLElementStop(String sName)
 		{
 			Response.Write( Core.Xml.ElementStop( sName ) );
 		}
@@ -483,7 +483,7 @@ namespace ObdaLor.DrataRa
 
 		[PictureAttribute()]
 		[ExecuteAnywhere()]
-		void EditableTablePaneBegin( String sId ) {
+		internal void EditableTablePaneBegin( String sId ) {
 			Response.Write( @"
 	" );
 			ClickMask( "panemask" + sId, "EditableTableManager.hideAllPanes();theMgr.hideAllPopups();return false;" );
@@ -504,7 +504,7 @@ namespace ObdaLor.DrataRa
 
 		[PictureAttribute()]
 		[ExecuteAnywhere()]
-		void EditableTablePaneEnd() {
+		internal void EditableTablePaneEnd() {
 			Response.Write( @"
 	<br />
 	</div>
@@ -522,7 +522,7 @@ namespace ObdaLor.DrataRa
 	
 		[PictureAttribute()]
 		[ExecuteAnywhere()]
-		void EditablePaneBegin() {
+		internal void EditablePaneBegin() {
 			Response.Write( @"
 	<div id=""editable"" style=""display:none;"" class=""editableTablePane"">
 " );
@@ -562,14 +562,14 @@ namespace ObdaLor.DrataRa
 
 		[ExecuteAnywhere()]
 		[PictureAttribute()]
-		void PaneEnd() {
+		internal void PaneEnd() {
 			Response.Write( @"
 	</div>
 " );
 		}
 
 		[PictureAttribute()]
-		void EditableTableContainerBegin( String sId ) {
+		internal void EditableTableContainerBegin( String sId ) {
 			Response.Write( @"
 	<div id=""container" );
 			Response.Write( sId );
@@ -578,7 +578,7 @@ namespace ObdaLor.DrataRa
 		}
 		
 		[PictureAttribute()]
-		void EditableTableContainerEnd() {
+		internal void EditableTableContainerEnd() {
 			Response.Write( @"
 	</div>
 " );
@@ -586,7 +586,7 @@ namespace ObdaLor.DrataRa
 		
 		[PictureAttribute()]
 		[ExecuteAnywhere()]
-		void EditableTableBodyBegin( String sId, [Optional] Object pxWidth ) {
+		internal void EditableTableBodyBegin( String sId, [Optional] Object pxWidth ) {
 			Response.Write( @"
 	<table id=""static" );
 			Response.Write( sId );
@@ -599,7 +599,7 @@ namespace ObdaLor.DrataRa
 		
 		[PictureAttribute()]
 		[ExecuteAnywhere()]
-		void EditableTableBodyEnd() {
+		internal void EditableTableBodyEnd() {
 			Response.Write( @"
 	</table>
 " );
@@ -719,7 +719,7 @@ namespace ObdaLor.DrataRa
 			return sRet;
 		}
 
-		String EditableRowId(String sTableId, String sRowId) {
+		internal String EditableRowId(String sTableId, String sRowId) {
 			String sRet = null;
 			// For example, ("tbl", "5") gives id="tbl_5", written as a ready-made attribute.
 			sRet = "id=\"" + sTableId + "_" + sRowId + "\"";

@@ -12,7 +12,7 @@ namespace ObdaLor.DrataRa
 	/// in the order the tables were created, so a row of one table may point at a row another
 	/// routine adds later by its fixed key: the first rows of Project, Workflow, Template and
 	/// FixFor get key 1 (Bug.ixCategory, Project.ixWorkflow and Wiki.ixTemplate default to 1, the
-	/// undecided milestone is ixFixFor 1), the first person (the administrator) gets key 1.
+	/// undecided milestone is ixFixFor 1); the administrator is person 2, after the anonymous user.
 	/// Names come from the FB_SETUP_ texts of the loaded language, English where it has none.
 	/// </summary>
 	internal partial class CDispatcher
@@ -76,7 +76,9 @@ namespace ObdaLor.DrataRa
 		}
 
 		// ACL.iPermission: 0 none, 1 read-only, 2 read/write, 3 admin.
-		private const int iPermissionReadWrite = 2;
+		private const int iPermissionReadWrite = ACLPermission.Write;
+		// The administrator PopulatePerson makes (after the anonymous user, key 1).
+		private const int ixPersonAdministrator = 2;
 
 		/// <summary>Whether sTable has a column sColumn: a query that reads none of it succeeds.</summary>
 		private static bool ColumnExists(string sTable, string sColumn)
@@ -175,24 +177,28 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The first administrator (key 1), the primary contact of the sample project. It has no
-		/// e-mail address or password yet; setting them is left to the site's setup.
+		/// The anonymous user (key 1, which the person lists leave out), then the first
+		/// administrator (key 2), primary contact of the sample project. Neither has a password
+		/// (no password hashes to an empty one, so neither can log on): setting the
+		/// administrator's e-mail address and password is left to the site's setup.
 		/// </summary>
 		internal void PopulatePerson()
 		{
-			Exec("INSERT INTO Person (sFullName, sEmail, sPassword, fAdministrator, fNotify, fDeleted, dtRegistered) VALUES (?, ?, ?, 1, 1, 0, ?)", "SSSD",
-				new CText(l => l.sFB_ADMINISTRATOR, "Administrator").In(LanguageNow()), "", "", Dates.UTCNow());
+			CLocalizer lang = LanguageNow();
+			string sInsert = "INSERT INTO Person (sFullName, sEmail, sPassword, fAdministrator, fNotify, fDeleted, fVirtual, dtRegistered) VALUES (?, '', '', ?, ?, 0, ?, ?)";
+			Exec(sInsert, "SIIID", new CText(l => l.sFB_ANONYMOUS_USER, "Anonymous User").In(lang), 0, 0, 1, Dates.UTCNow());
+			Exec(sInsert, "SIIID", new CText(l => l.sFB_ADMINISTRATOR, "Administrator").In(lang), 1, 1, 0, Dates.UTCNow());
 		}
 
 		/// <summary>
-		/// The sample project (key 1), owned by the first person, with the default workflow; all
+		/// The sample project (key 1), owned by the administrator, with the default workflow; all
 		/// normal users may read and edit its cases.
 		/// </summary>
 		internal void PopulateProject()
 		{
 			int ixProject;
-			Exec("INSERT INTO Project (sProject, ixPersonOwner, fDeleted, fInbox, ixWorkflow) VALUES (?, 1, 0, 0, 1)", "S",
-				new CText(l => l.sFB_SETUP_PROJECT_SAMPLE, "Sample Project").In(LanguageNow()));
+			Exec("INSERT INTO Project (sProject, ixPersonOwner, fDeleted, fInbox, ixWorkflow) VALUES (?, ?, 0, 0, 1)", "SI",
+				new CText(l => l.sFB_SETUP_PROJECT_SAMPLE, "Sample Project").In(LanguageNow()), ixPersonAdministrator);
 			ixProject = MaxIx("Project", "ixProject");
 			Exec("INSERT INTO ACL (ixPerson, ixPermissionGroup, ixDiscussGroup, ixWiki, ixProject, iPermission) VALUES (0, ?, 0, 0, ?, ?)", "III",
 				CPermissionGroup.IxHavePermProject, ixProject, iPermissionReadWrite);

@@ -79,6 +79,7 @@ namespace ObdaLor.DrataRa
 			{
 				return true;
 			}
+			CreateUpdateLogTable();
 			g.g_dul.bLogDBUpdates = true;
 			try
 			{
@@ -103,6 +104,21 @@ namespace ObdaLor.DrataRa
 				g.g_dul.bLogDBUpdates = false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The log of an upgrade's changes (DBUpdate, written by CDBUpdateLogger) is no schema
+		/// table: it is made, unlogged, before the first change is logged.
+		/// </summary>
+		private void CreateUpdateLogTable()
+		{
+			CTable tbl = new CTable("DBUpdate", "", "Changes of the schema upgrades, to undo a failed one.");
+			tbl.AddPrimaryKey("ixDBUpdate");
+			tbl.AddVarchar("sUpgradeKey", 30, true, "''", "", "The upgrade run the change belongs to.");
+			tbl.AddInt("nChangeType", true, "0", "", "The kind of change (__Global.rgsTypeNames).");
+			tbl.AddText("sChangeText", false, "", "", "What changed: a name, or \"table,name\".");
+			tbl.AddInt("fReversed", true, "0", "", "1 once the change has been undone.");
+			tbl.Create(dispatch);
 		}
 	}
 

@@ -34,6 +34,12 @@ namespace ObdaLor.DrataRa.Database
 			listWhere.Add(sSqlWhere);
 		}
 
+		/// <summary>Drops every condition (the parameters stay).</summary>
+		internal void ClearWhere()
+		{
+			listWhere.Clear();
+		}
+
 		/// <summary>
 		/// Adds "sColumn IN (subquery)"; the subquery's parameters and unsafe flag come along.
 		/// </summary>
@@ -81,7 +87,7 @@ namespace ObdaLor.DrataRa.Database
 			listWhere.Add(sColumn + " LIKE @" + sParam);
 		}
 
-		private static string EscapeLike(string s)
+		internal static string EscapeLike(string s)
 		{
 			s = s ?? "";
 			if (__Global.__Current.g_fMySQL)

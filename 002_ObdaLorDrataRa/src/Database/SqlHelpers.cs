@@ -82,6 +82,67 @@ namespace ObdaLor.DrataRa
 			return "DATEADD('" + SqlDatePartAbbrev(sPart) + "', " + sN + ", " + sDate + ")";
 		}
 
+		/// <summary>The current UTC date and time in SQL (fDateOnly: midnight today).</summary>
+		private string SqlUtcNow(bool fDateOnly)
+		{
+			if (g_fMySQL)
+			{
+				return fDateOnly ? "UTC_DATE()" : "UTC_TIMESTAMP()";
+			}
+			if (g_fMSSQL)
+			{
+				return fDateOnly ? "CAST(CAST(GETUTCDATE() AS date) AS datetime)" : "GETUTCDATE()";
+			}
+			return fDateOnly ? "Date()" : "Now()";
+		}
+
+		/// <summary>
+		/// SQL that holds when the UTC date in sColumn lies within the last n units (sPart, an
+		/// SQL_* part) before now (fWithin), or before them.
+		/// </summary>
+		private string DiffClause(string sColumn, string sPart, int n, bool fWithin)
+		{
+			return sColumn + (fWithin ? " >= " : " < ") + GetSqlDATEADD(sPart, -n, SqlUtcNow(false));
+		}
+
+		internal string GetHourDiffClause(string sColumn, int nHours, bool fWithin)
+		{
+			return DiffClause(sColumn, SQL_HOUR, nHours, fWithin);
+		}
+
+		internal string GetDateDiffClause(string sColumn, int nDays, bool fWithin)
+		{
+			return DiffClause(sColumn, SQL_DAY, nDays, fWithin);
+		}
+
+		internal string GetSecondDiffClause(string sColumn, int nSeconds, bool fWithin)
+		{
+			return DiffClause(sColumn, SQL_SECOND, nSeconds, fWithin);
+		}
+
+		/// <summary>
+		/// SQL that holds when the UTC date in sColumn is at most nDays days old; with
+		/// fIgnoreToday the days are whole days, counted back from midnight today.
+		/// </summary>
+		internal string GetDateAddClause(string sColumn, int nDays, bool fIgnoreToday)
+		{
+			return sColumn + " >= " + GetSqlDATEADD(SQL_DAY, -nDays, SqlUtcNow(fIgnoreToday));
+		}
+
+		/// <summary>
+		/// SQL that holds when sColumn contains sText (with fPrefix: starts with it), the text as
+		/// a literal with its quotes and LIKE wildcards escaped.
+		/// </summary>
+		internal string LikeSearchClause(string sColumn, string sText, bool? fPrefix = null)
+		{
+			string sPattern = (fPrefix ?? false ? "" : "%") + Database.CWhereQuery.EscapeLike(sText) + "%";
+			if (g_fMySQL)
+			{
+				sPattern = sPattern.Replace("\\", "\\\\");
+			}
+			return sColumn + " LIKE '" + sPattern.Replace("'", "''") + "'";
+		}
+
 		private string SqlDatePartAbbrev(string sPart)
 		{
 			switch (sPart)

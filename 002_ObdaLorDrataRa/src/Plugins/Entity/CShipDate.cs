@@ -16,5 +16,17 @@ namespace ObdaLor.DrataRa.Plugins.Entity
 		{
 			this.inner = shipDate;
 		}
+
+		protected override void ReloadFields()
+		{
+			this.ReloadFieldsFrom(this.inner.GetProxy());
+		}
+
+		// The proxy keeps no copies of the ship date's fields, only whether it may be read.
+		protected override void ReloadFieldsFrom(CProxyReadOnlyBase proxy)
+		{
+			this.fReadable = ((CShipDate)proxy).fReadable;
+			this.fDirty = false;
+		}
 	}
 }

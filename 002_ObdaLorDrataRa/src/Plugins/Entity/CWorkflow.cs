@@ -16,6 +16,25 @@ namespace ObdaLor.DrataRa.Plugins.Entity
 		{
 			this.inner = workflow;
 		}
+
+		// The key is readable whatever the rights (as on the other proxies).
+		public int ixWorkflow
+		{
+			get { return this.inner.ixWorkflow; }
+		}
+
+		protected override void ReloadFields()
+		{
+			this.ReloadFieldsFrom(this.inner.GetProxy());
+		}
+
+		// The proxy keeps no copies of the record's fields, only the rights it was made with.
+		protected override void ReloadFieldsFrom(CProxyReadOnlyBase proxy)
+		{
+			this.fReadable = ((CWorkflow)proxy).fReadable;
+			this.fWritable = ((CWorkflow)proxy).fWritable;
+			this.fDirty = false;
+		}
 	}
 
 	/// <summary>
@@ -29,6 +48,19 @@ namespace ObdaLor.DrataRa.Plugins.Entity
 		internal CWorkflowRule(ObdaLor.DrataRa.CWorkflowRule rule, bool fReadable, bool fWritable, [Optional] ObdaLor.DrataRa.CPerson personUser) : base(fReadable, fWritable, personUser)
 		{
 			this.inner = rule;
+		}
+
+		protected override void ReloadFields()
+		{
+			this.ReloadFieldsFrom(this.inner.GetProxy());
+		}
+
+		// The proxy keeps no copies of the record's fields, only the rights it was made with.
+		protected override void ReloadFieldsFrom(CProxyReadOnlyBase proxy)
+		{
+			this.fReadable = ((CWorkflowRule)proxy).fReadable;
+			this.fWritable = ((CWorkflowRule)proxy).fWritable;
+			this.fDirty = false;
 		}
 	}
 }
