@@ -146,5 +146,18 @@ namespace ObdaLor.DrataRa
 			}
 			return rgsHtml;
 		}
+		/// <summary>The kind of event (BugEventType) a verb such as "Assigned to NAME" stands for.</summary>
+		internal int EventCodeFromVerb(string sVerb)
+		{
+			CBugEvent ev = new CBugEvent();
+			ev.sVerb = sVerb;
+			return ev.evt;
+		}
+
+		/// <summary>The person a verb such as "Assigned to NAME" names; -1 when it names nobody known.</summary>
+		internal int AssignedToFromVerb(string sVerb)
+		{
+			return FindPersonByName(GetNameFromSVerb(sVerb, ""));
+		}
 	}
 }

@@ -59,5 +59,22 @@ namespace ObdaLor.DrataRa
 		{
 			return nPermission <= 0 ? FB_NONE : nPermission == 1 ? FB_READ : sWrite;
 		}
+		/// <summary>
+		/// A typed title word as the title word index keeps words (punctuation trimmed off its
+		/// ends, at most 30 characters), to be matched as the start of indexed words.
+		/// </summary>
+		internal string StripTitleWordPrefix(string sWord)
+		{
+			return Strings.Left((sWord ?? "").Trim(".,;:!?\"'()[]{}<>".ToCharArray()), 30);
+		}
+		/// <summary>
+		/// Whether sURLName can name a discussion group in its addresses ("default.asp?NAME",
+		/// "NAME.group.topic"): up to 32 letters, digits, "_" and "-", starting with a letter, so
+		/// that it is never read as a case number and holds no dot.
+		/// </summary>
+		internal bool IsValidDiscussURL(string sURLName)
+		{
+			return System.Text.RegularExpressions.Regex.IsMatch(sURLName ?? "", "^[A-Za-z][A-Za-z0-9_-]{0,31}$");
+		}
 	}
 }

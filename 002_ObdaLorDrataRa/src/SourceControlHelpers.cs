@@ -47,5 +47,28 @@ namespace ObdaLor.DrataRa
 			cvs.ixRepository = ixRepository;
 			return cvs.Commit();
 		}
+
+		/// <summary>The repository's log page of sFile: its log template with the markers filled in.</summary>
+		internal string GetSourceControlViewFileURL(string sFile, string sPrev, string sNew, string sRepo, string sLogURL)
+		{
+			return FillSourceControlURL(sLogURL, sFile, sPrev, sNew, sRepo);
+		}
+
+		/// <summary>The repository's diff page of sFile between sPrev and sNew.</summary>
+		internal string GetSourceControlDiffFileURL(string sFile, string sPrev, string sNew, string sRepo, string sDiffURL)
+		{
+			return FillSourceControlURL(sDiffURL, sFile, sPrev, sNew, sRepo);
+		}
+
+		/// <summary>
+		/// A repository address template with ^REPO (the repository), ^FILE (the file), ^R1 (the
+		/// revision before) and ^R2 (the revision after) put in, the file and revisions encoded
+		/// for an address.
+		/// </summary>
+		private string FillSourceControlURL(string sTemplate, string sFile, string sPrev, string sNew, string sRepo)
+		{
+			return (sTemplate ?? "").Replace("^REPO", sRepo ?? "").Replace("^FILE", Server.UrlPathEncode(sFile ?? ""))
+				.Replace("^R1", Server.UrlPathEncode(sPrev ?? "")).Replace("^R2", Server.UrlPathEncode(sNew ?? ""));
+		}
 	}
 }
