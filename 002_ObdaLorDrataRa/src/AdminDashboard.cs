@@ -132,7 +132,7 @@ namespace ObdaLor.DrataRa
 			RecordSet prs = null;
 			CMiniTable mnt = null;
 			sLink = "<a href=\"default.asp?pg=pgPeople&amp;fRefine=1&amp;fPeopleStatus=1&amp;fPeopleNormal=1\">";
-			prs = CPersonList.ListNow(true);
+			prs = CPersonList.ListNow(true, false, true, false, false);
 			// The title is set after the table is filled, so cRows includes every row the
 			// generator gave.
 			mnt = CreateMiniTable(RSLambda(prs, "sFullname"), 10);

@@ -153,7 +153,20 @@ namespace ObdaLor.DrataRa {
 	    foreach (CBugOutlineNode node in this.listRoots) {
 		this.BuildNodeIntoFlatNodeArray(node, listNodes);
 	    }
+	    if (cMaxNodes > 0 && listNodes.Count > cMaxNodes) {
+		listNodes.RemoveRange(cMaxNodes, listNodes.Count - cMaxNodes);
+	    }
 	    this.rgNodesFlat = Arrays.ArrayFromICollectionCBugOutlineNode(listNodes);
+	}
+
+	int cMaxNodes;
+
+	/// <summary>
+	/// The outline holds more cases than may be given out: walks stop after the first cMax.
+	/// </summary>
+	public void ExceedsLimit(int cMax) {
+	    cMaxNodes = cMax;
+	    this.Reset();
 	}
 	
 	private void BuildNodeIntoFlatNodeArray(CBugOutlineNode node, ArrayList listNodes) {

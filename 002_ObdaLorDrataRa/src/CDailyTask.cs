@@ -982,7 +982,7 @@ namespace ObdaLor.DrataRa
 				{
 
 					fso = new Wasabi.Runtime.Scripting.FileSystem();
-					enum0 = fso.Drives.GetEnumerator();
+					enum0 = ((IEnumerable)fso.Drives).GetEnumerator();
 					while (enum0.MoveNext())
 					{
 						_drive = (Wasabi.Runtime.Scripting.Drive)enum0.Current;

@@ -304,7 +304,7 @@ namespace ObdaLor.DrataRa
 					wasOpen = true;
 				}
 				// When no query ran, rs stays null, so this returns false and clears fLoaded.
-				Load = Load(rs);
+				Load = this.Load(rs);
 			} finally { if (wasOpen) { __Global.__Current.CloseRS(ref rs); } }
 
 			return Load;
@@ -339,7 +339,7 @@ namespace ObdaLor.DrataRa
 		public bool Commit()
 		{
 			bool Commit = false;
-			Commit = Commit(CacheClear.All);
+			Commit = this.Commit(CacheClear.All);
 			return Commit;
 		}
 		internal bool Commit(CacheClear nCacheClearLevel)

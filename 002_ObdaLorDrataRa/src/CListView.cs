@@ -115,7 +115,7 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>The HTML of a built-in column's cell, from the case's row; "" for a value the list does not read.</summary>
-		private static string Cell(CGridColumn col, CBugOutlineNode node)
+		internal static string Cell(CGridColumn col, CBugOutlineNode node)
 		{
 			string sCol = null;
 			object o;

@@ -1734,7 +1734,7 @@ namespace ObdaLor.DrataRa
 			err.Resume = true;
 			try
 			{
-				tempDB.Open(__Global.__Current.g_config.sConnectionString, "", "", default(int?));
+				tempDB.Open(__Global.__Current.g_config.sConnectionString);
 			}
 			catch (System.Exception e)
 			{
@@ -1882,7 +1882,7 @@ namespace ObdaLor.DrataRa
 			if (Information.IsRunningUnix())
 			{
 				__Global.__Current.dbGlobal.Close();
-				__Global.__Current.dbGlobal.Open(sOldCOnnectionString, "", "", default(int?));
+				__Global.__Current.dbGlobal.Open(sOldCOnnectionString);
 			}
 			return functionReturnValue;
 		}

@@ -35,9 +35,9 @@ namespace ObdaLor.DrataRa
 		{
 		}
 
-		internal CWiki(int ixWiki)
+		internal CWiki(int? ixWiki)
 		{
-			Load(ixWiki);
+			if (ixWiki.HasValue) Load(ixWiki.Value);
 		}
 
 		public int ixWiki { get { return m_ixWiki; } set { m_ixWiki = value; } }

@@ -112,7 +112,7 @@ namespace ObdaLor.DrataRa
 			if (!fAlaCarte)
 			{
 				cx.JSPackageTag("WikiViews");
-				cx.ViewNonArticleWikiPage(WikiPage, resultTitle: sResultTitle, resultBodyHtml: sOut);
+				cx.ViewNonArticleWikiPage(WikiPage, sHeadline: sResultTitle, sBody: sOut);
 			}
 			else
 			{

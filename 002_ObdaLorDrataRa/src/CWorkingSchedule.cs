@@ -130,6 +130,15 @@ namespace ObdaLor.DrataRa
 			return ix >= 0 && rgWorkdays[ix];
 		}
 
+		/// <summary>The percent of the person's time kept for project ixProject (0 for none).</summary>
+		internal int ProjectPercentTime(int ixProject)
+		{
+			CCmd cmd = __Global.__Current.GetCmd("SELECT nPercent FROM ProjectPercentTime WHERE ixPerson = ? AND ixProject = ?", "II");
+			cmd.SetParam(1, ixPerson);
+			cmd.SetParam(2, ixProject);
+			return cmd.ExecuteScalarInt32(0);
+		}
+
 		internal double HoursPerDay()
 		{
 			return (nWorkdayEnds - nWorkdayStarts) - (fHasLunch ? hrsLunchLength : 0);

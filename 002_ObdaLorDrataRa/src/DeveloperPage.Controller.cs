@@ -384,7 +384,7 @@ namespace ObdaLor.DrataRa {
 															cCase.ixProject = cArea.ixProject;
 															cCase.ixArea = cArea.ixArea;
 														}
-													} else if(cProject.Load(GetPermissionManager().GetUndeletedSectionIDForPerson(ACLSection.Project, GetPersonID()))) {
+													} else if(cProject.Load(GetPermissionManager().GetUndeletedSectionIDForPerson(ACLSection.Project, GetPersonID(), Permission.Submitter))) {
 														cCase.ixProject = cProject.ixProject;
 														cCase.ixArea = cProject.GetTopIxArea();
 													}

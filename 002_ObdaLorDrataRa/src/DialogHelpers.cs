@@ -32,11 +32,11 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The help text under a field (HTML as given), 300 pixels wide.
+		/// The help text under a field (HTML as given), dxWidth (else 300) pixels wide.
 		/// </summary>
-		internal void DlgInstructions(string s)
+		internal void DlgInstructions(string s, int? dxWidth = null)
 		{
-			DlgInstructionsWidth(s, "300");
+			DlgInstructionsWidth(s, (dxWidth ?? 300).ToString());
 		}
 
 		internal void DlgInstructionsNoWidth(string s)

@@ -104,11 +104,12 @@ namespace ObdaLor.DrataRa
 			return GetCmd("SELECT ixCategory FROM Category WHERE fIsScheduleItem = 1 ORDER BY fDeleted, iOrder, ixCategory").ExecuteScalarInt32(-1);
 		}
 
-		/// <summary>Wiki page ixWikiPage; not loaded (fLoaded false) when there is no such page.</summary>
-		internal CWikiPage LoadWikiPage(int ixWikiPage)
+		/// <summary>Wiki page ixWikiPage; not loaded (fLoaded false) when there is no such page.
+		/// The flags are those of CWikiPage.Load.</summary>
+		internal CWikiPage LoadWikiPage(int ixWikiPage, bool? fLoadDraft = null, bool? fRecordView = null, bool? fCheckRead = null)
 		{
 			CWikiPage page = new CWikiPage();
-			page.Load(ixWikiPage);
+			page.Load(ixWikiPage, fLoadDraft, fRecordView, fCheckRead);
 			return page;
 		}
 	}

@@ -39,7 +39,7 @@ namespace ObdaLor.DrataRa
 		internal void CGridColumnList_was() { if (CGridColumnList_wasHasRun) return; CGridColumnList_wasHasRun = true; }
 		internal void CGridColumn_was() { if (CGridColumn_wasHasRun) return; CGridColumn_wasHasRun = true; }
 		internal void CPluginAPI_was() { if (CPluginAPI_wasHasRun) return; CPluginAPI_wasHasRun = true; }
-		internal void PackagedJS_was() { if (PackagedJS_wasHasRun) return; PackagedJS_wasHasRun = true; }
+		internal void PackagedJS_was() { if (PackagedJS_wasHasRun) return; PackagedJS_wasHasRun = true; SetJsFxnMap(); }
 		internal void dlgBugEditing_was() { if (dlgBugEditing_wasHasRun) return; dlgBugEditing_wasHasRun = true; }
 		internal void editFavorites_was() { if (editFavorites_wasHasRun) return; editFavorites_wasHasRun = true; }
 		internal void fileType_was() { if (fileType_wasHasRun) return; fileType_wasHasRun = true; }

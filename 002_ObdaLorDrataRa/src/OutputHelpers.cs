@@ -164,12 +164,12 @@ namespace ObdaLor.DrataRa
 			return sb.ToString();
 		}
 
-		internal string sIif(bool f, string sTrue, string sFalse)
+		internal string sIif(bool f, string sTrue, string sFalse = "")
 		{
 			return f ? sTrue : sFalse;
 		}
 
-		internal int nIif(bool f, int nTrue, int? nFalse)
+		internal int nIif(bool f, int nTrue, int? nFalse = null)
 		{
 			return f ? nTrue : nFalse.GetValueOrDefault();
 		}

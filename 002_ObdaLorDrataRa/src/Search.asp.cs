@@ -666,7 +666,7 @@ namespace ObdaLor.DrataRa
                 CNotification ncn = null;
 
                 ncn = new CNotification();
-                ncn.AddNotification("EBS found an inconsistent state in your Milestone dependencies. Please contact ObdaLor to report the error.", sMessage);
+                ncn.AddNotification("EBS found an inconsistent state in your Milestone dependencies. Please contact ObdaLor to report the error.", sMessage, "");
             }
 
             public Lambda_TopoSortByDependencies_94()

@@ -6,15 +6,6 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global
 	{
 		/// <summary>
-		/// Registers a test whose function takes an argument: it is run with the test's own name,
-		/// the one thing the harness knows of it.
-		/// </summary>
-		internal void AddTest(string sTest, Wasabi.Runtime.Functional.Function<string, string> fxTest, string sExpected, bool? fJS = null, bool? fRequestExplicit = null)
-		{
-			AddTest(sTest, new Wasabi.Runtime.Functional.Function<string>(() => fxTest(sTest)), sExpected, fJS, fRequestExplicit);
-		}
-
-		/// <summary>
 		/// Reports on the unit test page that sFunction of test sTest turned sInput into sActual
 		/// where sExpected was wanted.
 		/// </summary>

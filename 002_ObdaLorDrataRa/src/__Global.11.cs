@@ -568,29 +568,8 @@ namespace ObdaLor.DrataRa
 		{
 			MainBannerStart("neutral");
 			MainBannerLogo(Response.PictureOf(TBAccountLogoLink));
-			MainBannerRight(() =>
-			{
-			});
-			MainBannerNav(() =>
-			{
-				Response.Write("<div id=\"infolinks\">");
-				// Each app link is written only when a license for that app exists, so unlicensed
-				// apps leave no trace.
-				if (Apps().DrataRa.HasAtLeastOneLicense())
-				{
-					Response.Write("<a class=\"sel\" href=\"default.asp\"></a>");
-				}
-				if (Apps().Kiln.HasAtLeastOneLicense())
-				{
-					Response.Write("<a href=\"");
-					Response.Write(Apps().Kiln.Url);
-					Response.Write("\"></a>");
-				}
-				Response.Write("</div>");
-				Response.Write("<div id=\"loginlinks\">");
-				NavMenuLink(StaticContentUrl(), Wasabi.UI.String.Global.Text(3419));
-				Response.Write("</div>");
-			});
+			MainBannerRight(new Lambda_MainBannerPlatform_15().__Create(this));
+			MainBannerNav(new Lambda_MainBannerPlatform_16().__Create(this));
 			MainBannerEnd();
 		}
 
@@ -664,50 +643,9 @@ namespace ObdaLor.DrataRa
 			MainBannerLogo(Response.PictureOf(TBKiwiLogoLink));
 			if (IsAnyUser())
 			{
-				MainBannerRight(() =>
-				{
-					// Repeated login check: the outer check already guards this lambda, so this
-					// one only matters if the callback is reused elsewhere.
-					if (IsAnyUser())
-					{
-						NotificationsMenuButton();
-						WorkingOnMenu();
-						NavSearchSelect();
-						NavCasesDropdown();
-						NavPersonLink(GetUsername(), "default.asp?pg=pgPrefs");
-					}
-				});
+				MainBannerRight(new Lambda_MainBanner_17().__Create(this));
 			}
-			MainBannerNav(() =>
-			{
-				if (IsAnyUser())
-				{
-					Response.Write("<div id=\"links1\">");
-					NavMenuLink(Url("pg", "pgCalendarBugs"), Wasabi.UI.String.Global.Text(2262));
-					String sUrl = null;
-					sUrl = Url("pg", "pgProjBugzOverview");
-					Web.CProject ixProject = default(Web.CProject);
-					ixProject = Edits().GetDefaultProject();
-					// A default project id of 0 means no default project exists; in that case the
-					// link falls back to the overview page instead of that project's crash list.
-					if (ixProject.ixProject != 0)
-					{
-						sUrl = Url("pg", "pgListCrashes", "ixProject", ixProject.ixProject);
-					}
-					NavMenuLink(sUrl, Wasabi.UI.String.Global.Text(5047));
-					if (IsMarketingUser())
-					{
-						NavMenuLink(Url("pg", "pgCreateCase"), Wasabi.UI.String.Global.Text(5228));
-					}
-					Response.Write("</div>");
-					NavMainLinks();
-					NavAppLinks();
-				}
-				else
-				{
-					Response.Write("&nbsp;");
-				}
-			});
+			MainBannerNav(new Lambda_MainBanner_18().__Create(this));
 			MainBannerEnd();
 		}
 

@@ -484,7 +484,7 @@ namespace ObdaLor.DrataRa {
 							// load.
 							SectionListDlgItem(ACLSection.Project, FB_PROJECTS, FB_PROJECT, (ixProject) => proj.Load(ixProject), () => proj.sProject, cpTemplate, "cloneProject");
 							disc = new CDiscussGroup();
-							SectionListDlgItem(ACLSection.DiscussGroup, FB_DISCUSSION_GROUPS, FB_DISCUSSION_GROUP, (ixDiscussGroup) => disc.Load(ixDiscussGroup), () => disc.sGroupName, cpTemplate, "cloneDiscuss");
+							SectionListDlgItem(ACLSection.DiscussGroup, FB_DISCUSSION_GROUPS, FB_DISCUSSION_GROUP, (ixDiscussGroup) => disc.Load(ixDiscussGroup), () => disc.sFullName, cpTemplate, "cloneDiscuss");
 							wiki = new CWiki();
 							SectionListDlgItem(ACLSection.Wiki, FB_WIKIS, FB_WIKI, (ixWiki) => wiki.Load(ixWiki), () => wiki.sWiki, cpTemplate, "cloneWiki");
 						}

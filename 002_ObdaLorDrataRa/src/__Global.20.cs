@@ -380,7 +380,7 @@ namespace ObdaLor.DrataRa {
 														// present, the detailed certificate error goes on
 														// the page error list instead, and errMain is
 														// cleared so the message does not appear twice.
-														if ( (client.Protocol != AuthenticationProtocol.None) && (client.RemoteCertificate != null) ) {
+														if ( (client.Protocol != System.Security.Authentication.SslProtocols.None) && (client.RemoteCertificate != null) ) {
 															try {
 																PageErrors.Add(FB_DISPATCHO_ERROR_LOGIN.Trim(' ', ':'), RemoveInsertUrl(sCrToBr(CDispatcho.SslError(authEx.Message, mbox.sServer, client.RemoteCertificate) ) ), (CPlugin) null);
 															} catch (System.Exception __wasabi_ex) {

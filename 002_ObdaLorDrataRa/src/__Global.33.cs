@@ -318,7 +318,7 @@ namespace ObdaLor.DrataRa
             return;
          }
 
-         this.NextPage("pgBugError", "");
+         this.NextPage("pgBugError", "", false);
       }
       
       /// <summary>

@@ -356,7 +356,7 @@ namespace ObdaLor.DrataRa {
         }
 
         internal void ActionButton(String sName, String sText, String sBugs, String ixBugEventLatest,
-                                        String iOrdinal, bool bEnabled, bool bTabJS, [Optional] string sClassAdditional) {
+                                        String iOrdinal, bool bEnabled, bool bTabJS = true, string sClassAdditional = null) {
 
             String sURL = null;
             String sOnClick = null;

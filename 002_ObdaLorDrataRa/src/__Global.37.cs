@@ -497,36 +497,7 @@ WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Lambda_RssForT
 				WrapAsFeed(sTitle, new Sub(() =>
 				{
 					if (fValidBug && fViewingAllowed) {
-						CBugEvent startWithEvent = new CBugEvent();
-						startWithEvent.ListNow("BugEvent.ixBugEvent DESC", "BugEvent.ixBug = @ixBug", new CNamedQueryParam[] { new CNamedQueryParam("ixBug", bug.ixBug, "I") });
-						while (startWithEvent.MoveNext()) {
-							// Each stored event is expanded into a list of events, and each one
-							// becomes its own entry.
-							curEvents.FillFromEvent(startWithEvent, bug);
-							if (curEvents.MoveFirst()) {
-								do {
-									curBugEvent = (CBugEvent)curEvents.itemCur;
-									sText = GetBugEventRendering(curBugEvent, curEvents);
-									if (curBugEvent.fEmail) {
-										sEmailLine = person.LoadFromNameEmail(curBugEvent.sPerson, curBugEvent.sEmailAddress) == false?"":" - "+person.sEmail;
-										sText = GetEmailAddressFriendlyText(curBugEvent.sPerson, curBugEvent.sEmailAddress) + sEmailLine + "<br>\r\n" + FB_EMAIL_TO + " " + GetEmailAddressFriendlyText(curBugEvent.sSendTo) + "<br>" + curBugEvent.sSubject + "<br><br>" + sText;
-										// A link to the email is given only for events that have a
-										// letter and only for a user who can read projects. It
-										// carries a handle token so the API call is authorised.
-										if (curBugEvent.ixBugEventLetter != 0 && GetMe().CanRead(ACLSection.Project)) {
-											sLink = GetURLPrefix() + "/api.asp?cmd=listEmails&ixBugEvent=" + curBugEvent.ixBugEvent + "&token=" + GetHandleToken();
-										}
-										else
-											sLink = "";
-									} else {
-										sLink = GetURLPrefix() + "/default.asp?pg=pgViewEvent&ixBug=" + bug.ixBug + "&ixEvent=" + curBugEvent.ixBugEvent;
-									}
-									// When an event has a top event, the "#" anchor uses the top
-									// event's number, so grouped events point to the same anchor.
-									FeedEntry(Request["feed"] == "atom", UnicodeClean(Swap2(bug.sTitle, bug.ixBug, curBugEvent.sEvent, "#", curBugEvent.ixBugEventTop == 0?curBugEvent.ixBugEvent:curBugEvent.ixBugEventTop, GetFriendlyFromFull(curBugEvent.sPerson))), sLink, UnicodeClean(sText), UnicodeClean(curBugEvent.sPerson), GetPriority(bug.sPriority, bug.sCategory), curBugEvent.sFullName(), curBugEvent.dt, bug.dtLastUpdated, bug.dtOpened, curBugEvent.sUrl, Wasabi.Runtime.Conversion.Str(curBugEvent.nbytAttachment), curBugEvent.sUrlMime);
-								} while (curEvents.MoveNext());
-							}
-						}
+						new Lambda_RssForBug_84().__Create(this, fValidBug, fViewingAllowed, curEvents, bug, "", "", "", curBugEvent, person).Invoke();
 					} else {
 						// The same placeholder entry serves for a missing case and a denied one,
 						// so a request can't tell whether the case exists.
@@ -621,10 +592,7 @@ WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Lambda_RssForT
 					outline.ExceedsLimit(CIndexerInterop.knMaxBugFeedResults);
 				}
 
-				foreach(CBugOutlineItem curItem in outline.ToPublicList())
-				{
-					this.FeedEntry(this.Request["feed"] == "atom", curItem.FeedTitle(), sLink, curItem.SummaryWithHTML(), curItem.bug.sPersonAssignedTo, this.GetPriority(curItem.bug.sPriority, curItem.bug.sCategory), this.UnicodeClean(curItem.bug.sTitle), curItem.bug.dtLastUpdated, curItem.bug.dtLastUpdated, curItem.bug.dtOpened, "", "", "");
-				}
+				new Lambda_RssForFilterOrSearch_85().__Create(this, null, outline).Invoke();
 			}));
 		}
 

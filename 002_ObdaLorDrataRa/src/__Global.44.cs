@@ -709,7 +709,7 @@ namespace ObdaLor.DrataRa
 					{
 						if (IsAnyUser())
 						{
-							if (GetSecurityToken().Assert(ACLSection.Wiki, NullToZero(rs["ixWiki"])))
+							if (GetSecurityToken().Assert(ACLSection.Wiki, NullToZero(rs["ixWiki"]), ACLPermission.Read))
 							{
 								DocListRow(ix, SEARCH_TYPE_WIKIPAGE, Conversion.CLng(rs[ixWikiPageColumn].Value), ixDocList.Value, nPos, NullToBlank(rs["sWikiHeadline"]), "default.asp?W" + rs[ixWikiPageColumn].Value, NullToZero(rs["ixRevisionLatest"]), NullToZero(rs["ixRevisionLastView"]), fNoJS.Value, sIdPrefix, NullToZero(rs["fFavorite"]) != 0);
 								ix++;
@@ -723,7 +723,7 @@ namespace ObdaLor.DrataRa
 							//Only add to the table if it is enabled for the viewing user
 							if (!(rs["ixDiscussGroup"].IsNull))
 							{
-								if (GetSecurityToken().Assert(ACLSection.DiscussGroup, Conversion.CLng(rs["ixDiscussGroup"].Value)))
+								if (GetSecurityToken().Assert(ACLSection.DiscussGroup, Conversion.CLng(rs["ixDiscussGroup"].Value), ACLPermission.Read))
 								{
 									DocListRow(ix, SEARCH_TYPE_DISCUSSTOPIC, Conversion.CLng(rs[ixDiscussTopicColumn].Value), ixDocList.Value, nPos, NullToBlank(rs["sDiscussHeadline"]), DiscussThreadURL((string)rs["sURLName"].Value, (int)rs["ixDiscussGroup"].Value, Conversion.CLng(rs[ixDiscussTopicColumn].Value), Conversion.CLng(NullToZero(rs["cReplies"]))), Conversion.CLng(NullToZero(rs["ixDiscussTopicLatest"])), Conversion.CLng(NullToZero(rs["ixDiscussTopicLastView"])), fNoJS.Value, sIdPrefix, NullToZero(rs["fFavorite"]) != 0);
 									ix++;

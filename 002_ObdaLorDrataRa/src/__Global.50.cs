@@ -26,7 +26,7 @@ namespace ObdaLor.DrataRa
 			}
 			else
 			{
-				priority = new CPriority();
+				priority = new CPriority(null, null);
 				if (!priority.Load(ix))
 					priority = null;
 				s_dictPriority["ix" + ix] = priority;
@@ -396,7 +396,7 @@ namespace ObdaLor.DrataRa
 			rtn = "position:absolute;" + ObdaLor.Core.Css.StyleOpacity(0.4) + "z-index:" + iZIndex + ";" + sIif(bVisible, "", "display:none;");
 			return rtn;
 		}
-		internal void NextPage(string pgNext, string sArgs, bool fRedir)
+		internal void NextPage(string pgNext, string sArgs = "", bool fRedir = true)
 		{
 			// Pages loaded on their own (fAlaCarte) do not redirect. The target is handed to
 			// pgLoadParent, and fRedir is ignored.

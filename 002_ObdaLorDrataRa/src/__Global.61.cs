@@ -301,61 +301,33 @@ namespace ObdaLor.DrataRa
         {
             System.Boolean StartTestCGraph;
 
-            AddTest("testCGraphEmpty", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphEmpty", new Lambda_StartTestCGraph_170().__Create(this)
             , "", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphOne", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphOne", new Lambda_StartTestCGraph_171().__Create(this)
             , "0", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphOneCycle", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphOneCycle", new Lambda_StartTestCGraph_172().__Create(this)
             , "Cycle detected in graph.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphEmptyUnknown", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphEmptyUnknown", new Lambda_StartTestCGraph_173().__Create(this)
             , "Adjacency list contains node not in node list.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphAB", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphAB", new Lambda_StartTestCGraph_174().__Create(this)
             , "0,1", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphABDep", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphABDep", new Lambda_StartTestCGraph_175().__Create(this)
             , "0,1", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphABDepCycle", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphABDepCycle", new Lambda_StartTestCGraph_176().__Create(this)
             , "Cycle detected in graph.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphABDepReverse", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphABDepReverse", new Lambda_StartTestCGraph_177().__Create(this)
             , "1,0", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphThreeCycle", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphThreeCycle", new Lambda_StartTestCGraph_178().__Create(this)
             , "Cycle detected in graph.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphReverse", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphReverse", new Lambda_StartTestCGraph_179().__Create(this)
             , "5,4,3,2,1,0", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphAlmostReverse", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphAlmostReverse", new Lambda_StartTestCGraph_180().__Create(this)
             , "5,4,3,1,0,2", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphCycle", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphCycle", new Lambda_StartTestCGraph_181().__Create(this)
             , "Cycle detected in graph.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphEdgeSourceUnknown", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphEdgeSourceUnknown", new Lambda_StartTestCGraph_182().__Create(this)
             , "Adjacency list contains node not in node list.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
-            AddTest("testCGraphEdgeDestUnknown", delegate (System.String s) {
-                    return testCGraph(s);
-                }
+            AddTest("testCGraphEdgeDestUnknown", new Lambda_StartTestCGraph_183().__Create(this)
             , "Adjacency list contains node not in node list.", default(System.Nullable<System.Boolean>), default(System.Nullable<System.Boolean>));
             StartTestCGraph = true;
             return StartTestCGraph;
@@ -698,7 +670,7 @@ namespace ObdaLor.DrataRa
         /// </summary>
         internal void PreheaderDie(System.String sDescription, System.String sErrorHtml)
         {
-            HtmlHeaderMinimal(FB_OBDALOR_ACCOUNT_MANAGEMENT);
+            HtmlHeaderMinimal(FB_OBDALOR_ACCOUNT_MANAGEMENT, false, "");
             Response.Write("<h1>" + Swap1(FB_ERROR_X, sDescription) + "</h1>");
             Response.Write(sErrorHtml);
 

@@ -490,7 +490,7 @@ namespace ObdaLor.DrataRa {
 				ixPriority = IntRequest("ixPriority" + i);
 				if (Information.IsNumeric(ixPriority)) {
 					sPriority = Request["sPriority" + i];
-					oPriority = new CPriority();
+					oPriority = new CPriority(null, null);
 					if (oPriority.Load(ixPriority)) {
 						if (!(oPriority.Modify(sPriority, ref sError))) {
 							fSuccess = false;

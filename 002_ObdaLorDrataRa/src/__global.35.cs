@@ -496,7 +496,7 @@ namespace ObdaLor.DrataRa
 		///</summary>
 		internal  void AssignedToRowMini(int ixPersonAssignedTo)
 		{
-			BugDetailBegin("middle", FB_ASSIGNED_TO, "ixPersonAssignedTo");
+			BugDetailBegin("middle", FB_ASSIGNED_TO, "ixPersonAssignedTo", "");
 			BugDetailTextBegin();
 			Response.Write(GetPersonName(ixPersonAssignedTo));
 			BugDetailTextEnd();
@@ -510,7 +510,7 @@ namespace ObdaLor.DrataRa
 		///</summary>
 		internal  void CategoryRowMini(int ixCategory)
 		{
-			BugDetailBegin("middle", FB_CATEGORY, "ixCategory");
+			BugDetailBegin("middle", FB_CATEGORY, "ixCategory", "");
 			BugDetailTextBegin();
 			CategoryIcon(ixCategory, "leftalign");
 			Response.Write("&nbsp;" + UnicodeClean(CategoryName(ixCategory)));
@@ -524,7 +524,7 @@ namespace ObdaLor.DrataRa
 		///</summary>
 		internal  void StatusRowMini(int sBugs, int ixStatus, bool fOpen)
 		{
-			BugDetailBegin("middle", FB_STATUS, "ixStatus");
+			BugDetailBegin("middle", FB_STATUS, "ixStatus", "");
 			BugDetailText(StatusName(ixStatus, !fOpen));
 			BugDetailEndMini();
 		}
@@ -535,7 +535,7 @@ namespace ObdaLor.DrataRa
 		///</summary>
 		internal  void PriorityRowMini(string sPriority, int ixPriority)
 		{
-			BugDetailBegin("middle", FB_PRIORITY, "ixPriority");
+			BugDetailBegin("middle", FB_PRIORITY, "ixPriority", "");
 			BugDetailTextWithHtml("", UnicodeClean(PriorityDisplay(ixPriority, sPriority)), false);
 			BugDetailEndMini();
 		}
@@ -546,7 +546,7 @@ namespace ObdaLor.DrataRa
 		///</summary>
 		internal  void FixForRowMini(string sFixFor, System.DateTime dt)
 		{
-			BugDetailBegin("middle", FB_FIX_FOR, "ixFixFor");
+			BugDetailBegin("middle", FB_FIX_FOR, "ixFixFor", "");
 			BugDetailText(CTZFixForVersionFromUTC(sFixFor, dt));
 			BugDetailEndMini();
 		}
@@ -649,7 +649,7 @@ namespace ObdaLor.DrataRa
 			if (Strings.Len(sDesiredEmail) == 0) {
 				return;
 			}
-			BugDetailBegin("middle", FB_CORRESPONDENT);
+			BugDetailBegin("middle", FB_CORRESPONDENT, "", "");
 			BugDetailText(sEmail);
 			BugDetailEndMini();
 		}

@@ -50,6 +50,11 @@ namespace Wasabi.Runtime {
 			Description = ex.Message;
 		}
 
+		// Callers that hold the exception as an object (`er.LoadFromException((object)ex)`).
+		public void LoadFromException(object ex) {
+			LoadFromException((Exception)ex);
+		}
+
 		public void Raise(int Number, [Optional] string Source, [Optional] string Description, [Optional] string HelpFile, object HelpContext = null) {
 			RaiseException(Number, Source, Description, HelpFile);
 		}

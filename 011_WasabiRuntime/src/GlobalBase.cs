@@ -53,10 +53,10 @@ namespace Wasabi.Runtime {
 
 		// VBScript's built-in functions, callable unqualified from a program's __Global.
 		protected static int Len(string s) { return Strings.Len(s); }
-		protected static string Left(string s, int length) { return Strings.Left(s, length); }
+		protected static string Left(string s, double length) { return Strings.Left(s, Conversion.CLng(length)); }
 		protected static string Chr(int code) { return Strings.Chr(code); }
 		protected static string ChrW(int code) { return Strings.ChrW(code); }
-		protected static string[] Split(string s, string delimiter) { return Strings.Split(s, delimiter, null, null); }
+		protected static string[] Split(string s, string delimiter, int? limit = null) { return Strings.Split(s, delimiter, limit, null); }
 		protected static string Join(object[] list, string delimiter) { return Strings.Join(list, delimiter); }
 		protected static string Replace(string s, string find, string replaceWith, object start, object count, object compare) { return Strings.Replace(s, find, replaceWith, start, count, compare); }
 		protected static string CStr([AllowDbNull] object exp) { return Conversion.CStr(exp); }

@@ -23,6 +23,18 @@ namespace Wasabi.Runtime {
 			return s == null ? 0 : s.Length;
 		}
 
+		/// <summary>
+		/// The length of n as text; 0 for int.MinValue, the number a missing request value reads as.
+		/// </summary>
+		public static int Len(int n) {
+			return n == int.MinValue ? 0 : Len(Conversion.CStr(n));
+		}
+
+		/// <summary>The length of exp as text; 0 for Nothing.</summary>
+		public static int Len(object exp) {
+			return exp == null ? 0 : Len(Conversion.CStr(exp));
+		}
+
 		[AlsoExistsOnClient]
 		public static string Left(string s, int length) {
 			return VB.Strings.Left(s, length);
@@ -36,6 +48,10 @@ namespace Wasabi.Runtime {
 		[AlsoExistsOnClient]
 		public static string Mid(string s, int start, [Optional] int? length) {
 			return length == null ? VB.Strings.Mid(s, start) : VB.Strings.Mid(s, start, length.Value);
+		}
+
+		public static string Mid(string s, object start, object length) {
+			return Mid(s, Conversion.CLng(start), length == null ? (int?)null : Conversion.CLng(length));
 		}
 
 		/// <summary>

@@ -220,7 +220,7 @@ namespace ObdaLor.DrataRa.UI
 		private static CEditableTable PluginTable()
 		{
 			Function<string, string, int?, CEditableTableCell> Cell = (sClass, sHtml, iColspan) => new CEditableTableCell { sCssClass = sClass, sHtml = sHtml, iColspan = iColspan ?? 1 };
-			var table = new CEditableTable(idTable: "PluginTable");
+			var table = new CEditableTable("PluginTable");
 			table.Header.AddCell(g.FB_DELETE);
 			table.Header.AddCell(g.FB_ENABLED);
 			table.Header.AddCell(g.FB_PLUGIN);
@@ -291,7 +291,7 @@ namespace ObdaLor.DrataRa.UI
 				if (plugin.Works() && plugin.fEnabled && plugin.HasInterface("IPluginConfigPageDisplay")) {
 					// The link opens the plugin's own config page. It shows only for enabled
 					// plugins that load and have that interface.
-					row.Cells.Add(Cell("center", g.Response.PictureOf<string, string>(g.EditIcon, g.HtmlAttributeEncode("?pg=pgPluginConfig&ixPlugin=" + plugin.ixPlugin)), null));
+					row.Cells.Add(Cell("center", g.Response.PictureOf<string, string>(g.EditIcon, g.HtmlAttributeEncode("?pg=pgPluginConfig&ixPlugin=" + plugin.ixPlugin), null), null));
 				} else {
 					row.Cells.Add(Cell("center", "&nbsp;", null));
 				}
@@ -612,7 +612,7 @@ namespace ObdaLor.DrataRa.UI
 			item.sContent = @"<input type=""file"" name=""filePlugin"" size=""40"">";
 			item.sInstructions = "<p>" + g.FB_PLUGINS_UPLOAD_INSTRUCTIONS + "</p>" + "<p>" + g.FB_PLUGINS_UPLOAD_INSTRUCTIONS_REPO + "</p>";
 			dlg.Items.Add(item);
-			dlg.Items.Add(CEditableTable.DialogItemOkCancel(idTable: "PluginTable", sOkLabel: "OK"));
+			dlg.Items.Add(CEditableTable.DialogItemOkCancel("PluginTable", "OK"));
 
 			return dlg;
 		}
@@ -632,7 +632,7 @@ namespace ObdaLor.DrataRa.UI
 			// sStyleAppPlugin hides this checkbox for plugins that are not app plugins. For app
 			// plugins, HandlePre refuses the delete unless it was ticked.
 			dlg.Items.Add(new CDialogItem(null, null, "<span style=\"{sStyleAppPlugin}\"><input type=\"checkbox\" name=\"fConfirmAppDelete\" value=\"1\"/> " + g.Swap1(g.FB_PLUGINS_CONFIRM_DELETE_CHECKBOX, "{sName}") + "</span>"));
-			dlg.Items.Add(CEditableTable.DialogItemOkCancel(idTable: "PluginTable", sOkLabel: "OK"));
+			dlg.Items.Add(CEditableTable.DialogItemOkCancel("PluginTable", "OK"));
 
 			return dlg;
 		}
@@ -652,7 +652,7 @@ namespace ObdaLor.DrataRa.UI
 			// Posts the target state, which is the inverse of the current one unless HandlePg
 			// overrode it from the link.
 			dlg.Items.Add(CDialogItem.HiddenInput("fEnabled", "{fEnabledNew}"));
-			dlg.Items.Add(CEditableTable.DialogItemOkCancel(idTable: "PluginTable", sOkLabel: "OK"));
+			dlg.Items.Add(CEditableTable.DialogItemOkCancel("PluginTable", "OK"));
 
 			return dlg;
 		}
@@ -673,7 +673,7 @@ namespace ObdaLor.DrataRa.UI
 			dlg.Items.Add(new CDialogItem(g.InsertURL(g.FB_PLUGINS_RELOAD_LINK, ReloadUrl()) + " - " + g.InsertURL(g.FB_PLUGINS_DISABLE_LINK, ActionUrl(ACTION_DISABLE) + "&ixPlugin={ixPlugin}")));
 			// A popup gets a dismiss button. A full page gets a link back to the plugin list.
 			if (fPopup)
-				dlg.Items.Add(CEditableTable.DialogItemDismissDialog(idTable: "PluginTable", sButtonLabel: g.FB_OK));
+				dlg.Items.Add(CEditableTable.DialogItemDismissDialog("PluginTable", g.FB_OK));
 			else
 				dlg.Items.Add(new CDialogItem(g.InsertURL(g.FB_PLUGINS_RETURN_TO_PLUGINS_LINK, PluginsUrl())));
 
@@ -689,7 +689,7 @@ namespace ObdaLor.DrataRa.UI
 			dlg.sTitle = "New Version Available";
 			dlg.Items.Add(new CDialogItem(UpgradeDisplay()));
 			if (fPopup)
-				dlg.Items.Add(CEditableTable.DialogItemDismissDialog(idTable: "PluginTable", sButtonLabel: g.FB_OK));
+				dlg.Items.Add(CEditableTable.DialogItemDismissDialog("PluginTable", g.FB_OK));
 			else
 				dlg.Items.Add(new CDialogItem(g.InsertURL(g.FB_PLUGINS_RETURN_TO_PLUGINS_LINK, PluginsUrl())));
 
@@ -705,7 +705,7 @@ namespace ObdaLor.DrataRa.UI
 			dlg.sTitle = g.FB_WARNING_BLACKLISTED_PLUGIN_TITLE;
 			dlg.Items.Add(new CDialogItem(BlacklistDisplay()));
 			if (fPopup)
-				dlg.Items.Add(CEditableTable.DialogItemDismissDialog(idTable: "PluginTable", sButtonLabel: g.FB_OK));
+				dlg.Items.Add(CEditableTable.DialogItemDismissDialog("PluginTable", g.FB_OK));
 			else
 				dlg.Items.Add(new CDialogItem(g.InsertURL(g.FB_PLUGINS_RETURN_TO_PLUGINS_LINK, PluginsUrl())));
 

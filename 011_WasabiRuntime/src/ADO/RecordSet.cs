@@ -22,7 +22,7 @@ namespace Wasabi.Runtime.ADO {
 		/// <summary>
 		/// Reads through the open reader; with no reader the RecordSet waits for Open.
 		/// </summary>
-		public RecordSet(Command cmd, DbDataReader reader) {
+		public RecordSet(Command cmd = null, DbDataReader reader = null) {
 			source = cmd == null ? null : cmd.CommandText;
 			if (reader != null)
 				cursor = new DataReaderCursor(reader);

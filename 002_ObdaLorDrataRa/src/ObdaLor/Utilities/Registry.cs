@@ -9,7 +9,7 @@ namespace ObdaLor.Utilities
 	/// registry keys written as "HKEY_LOCAL_MACHINE\SOFTWARE\...\key\": the hive, then the key path,
 	/// backslash-separated. On Windows this is the registry; Mono keeps the same keys in files.
 	/// </summary>
-	public static class Registry
+	public class Registry
 	{
 		/// <summary>
 		/// The value sName of the key as text; null when the key has no such value. A missing key
