@@ -9,6 +9,10 @@ run=${DRATARA_RUN:-/tmp/dratara-run}
 ./db.sh
 dotnet build 002_ObdaLorDrataRa/ObdaLor.DrataRa.csproj -v q -nologo -clp:ErrorsOnly
 mkdir -p "$run"
+# The site's machine-local settings live in Mono's registry under the site folder's key, as the
+# program reads them (CSiteConfiguration.LoadFromReg); the connection string is a setting.
+conn=${DRATARA_CONNECTION:-"Server=127.0.0.1;Database=${DRATARA_DB:-dratara};Uid=${DRATARA_DB_USER:-dratara};Pwd=${DRATARA_DB_PASSWORD:-dratara}"}
+csharp -e "var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\ObdaLor Software\\DrataRa\\$root\"); if (k.GetValue(\"sRegistryVersion\") == null) k.SetValue(\"sRegistryVersion\", \"4\"); k.SetValue(\"sConnectionString\", @\"$conn\"); k.Close();" >/dev/null
 export MONO_IOMAP=all
 fport=${DRATARA_FASTCGI_PORT:-9000}
 pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$fport" 2>/dev/null || true
@@ -34,5 +38,5 @@ http {
 CONF
 [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null && sleep 1 || true
 nginx -c "$run/nginx.conf"
-for i in $(seq 1 60); do curl -s -o /dev/null "http://127.0.0.1:$port/" && break; sleep 1; done
+for i in $(seq 1 60); do [ "$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$port/helloWorld.asp")" != 502 ] && break; sleep 1; done
 echo "DrataRa: http://127.0.0.1:$port/default.asp"
