@@ -34,20 +34,33 @@ namespace ObdaLor.DrataRa
 			}
 		}
 
+		/// <summary>The value, or null when there is no row or the table cannot be read (before setup).</summary>
+		private string ReadOrNull(string sKey)
+		{
+			try
+			{
+				return Read(sKey);
+			}
+			catch (System.Exception)
+			{
+				return null;
+			}
+		}
+
 		internal string ReadDef(string sKey, string sDefault)
 		{
-			return Read(sKey) ?? sDefault;
+			return ReadOrNull(sKey) ?? sDefault;
 		}
 
 		internal int ReadIntDef(string sKey, int nDefault)
 		{
 			int n;
-			return int.TryParse(Read(sKey), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : nDefault;
+			return int.TryParse(ReadOrNull(sKey), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : nDefault;
 		}
 
 		internal bool ReadBoolDef(string sKey, string sDefault)
 		{
-			return BoolFromSetting(Read(sKey) ?? sDefault);
+			return BoolFromSetting(ReadOrNull(sKey) ?? sDefault);
 		}
 
 		/// <summary>Like ReadBoolDef, but a key with no row throws (as does a table that cannot be read).</summary>
@@ -64,7 +77,7 @@ namespace ObdaLor.DrataRa
 		internal System.DateTime ReadDateDef(string sKey, System.DateTime dtDefault)
 		{
 			System.DateTime dt;
-			return System.DateTime.TryParseExact(Read(sKey), sDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt) ? dt : dtDefault;
+			return System.DateTime.TryParseExact(ReadOrNull(sKey), sDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt) ? dt : dtDefault;
 		}
 
 		private static bool BoolFromSetting(string s)
