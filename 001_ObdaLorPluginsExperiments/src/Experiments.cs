@@ -6,7 +6,6 @@ using ObdaLor.DrataRa.Plugins.Api;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.UI.Dialog;
-using ObdaLor.DrataRa.Security;
 
 namespace ObdaLor.Plugins.Experiments
 {
