@@ -9,6 +9,9 @@ run=${DRATARA_RUN:-/tmp/dratara-run}
 ./db.sh
 dotnet build 002_ObdaLorDrataRa/ObdaLor.DrataRa.csproj -v q -nologo -clp:ErrorsOnly
 mkdir -p "$run"
+# The program runs diff.exe, diff3.exe and patch.exe from Accessories/Diff beside the site folder
+# (wiki history, unitTest.asp): the system's GNU diffutils and patch under those names.
+mkdir -p Accessories/Diff && for t in diff diff3 patch; do ln -sf "/usr/bin/$t" "Accessories/Diff/$t.exe"; done
 # The site's machine-local settings live in Mono's registry under the site folder's key, as the
 # program reads them (CSiteConfiguration.LoadFromReg); the connection string is a setting.
 conn=${DRATARA_CONNECTION:-"Server=127.0.0.1;Database=${DRATARA_DB:-dratara};Uid=${DRATARA_DB_USER:-dratara};Pwd=${DRATARA_DB_PASSWORD:-dratara}"}

@@ -12,6 +12,12 @@ namespace ObdaLor.DrataRa
 	{
 		private DiffPatch oDiffPatch = new DiffPatch();
 
+		/// <summary>The tools run from Accessories/Diff beside the site folder, as for the other DiffPatch users.</summary>
+		internal CDiffEngine()
+		{
+			oDiffPatch.CurrentDirectory = __Global.__Current.Server.MapPath("..") + __Global.__Current.FixSlashes("\\Accessories\\Diff\\");
+		}
+
 		/// <summary>The body as it is compared: line ends made LF.</summary>
 		internal string BodyForDiff(IDiffable oDiffable, bool fWikiPage)
 		{

@@ -183,7 +183,7 @@ namespace ObdaLor.DrataRa
 			}
 			else
 			{
-				query.AddSelect("Filter.*");
+				query.DontValidate(() => query.AddSelect("Filter.*"));
 			}
 			return query;
 		}
@@ -428,7 +428,7 @@ namespace ObdaLor.DrataRa
 			int ixMe = g.GetPersonID();
 			if (fCount) query.AddSelect("COUNT(*) AS c");
 			else if (fIxOnly) query.AddSelect("Bug.ixBug AS ixBug");
-			else query.AddSelect("Bug.*");
+			else query.DontValidate(() => query.AddSelect("Bug.*"));
 			query.AddWhere("Bug.ixProject IN (" + g.SQLUsersProjects(ACLPermission.Read) + ")");
 			if (fOpenBugs != fClosedBugs) query.AddWhere(fOpenBugs ? "Bug.fOpen = 1" : "Bug.fOpen = 0");
 			else if (!fOpenBugs) query.AddWhere("1 = 0");
@@ -460,16 +460,16 @@ namespace ObdaLor.DrataRa
 			if (Strings.Trim(sComputer ?? "").Length > 0) query.AddSubstringLike("Bug.sComputer", Strings.Trim(sComputer));
 			if (Strings.Trim(sVersion ?? "").Length > 0) query.AddSubstringLike("Bug.sVersion", Strings.Trim(sVersion));
 			if (fNoParent) query.AddWhere("Bug.ixBugParent = 0");
-			if (fNoChildren) query.AddWhere("NOT EXISTS (SELECT 1 FROM Bug BugChild WHERE BugChild.ixBugParent = Bug.ixBug)");
+			if (fNoChildren) query.DontValidate(() => query.AddWhere("NOT EXISTS (SELECT 1 FROM Bug BugChild WHERE BugChild.ixBugParent = Bug.ixBug)"));
 			if (fMissingEstimate) query.AddWhere("Bug.hrsCurrEst = 0");
 			if (fSubscribedBugs || fSeenByMe)
 			{
-				if (fSubscribedBugs) query.AddWhere("Bug.ixBug IN (SELECT Subscriptions.ixBug FROM Subscriptions WHERE Subscriptions.ixPerson = @ixPersonMe)");
-				if (fSeenByMe) query.AddWhere("Bug.ixBug IN (SELECT BugView.ixBug FROM BugView WHERE BugView.ixPerson = @ixPersonMe)");
+				if (fSubscribedBugs) query.DontValidate(() => query.AddWhere("Bug.ixBug IN (SELECT Subscriptions.ixBug FROM Subscriptions WHERE Subscriptions.ixPerson = @ixPersonMe)"));
+				if (fSeenByMe) query.DontValidate(() => query.AddWhere("Bug.ixBug IN (SELECT BugView.ixBug FROM BugView WHERE BugView.ixPerson = @ixPersonMe)"));
 				query.SetParamInt("ixPersonMe", ixMe);
 			}
 			AddTags(query);
-			if (fHideSpam) query.AddWhere("Bug.ixArea NOT IN (SELECT Area.ixArea FROM Area WHERE Area.nType = 3)");
+			if (fHideSpam) query.DontValidate(() => query.AddWhere("Bug.ixArea NOT IN (SELECT Area.ixArea FROM Area WHERE Area.nType = 3)"));
 			foreach (CPlugin plugin in g.PluginCache().PluginsForInterface("IPluginFilterOptions"))
 			{
 				try
@@ -517,7 +517,7 @@ namespace ObdaLor.DrataRa
 			{
 				if (Strings.Trim(s).Length == 0) continue;
 				i++;
-				query.AddWhere("Bug.ixBug IN (SELECT TagAssociation.ixBug FROM TagAssociation INNER JOIN Tag ON Tag.ixTag = TagAssociation.ixTag WHERE Tag.sTag = @sTag" + i + ")");
+				query.DontValidate(() => query.AddWhere("Bug.ixBug IN (SELECT TagAssociation.ixBug FROM TagAssociation INNER JOIN Tag ON Tag.ixTag = TagAssociation.ixTag WHERE Tag.sTag = @sTag" + i + ")"));
 				query.SetParamString("sTag" + i, Strings.Trim(s));
 			}
 		}

@@ -19,7 +19,9 @@ namespace ObdaLor.DrataRa
 	/// <summary>
 	/// Caches computed values per person under a key (the function) and a params digest. Each
 	/// entry names the tables it depends on (FragmentDependency); a change to one of them clears
-	/// the entries of every key that depends on it.
+	/// the entries of every key that depends on it. The tables are used only while the schema is
+	/// at DB_VERSION (as the plugin cache) and not on the upgrade page, which changes it (and
+	/// rolls it back); otherwise only memory is.
 	/// </summary>
 	internal class CFragmentCache
 	{
@@ -31,6 +33,11 @@ namespace ObdaLor.DrataRa
 		}
 
 		private Dictionary<string, CEntry> dictMemory = new Dictionary<string, CEntry>();
+
+		private static bool fUseTables
+		{
+			get { return __Global.__Current.DBVersion() == __Global.DB_VERSION && !__Global.__Current.StartedBySetupUpgradeDB(); }
+		}
 
 		private static string MemoryKey(string sKey, string sParams, int ixPerson)
 		{
@@ -47,7 +54,7 @@ namespace ObdaLor.DrataRa
 				oValue = entry.o;
 				return true;
 			}
-			if (nFormat != (int)CacheFormat.Binary)
+			if (nFormat != (int)CacheFormat.Binary || !fUseTables)
 				return false;
 			CCmd cmd = __Global.__Current.GetCmd("SELECT sValue FROM FragmentCache WHERE sKey = ? AND sParams = ? AND ixPerson = ?", "SSI");
 			cmd.SetParam(1, sKey);
@@ -80,7 +87,7 @@ namespace ObdaLor.DrataRa
 			string[] rgsDependency = Strings.Len(sDependencies) == 0 ? new string[0] : sDependencies.Split(',');
 			CCmd cmd;
 			dictMemory[MemoryKey(sKey, sParams, ixPerson)] = new CEntry { o = oValue, rgsDependency = rgsDependency, fAlwaysKeep = fAlwaysKeepFragment };
-			if (nFormat != (int)CacheFormat.Binary)
+			if (nFormat != (int)CacheFormat.Binary || !fUseTables)
 				return;
 			DeleteRows("sKey = ? AND sParams = ? AND ixPerson = ?", "SSI", sKey, sParams, ixPerson);
 			using (MemoryStream ms = new MemoryStream())
@@ -110,6 +117,8 @@ namespace ObdaLor.DrataRa
 
 		private static void DeleteRows(string sWhere, string sTypes, params object[] rgParams)
 		{
+			if (!fUseTables)
+				return;
 			CCmd cmd = __Global.__Current.GetCmd("DELETE FROM FragmentCache" + (sWhere == null ? "" : " WHERE " + sWhere), sTypes);
 			for (int i = 0; i < rgParams.Length; i++)
 				cmd.SetParam(i + 1, rgParams[i]);

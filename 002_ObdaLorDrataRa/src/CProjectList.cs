@@ -60,7 +60,7 @@ namespace ObdaLor.DrataRa
 		internal RecordSet ListPublic()
 		{
 			CSelectQuery query = Query();
-			query.AddWhere("Project.ixProject IN (SELECT ACL.ixProject FROM ACL WHERE ACL.ixPermissionGroup = @ixPublic AND ACL.iPermission >= @iWrite)");
+			query.DontValidate(() => query.AddWhere("Project.ixProject IN (SELECT ACL.ixProject FROM ACL WHERE ACL.ixPermissionGroup = @ixPublic AND ACL.iPermission >= @iWrite)"));
 			query.SetParamInt("ixPublic", CPermissionCollection.PUBLIC);
 			query.SetParamInt("iWrite", ACLPermission.Write);
 			return query.GetCommand().Execute();

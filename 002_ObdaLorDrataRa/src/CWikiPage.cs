@@ -602,7 +602,7 @@ namespace ObdaLor.DrataRa
 			if (fOrphansOnly)
 			{
 				query.AddWhere("WikiPage.ixWikiPage <> @ixWikiPageRootOfWiki");
-				query.AddWhere("NOT EXISTS (SELECT 1 FROM WikiLink WHERE WikiLink.ixWikiPageTo = WikiPage.ixWikiPage)");
+				query.DontValidate(() => query.AddWhere("NOT EXISTS (SELECT 1 FROM WikiLink WHERE WikiLink.ixWikiPageTo = WikiPage.ixWikiPage)"));
 				query.SetParamInt("ixWikiPageRootOfWiki", wiki.ixWikiPageRoot);
 			}
 			query.AddOrderBy("WikiPage.sHeadline");

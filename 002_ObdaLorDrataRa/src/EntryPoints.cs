@@ -212,7 +212,7 @@ namespace ObdaLor.DrataRa
 			Response.Expires = 720 * 60;
 			InitializeMinimalDrataRa();
 			arrPluginIds = Strings.Split(Request["rgixPlugins"] ?? "", ",");
-			SendDeflated(Strings.Join(ObdaLor.Core.Arrays.MapString(arrPluginIds, new Lambda_StaticJS_7().__Create(this)), Strings.vbLf), null, true, null);
+			SendDeflated(Strings.Join(ObdaLor.Core.Arrays.MapString(arrPluginIds, new Lambda_StaticJS_7().__Create(this)), Strings.vbLf), true);
 		}
 
 		// -------------------------------------------------------------
@@ -346,7 +346,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Runs the unit tests (all, or the one sTest names) for an administrator or a request from
-		/// the server itself, and lists their results.
+		/// the server itself, and lists their results (HTML, as the tests build them).
 		/// </summary>
 		[WebEntryPoint("unitTest.asp")]
 		internal void StartUnitTest()
@@ -399,7 +399,7 @@ namespace ObdaLor.DrataRa
 					cFailed++;
 				}
 				Response.Write("<tr><td>" + Server.HtmlEncode(test.sTest) + "</td><td>" + (test.fPassed ? "PASS" : "FAIL") + "</td><td>"
-					+ (test.fPassed ? "" : Server.HtmlEncode(test.sResult) + " &lt;&gt; " + Server.HtmlEncode(test.sExpected)) + "</td></tr>");
+					+ (test.fPassed ? "" : test.sResult + " &lt;&gt; " + test.sExpected) + "</td></tr>");
 			}
 			Response.Write("</table><p id=\"summary\">" + cPassed + " passed, " + cFailed + " failed</p></body></html>");
 		}

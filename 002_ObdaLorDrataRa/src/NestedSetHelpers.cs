@@ -31,7 +31,7 @@ namespace ObdaLor.DrataRa
 			return listOut;
 		}
 
-		/// <summary>One match per tree: a whole family is found by its root alone.</summary>
+		/// <summary>One match per tree, ordered by root: a whole family is found by its root alone.</summary>
 		internal ArrayList CondenseNestedSetResultsForEntireFamily(ArrayList listNestedSetResult)
 		{
 			ArrayList listOut = new ArrayList();
@@ -44,6 +44,7 @@ namespace ObdaLor.DrataRa
 					listOut.Add(result);
 				}
 			}
+			listOut.Sort();
 			return listOut;
 		}
 	}

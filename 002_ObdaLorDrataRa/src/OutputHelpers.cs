@@ -180,16 +180,13 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// Puts the values in place of %1, %2 ... in s (the FB_ texts mark their blanks so).
+		/// Puts the values in place of %1, %2 ... in s (the FB_ texts mark their blanks so), in
+		/// one pass: a value holding "%2" stays as it is.
 		/// </summary>
 		internal string SwapN(string s, params object[] rgo)
 		{
 			if (s == null) return null;
-			for (int i = rgo.Length; i >= 1; i--)
-			{
-				s = s.Replace("%" + i, SFromObject(rgo[i - 1]));
-			}
-			return s;
+			return Regex.Replace(s, "%([1-9][0-9]?)", m => int.Parse(m.Groups[1].Value) <= rgo.Length ? SFromObject(rgo[int.Parse(m.Groups[1].Value) - 1]) : m.Value);
 		}
 
 		internal string Swap1(string s, object o1)
@@ -336,7 +333,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// A value as a JavaScript literal: strings quoted, numbers and booleans bare, dates as
-		/// Date objects, nothing and invalid dates as null.
+		/// Date objects, nothing and invalid dates as null, lists as arrays, and an
+		/// IJSSerializable as the literal its Serialize writes.
 		/// </summary>
 		internal string EscapeForSerialization(object o)
 		{
@@ -351,6 +349,13 @@ namespace ObdaLor.DrataRa
 			}
 			if (o is int || o is long || o is short || o is byte || o is double || o is float || o is decimal)
 				return Convert.ToString(o, CultureInfo.InvariantCulture);
+			if (o is IJSSerializable) return Response.PictureOf(((IJSSerializable)o).Serialize);
+			if (o is IEnumerable && !(o is string))
+			{
+				StringBuilder sb = new StringBuilder();
+				foreach (object oItem in (IEnumerable)o) sb.Append(sb.Length == 0 ? "" : ",").Append(EscapeForSerialization(oItem));
+				return "[" + sb + "]";
+			}
 			return QuoteForJavaScript(o);
 		}
 
@@ -508,12 +513,12 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// Whether the request may run sAction: always when the site does not protect actions or
-		/// the pages send sAction without a token, else only with its token.
+		/// Whether the request may run sAction: always when the site does not protect actions, the
+		/// request names no action or the pages send sAction without a token, else only with its token.
 		/// </summary>
 		internal bool CheckRequestToken(string sAction)
 		{
-			if (!g_config.fProtectActions || Array.IndexOf(s_rgsPreWithoutToken, sAction) >= 0) return true;
+			if (!g_config.fProtectActions || IsNothingOrEmpty(sAction) || Array.IndexOf(s_rgsPreWithoutToken, sAction) >= 0) return true;
 			return CheckToken(sAction, Request[ACTION_TOKEN_NAME]);
 		}
 	}

@@ -19,12 +19,13 @@ namespace ObdaLor.DrataRa
 
 	/// <summary>
 	/// The ixPerson values CPermissionManager takes besides real people: -1 is nobody signed on
-	/// (GetPersonID), 0 the anonymous visitor.
+	/// (GetPersonID), -2 the person without an account that the maintenance service and the
+	/// upgrade run as (CPerson.GetMaintenanceServicePerson). 0 is no person.
 	/// </summary>
 	internal enum ParameterIxPerson
 	{
 		DefaultLogon = -1,
-		Anonymous = 0
+		Anonymous = -2
 	}
 
 	/// <summary>ACL levels under the names the case and project pages use.</summary>

@@ -527,7 +527,7 @@ namespace ObdaLor.DrataRa
 			query.AddSelect("Person.sEmail, Person.sFullName");
 			query.AddWhere("Person.fDeleted = 0 AND Person.sEmail <> ''");
 			query.AddWhere("Person.ixPerson IN (" + SQLUsersPeople(ref sAssignablePeople) + ")");
-			query.AddWhere("(Person.sEmail LIKE @sPrefix OR Person.sFullName LIKE @sPrefix)");
+			query.DontValidate(() => query.AddWhere("(Person.sEmail LIKE @sPrefix OR Person.sFullName LIKE @sPrefix)"));
 			query.SetParamString("sPrefix", (Request["sEmail"] ?? "") + "%");
 			query.AddOrderBy("Person.sFullName");
 			WriteSuggestions(SuggestionsFromQuery(query, "sEmail", "sFullName"));
@@ -538,8 +538,7 @@ namespace ObdaLor.DrataRa
 		{
 			CSelectQuery query = new CSelectQuery("Tag");
 			query.AddSelect("Tag.ixTag, Tag.sTag");
-			query.AddWhere("Tag.sTag LIKE @sPrefix");
-			query.SetParamString("sPrefix", (Request["sTag"] ?? "") + "%");
+			query.AddPrefixLike("Tag.sTag", Request["sTag"]);
 			query.AddOrderBy("Tag.sTag");
 			WriteSuggestions(SuggestionsFromQuery(query, "ixTag", "sTag"));
 		}

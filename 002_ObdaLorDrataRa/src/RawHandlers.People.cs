@@ -6,13 +6,13 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global : GlobalBase
 	{
 		// -------------------------------------------------------------
-		// Log on (the main menu carries the log on form for visitors)
+		// Log on (the main menu also carries the log on form for visitors)
 		// -------------------------------------------------------------
 
 		[CodeGenerator("defaultrunner", "Public"), UseAlias]
 		internal void RawpgLogon()
 		{
-			MainMenu();
+			LogOnPage(false, false);
 		}
 
 		/// <summary>
@@ -22,14 +22,33 @@ namespace ObdaLor.DrataRa
 		internal void RawpgLogonInvalidPassword()
 		{
 			pg = "pgLogon";
-			MainMenu();
+			LogOnPage(true, false);
 		}
 
 		[CodeGenerator("defaultrunner", "Public"), UseAlias]
 		internal void RawpgLogonMultipleMatches()
 		{
 			pg = "pgLogon";
-			MainMenu();
+			LogOnPage(false, true);
+		}
+
+		/// <summary>
+		/// The log on form on a page of its own, so a visitor can log on before the main menu
+		/// would send him on (to the licence page of a site without licences, whose admin must
+		/// log on to install them); someone logged on gets the main menu.
+		/// </summary>
+		private void LogOnPage(bool fLogonFailed, bool fMultipleMatches)
+		{
+			if (IsAnyUser())
+			{
+				MainMenu();
+				return;
+			}
+			SideBarBegin(true);
+			Response.Write("<ul class=\"menu\">");
+			LogOn(fLogonFailed, fMultipleMatches, true);
+			Response.Write("</ul>");
+			SideBarEnd();
 		}
 
 		/// <summary>

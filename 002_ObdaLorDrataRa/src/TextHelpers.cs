@@ -269,22 +269,23 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Whether a link typed in a wiki page is an address on the web rather than a page name:
-		/// it has a scheme or starts with "www.".
+		/// it has a scheme, starts with "www." or is a host name ("example.com", "example.com/x").
 		/// </summary>
 		internal bool IsLikelyURL(string s)
 		{
-			return StartsWithProtocol(s) || (s ?? "").Trim().StartsWith("www.", StringComparison.OrdinalIgnoreCase);
+			return StartsWithProtocol(s) || (s ?? "").Trim().StartsWith("www.", StringComparison.OrdinalIgnoreCase)
+				|| Regex.IsMatch((s ?? "").Trim(), "^([A-Za-z0-9-]+\\.)+[A-Za-z]{2,6}(:[0-9]+)?(/\\S*)?$");
 		}
 
 		/// <summary>
-		/// s as a full address: as it is with a scheme, "www..." on http, a path from this
-		/// server's root, anything else under the site's address.
+		/// s as a full address: as it is with a scheme, a host name ("www...") on http, a path from
+		/// this server's root, anything else under the site's address.
 		/// </summary>
 		internal string GetCompleteURL(string s)
 		{
 			s = (s ?? "").Trim();
 			if (StartsWithProtocol(s)) return s;
-			if (s.StartsWith("www.", StringComparison.OrdinalIgnoreCase)) return "http://" + s;
+			if (IsLikelyURL(s)) return "http://" + s;
 			if (s.StartsWith("/")) return GetServerPrefixRequest() + s;
 			return GetURLPrefix() + "/" + s;
 		}

@@ -57,7 +57,9 @@ namespace ObdaLor.DrataRa
 		internal string ReplaceBugString(string s)
 		{
 			CBug oBug = new CBug();
-			foreach (string sPattern in CBugRelationList.RG_BUG_PATTERN())
+			// FB_CASE may be one of the fixed words ("Case" in English): each pattern runs once, or
+			// its second run would link the text of the links made by the first.
+			foreach (string sPattern in System.Linq.Enumerable.Distinct(CBugRelationList.RG_BUG_PATTERN()))
 			{
 				s = ReplaceSectionString(sPattern, s, new Lambda_ReplaceBugString_140().__Create(this, oBug), new Lambda_ReplaceBugString_141().__Create(this));
 			}

@@ -4,7 +4,7 @@ namespace ObdaLor.DrataRa
 	{
 		[Wasabi.Runtime.ExecuteAnywhere]
 		public const string ACL_WIKI_SECTION_NAME = @"Wiki";
-		public int i_fDeleted;
+		public int i_fDeleted = -1;
 		public CContactCache s_ccc;
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal bool IsAuthenticated()

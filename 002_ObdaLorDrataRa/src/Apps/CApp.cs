@@ -84,10 +84,11 @@ namespace ObdaLor.DrataRa
 			return ObdaLor.Licensing.License.GetDrataRaLicenseCount(__Global.__Current.dbGlobal) > 0;
 		}
 
-		// Off only on a site licensed for Kiln alone.
+		// Off only on a site licensed for Kiln alone. Kiln is asked first: without its plugin (as
+		// on a new database, whose plugin cache is empty) no licence tables are read.
 		internal override bool IsEnabled()
 		{
-			return HasAtLeastOneLicense() || !__Global.__Current.Apps().Kiln.HasAtLeastOneLicense();
+			return !__Global.__Current.Apps().Kiln.HasAtLeastOneLicense() || HasAtLeastOneLicense();
 		}
 	}
 

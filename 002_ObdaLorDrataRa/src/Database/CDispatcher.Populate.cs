@@ -177,17 +177,18 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The anonymous user (key 1, which the person lists leave out), then the first
-		/// administrator (key 2), primary contact of the sample project. Neither has a password
-		/// (no password hashes to an empty one, so neither can log on): setting the
-		/// administrator's e-mail address and password is left to the site's setup.
+		/// The anonymous user (key 1, which the person lists leave out; no password hashes to its
+		/// empty one, so it cannot log on), then the first administrator (key 2), primary contact
+		/// of the sample project. He logs on with the placeholder address admin@example.com and an
+		/// empty password; the main menu then sends him to set his address and password
+		/// (pgPrefsAdminErrors).
 		/// </summary>
 		internal void PopulatePerson()
 		{
 			CLocalizer lang = LanguageNow();
-			string sInsert = "INSERT INTO Person (sFullName, sEmail, sPassword, fAdministrator, fNotify, fDeleted, fVirtual, dtRegistered) VALUES (?, '', '', ?, ?, 0, ?, ?)";
-			Exec(sInsert, "SIIID", new CText(l => l.sFB_ANONYMOUS_USER, "Anonymous User").In(lang), 0, 0, 1, Dates.UTCNow());
-			Exec(sInsert, "SIIID", new CText(l => l.sFB_ADMINISTRATOR, "Administrator").In(lang), 1, 1, 0, Dates.UTCNow());
+			string sInsert = "INSERT INTO Person (sFullName, sEmail, sPassword, fAdministrator, fNotify, fDeleted, fVirtual, dtRegistered) VALUES (?, ?, ?, ?, ?, 0, ?, ?)";
+			Exec(sInsert, "SSSIIID", new CText(l => l.sFB_ANONYMOUS_USER, "Anonymous User").In(lang), "", "", 0, 0, 1, Dates.UTCNow());
+			Exec(sInsert, "SSSIIID", new CText(l => l.sFB_ADMINISTRATOR, "Administrator").In(lang), "admin@example.com", g.EncryptPassword("", "", g.GetUniqueID(g.SaltLength(""))), 1, 1, 0, Dates.UTCNow());
 		}
 
 		/// <summary>

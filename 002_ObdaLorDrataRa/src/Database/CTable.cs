@@ -197,10 +197,15 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The key column for CREATE TABLE. CColumn.GenerateCreateString gives the SQL Server and
-		/// Access forms; its MySQL form is for ALTER TABLE ... ADD, so MySQL has its own here.
+		/// Access forms; its MySQL form is for ALTER TABLE ... ADD, so MySQL has its own here. A
+		/// table without a key (ID, Version) is made with its first column.
 		/// </summary>
 		private string PrimaryKeyDef()
 		{
+			if (colPrimaryKey == null)
+			{
+				return ((CColumn)listColumns[0]).GenerateCreateString();
+			}
 			if (__Global.__Current.g_fMySQL)
 			{
 				return colPrimaryKey.sName + " int NOT NULL AUTO_INCREMENT, PRIMARY KEY (" + colPrimaryKey.sName + ")";

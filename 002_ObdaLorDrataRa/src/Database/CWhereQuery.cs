@@ -11,7 +11,8 @@ namespace ObdaLor.DrataRa.Database
 	public abstract class CWhereQuery : CQuery
 	{
 		private ArrayList listWhere;
-		private int cLikeParams;
+		// Numbered across all queries, so the parameters of merged or embedded queries stay apart.
+		private static int cLikeParams;
 
 		internal CWhereQuery(string sBaseTable, bool? fValidate = null) : base(sBaseTable, fValidate)
 		{
@@ -81,9 +82,9 @@ namespace ObdaLor.DrataRa.Database
 			{
 				CSqlValidator.AssertValidTableColumn(sColumn);
 			}
-			cLikeParams++;
-			sParam = "__Like" + cLikeParams;
-			SetParamString(sParam, sPattern);
+			sParam = "__Like" + System.Threading.Interlocked.Increment(ref cLikeParams);
+			// A name made here needs no check (checking would cache every new one).
+			DontValidate(() => SetParamString(sParam, sPattern));
 			listWhere.Add(sColumn + " LIKE @" + sParam);
 		}
 
