@@ -42,4 +42,11 @@ CONF
 [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null && sleep 1 || true
 nginx -c "$run/nginx.conf"
 for i in $(seq 1 60); do [ "$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$port/helloWorld.asp")" != 502 ] && break; sleep 1; done
+# First run: an empty database gets its tables from the program's own setup page.
+if ! mysql -N -e "SELECT 1 FROM \`${DRATARA_DB:-dratara}\`.Version" >/dev/null 2>&1; then
+  key=$(date +%s)
+  curl -s --max-time 600 "http://127.0.0.1:$port/setupUpgradeDB.asp?sUpgradeKey=$key&action=upgrade" | grep -q '^+' &&
+    curl -s --max-time 600 "http://127.0.0.1:$port/setupUpgradeDB.asp?sUpgradeKey=$key&action=commit" >/dev/null ||
+    echo "start.sh: setupUpgradeDB.asp did not build the tables" >&2
+fi
 echo "DrataRa: http://127.0.0.1:$port/default.asp"
