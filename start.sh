@@ -33,6 +33,8 @@ http {
       root $root;
       fastcgi_pass 127.0.0.1:$fport;
       include /etc/nginx/fastcgi_params;
+      # Debian's fastcgi_params pass the host without its port; the program builds its links from it.
+      fastcgi_param HTTP_HOST \$host:\$server_port;
       fastcgi_param PATH_INFO "";
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
     }

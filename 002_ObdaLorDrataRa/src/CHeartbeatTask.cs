@@ -10,14 +10,14 @@ namespace ObdaLor.DrataRa
 	/// The heartbeat's mail task. Each mailbox whose interval (minutes) since it was last checked
 	/// has passed, longest waiting first, is read through POP or IMAP: each message not taken in
 	/// before becomes an inquiry in the mailbox's project, or an e-mail on the case its subject
-	/// names ("(Case 12)"); bounced mail is only counted. Failed logins, bounces and messages
+	/// names ("(Case 12)" in the site's language, the number after the site's case prefix);
+	/// bounced mail is only counted. Failed logins, bounces and messages
 	/// that cannot be taken in are reported through fnLogError (text, URL); a good login clears
 	/// the mailbox's login error. A new case is due when the mailbox says so. The task stops when
 	/// its time (seconds) is up.
 	/// </summary>
 	internal class CHeartbeatTask
 	{
-		private static readonly Regex reCase = new Regex("\\(Case (\\d+)\\)", RegexOptions.IgnoreCase);
 		private static readonly Regex reDeliveryReport = new Regex("^Content-Type:[ \\t]*multipart/report;(?:[^\\r\\n]|\\r?\\n[ \\t])*delivery-status", RegexOptions.Multiline | RegexOptions.IgnoreCase);
 
 		private bool fMoreWork;
@@ -131,7 +131,7 @@ namespace ObdaLor.DrataRa
 			if (reDeliveryReport.IsMatch(sHeaders) || Regex.IsMatch(sFrom, "^(mailer-daemon|postmaster)@", RegexOptions.IgnoreCase))
 				return true;
 			sSubject = (msg.Subject ?? "").Trim();
-			m = reCase.Match(sSubject);
+			m = Regex.Match(sSubject, "\\(" + Regex.Escape(g.FB_CASE_InSiteLanguage()) + " " + Regex.Escape(g.g_config.sCasePrefix ?? "") + "(\\d+)\\)", RegexOptions.IgnoreCase);
 			if (m.Success && bug.Load(m.Groups[1].Value))
 			{
 				if (bug.fOpen)

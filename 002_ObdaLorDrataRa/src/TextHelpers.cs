@@ -278,16 +278,15 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// s as a full address: as it is with a scheme, a host name ("www...") on http, a path from
-		/// this server's root, anything else under the site's address.
+		/// s as a full address: as it is with a scheme, a host name ("www...") on http; a link into
+		/// this site ("default.asp?1") stays as it is (see TestWikiLinker).
 		/// </summary>
 		internal string GetCompleteURL(string s)
 		{
 			s = (s ?? "").Trim();
 			if (StartsWithProtocol(s)) return s;
 			if (IsLikelyURL(s)) return "http://" + s;
-			if (s.StartsWith("/")) return GetServerPrefixRequest() + s;
-			return GetURLPrefix() + "/" + s;
+			return s;
 		}
 
 		/// <summary>

@@ -75,8 +75,8 @@ namespace Tests.DrataRaFeatures
 			Assert.Equal(3, index.Count);
 		}
 
-		[Fact]
-		public void TheIndexIsKeptInTheDatabaseAcrossPagesAndGenerations()
+		// The test database with the program's tables, as the site's setup makes them.
+		static __Global Db()
 		{
 			__Global g = __Global.__Current;
 			g.dbGlobal = new Wasabi.Runtime.ADO.Connection();
@@ -86,8 +86,15 @@ namespace Tests.DrataRaFeatures
 			g.preheader_was();
 			CSchema schema = new CSchema();
 			schema.LoadTables();
-			foreach (string sTable in new[] { "Setting", "IndexFile", "IndexFilePage" })
-				schema.LookupTable(sTable).Create(schema.dispatch);
+			foreach (CTable table in schema.Tables)
+				table.Create(schema.dispatch);
+			return g;
+		}
+
+		[Fact]
+		public void TheIndexIsKeptInTheDatabaseAcrossPagesAndGenerations()
+		{
+			Db();
 			string sType = "T" + Guid.NewGuid().ToString("N");
 			CIndexerInterop index = new CIndexerInterop(sType);
 			index.Load();
@@ -111,6 +118,29 @@ namespace Tests.DrataRaFeatures
 			Assert.Contains(601, indexRead.setFailed);
 			Assert.Equal("500,400,300,200,100", Search(indexRead, "hundred"));
 			Assert.Equal(new[] { "index" }, Array.ConvertAll(CIndexerInterop.Factory().GetFiles(sType, false), f => f.sFilename));
+		}
+
+		[Fact]
+		public void TheHeartbeatIndexesAChangedCaseThatSearchThenFinds()
+		{
+			__Global g = Db();
+			g.LoadLanguageExplicit("en-US", "en-US");
+			g.g_config = new CSiteConfiguration();
+			g.ix_personID = 1;
+			g.g_me = new CPerson { ixPerson = 1, fAdministrator = true };
+			string sWord = "w" + Guid.NewGuid().ToString("N");
+			CCmd cmd = g.GetCmd("INSERT INTO Project (sProject) VALUES (?)", "S");
+			cmd.SetParam(1, sWord);
+			cmd.ExecuteNonQuery();
+			cmd = g.GetCmd("INSERT INTO Bug (sTitle, ixProject, fOpen) SELECT ?, MAX(ixProject), 1 FROM Project", "S");
+			cmd.SetParam(1, "Title " + sWord);
+			cmd.ExecuteNonQuery();
+			int ixBug = g.GetCmd("SELECT MAX(ixBug) FROM Bug").ExecuteScalarInt32();
+			CFullTextIndexer.MarkAsChanged(ixBug, null);
+			new CFullTextIndexer().HeartbeatUpdateIndex(new CNotification(), "");
+			CSortReducingHits hits = (CSortReducingHits)new CFullTextIndexer().Search("title:" + sWord + " project:" + sWord, 10, 0, true, null, null);
+			Assert.Equal(1, hits.Count);
+			Assert.Equal(ixBug, hits[0]);
 		}
 
 		[Fact]
@@ -194,6 +224,37 @@ namespace Tests.DrataRaFeatures
 			Assert.Equal(new System.DateTime(2026, 12, 12, 1, 0, 0), ws.DtFromRelativeHrs(5, dtFriday, rgNone));
 		}
 
+		[Fact]
+		public void ShipDatesAreWhereTheScheduleReachesTheSimulatedHours()
+		{
+			__Global g = Db();
+			g.g_config = new CSiteConfiguration { sTimeZoneKey = "*" };
+			g.ix_personID = 1;
+			g.g_me = new CPerson { ixPerson = 1, fAdministrator = true };
+			int ixPerson = new Random().Next(100000, 900000);
+			CCmd cmd = g.GetCmd("INSERT INTO FixFor (sFixFor, fDeleted, fInactive, ixProject) VALUES (?, 0, 0, 1)", "S");
+			cmd.SetParam(1, "F" + ixPerson);
+			cmd.ExecuteNonQuery();
+			cmd = g.GetCmd("INSERT INTO Status (sStatus, fResolved, ixCategory) VALUES (?, 0, 1)", "S");
+			cmd.SetParam(1, "S" + ixPerson);
+			cmd.ExecuteNonQuery();
+			cmd = g.GetCmd("INSERT INTO Bug (sTitle, ixProject, fOpen, ixFixFor, ixStatus, ixPersonAssignedTo, ixPersonEstimator, hrsCurrEst, hrsOrigEst, hrsElapsed, ixPriority)"
+				+ " SELECT 'Estimated', 1, 1, (SELECT MAX(ixFixFor) FROM FixFor), MAX(ixStatus), ?, ?, 8, 8, 0, 1 FROM Status", "II");
+			cmd.SetParam(1, ixPerson);
+			cmd.SetParam(2, ixPerson);
+			cmd.ExecuteNonQuery();
+			int ixFixFor = g.GetCmd("SELECT MAX(ixFixFor) FROM FixFor").ExecuteScalarInt32();
+			System.DateTime dt = new System.DateTime(2026, 12, 14, 8, 0, 0);
+			CHoursRemainingReport hrs = new CHoursRemainingReport(ixFixFor, 7, true);
+			CShipDateReport ship = new CShipDateReport(ixFixFor, 7, dt);
+			// 8 hours at the ratios of a new estimator (0.6 to 3.5), on the default schedule.
+			Assert.Equal(50, hrs.rghr.Length);
+			Assert.InRange(hrs.hrLow(), 4.8, hrs.hrMid());
+			Assert.InRange(hrs.hrHigh(), hrs.hrMid(), 28);
+			Assert.Equal(new CWorkingSchedule().DtFromRelativeHrs(hrs.hrMid(), dt, new CHoliday[0]), ship.dtMid());
+			Assert.Equal(new CWorkingSchedule().DtFromRelativeHrs(hrs.hrHigh(), dt, new CHoliday[0]), ship.dtHigh());
+		}
+
 		static CHistoricalEstimate Est(double hrsEst, double hrsElapsed)
 		{
 			return new CHistoricalEstimate { hrsEst = hrsEst, hrsElapsed = hrsElapsed };
@@ -236,6 +297,40 @@ namespace Tests.DrataRaFeatures
 			Assert.Equal("b@x.io, c@x.io", g.LookupOurBcc(ref sHeaders, true));
 			Assert.Equal("To: a@x.io\r\nSubject: s", sHeaders);
 			Assert.Equal("", g.LookupOurBcc(ref sHeaders, true));
+		}
+
+		static Wasabi.Mail.Message Mail(string sHeader)
+		{
+			byte[] rgb = System.Text.Encoding.ASCII.GetBytes("From: a@x.io\r\nTo: b@x.io\r\nSubject: s\r\n" + sHeader + "\r\n\r\nText\r\n");
+			return new Wasabi.Mail.Message(new MemoryStream(rgb), true, false, false, null, "plain");
+		}
+
+		[Fact]
+		public void MailSentByProgramsIsToldApart()
+		{
+			CDispatcho disp = new CDispatcho();
+			foreach (string s in new[] { "Auto-Submitted: auto-replied", "Precedence: Bulk", "Precedence: list", "X-Autoreply: yes" })
+				Assert.True(disp.HasAutoHeaders(Mail(s)), s);
+			foreach (string s in new[] { "Auto-Submitted: no", "Precedence: first-class", "X-Priority: 1" })
+				Assert.False(disp.HasAutoHeaders(Mail(s)), s);
+		}
+
+		[Fact]
+		public void AReplyNamingItsCaseGoesOnThatCase()
+		{
+			__Global g = Db();
+			g.LoadLanguageExplicit("en-US", "en-US");
+			g.g_config = new CSiteConfiguration { sCasePrefix = "FB-" };
+			g.ix_personID = -2;
+			CCmd cmd = g.GetCmd("INSERT INTO Bug (sTitle, ixProject, fOpen) VALUES (?, 1, 1)", "S");
+			cmd.SetParam(1, "Mailed");
+			cmd.ExecuteNonQuery();
+			int ixBug = g.GetCmd("SELECT MAX(ixBug) FROM Bug").ExecuteScalarInt32();
+			Assert.False(CHeartbeatTask.TakeMessage(new CMailbox(), "From: c@x.io\r\nTo: help@x.io\r\nSubject: Re: (case FB-" + ixBug + ") Mailed\r\n\r\nThanks\r\n"));
+			Assert.Equal(ixBug, g.GetCmd("SELECT MAX(ixBug) FROM Bug").ExecuteScalarInt32());
+			cmd = g.GetCmd("SELECT COUNT(*) FROM BugEvent WHERE ixBug = ?", "I");
+			cmd.SetParam(1, ixBug);
+			Assert.Equal(1, cmd.ExecuteScalarInt32());
 		}
 
 		[Fact]

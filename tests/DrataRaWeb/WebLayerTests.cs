@@ -164,10 +164,10 @@ namespace Tests.DrataRaWeb
 			Assert.DoesNotContain("old text", s);
 		}
 
-		[Fact]
-		public void CasesTheReaderMayReadAreLinkedOnceOutsideTags()
+		// The test database with the program's tables, the person signed in a site admin. No
+		// request here: MySql.Data cannot read its settings inside one made by hand.
+		static __Global Db()
 		{
-			// No request here: MySql.Data cannot read its settings inside one made by hand.
 			__Global.__RESET();
 			__Global g = __Global.__Current;
 			g.LoadLanguageExplicit("en-US", "en-US");
@@ -178,14 +178,74 @@ namespace Tests.DrataRaWeb
 			g.preheader_was();
 			CSchema schema = new CSchema();
 			schema.LoadTables();
-			foreach (string sTable in new[] { "Bug", "BugView", "BugEvent", "Project", "Area", "FixFor", "Priority", "Category", "Status", "Person", "Plugin", "Wiki", "WikiPage" })
-				schema.LookupTable(sTable).Create(schema.dispatch);
+			foreach (CTable table in schema.Tables)
+				table.Create(schema.dispatch);
+			g.ix_personID = 1;
+			g.g_me = new CPerson { ixPerson = 1, fAdministrator = true };
+			return g;
+		}
+
+		[Fact]
+		public void KindsOfAccountExcludeEachOtherAndDeletedOnes()
+		{
+			__Global g = Db();
+			foreach (string sKind in new[] { "normal", "deleted", "community", "virtual" })
+			{
+				CCmd cmd = g.GetCmd("INSERT INTO Person (sFullName, fDeleted, fCommunity, fVirtual) VALUES (?, ?, ?, ?)", "SIII");
+				cmd.SetParam(1, sKind + Guid.NewGuid().ToString("N"));
+				cmd.SetParam(2, sKind == "deleted" ? 1 : 0);
+				cmd.SetParam(3, sKind == "community" ? 1 : 0);
+				cmd.SetParam(4, sKind == "virtual" ? 1 : 0);
+				cmd.ExecuteNonQuery();
+				int ix = g.GetCmd("SELECT MAX(ixPerson) FROM Person").ExecuteScalarInt32();
+				Assert.Equal(sKind == "normal", g.IsNormalUser(ix));
+				Assert.Equal(sKind == "community", g.IsCommunityUser(ix));
+				Assert.Equal(sKind == "virtual", g.IsVirtualUser(ix));
+			}
+			Assert.True(g.IsNormalUser());
+			Assert.False(g.IsNormalUser(-1));
+		}
+
+		[Fact]
+		public void APersonsLanguageAndLocaleAreLoadedForThem()
+		{
+			__Global g = Db();
+			g.g_config = new CSiteConfiguration { sLanguage = "*", sLocale = "en-GB" };
+			CCmd cmd = g.GetCmd("INSERT INTO Person (sFullName, sLanguage, sLocale) VALUES (?, 'pt-BR', 'de-DE')", "S");
+			cmd.SetParam(1, "Lang" + Guid.NewGuid().ToString("N"));
+			cmd.ExecuteNonQuery();
+			g.FB_CASE = null;
+			g.LoadLanguageForPerson(g.GetCmd("SELECT MAX(ixPerson) FROM Person").ExecuteScalarInt32());
+			Assert.Equal("Case", g.FB_CASE);
+			Assert.Equal("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+			g.LoadLanguageForPerson(-5);
+			Assert.Equal("en-GB", Thread.CurrentThread.CurrentCulture.Name);
+		}
+
+		[Fact]
+		public void NearDaysAreNamedAndListsShowTheShortestForm()
+		{
+			__Global g = Db();
+			g.g_config = new CSiteConfiguration { sTimeZoneKey = "*" };
+			System.DateTime dtNow = g.CTZNow(), dtUTC = Wasabi.Runtime.Dates.UTCNow();
+			Assert.EndsWith(" (today)", g.CTZsDateFromUTC(dtUTC));
+			Assert.EndsWith(" (yesterday)", g.CTZsDateFromUTC(dtUTC.AddDays(-1)));
+			Assert.EndsWith(" (tomorrow)", g.CTZsDateFromUTC(dtUTC.AddDays(1)));
+			Assert.Equal(g.InternalsDateRaw(dtNow.AddDays(-40)), g.CTZsDateFromUTC(dtUTC.AddDays(-40)));
+			Assert.Equal("past", g.InternalsDateDecorator(dtNow.AddDays(-5), true));
+			Assert.Equal(g.InternalsTime(dtNow), g.CTZsDateSmallFromUTC(dtUTC));
+			Assert.Equal(g.InternalsDateRaw(dtNow.AddYears(-2)), g.CTZsDateSmallFromUTC(dtUTC.AddYears(-2)));
+			Assert.Equal("", g.CTZsDateFromUTC(Wasabi.Runtime.Information.vbInvalidDate));
+		}
+
+		[Fact]
+		public void CasesTheReaderMayReadAreLinkedOnceOutsideTags()
+		{
+			__Global g = Db();
 			CCmd cmd = g.GetCmd("INSERT INTO Bug (sTitle, ixProject, fOpen) VALUES (?, 1, 1)", "S");
 			cmd.SetParam(1, "Linked");
 			cmd.ExecuteNonQuery();
 			string sBug = g.GetCmd("SELECT MAX(ixBug) FROM Bug").ExecuteScalarInt32().ToString();
-			g.ix_personID = 1;
-			g.g_me = new CPerson { ixPerson = 1, fAdministrator = true };
 			Assert.Equal("see <a href=\"default.asp?" + sBug + "\" " + g.CaseIdHoverJS(sBug) + " >case " + sBug + "</a> and <b title='case " + sBug + "'>case 999999</b>",
 				g.TranslateTextIntoLinks("see case " + sBug + " and <b title='case " + sBug + "'>case 999999</b>", 0));
 		}
