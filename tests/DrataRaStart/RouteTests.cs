@@ -230,5 +230,29 @@ namespace Tests.DrataRaStart
 			string s = Get("unitTest.asp?sTest=testCQuery").sBody;
 			Assert.Contains("<p id=\"summary\">1 passed, 0 failed</p>", s);
 		}
+
+		// default.asp and the set-up page, on the database start.sh set up
+
+		[Fact]
+		public void DefaultSendsASiteWithoutALicenceToTheLicencePage()
+		{
+			Answer a = Get("default.asp");
+			Assert.Equal(302, a.nStatus);
+			Assert.EndsWith("default.asp?pg=pgEditLicense", a.headers["Location"]);
+		}
+
+		[Fact]
+		public void DefaultShowsTheLogOnForm()
+		{
+			string s = Get("default.asp?pg=pgLogon").sBody;
+			Assert.Contains("name=\"sPerson\"", s);
+			Assert.Contains("value=\"preLogon\"", s);
+		}
+
+		[Fact]
+		public void SetupUpgradeDBAsksForItsKey()
+		{
+			Assert.Equal("-|Provide upgrade key", Get("setupUpgradeDB.asp").sBody);
+		}
 	}
 }
