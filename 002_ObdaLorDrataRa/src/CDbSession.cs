@@ -34,6 +34,10 @@ namespace ObdaLor.DrataRa
 				if (g.g_Session == null)
 				{
 					g.g_Session = Open(g.GetRequestCookie(sCookieName));
+					if (g.g_Session.IsNewSession)
+					{
+						g.g_Session.SendCookie();
+					}
 				}
 				return g.g_Session;
 			}
@@ -91,7 +95,7 @@ namespace ObdaLor.DrataRa
 		{
 			HttpCookie cookie = new HttpCookie(sCookieName, sSessionId);
 			cookie.HttpOnly = true;
-			__Global.__Current.Response.Cookies.Add(cookie);
+			__Global.__Current.Response.Cookies.Set(cookie);
 		}
 
 		internal ICollection<string> Keys

@@ -553,6 +553,18 @@ namespace ObdaLor.DrataRa {
                 tbl.AddBinary("sPage", 8000, false, "", "", "The data for the page");
                 tbl.AddIndex("IX_ixIndexFile_nPage", "ixIndexFile, nPage", "");
 
+                tbl = AddTable("CookiePersist", "", "Log-on tokens: \"Log on automatically\" cookies, API and plugin tokens.");
+                tbl.AddPrimaryKey("ixCookiePersist");
+                tbl.AddVarchar("cookiesite", 255, true, "''", "", "The cookie path of the site that gave the token.");
+                tbl.AddInt("ixPerson", true, "0", "", "Foreign key to the Person table.");
+                tbl.AddVarchar("token", 40, true, "''", "", "The token.");
+                tbl.AddInt("ixPlugin", true, "0", "", "Foreign key to the Plugin table, or 0 for a log-on or API token.");
+                tbl.AddIndex("CookiePersistToken", "token", "");
+
+                tbl = AddTable("License", "", "The machine name the licensing code gave this site (spid).");
+                tbl.AddPrimaryKey("ixLicenseSpid");
+                tbl.AddVarchar("spid", 255, true, "''", "", "The machine name.");
+
                 tbl = AddTable("Licenses", "", "The Licenses table contains the licenses for your copy of DrataRa. Its structure is undocumented.");
                 tbl.AddPrimaryKey("ixLicense");
                 tbl.AddVarchar("sLicense", 255, false, "''", "", "");
@@ -688,6 +700,9 @@ namespace ObdaLor.DrataRa {
                 tbl.AddSmallInt("fVirtual", true, "0", "", "1 if this is a virtual (cannot log in) user.");
                 tbl.AddVarchar("sHomepage", 255, false, "''", "", "User's homepage (optional)");
                 tbl.AddDate("dtRegistered", false, "", "", "Date in UTC that the user first registered");
+                tbl.AddInt("ixPersonNoLongerSpy", true, "0", "", "1 if this person may not log on as a licensed user (licensing).");
+                tbl.AddSmallInt("fSparePerson", true, "0", "", "1 if this person may log on when every licence is in use (licensing).");
+                tbl.AddSmallInt("fPluginIndependent", true, "0", "", "1 if this person exists only for a plugin and may not log on (licensing).");
                 // The FILTER_ columns mirror the Filter table and hold the person's current,
                 // unsaved filter. A new filter column has to be added in both places.
                 tbl.AddVarchar("FILTER_fOpenBugs", 4, false, "'ON'", "", "");

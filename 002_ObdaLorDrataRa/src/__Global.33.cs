@@ -580,7 +580,7 @@ namespace ObdaLor.DrataRa
          return GetTip;
       }
       
-      public int[] g_rgixTabIndex;
+      public int[] g_rgixTabIndex = new int[(int)TabIndexArea.UpperBound + 1];
       [ExecuteAnywhere]
       internal string GetTabIndex(TabIndexArea nArea)
       {

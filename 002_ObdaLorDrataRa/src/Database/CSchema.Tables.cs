@@ -90,6 +90,10 @@ namespace ObdaLor.DrataRa
 					tbl.Create(dispatch);
 				}
 				dispatch.RunHookFunctions();
+				if (g.g_fMySQL)
+				{
+					CreateProgramNameFunction();
+				}
 				FinalUpdates(oldVersion);
 				if (oldVersion != __Global.DB_VERSION)
 				{
@@ -104,6 +108,16 @@ namespace ObdaLor.DrataRa
 				g.g_dul.bLogDBUpdates = false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The licensing code names the site's machine by SQL Server's PROGRAM_NAME(), one value for
+		/// every connection of the site; on MySQL/MariaDB the schema gives that function, answering
+		/// the database's name.
+		/// </summary>
+		private void CreateProgramNameFunction()
+		{
+			g.g_SQLRunner.RunSQL("CREATE FUNCTION IF NOT EXISTS PROGRAM_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE()");
 		}
 
 		/// <summary>
