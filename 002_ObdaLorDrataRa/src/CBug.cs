@@ -562,6 +562,12 @@ namespace ObdaLor.DrataRa
 			{
 				return;
 			}
+			if (ixBug < 1)
+			{
+				// A new case has no number yet: its tags are stored with its first save.
+				rgsTagsRequest = rgsTags;
+				return;
+			}
 			foreach (string s in rgsTags)
 			{
 				if (Strings.Len(Strings.Trim(s)) > 0)
@@ -866,21 +872,39 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// Ties the attachments sAttachments (comma-separated ixAttachment) to event ixBugEvent.
+		/// The ixAttachment of each entry of sAttachments: an id as it is, or the path of a file
+		/// the case form uploaded (one a line, as SubmitBug gives them), stored as a new attachment.
+		/// </summary>
+		private static ArrayList AttachmentIds(string sAttachments)
+		{
+			ArrayList list = new ArrayList();
+			int ix;
+			foreach (string s in (sAttachments ?? "").Split('\n'))
+			{
+				if (!int.TryParse(Strings.Trim(s), out ix) && Strings.Len(Strings.Trim(s)) > 0)
+				{
+					ix = new CAttachment().BuildFromUploadedFile(Strings.Trim(s));
+				}
+				if (ix > 0)
+				{
+					list.Add(ix);
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Ties the attachments sAttachments (see AttachmentIds) to event ixBugEvent.
 		/// </summary>
 		private static void CAttachmentLink(string sAttachments, int ixBugEvent)
 		{
 			CCmd cmd;
-			int ix;
-			foreach (string s in (sAttachments ?? "").Split(','))
+			foreach (int ix in AttachmentIds(sAttachments))
 			{
-				if (int.TryParse(Strings.Trim(s), out ix) && ix > 0)
-				{
-					cmd = g.GetCmd("INSERT INTO AttachmentReference (ixAttachment, ixBugEvent, ixWikiPage, ixTemplate, fLatest) VALUES (?, ?, -1, -1, 0)", "II");
-					cmd.SetParam(1, ix);
-					cmd.SetParam(2, ixBugEvent);
-					cmd.ExecuteNonQuery();
-				}
+				cmd = g.GetCmd("INSERT INTO AttachmentReference (ixAttachment, ixBugEvent, ixWikiPage, ixTemplate, fLatest) VALUES (?, ?, -1, -1, 0)", "II");
+				cmd.SetParam(1, ix);
+				cmd.SetParam(2, ixBugEvent);
+				cmd.ExecuteNonQuery();
 			}
 		}
 
@@ -1010,7 +1034,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Sends mail from the case (sCommand "reply", "forward" or "email"): the message, with
-		/// the attachments sAttachments (comma-separated ixAttachment) and those of event
+		/// the attachments sAttachments (see AttachmentIds) and those of event
 		/// ixBugEventAttachment not in sOmitAtt, goes to the mail queue and is recorded on the case
 		/// as its text. Returns the new ixBugEvent, 0 with sError set when the message cannot be
 		/// made (a bad address).
@@ -1030,12 +1054,9 @@ namespace ObdaLor.DrataRa
 			{
 				return 0;
 			}
-			foreach (string s in (sAttachments ?? "").Split(','))
+			foreach (int ixAtt in AttachmentIds(sAttachments))
 			{
-				if (int.TryParse(s.Trim(), out ix) && ix > 0)
-				{
-					listAttachments.Add(Conversion.CStr(ix));
-				}
+				listAttachments.Add(Conversion.CStr(ixAtt));
 			}
 			if (ixBugEventAttachment > 0)
 			{

@@ -450,10 +450,10 @@ namespace ObdaLor.DrataRa {
             CBugEvent oThisBugEvent = null;
             string sHTML2 = null;
             oMe = this.GetMe();
-            // An empty sBugs still gives one element, so aBugs[0] exists.
+            // An empty sBugs gives no element: no case is loaded, so none is readable.
             aBugs = Strings.Split(this.sBugs, ",", null, null);
             goBug = new CBug();
-            goBug.Load(aBugs[0]);
+            if (aBugs.Length > 0) goBug.Load(aBugs[0]);
             if (goBug.CanRead()) {
                 iBug = this.BugCount(this.sBugs);
                 fMultiEdit = (iBug > 1);
