@@ -797,7 +797,7 @@ namespace ObdaLor.DrataRa
 			}
 			Action<string, string, string> line = (sField, sOld, sNew) =>
 			{
-				if (sOld != sNew)
+				if ((sOld ?? "") != (sNew ?? ""))
 				{
 					sb.Append(sField + " changed from '" + sOld + "' to '" + sNew + "'.\r\n");
 				}
