@@ -18,7 +18,7 @@ namespace ObdaLor.DrataRa
 			"preEditInterval", "preEditProjectPercentTime", "preForceUnlockSearch", "preForgotPassword", "preInstallLicense",
 			"preLoadFilter", "preLogOff", "preMarkViewed", "preMoveDiscussReviewTopics", "preMultiSearch",
 			"preReassignDeactivated", "preResetPassword", "preResetStuckMessages", "preResumeFB", "preSaveFilterDueToday",
-			"preSaveFilterEZ", "preSaveFilterPastDue", "preSaveInboxFilter", "preSaveReleaseNotes", "preSearch",
+			"preSaveCurrentFilter", "preSaveFilterEZ", "preSaveFilterPastDue", "preSaveInboxFilter", "preSaveReleaseNotes", "preSearch",
 			"preSearchChangeView", "preShowError", "preSpam", "preSubscribe", "preUndeleteFixFor",
 			"preUnsubscribe", "preUpgradeDatabase", "preWorkOn" };
 

@@ -283,6 +283,12 @@ namespace ObdaLor.DrataRa
 			if (req["fGridView"] != null) m_fGridView = OnFromRequest(req["fGridView"]);
 			if (req["fGlobal"] != null) m_fGlobal = OnFromRequest(req["fGlobal"]);
 			if (req["sFilterNewName"] != null) sFilterNewName = req["sFilterNewName"];
+			// A built-in view chosen by name is the grid (outline or flat) or the list it names.
+			if (req["sView"] != null && m_sView != "" && UsesBuiltInView())
+			{
+				m_fGridView = m_sView.StartsWith("grid-");
+				m_fFlatView = m_sView == "grid-flat";
+			}
 			m_sort = null;
 		}
 
@@ -315,6 +321,11 @@ namespace ObdaLor.DrataRa
 			if (ixSameName > 0 && ixFilter == -1)
 			{
 				ixFilter = ixSameName;
+			}
+			// A saved filter edited with a new name typed (sFilterNewName) takes that name.
+			if (ixFilter > 0 && Strings.Len(Strings.Trim(sFilterNewName)) > 0)
+			{
+				sFilterName = Strings.Left(Strings.Trim(sFilterNewName), 40);
 			}
 			m_sFilterName = sFilterName;
 			m_ixPerson = ixPerson;
@@ -354,6 +365,7 @@ namespace ObdaLor.DrataRa
 			}
 			update.UpdateString("FILTER_fOpenBugs", m_fOpenBugs ? "ON" : "OFF");
 			update.UpdateString("FILTER_fClosedBugs", m_fClosedBugs ? "ON" : "OFF");
+			update.UpdateInt("fGridView", m_fGridView ? 1 : 0);
 			update.AddWhere("ixPerson = @ixPersonCurrent");
 			update.SetParamInt("ixPersonCurrent", ixPerson);
 			update.Execute();

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Tests.Behind
+{
+	// A logged-on user's jobs on cases, through the pages of the copy of the site behind the
+	// licence check: open, edit, assign, resolve, close and reopen a case, lists and filters,
+	// search, mail from a case, relations, time, reports and the API.
+	public class CaseTests
+	{
+		// The form whose tag holds sForm (its name or id) on the last page: its action and its
+		// fields as a browser posts them (checked boxes, selected options), with rgOverride
+		// (name, value...) put in their place.
+		public static object[] Form(BehindSite site, string sForm, out string sAction, params object[] rgOverride)
+		{
+			string s = site.sBody;
+			int i = s.IndexOf("name=\"" + sForm + "\"");
+			if (i < 0) i = s.IndexOf("id=\"" + sForm + "\"");
+			Assert.True(i >= 0, "the page has the form " + sForm);
+			int iStart = s.LastIndexOf("<form", i);
+			int iEnd = s.IndexOf("</form>", i);
+			string sForm1 = iEnd < 0 ? s.Substring(iStart) : s.Substring(iStart, iEnd - iStart);
+			sAction = HttpUtility.HtmlDecode(Regex.Match(sForm1, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+			List<object> rg = new List<object>();
+			HashSet<string> setOver = new HashSet<string>();
+			for (int j = 0; j < rgOverride.Length; j += 2) setOver.Add((string)rgOverride[j]);
+			foreach (Match m in Regex.Matches(sForm1, "<(input|select|textarea)\\b([^>]*)>", RegexOptions.IgnoreCase))
+			{
+				string sAttr = m.Groups[2].Value, sTag = m.Groups[1].Value.ToLower();
+				string sName = Attr(sAttr, "name");
+				string sType = sTag == "input" ? (Attr(sAttr, "type") ?? "text").ToLower() : sTag;
+				if (sName == null || setOver.Contains(sName) || Array.IndexOf(new[] { "submit", "button", "file", "image", "reset" }, sType) >= 0) continue;
+				if ((sType == "checkbox" || sType == "radio") && !Regex.IsMatch(sAttr, "\\bchecked")) continue;
+				string sValue;
+				if (sTag == "select")
+				{
+					string sOptions = sForm1.Substring(m.Index + m.Length, sForm1.IndexOf("</select>", m.Index) - m.Index - m.Length);
+					Match mSel = Regex.Match(sOptions, "<option[^>]*\\bselected[^>]*>");
+					Match mFirst = Regex.Match(sOptions, "<option[^>]*>");
+					sValue = mSel.Success ? Attr(mSel.Value, "value") : mFirst.Success ? Attr(mFirst.Value, "value") : "";
+				}
+				else if (sTag == "textarea")
+					sValue = HttpUtility.HtmlDecode(sForm1.Substring(m.Index + m.Length, sForm1.IndexOf("</textarea>", m.Index) - m.Index - m.Length));
+				else
+					sValue = Attr(sAttr, "value") ?? (sType == "checkbox" || sType == "radio" ? "on" : "");
+				rg.Add(sName);
+				rg.Add(sValue ?? "");
+			}
+			rg.AddRange(rgOverride);
+			return rg.ToArray();
+		}
+
+		static string Attr(string sAttr, string sName)
+		{
+			Match m = Regex.Match(sAttr, "\\b" + sName + "=(\"([^\"]*)\"|'([^']*)'|([^\\s>]+))", RegexOptions.IgnoreCase);
+			return !m.Success ? null : HttpUtility.HtmlDecode(m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value);
+		}
+
+		// Posts form sForm of the last page with rgOverride put in.
+		public static string PostForm(BehindSite site, string sForm, params object[] rgOverride)
+		{
+			string sAction;
+			object[] rg = Form(site, sForm, out sAction, rgOverride);
+			return site.Post(sAction.StartsWith("http") ? sAction.Substring(site.sSite.Length) : sAction, rg);
+		}
+
+		// Opens a case through the new case form (the first project, area, milestone and the
+		// administrator as its owner, unless rgOverride says else); returns its number.
+		public static int NewCase(BehindSite site, string sTitle, params object[] rgOverride)
+		{
+			site.Get("default.asp?pg=pgEditBug&command=new");
+			List<object> rg = new List<object> { "sTitle", sTitle, "OK", "OK" };
+			rg.AddRange(rgOverride);
+			PostForm(site, "formWithProject", rg.ToArray());
+			Assert.Equal(200, site.nStatus);
+			int ixBug = int.Parse(Regex.Match(site.sBody, "name=\"ixBug\" value=\"([1-9][0-9]*)\"").Groups[1].Value);
+			Assert.Contains(HttpUtility.HtmlEncode(sTitle), site.sBody);
+			return ixBug;
+		}
+
+		// Runs command sCommand (edit, assign, resolve, close, reopen, reactivate...) on case
+		// ixBug through its form, as the case page's link opens it.
+		public static void Act(BehindSite site, int ixBug, string sCommand, params object[] rgOverride)
+		{
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pg=pgEditBug&amp;ixBug=" + ixBug + "&amp;command=" + sCommand + "&amp;ixBugEventLatest=[0-9]+)\"");
+			Assert.True(m.Success, "the case page links to " + sCommand);
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			List<object> rg = new List<object> { "OK", "OK" };
+			rg.AddRange(rgOverride);
+			PostForm(site, "formWithProject", rg.ToArray());
+		}
+
+		static string Unique(string s) { return s + " " + Guid.NewGuid().ToString("N").Substring(0, 10); }
+
+		[Fact]
+		public void ANewCaseShowsItsFieldsItsTagsAndItsFile()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTitle = Unique("New case"), sTag = "tag" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			byte[] rgb = { 0, 1, 2, 255, 254, 65, 66, 10, 13, 0 };
+			int ixBug = NewCase(site, sTitle, "ixArea", "2", "ixCategory", "2", "ixPriority", "4", "sDueDate", "12/30/2030",
+				"sDueTime", "9:00 AM", "hrsCurrEstNew", "5", "sTags", sTag + ",second", "sEvent", "The text of " + sTitle,
+				"File1", new FileField("case.bin", rgb));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			foreach (string s in new[] { sTitle, "Sample Project", "Documentation", "Undecided", "Ada Admin", "Feature", "4 – Fix If Time", "12/30/2030", "5h", sTag, "second", "The text of " + sTitle })
+				Assert.Contains(s, site.sBody);
+			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pg=pgDownload&amp;pgType=pgFile[^\"]*)\"");
+			Assert.True(m.Success, "the case lists its file");
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.Equal(rgb, site.rgbBody);
+			// An empty title: the case is opened as the no-title text, with the program's warning.
+			NewCase(site, "No", "sTitle", "");
+			Assert.Contains("Warning no", site.sBody);
+		}
+
+		[Fact]
+		public void EditAssignResolveCloseReopenAndReactivateAreInTheHistoryAndTheList()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sBob = Unique("Bob"), sEmail = Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.org";
+			site.Get("default.asp?pg=pgCreateAccount&pgBack=pgPeople");
+			PostForm(site, "formWithGroup", "sFullName", sBob, "sEmail", sEmail, "nType", "0", "fDeleted", "0", "sPassword1", "Secret123", "sPassword2", "Secret123", "OK", "OK");
+			Assert.NotEqual(500, site.nStatus);
+			string sTitle = Unique("Lifecycle");
+			int ixBug = NewCase(site, sTitle);
+			Act(site, ixBug, "edit", "sTitle", sTitle + " edited", "sEvent", "c-edit");
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			string ixBob = Regex.Match(site.sBody, "<option[^>]*value=\"([0-9]+)\"[^>]*>" + sBob).Groups[1].Value;
+			Assert.NotEqual("", ixBob);
+			Act(site, ixBug, "assign", "ixPersonAssignedTo", ixBob, "sEvent", "c-assign");
+			site.Get("default.asp?pg=pgList");
+			Assert.Matches(Regex.Escape(sTitle) + " edited(.|\\n)*?" + Regex.Escape(sBob), site.sBody);
+			Act(site, ixBug, "resolve", "ixStatus", "2", "sEvent", "c-resolve");
+			Act(site, ixBug, "reactivate", "sEvent", "c-reactivate");
+			Act(site, ixBug, "resolve", "ixStatus", "3", "sEvent", "c-resolve2");
+			Act(site, ixBug, "close", "sEvent", "c-close");
+			Act(site, ixBug, "reopen", "sEvent", "c-reopen");
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Matches("Bugevent edited(.|\\n)*c-edit(.|\\n)*Bugevent assigned(.|\\n)*c-assign(.|\\n)*Bugevent resolved(.|\\n)*c-resolve(.|\\n)*Bugevent reactivated(.|\\n)*c-reactivate"
+				+ "(.|\\n)*c-resolve2(.|\\n)*Bugevent closed(.|\\n)*c-close(.|\\n)*Bugevent reopened(.|\\n)*c-reopen", site.sBody);
+			Assert.DoesNotContain("Version changed from '' to ''", site.sBody);
+			// An edit of a case that changed since its form was opened is refused.
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=edit");
+			PostForm(site, "formWithProject", "ixBugEventLatest", "1", "sEvent", "stale", "OK", "OK");
+			Assert.Contains("Someone else edited", site.sBody);
+		}
+	}
+}
