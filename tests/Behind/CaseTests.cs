@@ -113,7 +113,7 @@ namespace Tests.Behind
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.Equal(rgb, site.rgbBody);
 			// An empty title: the case is opened as the no-title text, with the program's warning.
-			NewCase(site, "No", "sTitle", "");
+			NewCase(site, "");
 			Assert.Contains("Warning no", site.sBody);
 		}
 
@@ -147,6 +147,114 @@ namespace Tests.Behind
 			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=edit");
 			PostForm(site, "formWithProject", "ixBugEventLatest", "1", "sEvent", "stale", "OK", "OK");
 			Assert.Contains("Someone else edited", site.sBody);
+		}
+
+		// The value of the option of select sSelect on the last page whose text starts with sText.
+		public static string Option(BehindSite site, string sSelect, string sText)
+		{
+			int i = site.sBody.IndexOf("name=\"" + sSelect + "\"");
+			Assert.True(i >= 0, "the page has the list " + sSelect);
+			string sOptions = site.sBody.Substring(i, site.sBody.IndexOf("</select>", i) - i);
+			Match m = Regex.Match(sOptions, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(HttpUtility.HtmlEncode(sText)));
+			Assert.True(m.Success, sSelect + " offers " + sText);
+			return m.Groups[1].Value;
+		}
+
+		// The cases the list shows (their numbers), after pre (a query) has run on pgList.
+		static string ListOf(BehindSite site, string sQuery)
+		{
+			site.Get("default.asp?pg=pgList" + sQuery);
+			Assert.Equal(200, site.nStatus);
+			return site.sBody;
+		}
+
+		static bool Lists(string sBody, int ixBug)
+		{
+			return sBody.Contains("href=\"default.asp?" + ixBug + "\"");
+		}
+
+		[Fact]
+		public void FiltersPickCasesAndAreSavedPickedRenamedAndDeleted()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixOpen = NewCase(site, Unique("Filter open"), "ixCategory", "2");
+			int ixClosed = NewCase(site, Unique("Filter closed"), "ixCategory", "1");
+			Act(site, ixClosed, "resolve", "ixStatus", "2");
+			Act(site, ixClosed, "close");
+			string sName = Unique("Closed bugs");
+			site.Get("default.asp?pg=pgFilter");
+			string ixAda = Option(site, "ixPersonAssignedTo", "Ada Admin");
+			PostForm(site, "sGridColumns", "sFilterName", sName, "fOpenBugs", "0", "fClosedBugs", "1", "ixProject", "1", "ixCategory", "1",
+				"ixPersonAssignedTo", ixAda, "sGridColumns", "1,2,3,8", "sGridColumnWidths", "50,50,300,100", "OK", "OK");
+			string sList = ListOf(site, "");
+			Assert.True(Lists(sList, ixClosed) && !Lists(sList, ixOpen), "closed bugs assigned to Ada in the project");
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "ixCategory", "2", "OK", "OK");
+			sList = ListOf(site, "");
+			Assert.True(Lists(sList, ixOpen) && !Lists(sList, ixClosed), "open features");
+			// The saved filter, picked again from the filters page, then renamed and deleted.
+			site.Get("default.asp?pg=pgManageFilters");
+			string ixFilter = Regex.Match(site.sBody, "pre=preLoadFilter&amp;ixFilter=([0-9]+)\">" + Regex.Escape(sName)).Groups[1].Value;
+			Assert.NotEqual("", ixFilter);
+			sList = ListOf(site, "&pre=preLoadFilter&ixFilter=" + ixFilter);
+			Assert.True(Lists(sList, ixClosed) && !Lists(sList, ixOpen), "the saved filter picked again");
+			site.Get("default.asp?pg=pgFilter&ixFilter=" + ixFilter);
+			PostForm(site, "sGridColumns", "sFilterNewName", sName + " renamed", "OK", "OK");
+			site.Get("default.asp?pg=pgManageFilters");
+			Assert.Contains(sName + " renamed", site.sBody);
+			// An empty new name is refused with the program's message.
+			site.Get("default.asp?pg=pgFilter&ixFilter=" + ixFilter);
+			PostForm(site, "sGridColumns", "sFilterNewName", "", "OK", "OK");
+			Assert.Contains("Filter name required", site.sBody);
+			site.Get("default.asp?pg=pgManageFilters");
+			site.Get(HttpUtility.HtmlDecode(Regex.Match(site.sBody, "default.asp\\?pg=pgManageFilters&amp;pre=preDeleteFilter[^\"]*ixFilter=" + ixFilter + "\"").Value.TrimEnd('"')));
+			Assert.DoesNotContain("ixFilter=" + ixFilter + "\"", site.sBody);
+		}
+
+		[Fact]
+		public void TheListShowsTheChosenColumnsAsAFlatOrOutlineGrid()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = NewCase(site, Unique("Grid"));
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100", "OK", "OK");
+			site.Get("default.asp?pgx=FS&sView=grid-flat");
+			string sList = ListOf(site, "");
+			Assert.Contains("images/flat_large.png", sList);
+			Assert.Matches("<th[^>]*>Case</th><th[^>]*>Title</th><th[^>]*>Project</th>", sList);
+			Assert.Matches("default.asp\\?" + ixBug + "\">[^<]*</a></td><td>Sample Project</td>", sList);
+			site.Get("default.asp?pgx=FS&sView=grid-outline");
+			Assert.Contains("images/outline_large.png", ListOf(site, ""));
+			site.Get("default.asp?pgx=FS&sView=list");
+			Assert.Contains("images/list_large.png", ListOf(site, ""));
+		}
+
+		static string Search(BehindSite site, string sSearch)
+		{
+			return ListOf(site, "&pre=preMultiSearch&searchFor=" + HttpUtility.UrlEncode(sSearch));
+		}
+
+		[Fact]
+		public void SearchFindsWordsOfTitlesAndCommentsAndTheAxesOnceTheHeartbeatIndexedThem()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sWord = "qz" + Guid.NewGuid().ToString("N").Substring(0, 8), sComment = "cm" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			int ixA = NewCase(site, "Alpha " + sWord, "sEvent", "said " + sComment);
+			int ixB = NewCase(site, "Beta " + sWord, "ixCategory", "2");
+			Act(site, ixB, "resolve", "ixStatus", "9");
+			for (int i = 0; i < 5 && new BehindSite().Get("heartbeat.asp") != "-"; i++) { }
+			Assert.True(Lists(Search(site, sWord), ixA) && Lists(site.sBody, ixB), "a word of the titles");
+			Assert.True(Lists(Search(site, sComment), ixA) && !Lists(site.sBody, ixB), "a word of a comment");
+			Assert.True(Lists(Search(site, sWord + " assignedto:\"Ada Admin\" project:\"Sample Project\""), ixA), "assignedto: and project:");
+			Assert.True(!Lists(Search(site, sWord + " status:active"), ixB) && Lists(site.sBody, ixA), "status:");
+			Search(site, sWord + " orderby:\"-title\"");
+			Assert.True(site.sBody.IndexOf("Beta " + sWord) < site.sBody.IndexOf("Alpha " + sWord), "orderby:");
+			// The list's axis links search what they show.
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=assignedto%3a%22Ada\\+Admin%22)\"");
+			Assert.True(m.Success, "the list links to an assignedto: search");
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.True(Lists(site.sBody, ixA), "the list's assignedto: link");
+			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
 		}
 	}
 }
