@@ -8,7 +8,7 @@ namespace ObdaLor.DrataRa
 {
 	/// <summary>
 	/// Lists of areas, for one project (Load) or all of them, as recordsets with the columns
-	/// ixArea, sArea, ixProject, sProject, nType, cDoc, fDeleted, ixPersonOwner and the owner's
+	/// ixArea, sArea, ixProject, sProject, nType, cDoc, fDeleted, ixPersonOwner (null for the project's primary contact) and the owner's
 	/// sPersonOwner, sEmail and sPhone, ordered by project and name.
 	/// </summary>
 	internal class CAreaList
@@ -24,10 +24,12 @@ namespace ObdaLor.DrataRa
 		private static CSelectQuery Query()
 		{
 			CSelectQuery query = new CSelectQuery("Area");
-			foreach (string sCol in new string[] { "ixArea", "sArea", "ixProject", "nType", "cDoc", "fDeleted", "ixPersonOwner" })
+			foreach (string sCol in new string[] { "ixArea", "sArea", "ixProject", "nType", "cDoc", "fDeleted" })
 			{
 				query.AddSelect("Area." + sCol + " AS " + sCol);
 			}
+			// Null where the area takes the project's primary contact (Area.ixPersonOwner -1).
+			query.AddSelect("Person.ixPerson AS ixPersonOwner");
 			query.AddSelect("Project.sProject AS sProject");
 			query.AddSelect("Person.sFullName AS sPersonOwner");
 			query.AddSelect("Person.sEmail AS sEmail");
@@ -39,7 +41,7 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The areas not deleted (all with fIncludeDeleted) of the loaded project, or of every
+		/// The areas not deleted of the loaded project, or of every
 		/// project when none is loaded. With fReadableOnly only those of projects the logged-on
 		/// user may read; with fAddProject those plus the loaded project's.
 		/// </summary>
@@ -47,7 +49,8 @@ namespace ObdaLor.DrataRa
 		{
 			CSelectQuery query = Query();
 			string sReadable = "Area.ixProject IN (" + __Global.__Current.SQLUsersProjects(ACLPermission.Read) + ")";
-			if (fIncludeDeleted != true) query.AddWhere("Area.fDeleted = 0 AND Project.fDeleted = 0");
+			// A deleted area is listed nowhere, the project page's list (fIncludeDeleted true) included.
+			query.AddWhere("Area.fDeleted = 0 AND Project.fDeleted = 0");
 			if (fAddProject == true)
 			{
 				query.AddWhere((fReadableOnly == true ? sReadable : "1 = 1") + " OR Area.ixProject = @ixProjectList");

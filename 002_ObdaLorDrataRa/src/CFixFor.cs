@@ -146,6 +146,13 @@ namespace ObdaLor.DrataRa
 			return !string.IsNullOrEmpty(ctzsdt) && Information.IsDate(ctzsdt);
 		}
 
+		/// <summary>True when ctzsdt is blank or None, as the form shows and asks for no date: "(None)".</summary>
+		internal static bool IsNoDate(string ctzsdt)
+		{
+			string s = Strings.Trim(ctzsdt ?? "").Trim('(', ')');
+			return s.Length == 0 || string.Equals(s, __Global.__Current.FB_NONE, StringComparison.OrdinalIgnoreCase);
+		}
+
 		/// <summary>The UTC time of ctzsdt, a date typed in the user's time zone.</summary>
 		internal static System.DateTime DtFromCTZsDate(string ctzsdt)
 		{
@@ -223,12 +230,12 @@ namespace ObdaLor.DrataRa
 					fOk = false;
 				}
 			}
-			if (!string.IsNullOrEmpty(Strings.Trim(sDt ?? "")))
+			if (!IsNoDate(sDt))
 			{
 				if (CheckDate(sDt)) dtNew = DtFromCTZsDate(sDt);
 				else { sDateMessage = __Global.__Current.FB_DATE; fOk = false; }
 			}
-			if (!string.IsNullOrEmpty(Strings.Trim(sDtStart ?? "")))
+			if (!IsNoDate(sDtStart))
 			{
 				if (CheckDate(sDtStart)) dtStartNew = DtFromCTZsDate(sDtStart);
 				else { sStartAfterMessage = __Global.__Current.FB_DATE; fOk = false; }

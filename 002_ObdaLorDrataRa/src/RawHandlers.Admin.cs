@@ -92,12 +92,12 @@ namespace ObdaLor.DrataRa
 		// -------------------------------------------------------------
 
 		/// <summary>
-		/// The milestone editor of the project being edited: ala carte pages send it as
-		/// ixProjectEditing, other pages as ixProject (as RawpreDeleteFixFor does).
+		/// The milestone editor of the project being edited: the editor's own links and dialogs
+		/// send it as ixProjectEditing, other pages as ixProject; with neither, -1 (all projects).
 		/// </summary>
 		internal CMilestoneEditor RequestMilestoneEditor()
 		{
-			return MilestoneEditor(fAlaCarte ? IntRequest("ixProjectEditing") : IntRequest("ixProject"), BoolRequest("fAnyProject"));
+			return MilestoneEditor(IntRequest("ixProjectEditing", IntRequest("ixProject", -1)), BoolRequest("fAnyProject"));
 		}
 
 		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
@@ -597,6 +597,10 @@ namespace ObdaLor.DrataRa
 			while (!rs.EOF)
 			{
 				DlgItemBegin("");
+				if (IsAdmin())
+				{
+					DeleteIcon("default.asp?pg=pgDeleteProject&amp;ixProject=" + Conversion.CLng(rs["ixProject"].Value));
+				}
 				Response.Write("<a href=\"default.asp?pg=pgEditProject&amp;ixProject=" + Conversion.CLng(rs["ixProject"].Value) + "\">" + UnicodeClean(Conversion.CStr(rs["sProject"].Value)) + "</a>");
 				DlgItemEnd();
 				rs.MoveNext();
@@ -613,7 +617,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas and milestones.
+		/// existing project also shows its areas and milestones, the new one (-1) the global milestones.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -650,6 +654,11 @@ namespace ObdaLor.DrataRa
 			{
 				DoListAreas(ixProject);
 				MilestoneEditor(ixProject, false).PgListFixFors();
+			}
+			else if (ixProject == -1)
+			{
+				// The global milestones' editor comes back here (its MilestonePageUrl).
+				MilestoneEditor(-1, true).PgListFixFors();
 			}
 		}
 

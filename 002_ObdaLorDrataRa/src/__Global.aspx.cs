@@ -561,7 +561,7 @@ namespace ObdaLor.DrataRa {
 				Response.Write("\"" + "\r\n" + "\t" + "\t\t\t\t\t\t\t" + "style=\"width:300px;\"" + "\r\n" + "\t" + "\t\t\t\t\t\t\t" + "maxlength=\"255\"" + "\r\n" + "\t" + "\t\t\t\t\t\t\t" + "class=\"dlg dlgText\"" + "\r\n" + "\t" + "\t\t\t\t\t\t\t" + "/>" + "\r\n" + "\t" + "\t\t\t\t\t\t\t" + "\r\n" + "\t" + "\t\t\t\t" + "</td>" + "\r\n" + "\t" + "\t\t\t\t" + "<td align=\"center\">" + "\r\n" + "\t" + "\t\t\t\t\t" + "<input type=\"radio\" name=\"ixDefault\" value=\"");
 				Response.Write(rs["ixPriority"].Value);
 				Response.Write("\" ");
-				Response.Write(CheckedIfTrue((int)rs["fDefault"].Value == 1));
+				Response.Write(CheckedIfTrue(Conversion.CLng(rs["fDefault"].Value) == 1));
 				Response.Write(" >" + "\r\n" + "\t" + "\t\t\t\t" + "</td>" + "\r\n" + "\r\n" + "\t" + "\t\t\t" + "</tr>" + "\r\n" + "\r\n" + "\t" + "\t\t\t" + "");
 				nZebra++;
 				rs.MoveNext();

@@ -1,0 +1,152 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests.Behind
+{
+	// The administrator's setup pages on the copy of the site behind the licence check: each job
+	// is run from its page, posting the page's own form fields.
+	public class SetupTests
+	{
+		static string Unique(string s) { return s + " " + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+		// The id a link on the last page gives after sKey= next to the text sText.
+		static int IdNear(BehindSite site, string sKey, string sText)
+		{
+			Match m = Regex.Match(site.sBody, sKey + "=(-?\\d+)[^>]*>\\s*" + Regex.Escape(sText) + "\\s*<");
+			Assert.True(m.Success, sText + " is linked on the page");
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		static int NewProject(BehindSite site, string sProject)
+		{
+			site.Get("default.asp?pg=pgEditProject&ixProject=-1");
+			site.Post("default.asp", "pre", "preNewProject", "sActionToken", site.ActionToken(), "ixProject", "-1", "pgBack", "pgProjects",
+				"sProject", sProject, "ixPersonOwner", site.Field("ixPersonOwner") ?? "2", "OK", "OK");
+			Assert.Contains(">" + sProject + "</a>", site.sBody);
+			return IdNear(site, "ixProject", sProject);
+		}
+
+		[Fact]
+		public void AProjectIsMadeEditedAndDeletedWithAndWithoutCases()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sProject = Unique("Project"), sRenamed = Unique("Renamed");
+			int ixProject = NewProject(site, sProject);
+			site.Get("default.asp?command=new&pg=pgEditBug");
+			Assert.Contains("value=\"" + ixProject + "\">" + sProject, site.sBody);
+
+			site.Get("default.asp?pg=pgEditProject&ixProject=" + ixProject);
+			site.Post("default.asp", "pre", "preEditProject", "sActionToken", site.ActionToken(), "ixProject", ixProject, "pgBack", "pgProjects",
+				"sProject", "", "ixPersonOwner", "2", "OK", "OK");
+			Assert.Contains("dlgText dlgError", site.sBody);
+			site.Post("default.asp", "pre", "preEditProject", "sActionToken", site.ActionToken(), "ixProject", ixProject, "pgBack", "pgProjects",
+				"sProject", sRenamed, "ixPersonOwner", "2", "OK", "OK");
+			Assert.Contains(">" + sRenamed + "</a>", site.sBody);
+
+			// A case in the project; the project is deleted all the same, and the case stays.
+			site.Get("default.asp?command=new&pg=pgEditBug");
+			string sTitle = Unique("Case");
+			site.Post("default.asp?pre=preSubmitBug&sActionToken=" + site.ActionToken(), "command", "new", "dblTimeStamp", site.Field("dblTimeStamp"),
+				"ixBug", "", "ixBugEventLatest", "0", "sTitle", sTitle, "ixProject", ixProject, "ixCategory", "1", "ixPriority", "3", "sEvent", "x", "OK", "OK");
+			int ixBug = int.Parse(Regex.Match(site.sBody, "ixBug=(\\d+)").Groups[1].Value);
+			int ixProjectEmpty = NewProject(site, Unique("Empty"));
+			foreach (int ix in new[] { ixProject, ixProjectEmpty })
+			{
+				site.Get("default.asp?pg=pgDeleteProject&ixProject=" + ix);
+				Assert.Contains("name=\"ixProject\" value=\"" + ix + "\"", site.sBody);
+				site.Post("default.asp", "pre", "preDeleteProject", "sActionToken", site.ActionToken(), "ixProject", ix, "pgBack", "pgProjects", "OK", "Yes");
+				Assert.DoesNotContain("ixProject=" + ix + "\"", site.sBody);
+			}
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug);
+			Assert.Contains(sTitle, site.sBody);
+		}
+
+		[Fact]
+		public void AnAreaIsMadeEditedAndDeletedAndTheCaseFormOffersIt()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixProject = NewProject(site, Unique("Areas"));
+			string sArea = Unique("Area"), sRenamed = Unique("Area");
+			site.Get("default.asp?pg=pgEditArea&ixArea=-1&ixProject=" + ixProject);
+			site.Post("default.asp", "pre", "preNewArea", "sActionToken", site.ActionToken(), "ixProject", ixProject, "ixArea", "-1",
+				"pgBack", "pgEditProject", "sArea", "", "ixPersonOwner", "-1", "OK", "OK");
+			Assert.Contains("dlgText dlgError", site.sBody);
+			site.Post("default.asp", "pre", "preNewArea", "sActionToken", site.ActionToken(), "ixProject", ixProject, "ixArea", "-1",
+				"pgBack", "pgEditProject", "sArea", sArea, "ixPersonOwner", "-1", "OK", "OK");
+			int ixArea = IdNear(site, "ixArea", sArea);
+			Assert.Matches(Regex.Escape(sArea) + "\\s*</a>\\s*</td>\\s*<td><nobr>\\s*Project primary contact", site.sBody);
+			site.Get("default.asp?command=new&pg=pgEditBug");
+			Assert.Contains("value=\"" + ixArea + "\"", site.sBody);
+
+			site.Get("default.asp?pg=pgEditArea&ixArea=" + ixArea + "&ixProject=" + ixProject);
+			site.Post("default.asp", "pre", "preEditArea", "sActionToken", site.ActionToken(), "ixProject", ixProject, "ixArea", ixArea,
+				"pgBack", "pgEditProject", "sArea", sRenamed, "ixPersonOwner", "2", "OK", "OK");
+			Assert.Contains(sRenamed, site.sBody);
+
+			site.Get("default.asp?pg=pgDeleteArea&ixArea=" + ixArea);
+			site.Post("default.asp", "pre", "preDeleteArea", "sActionToken", site.ActionToken(), "ixArea", ixArea, "pgBack", "pgEditProject",
+				"ixProject", ixProject, "OK", "Yes");
+			Assert.Contains("AreaTable", site.sBody);
+			Assert.DoesNotContain(sRenamed, site.sBody);
+		}
+
+		static void PostMilestone(BehindSite site, int ixProject, int ixFixFor, string sFixFor, string sDate, params string[] rgsMore)
+		{
+			site.Get("default.asp?pg=pgEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=0&ixFixForEditing=" + ixFixFor);
+			object[] rg = { "pre", "preEditFixFor", "sActionToken", site.ActionToken(), "pg", "pgEditFixFor", "ixFixForEditing", ixFixFor,
+				"fAlaCarte", "0", "ixProjectEditing", ixProject, "fAnyProject", "0", "fShowDepsAdder", "0", "sFixFor", sFixFor, "dt", sDate,
+				"fInactive", "0", "dtStart", "(None)", "sStartNote", "", "setixFixForDependency", "", "DeleteFfDep", "", "fForceShow", "0", "OK", "OK" };
+			object[] rgAll = new object[rg.Length + rgsMore.Length];
+			rg.CopyTo(rgAll, 0);
+			rgsMore.CopyTo(rgAll, rg.Length);
+			site.Post("default.asp", rgAll);
+		}
+
+		[Fact]
+		public void MilestonesAreListedMadeEditedAndDependAndTheirRulesAnswer()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgListFixFors");
+			Assert.Equal(200, site.nStatus);
+			Assert.Contains("Undecided", site.sBody);
+			int ixProject = NewProject(site, Unique("Milestones"));
+			PostMilestone(site, ixProject, -1, "", "(None)");
+			Assert.Contains("dialog-item-error", site.sBody);
+			string sFirst = Unique("First"), sSecond = Unique("Second");
+			PostMilestone(site, ixProject, -1, sFirst, "3/15/2030");
+			PostMilestone(site, ixProject, -1, sSecond, "3/16/2030");
+			Assert.Equal(302, site.nStatus);
+			site.Get("default.asp?pg=pgListFixFors&ixProject=" + ixProject);
+			Assert.Contains("3/15/2030", site.sBody);
+			int ixFirst = IdNear(site, "ixFixForEditing", sFirst), ixSecond = IdNear(site, "ixFixForEditing", sSecond);
+
+			PostMilestone(site, ixProject, ixSecond, sSecond + "b", "3/16/2030", "ixFixFor", ixFirst.ToString());
+			site.Get("default.asp?pg=pgListFixFors&ixProject=" + ixProject);
+			Assert.Matches(Regex.Escape(sSecond + "b") + "(?s).*3/16/2030.*" + Regex.Escape(sFirst), site.sBody);
+			PostMilestone(site, ixProject, ixFirst, sFirst, "3/15/2030", "ixFixFor", ixSecond.ToString());
+			Assert.Contains("Milestone cycle", site.sBody);
+
+			site.Get("default.asp?pg=pgCantDeleteFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=0&ixFixForEditing=" + ixFirst);
+			Assert.Matches("Can't delete milestone message: [^<]*" + Regex.Escape(sFirst), site.sBody);
+			site.Get("default.asp?pg=pgCantEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=0&ixFixForEditing=" + ixFirst);
+			Assert.Contains("Can't edit deleted milestone message", site.sBody);
+		}
+
+		[Fact]
+		public void PrioritiesAreListedAndRenamed()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgListPriorities");
+			Assert.Equal(200, site.nStatus);
+			string sOld = site.Field("sPriority7"), sNew = Unique("Later");
+			foreach (string s in new[] { "", sNew, sOld })
+			{
+				site.Post("default.asp", "pre", "preChangePriorities", "sActionToken", site.ActionToken(), "pgBack", "pgListPriorities",
+					"ixPriorityCount", "1", "ixPriority1", "7", "sPriority1", s, "OK", "OK");
+				Assert.Equal(s == "" ? sOld : s, site.Field("sPriority7"));
+				if (s == "") Assert.Contains("Priority label must exist", site.sBody);
+			}
+		}
+	}
+}
