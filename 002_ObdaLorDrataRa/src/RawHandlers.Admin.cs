@@ -342,7 +342,8 @@ namespace ObdaLor.DrataRa
 		internal void RawpreDeleteSnippet()
 		{
 			pg = Request["pgBack"];
-			if (Request["OK"] == FB_YES)
+			// The confirmation's buttons are Delete and Cancel.
+			if (Request["OK"] != FB_CANCEL)
 			{
 				new CSnippet().DeleteSnippet(IntRequest("ixSnippet"));
 			}

@@ -18,6 +18,14 @@ namespace Tests.Behind
 			return int.Parse(m.Groups[1].Value);
 		}
 
+		// The id of the row of editable table sTable that shows sText.
+		static int RowId(BehindSite site, string sTable, string sText)
+		{
+			Match m = Regex.Match(site.sBody, "id=\"" + sTable + "_(\\d+)\"(?:(?!" + sTable + "_).)*?" + Regex.Escape(sText), RegexOptions.Singleline);
+			Assert.True(m.Success, sText + " is in the table");
+			return int.Parse(m.Groups[1].Value);
+		}
+
 		static int NewProject(BehindSite site, string sProject)
 		{
 			site.Get("default.asp?pg=pgEditProject&ixProject=-1");
@@ -147,6 +155,87 @@ namespace Tests.Behind
 				Assert.Equal(s == "" ? sOld : s, site.Field("sPriority7"));
 				if (s == "") Assert.Contains("Priority label must exist", site.sBody);
 			}
+		}
+
+		static void PostTemplate(BehindSite site, int ixTemplate, string sTemplate, string sHtml, string sOK)
+		{
+			site.Get("default.asp?pg=pgEditTemplate&ixTemplate=" + ixTemplate);
+			site.Post("default.asp?pre=preSaveTemplate&sActionToken=" + site.ActionToken(), "ixTemplate", site.Field("ixTemplate"),
+				"nRevisionLatest", site.Field("nRevisionLatest"), "sTemplate", sTemplate, "sHtml", sHtml, "sCss", "p {}", "sComment", "c",
+				"File1", new FileField("", new byte[0]), "OK", sOK);
+		}
+
+		[Fact]
+		public void TemplatesAreMadeEditedCopiedComparedAndDeleted()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTemplate = Unique("Template");
+			PostTemplate(site, -1, "", "<p>$body$</p>", "Save");
+			Assert.Contains("Template empty name", site.sBody);
+			PostTemplate(site, -1, sTemplate, "<p>$body$</p>", "Save and close");
+			Assert.Contains("pgListTemplates", site.sLocation);
+			site.Get("default.asp?pg=pgListTemplates");
+			int ixTemplate = IdNear(site, "ixTemplate", sTemplate);
+			PostTemplate(site, ixTemplate, sTemplate, "<div>$body$</div>", "Save");
+			Assert.Contains("fSaved=1", site.sLocation);
+			site.Get("default.asp?pg=pgTemplateDiff&ixTemplate=" + ixTemplate + "&nRevision1=1&nRevision2=2");
+			Assert.Contains("<del>&lt;p&gt;", site.sBody);
+			Assert.Contains("<ins>&lt;div&gt;", site.sBody);
+
+			site.Get("default.asp?pg=pgCopyTemplate&ixTemplate=" + ixTemplate);
+			int ixCopy = int.Parse(Regex.Match(site.sLocation, "ixTemplate=(\\d+)").Groups[1].Value);
+			site.Get("default.asp?pg=pgEditTemplate&ixTemplate=" + ixCopy);
+			Assert.Contains("&lt;div&gt;$body$&lt;/div&gt;", site.sBody);
+			site.Get("default.asp?pg=pgDeleteTemplate&ixTemplate=" + ixCopy);
+			site.Post("default.asp", "ixTemplate", ixCopy, "pgBack", "pgListTemplates", "pre", "preDeleteTemplate", "sActionToken", site.ActionToken(), "OK", "Yes");
+			Assert.Contains(">" + sTemplate + "</a>", site.sBody);
+			Assert.DoesNotContain("ixTemplate=" + ixCopy + "\"", site.sBody);
+		}
+
+		[Fact]
+		public void SnippetsAreMadeEditedOfferedToTheCaseFormAndDeleted()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sName = Guid.NewGuid().ToString("N").Substring(0, 10), sText = Unique("Regards");
+			site.Get("default.asp?pg=pgEditSnippet&pgBack=pgSnippets&ixSnippet=-1&fGlobal=0");
+			object[] rgForm = { "ixSnippet", "-1", "fGlobal", "0", "ixPerson", site.Field("ixPerson"), "pgBack", "pgSnippets", "pre", "preNewSnippet", "sName", "", "s", sText, "sComment", "", "OK", "OK" };
+			site.Post("default.asp", rgForm);
+			Assert.Contains("Snippet name blank", site.sBody);
+			rgForm[11] = sName;
+			site.Post("default.asp", rgForm);
+			int ixSnippet = RowId(site, "SnippetTable", sName);
+			site.Get("default.asp?pg=pgEditSnippet&pgBack=pgSnippets&ixSnippet=" + ixSnippet);
+			site.Post("default.asp", "ixSnippet", ixSnippet, "fGlobal", "0", "ixPerson", site.Field("ixPerson"), "pgBack", "pgSnippets", "pre", "preEditSnippet",
+				"sName", sName, "s", sText + " [[]]", "sComment", "", "OK", "OK");
+			site.Get("default.asp?command=new&pg=pgEditBug");
+			site.Get(Regex.Match(site.sBody, "snippetJSData\\.asp\\?[^\"]*").Value.Replace("&amp;", "&"));
+			Assert.Contains("sName:\"" + sName + "\",s:\"" + sText + " [[]]\"", site.sBody);
+
+			site.Get("default.asp?pg=pgDeleteSnippet&ixSnippet=" + ixSnippet);
+			site.Post("default.asp", "ixSnippet", ixSnippet, "ixPerson", site.Field("ixPerson"), "pgBack", "pgSnippets", "pre", "preDeleteSnippet", "OK", "Delete");
+			Assert.Contains("Personal snippets", site.sBody);
+			Assert.DoesNotContain(sName, site.sBody);
+		}
+
+		[Fact]
+		public void HolidaysAreMadeEditedAndDeletedFromTheirPane()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sHoliday = Unique("Holiday");
+			site.Get("default.asp?pg=pgEditHoliday&pgBack=&ixHoliday=-1&ixPerson=0");
+			object[] rgPane = { "fAlaCarte", "1", "pre", "preNewHoliday", "pg", "pgEditHoliday", "idEditableRow", "-1", "ixHolidayToEdit", "", "ixPersonToEdit", "0",
+				"sHolidayToEdit", sHoliday, "dtHolidayToEdit", "mm/dd/yyyy", "dtTimeToEdit", "hh:mm AM", "dtHolidayEndToEdit", "mm/dd/yyyy", "dtEndTimeToEdit", "hh:mm AM", "fAllDay", "1" };
+			site.Post("default.asp", rgPane);
+			Assert.Contains("<sId><![CDATA[dtHolidayToEdit]]></sId>", site.sBody);
+			rgPane[15] = "07/04/2031";
+			site.Post("default.asp", rgPane);
+			Assert.Contains(sHoliday, site.sBody);
+			int ixHoliday = RowId(site, "HolidayTable", sHoliday);
+			rgPane[3] = "preEditHoliday"; rgPane[9] = ixHoliday.ToString(); rgPane[13] = sHoliday + "b"; rgPane[19] = "07/05/2031";
+			site.Post("default.asp", rgPane);
+			Assert.Matches(Regex.Escape(sHoliday + "b") + "(?s).*7/4/2031.*7/5/2031", site.sBody);
+			site.Post("default.asp", "fAlaCarte", "1", "pre", "preDeleteHoliday", "pg", "pgDeleteHoliday", "ixToDelete", ixHoliday, "ixPerson", "0");
+			Assert.DoesNotContain(sHoliday, site.sBody);
 		}
 	}
 }
