@@ -270,7 +270,10 @@ namespace ObdaLor.DrataRa
 			if (req["fEscalationReport"] != null) fEscalationReport = __Global.__Current.IntRequest("fEscalationReport");
 			if (req["fExpert"] != null) fExpert = __Global.__Current.IntRequest("fExpert") == 1;
 			if (req["fMostRecentEventFirst"] != null) fMostRecentEventFirst = __Global.__Current.IntRequest("fMostRecentEventFirst") == 1;
-			if (req["nType"] != null)
+			// The kind and status of an account are on the form of an administrator only, and
+			// nobody changes his own status.
+			if (req["fDeleted"] != null && __Global.__Current.IsAdmin() && ixPerson != __Global.__Current.GetPersonID()) fDeleted = __Global.__Current.IntRequest("fDeleted") == 1;
+			if (req["nType"] != null && __Global.__Current.IsAdmin())
 			{
 				nType = __Global.__Current.IntRequest("nType");
 				fAdministrator = nType == (int)eType.Administrator;
@@ -561,7 +564,8 @@ namespace ObdaLor.DrataRa
 		/// blank (errName) and neither the name nor the email address may belong to another
 		/// person not deleted (errName, errEmail); community accounts need an address; a homepage
 		/// must be a web address (errHomepage). Unless fSkipPassword, the typed pair becomes the
-		/// password (see SetPassword). fVirtual and fCommunity, when given, set the kind of
+		/// password (see SetPassword); others than administrators must give the old one (errPassword).
+		/// fVirtual and fCommunity, when given, set the kind of
 		/// account. A new community account is unconfirmed and is mailed a link to choose its
 		/// password. Only the person or an administrator may change an existing account (errAdmin).
 		/// </summary>
@@ -617,6 +621,12 @@ namespace ObdaLor.DrataRa
 			if (m_sHomepage.Length > 0 && !(m_sHomepage.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || m_sHomepage.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
 			{
 				g.errHomepage = g.FB_INVALID_URL;
+				fOk = false;
+			}
+			// Others than administrators give their old password (sPassword) to change it.
+			if (fOk && !fNew && sPassword1.Length > 0 && !g.IsAdmin() && g.EncryptPassword(g.Request["sPassword"], m_sPasswordVersion, Strings.Left(m_sPassword, g.SaltLength(m_sPasswordVersion))) != m_sPassword)
+			{
+				g.errPassword = g.FB_BAD_PASSWORD;
 				fOk = false;
 			}
 			if (fOk && fSkipPassword != true && !m_fVirtual && (fNew || sPassword1.Length > 0))

@@ -613,7 +613,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas and milestones.
+		/// existing project also shows its areas, milestones and permissions.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -650,6 +650,9 @@ namespace ObdaLor.DrataRa
 			{
 				DoListAreas(ixProject);
 				MilestoneEditor(ixProject, false).PgListFixFors();
+				// Who may read and write the project's cases (pgPermissions and preEditPermissions
+				// lead back here).
+				UI.PermissionEditor.EditUI(ACLSection.Project, ixProject);
 			}
 		}
 

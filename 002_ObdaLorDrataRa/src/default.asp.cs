@@ -57,6 +57,7 @@ partial class __Global : GlobalBase
 		sCommand = GetReallyPlainText(Request["command"]);
 
 		SetArgsForShortUrl(Strings.Trim(Request["pgx"]), ref sRedirect);
+		SetArgsForPasswordResetUrl();
 
 		sBugs = GetSBugs("ixBug");
 		sTicket = GetReallyPlainText(Request["sTicket"]);

@@ -159,6 +159,11 @@ namespace ObdaLor.DrataRa.UI
 				if (!__Global.__Current.IsAdmin()) return;
 				RenderConfirmBackfillAll(fUpgrade);
 			}
+			else if (aclSect != ACLSection.Project && aclSect != ACLSection.Wiki && aclSect != ACLSection.DiscussGroup)
+			{
+				// The other views are of a section's permissions: a link without one is a bad link.
+				__Global.__Current.BugError(__Global.__Current.FB_INVALID_URL);
+			}
 			else if (sView == VIEW_ADD_MEMBER)
 			{
 				if (!fSectionAdmin) return;
