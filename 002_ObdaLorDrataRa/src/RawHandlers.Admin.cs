@@ -618,7 +618,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas and milestones, the new one (-1) the global milestones.
+		/// existing project also shows its areas, milestones and permissions, the new one (-1) the global
+		/// milestones.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -655,6 +656,9 @@ namespace ObdaLor.DrataRa
 			{
 				DoListAreas(ixProject);
 				MilestoneEditor(ixProject, false).PgListFixFors();
+				// Who may read and write the project's cases (pgPermissions and preEditPermissions
+				// lead back here).
+				UI.PermissionEditor.EditUI(ACLSection.Project, ixProject);
 			}
 			else if (ixProject == -1)
 			{
