@@ -371,7 +371,7 @@ namespace ObdaLor.DrataRa {
 			var ixWiki = __Global.__Current.IntRequest("ixWiki", 0);
 			// Zero is the default when ixWiki is missing or not a number.
 			if (ixWiki == 0) {
-				var wikis = CWiki.ListArray("fDeleted = 1", "wiki.sWiki", true);
+				var wikis = CWiki.ListArray("fDeleted = 1", "Wiki.sWiki", true);
 				// The error was left by a failed UndeleteWikiPost. It is cleared once shown, so a
 				// reload does not show it again.
 				var sError = __Global.__Current.Flash()["sUndeleteError"];

@@ -384,6 +384,7 @@ namespace ObdaLor.DrataRa
 				revision.ixWikiPage = ixWikiPage;
 				revision.Commit();
 			}
+			SaveLinks();
 			foreach (string sTag in m_rgsTagsAdded) SetTag(sTag, true);
 			foreach (string sTag in m_rgsTagsRemoved) SetTag(sTag, false);
 			m_rgsTagsAdded = new string[0];
@@ -404,6 +405,7 @@ namespace ObdaLor.DrataRa
 			}
 			if (req["sHeadline"] != null) sHeadline = req["sHeadline"];
 			if (req["sBody"] != null) sBody = req["sBody"];
+			if (req["sTags"] != null) UpdateTags(__Global.__Current.TagsRequest());
 			fAutoMerged = false;
 			if (!CommitWithComment(req["sComment"] ?? ""))
 			{
@@ -498,6 +500,47 @@ namespace ObdaLor.DrataRa
 		// -------------------------------------------------------------
 		// Links
 		// -------------------------------------------------------------
+		/// <summary>
+		/// The links of the page's body, kept anew: to other wiki pages in WikiLink, to cases and
+		/// other addresses in WikiExternalLink (fToWikiPage 0).
+		/// </summary>
+		private void SaveLinks()
+		{
+			CWikiURLParser parser = new CWikiURLParser();
+			int[] rgixWikiPage = null, rgixBug = null, rgixAttachment = null;
+			string[] rgsExternal = null;
+			ArrayList listDone = new ArrayList();
+			CCmd cmd;
+			__Global.__Current.GetScrubber().Initialize(sBody ?? "");
+			string[] rgsHref = __Global.__Current.GetScrubber().FindLinks();
+			parser.SplitHrefsIntoArrays(rgsHref, ref rgixWikiPage, ref rgixBug, ref rgixAttachment, ref rgsExternal);
+			cmd = __Global.__Current.GetCmd("DELETE FROM WikiLink WHERE ixWikiPageFrom = ?", "I");
+			cmd.SetParam(1, ixWikiPage);
+			cmd.ExecuteNonQuery();
+			cmd = __Global.__Current.GetCmd("DELETE FROM WikiExternalLink WHERE ixWikiPage = ? AND fToWikiPage = 0", "I");
+			cmd.SetParam(1, ixWikiPage);
+			cmd.ExecuteNonQuery();
+			for (int i = 0; i < rgsHref.Length; i++)
+			{
+				if (listDone.Contains(rgsHref[i])) continue;
+				listDone.Add(rgsHref[i]);
+				if (rgixWikiPage[i] > 0)
+				{
+					cmd = __Global.__Current.GetCmd("INSERT INTO WikiLink (ixWikiPageFrom, ixWikiPageTo) VALUES (?, ?)", "II");
+					cmd.SetParam(1, ixWikiPage);
+					cmd.SetParam(2, rgixWikiPage[i]);
+					cmd.ExecuteNonQuery();
+				}
+				else if (rgixBug[i] > 0 || Strings.Len(rgsExternal[i]) > 0)
+				{
+					cmd = __Global.__Current.GetCmd("INSERT INTO WikiExternalLink (ixWikiPage, sHref, fToWikiPage) VALUES (?, ?, 0)", "IS");
+					cmd.SetParam(1, ixWikiPage);
+					cmd.SetParam(2, rgsHref[i]);
+					cmd.ExecuteNonQuery();
+				}
+			}
+		}
+
 		private int[] LinkedWikiPages(bool fInbound, bool fReadableOnly)
 		{
 			ArrayList list = new ArrayList();

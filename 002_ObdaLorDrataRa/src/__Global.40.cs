@@ -367,7 +367,7 @@ internal partial class __Global : WRuntimeM::GlobalBase
 		WRuntimeM::RegExp Regex = new WRuntimeM::RegExp(null);
 		String sBody;
 
-		Response.Write("<textarea" + " id=\"sBody\" " + "style=\"visibility:hidden;\">");
+		Response.Write("<textarea" + " id=\"sBody\" name=\"sBody\" " + "style=\"visibility:hidden;\">");
 
 		Regex.Pattern = "<\\s*/\\s*textarea";
 		Regex.IgnoreCase = true;
@@ -389,6 +389,10 @@ internal partial class __Global : WRuntimeM::GlobalBase
 		Response.Write("</textarea>");
 
 		Response.Write("<script" + " type=\"text/javascript\"" + " src=\"" + StaticContentUrl("ckeditor/ckeditor.js?20101026095705") + "\"" + "></script>");
+		// The edit form (WikiBegin) ends here; files for the page go up through iframeUploader.
+		Response.Write("<input type=\"submit\" class=\"dlgButton\" value=\"" + FB_SAVE + "\" /></form><form method=\"post\" action=\"default.asp\" enctype=\"multipart/form-data\" target=\"iframeUploader\">"
+			+ ProtectedFormPre("preWikiUpload") + "<input type=\"hidden\" name=\"ixWiki\" value=\"" + oWikiPage.ixWiki + "\" /><input type=\"hidden\" name=\"ixWikiPage\" value=\"" + oWikiPage.ixWikiPage
+			+ "\" /><input type=\"hidden\" name=\"fAlaCarte\" value=\"1\" /><input type=\"file\" name=\"File1\" /> <input type=\"submit\" class=\"dlgButton\" value=\"" + FB_ATTACH_FILE + "\" /></form>");
 
 	}
 

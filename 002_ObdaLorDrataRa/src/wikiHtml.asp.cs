@@ -415,6 +415,8 @@ fLatestRevision=((CLng(@oSource.nRevision) == CLng(@nRevisionRequest)));
  Response.Write(nIif(oSource.IsDraftLoaded && fLatestRevision,@oSource.nRevisionDraft,@oSource.nRevision));
  Response.Write(@"""/>
 		");
+ // The form saves the page (preSaveWikiPage) and shows it again.
+ Response.Write(ProtectedFormPre("preSaveWikiPage") + "<input type=\"hidden\" name=\"ixWikiPage\" value=\"" + oSource.ixWikiPage + "\" /><input type=\"hidden\" name=\"pg\" value=\"pgWiki\" />");
 Response.Write(@"<div class=""clear"">&nbsp;</div>");
 }
 Response.Write(@"<div id=""wiki-editing"">");
