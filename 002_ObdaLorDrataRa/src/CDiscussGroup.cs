@@ -236,7 +236,7 @@ namespace ObdaLor.DrataRa {
         ixAreaNonSpam = (int)rs["ixAreaNonSpam"].Value;
         ixAreaUndecided = (int)rs["ixAreaUndecided"].Value;
         // fRequireApproval is true only for the stored value 1.
-        fRequireApproval = (((int)rs["fRequireApproval"].Value) == 1);
+        fRequireApproval = ((Conversion.CLng(rs["fRequireApproval"].Value)) == 1);
         // A loaded forum always reads as not deleted, even if it was loaded with fAllowDeleted
         // true.
         fDeleted = false;

@@ -794,7 +794,7 @@ namespace ObdaLor.DrataRa
 						}
 					}
 
-					nSpamState = GetSpamStateByArea((int)rs["ixArea"].Value);
+					nSpamState = GetSpamStateByArea(__Global.__Current.NullToZero(rs["ixArea"]));
 
 					// The admin check uses ixDiscussGroup as it stands at this point. In search
 					// and thread listings that is the group just read from the row.
@@ -810,12 +810,12 @@ namespace ObdaLor.DrataRa
 					if (bListingForRss) {
 						sPost = (string)rs["sPost"].Value;
 						dt = __Global.__Current.NullToInvalidDate(rs["dt"]);
-						ixArea = (int)rs["ixArea"].Value;
+						ixArea = __Global.__Current.NullToZero(rs["ixArea"]);
 					} else if (bListingThread) {
 						sPost = (string)rs["sPost"].Value;
 						ixDiscussGroup = (int)rs["ixDiscussGroup"].Value;
 						dt = __Global.__Current.NullToInvalidDate(rs["dt"]);
-						ixArea = (int)rs["ixArea"].Value;
+						ixArea = __Global.__Current.NullToZero(rs["ixArea"]);
 						
 						sURL = __Global.__Current.NullToBlank(rs["sURL"]);
 
@@ -841,7 +841,7 @@ namespace ObdaLor.DrataRa
 						sPost = (string)rs["sPost"].Value;
 						ixDiscussGroup = (int)rs["ixDiscussGroup"].Value;
 						dt = __Global.__Current.NullToInvalidDate(rs["dt"]);
-						ixArea = (int)rs["ixArea"].Value;
+						ixArea = __Global.__Current.NullToZero(rs["ixArea"]);
 
 						//Store the spam areas, if we don't already have them for this group
 						SetSpamAreasByGroup(ixDiscussGroup);
@@ -1204,8 +1204,8 @@ namespace ObdaLor.DrataRa
 			this.sUserAgent = (string)rs["sUserAgent"].Value;
 			this.dt = __Global.__Current.NullToInvalidDate(rs["dt"]);
 			// fTrained is stored as an integer, and only 1 reads as true.
-			this.fTrained = (int)rs["fTrained"].Value == 1;
-			this.ixArea = (int)rs["ixArea"].Value;
+			this.fTrained = __Global.__Current.NullToZero(rs["fTrained"]) == 1;
+			this.ixArea = __Global.__Current.NullToZero(rs["ixArea"]);
 			this.sPost = (string)rs["sPost"].Value;
 			this.ixPerson = __Global.__Current.NullToZero(rs["ixPerson"]);
 			this.sPersonDeletedBy = __Global.__Current.NullToBlank(rs["sPersonDeletedBy"]);

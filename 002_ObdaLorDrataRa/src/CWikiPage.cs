@@ -642,6 +642,7 @@ namespace ObdaLor.DrataRa
 			CWikiPageQuery query = new CWikiPageQuery();
 			query.AddWhere("WikiPage.ixWiki = @ixWikiOfPages");
 			query.SetParamInt("ixWikiOfPages", wiki.ixWiki);
+			query.DontValidate(() => query.AddSelect("(SELECT COUNT(*) FROM WikiLink WHERE WikiLink.ixWikiPageTo = WikiPage.ixWikiPage) AS cInboundLink"));
 			if (fOrphansOnly)
 			{
 				query.AddWhere("WikiPage.ixWikiPage <> @ixWikiPageRootOfWiki");

@@ -203,6 +203,7 @@ namespace ObdaLor.DrataRa
 				case "pgDiscussTopics": RunPgAs(PgAccess.Public, RawpgDiscussTopics); break;
 				case "pgDiscussArchive": RunPgAs(PgAccess.Public, RawpgDiscussArchive); break;
 				case "pgDiscussThread": RunPgAs(PgAccess.Public, RawpgDiscussThread); break;
+				case "pgDiscussPost": RunPgAs(PgAccess.Public, RawpgDiscussPost); break;
 				case "pgAlaCarteDiscussTopic": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgAlaCarteDiscussTopic); break;
 				case "pgDiscussGroup": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussGroup); break;
 				case "pgDiscussCustomize": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussCustomize); break;

@@ -66,13 +66,7 @@ partial class __Global : GlobalBase
 		fReviewMode = IntRequest("fReviewMode", default(int?)) == 1;
 		ixDiscussGroup = IntRequest("ixDiscussGroup", default(int?));
 		g_ixWikiPage = IntRequest("ixWikiPage", default(int?));
-		// A wiki page's short address, "default.asp?W12" (CWikiPage.URL), names the page alone.
-		System.Text.RegularExpressions.Match mShortWiki = System.Text.RegularExpressions.Regex.Match(Request.QueryString[null] ?? "", Gen_sReShortWikiUrl());
-		if (Strings.Len(pg) == 0 && mShortWiki.Success)
-		{
-			pg = "pgWiki";
-			g_ixWikiPage = Conversion.CLng(mShortWiki.Groups[1].Value);
-		}
+		SetArgsForShortQuery(Request.QueryString[null]);
 		g_ixTemplate = IntRequest("ixTemplate", default(int?));
 
 		fNewBugNotification = IntRequest("fNewBug", default(int?)) == 1;

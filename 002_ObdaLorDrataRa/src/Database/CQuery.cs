@@ -76,6 +76,8 @@ namespace ObdaLor.DrataRa.Database
 
 		internal void SetParam(string sName, object value, string sType)
 		{
+			// A name may be given with its "@", as the SQL text writes it.
+			if (sName != null && sName.StartsWith("@")) sName = sName.Substring(1);
 			if (m_fValidate)
 			{
 				CSqlValidator.AssertValidParameterName(sName);

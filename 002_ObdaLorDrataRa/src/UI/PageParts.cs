@@ -201,6 +201,8 @@ namespace ObdaLor.DrataRa
 					sUrlDelete = "default.asp?" + ProtectedURLPre("preDiscussDelete") + "&pg=pgDiscussThread&ixDiscussGroup=" + ixDiscussGroup + "&ixDiscussTopicParent=" + ixDiscussTopicParent
 						+ "&ixDiscussTopic=" + d.ixDiscussTopic + "&fDeleted=" + (d.nSpamState == SpamState.Spam ? 0 : 1) + GetSTopicFocus(d.ixDiscussTopic);
 					Response.Write("<a href=\"" + HtmlAttributeEncode(sUrlDelete) + "\">" + (d.nSpamState == SpamState.Spam ? FB_UNDELETE : FB_DELETE) + "</a>");
+					// The post becomes a new case (pgEditBug fills it from ixDiscussTopic).
+					Response.Write(" <a href=\"default.asp?pg=pgEditBug&amp;command=new&amp;ixDiscussTopic=" + d.ixDiscussTopic + "\">" + FB_NEW_BUG + "</a>");
 				}
 				Response.Write("</div>");
 			}

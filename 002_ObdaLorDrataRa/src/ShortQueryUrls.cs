@@ -1,0 +1,44 @@
+using Wasabi.Runtime;
+
+namespace ObdaLor.DrataRa
+{
+	internal partial class __Global : GlobalBase
+	{
+		/// <summary>
+		/// The short addresses that name a page by the query alone, with no pg: a wiki page
+		/// "default.asp?W12" (CWikiPage.URL), a discussion thread "default.asp?name.3.42"
+		/// (DiscussThreadURL) and a discussion group "default.asp?name" (its sURLName).
+		/// </summary>
+		internal void SetArgsForShortQuery(string sQuery)
+		{
+			System.Text.RegularExpressions.Match mWiki;
+			CDiscussTopic oTopic;
+			CDiscussGroup oGroup;
+			if (Strings.Len(pg) > 0 || Strings.Len(sQuery) == 0)
+			{
+				return;
+			}
+			mWiki = System.Text.RegularExpressions.Regex.Match(sQuery, Gen_sReShortWikiUrl());
+			if (mWiki.Success)
+			{
+				pg = "pgWiki";
+				g_ixWikiPage = Conversion.CLng(mWiki.Groups[1].Value);
+				return;
+			}
+			oTopic = new CDiscussTopic();
+			if (oTopic.LoadFromURLName(sQuery))
+			{
+				pg = "pgDiscussThread";
+				ixDiscussGroup = oTopic.ixDiscussGroup;
+				ixDiscussTopicParent = oTopic.ixDiscussTopic;
+				return;
+			}
+			oGroup = new CDiscussGroup();
+			if (oGroup.LoadFromURLName(sQuery))
+			{
+				pg = "pgDiscussTopics";
+				ixDiscussGroup = oGroup.ixDiscussGroup;
+			}
+		}
+	}
+}
