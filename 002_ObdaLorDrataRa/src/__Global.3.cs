@@ -377,8 +377,9 @@ namespace ObdaLor.DrataRa {
                 Response.BinaryWrite(bytResult);
                 Response.End();
             }
-            catch(System.Exception E) {
-                    // Couldn't render for some reason.  This should be rare.
+            catch(System.Exception E) when (!(E is System.Threading.ThreadAbortException)) {
+                    // Couldn't render for some reason.  This should be rare. (Response.End's
+                    // abort is not such a failure.)
                     // Just show icon as fallback.
                 fs = new Wasabi.Runtime.Scripting.FileSystem();
                 Response.ContentType = "image/png";

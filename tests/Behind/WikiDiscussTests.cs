@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Tests.Behind
+{
+	// Wikis and discussion groups on the copy of the site behind the licence check, through their
+	// pages' own forms and links.
+	public class WikiDiscussTests
+	{
+		// The fields of the form on the last page that holds sMarker, as a browser posts them
+		// (text, hidden, checked boxes, selected options, textareas; no buttons), with the values
+		// of rgOverride (name, value, ...) put in or added.
+		static object[] Form(BehindSite site, string sMarker, params object[] rgOverride)
+		{
+			int ich = site.sBody.IndexOf(sMarker);
+			Assert.True(ich >= 0, "the page has a form with " + sMarker);
+			int ichStart = site.sBody.LastIndexOf("<form", ich);
+			int ichEnd = site.sBody.IndexOf("</form>", ich);
+			string sForm = site.sBody.Substring(ichStart, (ichEnd < 0 ? site.sBody.Length : ichEnd) - ichStart);
+			List<KeyValuePair<string, object>> list = new List<KeyValuePair<string, object>>();
+			foreach (Match m in Regex.Matches(sForm, "<(input|select|textarea)\\b([^>]*)>(?:(?<=<select[^>]*>)(.*?)</select>|(?<=<textarea[^>]*>)(.*?)</textarea>)?", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+			{
+				string sAttrs = m.Groups[2].Value, sName = Attr(sAttrs, "name"), sType = (Attr(sAttrs, "type") ?? "text").ToLower();
+				if (sName == null || sType == "submit" || sType == "file" || ((sType == "radio" || sType == "checkbox") && !sAttrs.Contains("checked"))) continue;
+				string sValue = m.Groups[1].Value == "select" ? SelectedOption(m.Groups[3].Value)
+					: m.Groups[1].Value == "textarea" ? HttpUtility.HtmlDecode(m.Groups[4].Value) : Attr(sAttrs, "value") ?? "";
+				list.Add(new KeyValuePair<string, object>(sName, sValue));
+			}
+			for (int i = 0; i < rgOverride.Length; i += 2)
+			{
+				list.RemoveAll(kv => kv.Key == (string)rgOverride[i]);
+				list.Add(new KeyValuePair<string, object>((string)rgOverride[i], rgOverride[i + 1]));
+			}
+			List<object> rg = new List<object>();
+			foreach (KeyValuePair<string, object> kv in list) { rg.Add(kv.Key); rg.Add(kv.Value); }
+			return rg.ToArray();
+		}
+
+		static string Attr(string sAttrs, string sName)
+		{
+			Match m = Regex.Match(sAttrs, "\\b" + sName + "\\s*=\\s*\"([^\"]*)\"", RegexOptions.IgnoreCase);
+			return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+		}
+
+		static string SelectedOption(string sOptions)
+		{
+			Match m = Regex.Match(sOptions, "<option[^>]*value=\"([^\"]*)\"[^>]*selected", RegexOptions.IgnoreCase);
+			if (!m.Success) m = Regex.Match(sOptions, "<option[^>]*value=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+			return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : "";
+		}
+
+		// The href (decoded) of the first link on the last page that matches sPattern.
+		static string Link(BehindSite site, string sPattern)
+		{
+			Match m = Regex.Match(site.sBody, "href=\"(" + sPattern + ")\"");
+			Assert.True(m.Success, "the page links to " + sPattern);
+			return HttpUtility.HtmlDecode(m.Groups[1].Value);
+		}
+
+		static string Unique(string sPrefix) { return sPrefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+		// A new wiki made through pgEditWiki; its root page's short address ("default.asp?W12").
+		static string NewWiki(BehindSite site, string sName)
+		{
+			site.Get("default.asp?pg=pgEditWiki");
+			site.Post("default.asp", Form(site, "preSaveWiki", "sWiki", sName, "sTagLineHTML", "tag of " + sName, "OK", "OK"));
+			Assert.Contains(sName, site.sBody);
+			return Link(site, "default.asp\\?W\\d+(?=\"[^>]*>" + sName + "<)");
+		}
+
+		// Saves wiki page sShort (its short address) through its edit form.
+		static void SaveWikiPage(BehindSite site, string sShort, string sHeadline, string sBody, string sTags = "")
+		{
+			site.Get("default.asp?pg=pgWiki&command=edit&ixWikiPage=" + sShort.Substring("default.asp?W".Length));
+			site.Post("default.asp", Form(site, "preSaveWikiPage", "sHeadline", sHeadline, "sBody", sBody, "sTags", sTags));
+			Assert.Equal(200, site.nStatus);
+		}
+
+		[Fact]
+		public void AWikiPageIsWrittenLinkedComparedAttachedAndFound()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sWiki = Unique("Wiki"), sWord = Unique("zq");
+			string sRoot = NewWiki(site, sWiki);
+			site.Get(sRoot);
+			Assert.Contains("tag of " + sWiki, site.sBody);
+
+			// A second page, from the editor's New link, written and linked from the first.
+			site.Get("default.asp?pg=pgWiki&command=edit&ixWikiPage=" + sRoot.Substring("default.asp?W".Length));
+			site.Get(Regex.Match(site.sBody, "elLink1.href = \"(default.asp\\?pre=preWikiNewPage[^\"]*)\"").Groups[1].Value);
+			string sSecond = site.sLocation.TrimStart('/');
+			SaveWikiPage(site, sSecond, "Second " + sWiki, "The second page " + sWord);
+			SaveWikiPage(site, sRoot, "Front " + sWiki, "See <a href=\"" + sSecond + "\">the second</a>.", "alpha, beta");
+			SaveWikiPage(site, sRoot, "Front " + sWiki, "See <a href=\"" + sSecond + "\">the second page</a>.", "alpha, beta");
+			site.Get(sRoot);
+			Assert.Contains("the second page", site.sBody);
+			Assert.Contains("beta", site.sBody);
+
+			// The page list counts the link; the history compares the two versions.
+			string ixWiki = Regex.Match(site.sBody, "name=\"ixWiki\" value=\"(\\d+)\"").Groups[1].Value;
+			site.Get("default.asp?pg=pgWikiPageList&ixWiki=" + ixWiki);
+			Assert.Matches("Second " + sWiki + "(?s:.)*?>1</a>", site.sBody);
+			site.Get(sRoot.Replace("?W", "?pg=pgWiki&command=history&ixWikiPage="));
+			site.Get(Link(site, "default.asp\\?pg=pgWikiDiff[^\"]*nRevision1=2[^\"]*"));
+			Assert.Contains("<del>See &lt;a href=&quot;" + sSecond + "&quot;&gt;the second&lt;/a&gt;.</del>", site.sBody);
+			Assert.Contains("the second page&lt;/a&gt;.</ins>", site.sBody);
+
+			// A file through the editor's upload form, then in the wiki's attachment list.
+			site.Get(sRoot.Replace("?W", "?pg=pgWiki&command=edit&ixWikiPage="));
+			List<object> rg = new List<object>(Form(site, "preWikiUpload"));
+			rg.AddRange(new object[] { "File1", new FileField(sWord + ".txt", Encoding.UTF8.GetBytes("attached")) });
+			site.Post("default.asp", rg.ToArray());
+			Assert.Contains(sWord + ".txt", site.sBody);
+			site.Get("default.asp?pg=pgWikiAttachmentList&ixWiki=" + ixWiki);
+			Assert.Contains(sWord + ".txt", site.sBody);
+
+			// Search, once the heartbeat has indexed the pages.
+			for (int i = 0; i < 5 && !site.sBody.Contains("Second " + sWiki); i++)
+			{
+				new BehindSite().Get("heartbeat.asp");
+				site.Get("default.asp?pg=pgSearchWiki&ixWiki=" + ixWiki + "&qWiki=" + sWord);
+			}
+			Assert.Contains("Second " + sWiki, site.sBody);
+		}
+
+		[Fact]
+		public void PagesAndWikisAreDeletedAndWikisUndeleted()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sWiki = Unique("Wiki");
+			string sRoot = NewWiki(site, sWiki);
+			site.Get("default.asp?pg=pgEditWiki");
+			site.Post("default.asp", Form(site, "preSaveWiki", "sWiki", "", "OK", "OK"));
+			Assert.Contains("Wiki toplevel duplicate name", site.sBody);
+
+			site.Get("default.asp?pg=pgWiki&command=edit&ixWikiPage=" + sRoot.Substring("default.asp?W".Length));
+			site.Get(Regex.Match(site.sBody, "elLink1.href = \"(default.asp\\?pre=preWikiNewPage[^\"]*)\"").Groups[1].Value);
+			string ixPage = site.sLocation.Substring(site.sLocation.IndexOf("?W") + 2);
+			site.Get(site.sLocation.TrimStart('/'));
+			string ixWiki = Regex.Match(site.sBody, "name=\"ixWiki\" value=\"(\\d+)\"").Groups[1].Value;
+			site.Get("default.asp?pg=pgDeleteWikiPage&ixWiki=" + ixWiki + "&ixWikiPage=" + ixPage);
+			site.Post("default.asp", Form(site, "preDeleteWikiPage", "OK", "Yes"));
+			site.Get("default.asp?W" + ixPage);
+			Assert.DoesNotContain("ixWikiPage=" + ixPage + "&amp;command=history", site.sBody);
+
+			site.Get("default.asp?pg=pgDeleteWiki&ixWiki=" + ixWiki);
+			site.Post("default.asp", Form(site, "preDeleteWiki", "OK", "Yes"));
+			Assert.DoesNotContain(">" + sWiki + "<", site.sBody);
+			site.Get("default.asp?pg=pgUndeleteWikis");
+			Assert.Contains(sWiki, site.sBody);
+			site.Post("default.asp?pg=pgUndeleteWikis", Form(site, "name=\"ixWiki\" value=\"" + ixWiki + "\""));
+			site.Get("default.asp?pg=pgListWikis");
+			Assert.Contains(">" + sWiki + "<", site.sBody);
+		}
+
+		[Fact]
+		public void TextToImageDrawsAPicture()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgTextToImage&sText=" + Unique("block"));
+			Assert.Equal(200, site.nStatus);
+			Assert.Equal("PNG", Encoding.ASCII.GetString(site.rgbBody, 1, 3));
+			Assert.Equal(site.rgbBody.Length, Encoding.ASCII.GetString(site.rgbBody).IndexOf("IEND") + 8);
+		}
+	}
+}
