@@ -67,6 +67,7 @@ partial class __Global : GlobalBase
 		fReviewMode = IntRequest("fReviewMode", default(int?)) == 1;
 		ixDiscussGroup = IntRequest("ixDiscussGroup", default(int?));
 		g_ixWikiPage = IntRequest("ixWikiPage", default(int?));
+		SetArgsForShortQuery(Request.QueryString[null]);
 		g_ixTemplate = IntRequest("ixTemplate", default(int?));
 
 		fNewBugNotification = IntRequest("fNewBug", default(int?)) == 1;
