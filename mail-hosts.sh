@@ -3,10 +3,12 @@
 # (dovecot-pop3d, exim4-daemon-light), each with its own configuration under MAIL_RUN; the
 # machine's own dovecot and exim configuration is left alone. A second run restarts them cleanly.
 # - SMTP (exim) on MAIL_SMTP_PORT (2525), no authentication. Mail to MAIL_USER@MAIL_DOMAIN
-#   (dratara@dratara.test) goes into the program's account; all other mail (what the program
-#   sends) goes into the account "catchall" (MAIL_RUN/mail/catchall/Maildir).
-# - POP3 (dovecot) on MAIL_POP3_PORT (1110), plain text, accounts MAIL_USER / MAIL_PASSWORD
-#   (dratara / dratara) and catchall / MAIL_PASSWORD.
+#   (dratara@dratara.test) goes into the program's account; all mail to other domains (what the
+#   program sends) goes into the account "catchall" (MAIL_RUN/mail/catchall/Maildir).
+# - POP3 (dovecot) on MAIL_POP3_PORT (1110), plain text: the account MAIL_USER, password
+#   MAIL_PASSWORD (dratara / dratara). Any other name logs on too, with the same password, and
+#   makes its own account (MAIL_RUN/mail/NAME/Maildir): from then on NAME@MAIL_DOMAIN is
+#   delivered there, so tests can each have their own.
 # The program's settings: site configuration (pgSiteConfigure) SMTP server 127.0.0.1, port
 # MAIL_SMTP_PORT, no user; a mailbox (pgCreateDispatcho) with address MAIL_USER@MAIL_DOMAIN,
 # server 127.0.0.1, port MAIL_POP3_PORT, POP3, account MAIL_USER, password MAIL_PASSWORD.
@@ -30,10 +32,6 @@ chown -R Debian-exim:Debian-exim "$run/mail" "$run/exim"
 uid=$(id -u Debian-exim); gid=$(id -g Debian-exim)
 chmod 755 "$run"
 
-cat > "$run/users" <<EOF
-$user:{PLAIN}$pass:$uid:$gid::$run/mail/$user
-catchall:{PLAIN}$pass:$uid:$gid::$run/mail/catchall
-EOF
 cat > "$run/dovecot.conf" <<EOF
 base_dir = $run/dovecot
 state_dir = $run/dovecot
@@ -47,12 +45,12 @@ first_valid_uid = $uid
 mail_location = maildir:~/Maildir
 pop3_uidl_format = %08Xu%08Xv
 passdb {
-  driver = passwd-file
-  args = $run/users
+  driver = static
+  args = password=$pass
 }
 userdb {
-  driver = passwd-file
-  args = $run/users
+  driver = static
+  args = uid=$uid gid=$gid home=$run/mail/%u
 }
 service pop3-login {
   inet_listener pop3 {
@@ -89,7 +87,7 @@ begin routers
 program:
   driver = accept
   domains = +local_domains
-  local_parts = $user
+  local_parts = dsearch;$run/mail
   transport = to_program
 catchall:
   driver = accept
@@ -97,7 +95,7 @@ catchall:
 begin transports
 to_program:
   driver = appendfile
-  directory = $run/mail/$user/Maildir
+  directory = $run/mail/\$local_part_data/Maildir
   maildir_format
   envelope_to_add
   return_path_add
