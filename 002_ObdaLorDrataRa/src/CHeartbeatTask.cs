@@ -157,6 +157,15 @@ namespace ObdaLor.DrataRa
 					? g.WorkingDateAdd(mailbox.nDueTime == 4 ? "d" : "h", mailbox.nDue, Dates.UTCNow())
 					: Dates.DateAdd(mailbox.nDueTime == 3 ? "d" : "h", mailbox.nDue, Dates.UTCNow());
 			bug.Create(mailbox.ixPersonOpenedBy, sRaw, "", true, true);
+			// The auto-reply goes from the mailbox to the correspondent, its subject naming the new
+			// case (so a reply to it comes back to the case), with the placeholders filled.
+			if (mailbox.fAutoReply && sFrom.Length > 0)
+			{
+				string sError = "";
+				g.SendEmail(g.FormatEmailAddress(mailbox.sFullName, mailbox.sEmail), sFrom,
+					"(" + g.FB_CASE_InSiteLanguage() + " " + g.g_config.sCasePrefix + bug.ixBug + ") " + g.ReplacePlaceHolders(mailbox.sReplySubject, bug.sTicket, bug.ixBug, sFrom, bug.sTitle),
+					g.ReplacePlaceHolders(mailbox.sReplyMessage, bug.sTicket, bug.ixBug, sFrom, bug.sTitle), MailType.AutoReply, bug.ixBug, ref sError);
+			}
 			return false;
 		}
 	}

@@ -56,6 +56,10 @@ namespace Wasabi.Runtime.Mail {
     /// exist or the send fails with a cast error.
     /// </summary>
     public void Send(Wasabi.Mail.MailMessage message) {
+      // A parsed mail (the queued ones) holds these in Headers as well as in its fields; Mono's
+      // client and MimeKit would write both, so, as .NET's client does, the fields win.
+      foreach (string sName in new string[] { "Bcc", "Cc", "Date", "From", "Importance", "Priority", "Reply-To", "Sender", "Subject", "To", "X-Priority" })
+        ((MailMessage)message).Headers.Remove(sName);
       if (native)
         nativeClient.Send((MailMessage)message);
       else
