@@ -13,10 +13,10 @@ namespace ObdaLor.DrataRa
 		// The pre actions the pages reach by plain links and forms, with no token: they pass
 		// RunPre's token check without one.
 		private static readonly string[] s_rgsPreWithoutToken = {
-			"preConfigureInitial", "preDeleteFixFor", "preDeleteInterval", "preDeleteMessage", "preDeleteNotification",
+			"preConfigureInitial", "preDeleteFixFor", "preDeleteHoliday", "preDeleteInterval", "preDeleteMessage", "preDeleteNotification",
 			"preDeleteProjectPercentTime", "preDeleteSnippet", "preDiscardDraft", "preDiscussReviewTopics", "preEditFixFor",
-			"preEditInterval", "preEditProjectPercentTime", "preForceUnlockSearch", "preForgotPassword", "preInstallLicense",
-			"preLoadFilter", "preLogOff", "preMarkViewed", "preMoveDiscussReviewTopics", "preMultiSearch",
+			"preEditHoliday", "preEditInterval", "preEditProjectPercentTime", "preForceUnlockSearch", "preForgotPassword", "preInstallLicense",
+			"preLoadFilter", "preLogOff", "preMarkViewed", "preMoveDiscussReviewTopics", "preMultiSearch", "preNewHoliday",
 			"preReassignDeactivated", "preResetPassword", "preResetStuckMessages", "preResumeFB", "preSaveFilterDueToday",
 			"preSaveFilterEZ", "preSaveFilterPastDue", "preSaveInboxFilter", "preSaveReleaseNotes", "preSearch",
 			"preSearchChangeView", "preShowError", "preSpam", "preSubscribe", "preUndeleteFixFor",

@@ -178,7 +178,7 @@ namespace ObdaLor.DrataRa
 		internal void RawpreSaveWorkingSchedule()
 		{
 			pg = Request["pgBack"];
-			if (!SaveWorkingSchedule(errSchedule))
+			if (!SaveWorkingSchedule(ref errSchedule))
 			{
 				pg = "pgWorkingSchedule";
 			}

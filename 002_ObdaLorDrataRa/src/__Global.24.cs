@@ -247,7 +247,7 @@ namespace ObdaLor.DrataRa {
         /// Returns true on Cancel without saving; otherwise it returns the result of Modify, with
         /// errors passed back through errSchedule.
         /// </summary>
-        internal bool SaveWorkingSchedule(string errSchedule) {
+        internal bool SaveWorkingSchedule(ref string errSchedule) {
             int ixPerson = 0;
             CWorkingSchedule objWorkingSchedule = null;
             bool retval = false;
