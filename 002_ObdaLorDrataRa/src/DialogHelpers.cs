@@ -66,11 +66,11 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// An empty, hidden error line that script fills in and shows.
+		/// An error line that script fills in and shows; hidden while it has no error (sError).
 		/// </summary>
-		internal void DlgEditErrorContainer(string sId, string sClass = null, int? dxWidth = null)
+		internal void DlgEditErrorContainer(string sId, string sError = null, int? dxWidth = null)
 		{
-			Response.Write("<div id=\"" + HtmlAttributeEncode(sId) + "\" class=\"errorLabel" + (IsNothingOrEmpty(sClass) ? "" : " " + sClass) + "\" style=\"display:none;" + (dxWidth.HasValue ? " width:" + dxWidth.Value + "px;" : "") + "\"></div>");
+			Response.Write("<div id=\"" + HtmlAttributeEncode(sId) + "\" class=\"errorLabel\" style=\"" + (IsNothingOrEmpty(sError) ? "display:none;" : "") + (dxWidth.HasValue ? " width:" + dxWidth.Value + "px;" : "") + "\">" + sError + "</div>");
 		}
 
 		/// <summary>

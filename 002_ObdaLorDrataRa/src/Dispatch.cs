@@ -215,6 +215,7 @@ namespace ObdaLor.DrataRa
 				case "pgWorkingSchedule": RunPgAs(PgAccess.Normal, RawpgWorkingSchedule); break;
 				case "pgEditInterval": RunPgAs(PgAccess.Normal, RawpgEditInterval); break;
 				case "pgTimesheet": RunPgAs(PgAccess.Normal, RawpgTimesheet); break;
+				case "pgDeleteInterval": RunPgAs(PgAccess.Normal, RawpgDeleteInterval); break;
 				case "pgListReleaseNotes": RunPgAs(PgAccess.Normal, RawpgListReleaseNotes); break;
 				case "pgEditReleaseNotes": RunPgAs(PgAccess.Normal, RawpgEditReleaseNotes); break;
 				case "pgAlaCarteReleaseNote": RunPgAs(PgAccess.Normal, RawpgAlaCarteReleaseNote); break;

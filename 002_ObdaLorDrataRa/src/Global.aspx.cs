@@ -28,15 +28,15 @@ namespace ObdaLor.DrataRa {
             string gfxml;
             string flashvars;
 
-            // The defaults used here are -1 for the milestone, graph type 2 (the user timeline)
-            // and priority 3.
-            if (!Information.IsNumeric(ixFixFor)) {
+            // The defaults used here, for a value the request does not give, are -1 for the
+            // milestone, graph type 2 (the user timeline) and priority 3.
+            if (!Information.IsNumeric(ixFixFor) || ixFixFor == int.MinValue) {
                 ixFixFor = -1;
             }
-            if (!Information.IsNumeric(nGraphType)) {
+            if (!Information.IsNumeric(nGraphType) || nGraphType == int.MinValue) {
                 nGraphType = 2;
             }
-            if (!Information.IsNumeric(ixPriority)) {
+            if (!Information.IsNumeric(ixPriority) || ixPriority == int.MinValue) {
                 ixPriority = 3;
             }
             // Starts at the minimum height. GraphFlashXml may raise it through the ref parameter
@@ -69,8 +69,9 @@ namespace ObdaLor.DrataRa {
         /// </summary>
         internal string GraphFlashXml(int nGraphType, int ixFixFor, int ixPriority, ref string sHTMLWarnings, ref int nPxHeight) {
 
-            // bail out if user can't view project detils
-            if (!GetSecurityToken().Assert(ACLSection.Project, GetCachedFixFor(ixFixFor).ixProject, 1)) {
+            // bail out if there is no such milestone or user can't view project detils
+            CFixFor fixfor = GetCachedFixFor(ixFixFor);
+            if (fixfor == null || !GetSecurityToken().Assert(ACLSection.Project, fixfor.ixProject, 1)) {
                 return null;
             }
 
@@ -148,7 +149,7 @@ namespace ObdaLor.DrataRa {
             XMLCDataElement("sHTMLLegend", GraphLegend(nGraphType, sHTMLWarnings));
             XMLCDataElement("nPxHeight", CStr(nPxHeight));
             // This uses CFixFor.GetFixFor rather than the cached lookup used for the access check.
-            XMLCDataElement("sJsRgShipDate", ShipDateJSRg(CFixFor.GetFixFor(ixFixFor).ixProject, ixPriority));
+            XMLCDataElement("sJsRgShipDate", GetCachedFixFor(ixFixFor) == null ? "[]" : ShipDateJSRg(CFixFor.GetFixFor(ixFixFor).ixProject, ixPriority));
             AlaCarteStop(true);
         }
         public string FB_CHANGES;

@@ -234,6 +234,15 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// Asks whether to delete interval ixInterval (preDeleteInterval).
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
+		internal void RawpgDeleteInterval()
+		{
+			DeleteInterval(IntRequest("ixInterval"));
+		}
+
+		/// <summary>
 		/// The user's time intervals of day dt (today when none), then the form to pick a day.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]

@@ -56,12 +56,15 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Saves the interval form (a new interval when ixInterval is missing); the timesheet of
-		/// its day shows after.
+		/// its day shows after, or the form again with its errors.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpreEditInterval()
 		{
-			SubmitEditInterval(UTCDateTimeRequest("dtStartEdit", "dtStartTime"), UTCDateTimeRequest("dtEndEdit", "dtEndTime"), IntPrefixRequest("ixBug"), IntRequest("ixInterval"), ref errMain);
+			if (!SubmitEditInterval(UTCDateTimeRequest("dtStartEdit", "dtStartTime"), UTCDateTimeRequest("dtEndEdit", "dtEndTime"), IntPrefixRequest("ixBug"), IntRequest("ixInterval"), ref errMain))
+			{
+				pg = "pgEditInterval";
+			}
 		}
 
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]

@@ -9,8 +9,8 @@ namespace ObdaLor.DrataRa
 	internal class CChrome
 	{
 		// The pages that answer with something other than an HTML page (feeds, files, plugin
-		// output), which the frame must not wrap.
-		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic" };
+		// output, graph variables), which the frame must not wrap.
+		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic", "pgGraphVars" };
 
 		private __Global g
 		{
