@@ -35,5 +35,105 @@ namespace Tests.Behind
 			site.Get("default.asp?pg=pgWorkingSchedule");
 			Assert.Contains(sHoliday, site.sBody);
 		}
+
+		[Fact]
+		public void AnIntervalOnACaseIsAddedEditedAndDeletedAndTheElapsedTimeFollows()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = NewCase(site, 1, "5");
+			string sDay = new System.DateTime(2020, 1, 1).AddDays(new Random().Next(1800)).ToString("MM/dd/yyyy");
+			string sInterval = "default.asp?pre=preEditInterval&pg=pgTimesheet&dt=" + sDay + "&dtStartEdit=" + sDay + "&dtEndEdit=" + sDay + "&OK=OK&ixBug=" + ixBug;
+			site.Get(sInterval + "&ixInterval=0&dtStartTime=9:00+AM&dtEndTime=10:30+AM");
+			Assert.Contains("9:00 AM", site.sBody);
+			int ixInterval = int.Parse(Regex.Match(site.sBody, "pgEditInterval&amp;ixInterval=(\\d+)").Groups[1].Value);
+			Assert.Contains("hrsElapsed:1.5,", site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug));
+
+			site.Get(sInterval + "&ixInterval=" + ixInterval + "&dtStartTime=10:00+AM&dtEndTime=1:00+PM");
+			Assert.Contains("1:00 PM", site.sBody);
+			Assert.Contains("hrsElapsed:3,", site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug));
+			site.Get(sInterval + "&ixInterval=" + ixInterval + "&dtStartTime=3:00+PM&dtEndTime=2:00+PM");
+			Assert.Contains(">End before start</div>", site.sBody);
+			site.Get(sInterval + "999999&ixInterval=0&dtStartTime=3:00+PM&dtEndTime=4:00+PM");
+			Assert.Contains("Case deleted: " + ixBug + "999999", site.sBody);
+
+			site.Get("default.asp?pg=pgDeleteInterval&ixInterval=" + ixInterval);
+			Assert.Contains("name=\"btnDelete\"", site.sBody);
+			site.Post("default.asp", "ixInterval", ixInterval, "pre", "preDeleteInterval", "dt", sDay, "btnDelete", "Yes");
+			Assert.DoesNotContain("ixInterval=" + ixInterval + "\"", site.Get("default.asp?pg=pgTimesheet&dt=" + sDay));
+			Assert.Contains("hrsElapsed:0,", site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug));
+		}
+
+		[Fact]
+		public void AMilestoneWithEstimatedWorkHasAShipDateForecastAndOneWithoutSaysSo()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixFixFor = NewMilestone(site), ixEmpty = NewMilestone(site);
+			NewCase(site, ixFixFor, "10");
+			site.Get("default.asp?pg=pgGraphVars&nGraphType=1&ixPriority=7&ixFixFor=" + ixFixFor);
+			Assert.StartsWith("xml=", site.sBody);
+			Assert.Contains("Ship+date", site.sBody);
+			Assert.StartsWith("xml=", site.Get("default.asp?pg=pgGraphVars&nGraphType=4&ixPriority=7&ixFixFor=" + ixFixFor));
+			Assert.StartsWith("sMessage=Graph+no+data&", site.Get("default.asp?pg=pgGraphVars&nGraphType=1&ixPriority=7&ixFixFor=" + ixEmpty));
+		}
+
+		[Fact]
+		public void GraphVariablesWithoutAMilestoneAnswerWithTheNoDataMessage()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgGraphVars");
+			Assert.Equal(200, site.nStatus);
+			Assert.StartsWith("sMessage=Graph+no+data&", site.sBody);
+		}
+
+		[Fact]
+		public void AProjectGetsAPercentOfAPersonsTime()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgProjectPercentTimes");
+			Assert.Equal(302, site.nStatus);
+			string sSchedule = site.sLocation.TrimStart('/');
+			string ixPerson = Regex.Match(sSchedule, "ixPerson=(\\d+)").Groups[1].Value;
+			site.Get(sSchedule);
+			foreach (Match m in Regex.Matches(site.sBody, "pgDeleteProjectPercentTime&amp;ixPerson=\\d+&amp;ixProjectPercentTime=(\\d+)"))
+				site.Post("default.asp?pg=pgDeleteProjectPercentTime", "pre", "preDeleteProjectPercentTime", "ixProjectPercentTime", m.Groups[1].Value,
+					"fAlaCarte", "0", "ixPerson", ixPerson, "OK", "OK");
+			site.Get("default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=-1");
+			Assert.Contains("name=\"nPercent\"", site.sBody);
+			string sEdit = "default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=-1";
+			site.Post(sEdit, "pre", "preEditProjectPercentTime", "pg", "pgEditProjectPercentTime", "ixProjectPercentTime", "-1", "fAlaCarte", "0",
+				"ixPerson", ixPerson, "ixProject", "1", "nPercent", "150", "OK", "OK");
+			Assert.Contains("% time err between 0 100", site.sBody);
+			site.Post(sEdit, "pre", "preEditProjectPercentTime", "pg", "pgEditProjectPercentTime", "ixProjectPercentTime", "-1", "fAlaCarte", "0",
+				"ixPerson", ixPerson, "ixProject", "1", "nPercent", "35", "OK", "OK");
+			Assert.Equal(302, site.nStatus);
+			site.Get(sSchedule);
+			Assert.Contains("<td > 35% </td>", Regex.Replace(site.sBody, "\\s+", " "));
+		}
+
+		// A new case of Sample Project (1) in milestone ixFixFor with the estimate sHours, through the case form.
+		static int NewCase(BehindSite site, int ixFixFor, string sHours)
+		{
+			string sTitle = "Timed " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			site.Get("default.asp?pg=pgEditBug&command=new");
+			string sAction = Regex.Match(site.sBody, "action=\"(default.asp\\?pre=preSubmitBug[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
+			site.Post(sAction, "command", "new", "dblTimeStamp", site.Field("dblTimeStamp"), "ixBug", "", "ixBugEventLatest", "0", "sTitle", sTitle,
+				"ixProject", "1", "ixArea", "1", "ixFixFor", ixFixFor, "ixPersonAssignedTo", "2", "ixStatus", "1", "ixCategory", "1", "ixPriority", "3",
+				"hrsCurrEstNew", sHours, "sEvent", "");
+			return int.Parse(Regex.Match(site.sBody, "ixBug:(\\d+),fOpen:true,sTitle:\"" + sTitle).Groups[1].Value);
+		}
+
+		// A new milestone of Sample Project (1), through the milestone form; its id from the list.
+		static int NewMilestone(BehindSite site)
+		{
+			string sFixFor = "Ms" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			site.Get("default.asp?pg=pgEditFixFor&ixProject=1&fAnyProject=0&ixFixForEditing=-1");
+			site.Post("default.asp?ixProject=1", "pre", "preEditFixFor", "sActionToken", site.ActionToken(), "pg", "pgListFixFors", "ixFixForEditing", "-1",
+				"fAlaCarte", "0", "ixProjectEditing", "1", "fAnyProject", "0", "sFixFor", sFixFor, "dt", "01/31/2031", "fInactive", "0", "dtStart", "",
+				"sStartNote", "", "OK", "OK");
+			foreach (string sRow in site.Get("default.asp?pg=pgListFixFors&ixProject=1").Split(new[] { "<tr" }, StringSplitOptions.None))
+				if (sRow.Contains(sFixFor))
+					return int.Parse(Regex.Match(sRow, "ixFixForEditing=(\\d+)").Groups[1].Value);
+			throw new Exception("no milestone " + sFixFor);
+		}
 	}
 }

@@ -131,10 +131,14 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
 
     /// <summary>
     /// Lazily creates one editor per __Global instance. ixPerson is used only on the first call,
-    /// and later calls return that same editor even if they pass a different person.
+    /// and later calls return that same editor even if they pass a different person. A request
+    /// that names no person (int.MinValue) edits the person logged on.
     /// </summary>
     internal CProjectPercentTimeEditor PercentTimeEditor(int ixPerson) {
         CProjectPercentTimeEditor _output0 = null;
+        if (ixPerson == int.MinValue) {
+            ixPerson = GetPersonID();
+        }
         if (!__PercentTimeEditor_pte_inited) {
             __PercentTimeEditor_pte = new CProjectPercentTimeEditor(ixPerson);
             __PercentTimeEditor_pte_inited = true;
