@@ -124,7 +124,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void SetEstimateFromRequest()
 		{
-			double hrsNew = HoursRequest("hrsCurrEst");
+			double hrsNew = HoursFromS(Request["hrsCurrEst"]);
 			CBug bug;
 
 			hrsCurrentChange = 0;

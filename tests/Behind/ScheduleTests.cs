@@ -68,7 +68,11 @@ namespace Tests.Behind
 		{
 			BehindSite site = BehindSite.Admin();
 			int ixFixFor = NewMilestone(site), ixEmpty = NewMilestone(site);
-			NewCase(site, ixFixFor, "10");
+			int ixBug = NewCase(site, ixFixFor, "1");
+			site.Get("default.asp?pg=pgAlaCartePopupContent&fAlaCarte=1&fList=1");
+			string sToken = Regex.Match(site.sBody, "idGridEstimateForm.*?name=\"sActionToken\" value=\"([0-9a-f]+)\"", RegexOptions.Singleline).Groups[1].Value;
+			site.Post("default.asp", "pre", "preEnterEstimate", "sActionToken", sToken, "pg", "pgList", "ixBug", ixBug, "hrsCurrEst", "9h 30m");
+			Assert.Contains("hrsCurrEst:9.5,", site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug));
 			site.Get("default.asp?pg=pgGraphVars&nGraphType=1&ixPriority=7&ixFixFor=" + ixFixFor);
 			Assert.StartsWith("xml=", site.sBody);
 			Assert.Contains("Ship+date", site.sBody);
