@@ -503,6 +503,7 @@ namespace ObdaLor.DrataRa
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
 		internal void RawpgRepositories()
 		{
+			RepositoryPanes();
 			DoListRepositories();
 		}
 
@@ -523,6 +524,8 @@ namespace ObdaLor.DrataRa
 		{
 			CRepository repo = new CRepository(IntRequest("ixRepository"));
 
+			// The links chosen here post to preFirstEditRepository (RawpreFirstEditRepository).
+			Response.Write("<form method=\"post\" action=\"default.asp\" id=\"formFirstEditRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgRepositories\" />" + ProtectedFormPre("preFirstEditRepository") + "<input type=\"hidden\" name=\"ixRepository\" value=\"" + repo.ixRepository + "\" />");
 			switch (repo.Type)
 			{
 				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
@@ -530,6 +533,7 @@ namespace ObdaLor.DrataRa
 				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
 				default: RepositoryFirstEditContent(repo, "", "", ""); break;
 			}
+			Response.Write("</form>");
 		}
 
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]

@@ -306,7 +306,7 @@ namespace ObdaLor.DrataRa
 			}
 			else
 			{
-				DoListRepositories();
+				RawpgRepositories();
 			}
 		}
 

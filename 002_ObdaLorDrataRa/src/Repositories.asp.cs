@@ -153,6 +153,54 @@ internal partial class __Global
 			TabJS("scriptDialog",rParent,sJSClick);
 		}
 		
+		/// <summary>
+		/// The panes of the repository table, as the edit, new and delete icons open them: each a
+		/// form that posts its own pre action and token (name and kind of a new repository; name,
+		/// diff and log URLs of one; the one to delete).
+		/// </summary>
+		internal void RepositoryPanes()
+		{
+			EditableTablePaneBegin("RepositoryTable");
+			EditablePaneBegin();
+			Response.Write("<form method=\"post\" action=\"default.asp\" id=\"formNewRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgNewRepository\" />" + ProtectedFormPre("preNewRepository"));
+			DlgBegin(FB_CREATE_NEW_REPOSITORY);
+			DlgItemBegin(FB_NAME);
+			Response.Write("<input type=\"text\" size=\"40\" name=\"sName\" value=\"\" class=\"dlg dlgText\" />");
+			DlgItemEnd();
+			DlgItemBegin(FB_TYPE);
+			for (int i = 0; i <= Information.UBound(rgRepositoryTypes); i++)
+			{
+				Response.Write("<input type=\"radio\" name=\"nType\" id=\"nType_" + i + "\" value=\"" + (int)rgRepositoryTypes[i] + "\"" + sIif(i == 0, " checked", "") + " /><label for=\"nType_" + i + "\">" + RepositorySTypeFromType(rgRepositoryTypes[i], FB_UNKNOWN) + "</label> ");
+			}
+			DlgItemEnd();
+			DlgItemBegin("");
+			Response.Write("<input type=\"submit\" name=\"OK\" value=\"" + FB_OK + "\" class=\"dlgButton\" /> <input type=\"submit\" name=\"OK\" value=\"" + FB_CANCEL + "\" class=\"dlgButton\" />");
+			DlgItemEnd();
+			DlgEnd();
+			Response.Write("</form><form method=\"post\" action=\"default.asp\" id=\"formEditRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgEditRepository\" />" + ProtectedFormPre("preEditRepository") + "<input type=\"hidden\" name=\"ixRepository\" id=\"ixRepository\" value=\"\" />");
+			DlgBegin("<span id=\"sTitle\">" + FB_EDIT_REPOSITORY + "</span>");
+			DlgItemBegin(FB_NAME);
+			Response.Write("<input type=\"text\" size=\"40\" name=\"sName\" id=\"sName\" value=\"\" class=\"dlg dlgText\" />");
+			DlgItemEnd();
+			DlgItemBegin(FB_DIFF_URL + ":");
+			Response.Write("<input type=\"text\" size=\"40\" maxlength=\"240\" name=\"sDiffURL\" id=\"sDiffURL\" value=\"\" class=\"dlg dlgText\" />");
+			DlgItemEnd();
+			DlgItemBegin(FB_LOG_URL + ":");
+			Response.Write("<input type=\"text\" size=\"40\" maxlength=\"240\" name=\"sLogURL\" id=\"sLogURL\" value=\"\" class=\"dlg dlgText\" />");
+			DlgItemEnd();
+			DlgItemBegin("");
+			Response.Write("<input type=\"submit\" name=\"OK\" value=\"" + FB_OK + "\" class=\"dlgButton\" /> <input type=\"submit\" name=\"OK\" value=\"" + FB_CANCEL + "\" class=\"dlgButton\" />");
+			DlgItemEnd();
+			DlgEnd();
+			Response.Write("</form>");
+			PaneEnd();
+			DeletePaneBegin();
+			Response.Write("<form method=\"post\" action=\"default.asp\" id=\"formDeleteRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgDeleteRepository\" />" + ProtectedFormPre("preDeleteRepository") + "<p class=\"headline\">" + Swap1(FB_SURE_DELETE, "<span id=\"sToDelete\">&nbsp;</span>") + "</p><input type=\"hidden\" name=\"ixRepository\" id=\"ixToDelete\" value=\"\" />"
+				+ "<input type=\"submit\" name=\"OK\" value=\"" + FB_YES + "\" class=\"dlgButton\" /> <input type=\"submit\" name=\"OK\" value=\"" + FB_NO + "\" class=\"dlgButton\" /></form>");
+			PaneEnd();
+			EditableTablePaneEnd();
+		}
+
 		   /// <summary>
 		   /// Builds a download link for one hook script. The script path is URL-encoded and the
 		   /// repository id written as text, so the download page can fill the script for that

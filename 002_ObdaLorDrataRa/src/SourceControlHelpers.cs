@@ -36,9 +36,15 @@ namespace ObdaLor.DrataRa
 			return rgs.Length > 0 ? rgs[rgs.Length - 1] : "";
 		}
 
-		/// <summary>Records that check-in sNew of sFile (after sPrev) in repository ixRepository belongs to case ixBug.</summary>
+		/// <summary>
+		/// Records that check-in sNew of sFile (after sPrev) in repository ixRepository belongs to
+		/// case ixBug; false, and nothing recorded, when there is no case ixBug.
+		/// </summary>
 		internal bool InsertCVS(int ixBug, string sFile, string sPrev, string sNew, int ixRepository)
 		{
+			CCmd cmd = GetCmd("SELECT COUNT(*) FROM Bug WHERE ixBug = ?", "I");
+			cmd.SetParam(1, ixBug);
+			if (cmd.ExecuteScalarInt32(0) == 0) return false;
 			CCVS cvs = new CCVS();
 			cvs.ixBug = ixBug;
 			cvs.sFile = sFile;

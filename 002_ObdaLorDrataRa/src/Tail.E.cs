@@ -95,6 +95,8 @@ namespace ObdaLor.DrataRa
 				BugViewFieldExplicit("sCustomerEmail", "", FB_CORRESPONDENT, "", BugViewFieldEditable(dicts["sCustomerEmail"])
 					? "<input type=\"text\" name=\"sCustomerEmail\" id=\"sCustomerEmail\" class=\"bugEditing dlgText\" value=\"" + UnicodeClean(c.sCustomerEmail) + "\" " + sTab + " />"
 					: UnicodeClean(c.sCustomerEmail));
+			// A case that crash reports made: how often they came, its message and whether it takes more.
+			BugViewBugScoutInfo(BugViewFieldEditable(dicts["sCustomerEmail"]) ? "Edit" : "View", sBugs);
 			if (fxHTMLPluginLeft != null) Response.Write(fxHTMLPluginLeft());
 			if (fxHTMLPluginLink != null) Response.Write(fxHTMLPluginLink());
 		}
