@@ -166,6 +166,7 @@ internal partial class __Global
 			DlgBegin(FB_CREATE_NEW_REPOSITORY);
 			DlgItemBegin(FB_NAME);
 			Response.Write("<input type=\"text\" size=\"40\" name=\"sName\" value=\"\" class=\"dlg dlgText\" />");
+			DlgEditError(errGlobal);
 			DlgItemEnd();
 			DlgItemBegin(FB_TYPE);
 			for (int i = 0; i <= Information.UBound(rgRepositoryTypes); i++)
@@ -181,6 +182,7 @@ internal partial class __Global
 			DlgBegin("<span id=\"sTitle\">" + FB_EDIT_REPOSITORY + "</span>");
 			DlgItemBegin(FB_NAME);
 			Response.Write("<input type=\"text\" size=\"40\" name=\"sName\" id=\"sName\" value=\"\" class=\"dlg dlgText\" />");
+			DlgEditError(errGlobal);
 			DlgItemEnd();
 			DlgItemBegin(FB_DIFF_URL + ":");
 			Response.Write("<input type=\"text\" size=\"40\" maxlength=\"240\" name=\"sDiffURL\" id=\"sDiffURL\" value=\"\" class=\"dlg dlgText\" />");
