@@ -504,6 +504,7 @@ namespace ObdaLor.DrataRa
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
 		internal void RawpgRepositories()
 		{
+			RepositoryPanes();
 			DoListRepositories();
 		}
 
@@ -524,6 +525,8 @@ namespace ObdaLor.DrataRa
 		{
 			CRepository repo = new CRepository(IntRequest("ixRepository"));
 
+			// The links chosen here post to preFirstEditRepository (RawpreFirstEditRepository).
+			Response.Write("<form method=\"post\" action=\"default.asp\" id=\"formFirstEditRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgRepositories\" />" + ProtectedFormPre("preFirstEditRepository") + "<input type=\"hidden\" name=\"ixRepository\" value=\"" + repo.ixRepository + "\" />");
 			switch (repo.Type)
 			{
 				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
@@ -531,6 +534,7 @@ namespace ObdaLor.DrataRa
 				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
 				default: RepositoryFirstEditContent(repo, "", "", ""); break;
 			}
+			Response.Write("</form>");
 		}
 
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
