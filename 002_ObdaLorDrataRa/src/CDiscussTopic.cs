@@ -755,7 +755,7 @@ namespace ObdaLor.DrataRa
 				if (bListingArchive) {
 					// Archive rows hold only the count, month and year; none of the post fields
 					// are set.
-					c = (int)rs["c"].Value;
+					c = Conversion.CLng(rs["c"].Value);
 					m = Conversion.CLng(rs["m"].Value);
 					y = Conversion.CLng(rs["y"].Value);
 				} else {

@@ -166,5 +166,91 @@ namespace Tests.Behind
 			Assert.Equal("PNG", Encoding.ASCII.GetString(site.rgbBody, 1, 3));
 			Assert.Equal(site.rgbBody.Length, Encoding.ASCII.GetString(site.rgbBody).IndexOf("IEND") + 8);
 		}
+			// A new discussion group made through pgDiscussGroup (no approval needed); its id.
+		static string NewGroup(BehindSite site, string sUrlName)
+		{
+			site.Get("default.asp?pg=pgDiscussGroup&ixDiscussGroup=0");
+			site.Post("default.asp", Form(site, "preDiscussSubmitGroup", "sFullName", "Group " + sUrlName, "sURLName", sUrlName, "sTagLineHTML", "tag " + sUrlName,
+				"fRequireApproval", "0", "OK", "OK"));
+			return Regex.Match(site.sBody, "pg=pgDiscussGroup&amp;ixDiscussGroup=(\\d+)\"(?:(?!pg=pgDiscussGroup&amp;)(?s:.))*?\\?" + sUrlName + "\"").Groups[1].Value;
+		}
+
+		// Posts the post form of the last page (a new topic or a reply); the thread's address.
+		static string PostTopic(BehindSite site, params object[] rgField)
+		{
+			site.Post("default.asp", Form(site, "preDiscussSubmitReply", rgField));
+			Assert.Equal(302, site.nStatus);
+			return site.sLocation.TrimStart('/');
+		}
+
+		[Fact]
+		public void TopicsArePostedRepliedFoundAndTurnedIntoACase()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sUrlName = Unique("g"), sWord = Unique("zq");
+			string ixGroup = NewGroup(site, sUrlName);
+			site.Get("default.asp?pg=pgDiscussCustomize");
+			site.Post("default.asp", Form(site, "preDiscussCustomize", "sBottomHTML", "bottom " + sUrlName));
+
+			site.Get("default.asp?" + sUrlName);
+			site.Get(Link(site, "default.asp\\?pg=pgDiscussPost[^\"]*"));
+			site.Post("default.asp", Form(site, "preDiscussSubmitReply", "sHeadline", "", "sPost", ""));
+			Assert.Contains("<h3 style=\"color:red\">Headline</h3>", site.sBody);
+			string sThread = PostTopic(site, "sHeadline", "Topic " + sWord, "sPost", "The first post " + sWord);
+			site.Get(sThread);
+			site.Get(Link(site, "default.asp\\?pg=pgDiscussPost[^\"]*"));
+			PostTopic(site, "sPost", "A reply " + sWord);
+			site.Get(sThread);
+			Assert.Contains("The first post " + sWord, site.sBody);
+			Assert.Contains("A reply " + sWord, site.sBody);
+			Assert.Contains("bottom " + sUrlName, site.sBody);
+			site.Get("default.asp?pg=pgDiscussTopics&ixDiscussGroup=" + ixGroup);
+			Assert.Contains("Topic " + sWord, site.sBody);
+			site.Get("default.asp?pg=pgDiscussArchive&ixDiscussGroup=" + ixGroup);
+			Assert.Matches(System.DateTime.UtcNow.Year + "\\D{0,40}\\(1\\)", site.sBody);
+
+			// The moderator deletes the reply; the post becomes a new case.
+			site.Get(sThread);
+			MatchCollection mcDelete = Regex.Matches(site.sBody, "href=\"(default.asp\\?pre=preDiscussDelete[^\"]*)\"");
+			site.Get(HttpUtility.HtmlDecode(mcDelete[mcDelete.Count - 1].Groups[1].Value));
+			site.Get(sThread);
+			Assert.Contains("Undelete", site.sBody);
+			site.Get(Link(site, "default.asp\\?pg=pgEditBug&amp;command=new&amp;ixDiscussTopic=\\d+"));
+			Assert.Contains("value=\"Topic " + sWord + "\"", site.sBody);
+			Assert.Contains("name=\"ixDiscussTopic\"", site.sBody);
+
+			site.Get("default.asp?pg=pgSearchDiscussGroup&ixDiscussGroup=" + ixGroup + "&sSearchFor=" + sWord);
+			for (int i = 0; i < 10 && !site.sBody.Contains("Topic " + sWord + "<"); i++)
+			{
+				new BehindSite().Get("heartbeat.asp");
+				site.Get("default.asp?pg=pgSearchDiscussGroup&ixDiscussGroup=" + ixGroup + "&sSearchFor=" + sWord);
+			}
+			Assert.Contains("Topic " + sWord + "<", site.sBody);
+		}
+
+		[Fact]
+		public void AVisitorPostsWhereTheGroupAllowsItAndGroupsAreDeleted()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sUrlName = Unique("g"), sWord = Unique("zq");
+			string ixGroup = NewGroup(site, sUrlName);
+			BehindSite visitor = new BehindSite();
+			visitor.Get("default.asp?pg=pgDiscussPost&ixDiscussTopicParent=0&ixDiscussGroup=" + ixGroup);
+			Assert.DoesNotContain("preDiscussSubmitReply", visitor.sBody);
+
+			site.Get("default.asp?pg=pgDiscussGroup&ixDiscussGroup=" + ixGroup);
+			site.Get(HttpUtility.HtmlDecode(Regex.Match(site.sBody, "&#39;(default.asp\\?pg=pgPermissions[^&]*?(?:&amp;[^&#]*?)*?sView=PermissionsTablePublic[^#]*?iPermission=2[^#]*?)&#39;").Groups[1].Value));
+			visitor.Get("default.asp?" + sUrlName);
+			visitor.Get(Link(visitor, "default.asp\\?pg=pgDiscussPost[^\"]*"));
+			string sThread = PostTopic(visitor, "sFullName", "Vera Visitor", "sEmail", "vera@example.org", "sHeadline", "Visit " + sWord, "sPost", "From outside " + sWord);
+			site.Get(sThread);
+			Assert.Contains("From outside " + sWord, site.sBody);
+			Assert.Contains("Vera Visitor", site.sBody);
+
+			site.Get("default.asp?pg=pgDeleteDiscussGroup&ixDiscussGroup=" + ixGroup);
+			site.Post("default.asp", Form(site, "preDeleteDiscussGroup", "OK", "Yes"));
+			site.Get("default.asp?pg=pgDiscussGroups");
+			Assert.DoesNotContain(sUrlName, site.sBody);
+		}
 	}
 }
