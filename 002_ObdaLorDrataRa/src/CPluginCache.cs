@@ -361,24 +361,33 @@ namespace ObdaLor.DrataRa
                 this.__GetInstance_dictPluginInstance = new WasabiDictionary<Plugin>();
                 this.__GetInstance_dictPluginInstance_inited = true; 
                 } 
+            // One cache serves every request (CPluginModule), but an instance's API keeps what it
+            // read of its request, so within a request the instances are the request's own.
+            WasabiDictionary<Plugin> dictInstance = this.__GetInstance_dictPluginInstance;
+            System.Web.HttpContext ctx = System.Web.HttpContext.Current;
+            if (ctx != null)
+            {
+                if (ctx.Items[this] == null) ctx.Items[this] = new WasabiDictionary<Plugin>();
+                dictInstance = (WasabiDictionary<Plugin>)ctx.Items[this];
+            }
             // A null entry means no instance yet, or a CreateInstance that returned null, so a
             // failed or disabled plugin is retried on every call.
-            if (this.__GetInstance_dictPluginInstance[ Conversion.CStr( ixPlugin)] == null)
+            if (dictInstance[ Conversion.CStr( ixPlugin)] == null)
             {
                 try
                 {
-                    this.__GetInstance_dictPluginInstance[ Conversion.CStr( ixPlugin)] = this.CreateInstance(ixPlugin, sType);
+                    dictInstance[ Conversion.CStr( ixPlugin)] = this.CreateInstance(ixPlugin, sType);
                 }
                 catch (System.Runtime.Remoting.RemotingException )
                 {
-                    this.__GetInstance_dictPluginInstance[ Conversion.CStr( ixPlugin)] = this.CreateInstance(ixPlugin, sType);
+                    dictInstance[ Conversion.CStr( ixPlugin)] = this.CreateInstance(ixPlugin, sType);
                 }
             }
 
             
             
             
-            there = this.__GetInstance_dictPluginInstance[ Conversion.CStr( ixPlugin)];
+            there = dictInstance[ Conversion.CStr( ixPlugin)];
             return there;
         }
         bool __GetInstance_dictPluginInstance_inited;

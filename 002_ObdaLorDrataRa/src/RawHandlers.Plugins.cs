@@ -4,7 +4,8 @@ using ObdaLor.DrataRa.Plugins.Interfaces;
 namespace ObdaLor.DrataRa
 {
 	// The pages plugins show (pg=pgPlugin..., ixPlugin): a page in the site's frame, a raw or
-	// binary answer, a static file of the plugin, and its configuration page.
+	// binary answer, a static file of the plugin, and its configuration page. Without a plugin
+	// that has the page, those in the frame show the main page, the others are not found.
 	internal partial class __Global : GlobalBase
 	{
 		/// <summary>
@@ -76,7 +77,7 @@ namespace ObdaLor.DrataRa
 
 			if (plugin == null)
 			{
-				RawpgElse();
+				RawpgEntryNotFound();
 				return;
 			}
 			page = (IPluginRawPageDisplay)plugin.Instance;
@@ -108,7 +109,7 @@ namespace ObdaLor.DrataRa
 
 			if (plugin == null)
 			{
-				RawpgElse();
+				RawpgEntryNotFound();
 				return;
 			}
 			page = (IPluginBinaryPageDisplay)plugin.Instance;
@@ -144,7 +145,7 @@ namespace ObdaLor.DrataRa
 
 			if (plugin == null)
 			{
-				RawpgElse();
+				RawpgEntryNotFound();
 				return;
 			}
 			files = (IPluginStaticFile)plugin.Instance;

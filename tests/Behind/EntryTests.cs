@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -82,6 +83,70 @@ namespace Tests.Behind
 
 			site.Post("default.asp", "pg", "pgDeleteRepository", "pre", "preDeleteRepository", "sActionToken", sDeleteToken, "ixRepository", ixRepository, "OK", "Yes");
 			Assert.DoesNotContain(sName, site.sBody);
+		}
+
+		// Part 001 as its upload: a .zip of its .dll and its script folder.
+		static byte[] PluginZip()
+		{
+			string sDir = AppDomain.CurrentDomain.BaseDirectory;
+			using (MemoryStream ms = new MemoryStream())
+			{
+				using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile())
+				{
+					zip.AddFile(Path.Combine(sDir, "ObdaLor.Plugins.Experiments.dll"), "");
+					zip.AddFile(Path.Combine(sDir, "js", "Experiments.js"), "js");
+					zip.Save(ms);
+				}
+				return ms.ToArray();
+			}
+		}
+
+		[Fact]
+		public void APluginUploadedThroughItsPageWorksOnTheCasePageUntilDisabled()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = ScoutCase(site, "Plugin case " + Guid.NewGuid());
+			string sColor = "teal" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			site.Get("default.asp?pg=pgPlugins&sView=InstallDialog");
+			string sToken = site.Field("sActionToken"), sInstall = "default.asp?pre=preEditPlugin&sActionToken=" + sToken + "&sAction=Install&pg=pgPlugins";
+			site.Post(sInstall, "fAlaCarte", "0", "filePlugin", new FileField("notes.txt", new byte[] { 1 }), "OK", "OK");
+			Assert.Contains("Plugins upload instructions", site.sBody);
+			site.Post(sInstall, "fAlaCarte", "0", "filePlugin", new FileField("Experiments.zip", PluginZip()), "OK", "OK");
+			Assert.Equal(302, site.nStatus);
+			site.Get("default.asp?pg=pgPlugins");
+			Assert.Contains("Adds a color link to the case page", site.sBody);
+			string ixPlugin = Regex.Match(site.sBody, "sView=ConfirmDisable&amp;ixPlugin=(\\d+)&amp;fEnabled=").Groups[1].Value;
+			Action<string> Enable = sEnabled => site.Post("default.asp", "pre", "preEditPlugin", "sActionToken", sToken, "pg", "pgPlugins", "sAction", "Disable", "fAlaCarte", "0", "ixPlugin", ixPlugin, "fEnabled", sEnabled, "OK", "OK");
+			Enable("1");
+
+			site.Get("default.asp?pg=pgNotifications");
+			foreach (Match mOld in Regex.Matches(site.sBody, "AJAX Test</b> - \\s*<a href=\"([^\"]*)\""))
+				site.Get(System.Web.HttpUtility.HtmlDecode(mOld.Groups[1].Value));
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			Assert.Contains("ExperimentsPlugin.doPopup(this)", site.sBody);
+			Assert.Contains("staticJS.asp?rgixPlugins=" + ixPlugin, site.sBody);
+			Match m = Regex.Match(site.sBody, "var url = '(default.asp\\?pg=pgPluginRaw[^']*)' \\+ sColor \\+ '([^']*)'");
+			Assert.Equal("Color added", site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value));
+			Assert.Equal("action token invalid", site.Get(Regex.Replace(m.Groups[1].Value + sColor + m.Groups[2].Value, "actionToken=\\w+", "actionToken=0")));
+			site.Get("default.asp?pg=pgNotifications");
+			Assert.Contains("Color selected in case " + ixBug + ": " + sColor, site.sBody);
+			Assert.Contains("var ExperimentsPlugin", site.Get("staticJS.asp?rgixPlugins=" + ixPlugin));
+			// Pages part 001 has not: those in the site's frame show the main page, the others are not found.
+			foreach (string pg in new[] { "pgPlugin", "pgPluginConfig", "pgPluginBinary", "pgPluginStatic&sFile=js/Experiments.js" })
+			{
+				site.Get("default.asp?pg=" + pg + "&ixPlugin=" + ixPlugin);
+				Assert.Contains(site.nStatus == 200 ? "pre=preLogOff" : "Invalid URL", site.sBody);
+			}
+			Assert.Equal(404, site.nStatus);
+
+			Enable("0");
+			Assert.Equal(302, site.nStatus);
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			Assert.DoesNotContain("ExperimentsPlugin.doPopup", site.sBody);
+			Assert.DoesNotContain("ExperimentsPlugin", site.Get("staticJS.asp?rgixPlugins=" + ixPlugin));
+			site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value);
+			Assert.Equal(404, site.nStatus);
+			Enable("1");
 		}
 	}
 }

@@ -149,9 +149,13 @@ namespace ObdaLor.DrataRa
 			return null != sType && __Global.__Current.IsNothingOrEmpty(sErrLoad);
 		}
 
+		/// <summary>
+		/// Whether the plugin serves interface sInterfaceName: a disabled plugin serves none (its
+		/// Instance is null).
+		/// </summary>
 		internal bool HasInterface(string sInterfaceName)
 		{
-			return Array.IndexOf(rgsInterface, "ObdaLor.DrataRa.Plugins.Interfaces." + sInterfaceName) >= 0;
+			return fEnabled && Array.IndexOf(rgsInterface, "ObdaLor.DrataRa.Plugins.Interfaces." + sInterfaceName) >= 0;
 		}
 
 		internal string SDisplayName
