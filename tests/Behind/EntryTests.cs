@@ -146,7 +146,6 @@ namespace Tests.Behind
 			Assert.DoesNotContain("ExperimentsPlugin", site.Get("staticJS.asp?rgixPlugins=" + ixPlugin));
 			site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value);
 			Assert.Equal(404, site.nStatus);
-			Enable("1");
 		}
 	}
 }
