@@ -307,11 +307,16 @@ namespace ObdaLor.DrataRa
 			TagWidget(list.ToArray(), fReadOnly);
 		}
 
-		/// <summary>The script tags of the pages' common scripts; with the session lost, only those.</summary>
+		/// <summary>
+		/// The script tags of the pages' common scripts; with the session lost, only those. Else
+		/// also the site's data for the scripts (jsDB.asp, DB), by its version (JSDBCacheKey).
+		/// </summary>
 		internal void JSTags(bool fSessionOrAppLost)
 		{
 			JSPackageTag("Common");
-			if (!fSessionOrAppLost) JSPackageTag("Main");
+			if (fSessionOrAppLost) return;
+			JSPackageTag("Main");
+			Response.Write("<script type=\"text/javascript\" src=\"jsDB.asp?dt=" + JSDBCacheKey() + "&amp;" + HtmlAttributeEncode(URLToken("jsDB")) + "\"></script>");
 		}
 
 		/// <summary>The start tag of a table cell (Call gives its class and style); TDx ends it.</summary>

@@ -147,5 +147,36 @@ namespace Tests.Behind
 			site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value);
 			Assert.Equal(404, site.nStatus);
 		}
+
+		[Fact]
+		public void TheOtherEntryPagesAnswerALoggedOnUser()
+		{
+			BehindSite site = BehindSite.Admin(), visitor = new BehindSite();
+			Assert.Matches("<td>testDiffPatch</td><td>PASS</td>.*\\d+ passed, 0 failed", site.Get("unitTest.asp"));
+			Assert.Contains("Disabled until", site.Get("rebuildMetaphone.asp"));
+			Assert.Contains("rgSnippet = [", site.Get("snippetJSData.asp"));
+			site.Get("default.asp?pg=pgDownload&pgType=pgXmlSearchProvider");
+			Assert.Contains("<OpenSearchDescription", site.sBody);
+			Assert.Contains("searchFor={searchTerms}", site.sBody);
+			site.Get("crash.asp");
+			Assert.Equal(500, site.nStatus);
+			Assert.Contains("DrataRa Internal Error", site.sBody);
+			Assert.Contains("this page fails on purpose", site.sBody);
+
+			// What the update check learns shows on the administrator's pages until he dismisses it.
+			site.Get("updateVersion.asp?sLatestVersion=99.0.0&sSupportContractExpires=A17%7C20200102,B3%7C20300101");
+			Assert.EndsWith("images/spacer.gif", site.sLocation);
+			site.Get("default.asp?pg=pgList");
+			Assert.Contains("A new version of DrataRa is available", site.sBody);
+			Assert.Contains("Your support contract has ended.", site.sBody);
+			foreach (string sPre in new[] { "preDismissVersionMessage", "preDismissContractMessage" })
+				site.Get(System.Web.HttpUtility.HtmlDecode(Regex.Match(site.sBody, "default.asp\\?pre=" + sPre + "[^\"]*").Value));
+			Assert.DoesNotContain("Your support contract has ended.", site.Get("default.asp?pg=pgList"));
+
+			// The pages load the site's data for their scripts; a visitor gets none.
+			string sJsDB = System.Web.HttpUtility.HtmlDecode(Regex.Match(site.sBody, "jsDB.asp\\?[^\"]*").Value);
+			Assert.Contains("Sample Project", site.Get(sJsDB));
+			Assert.Equal("", visitor.Get(sJsDB));
+		}
 	}
 }
