@@ -164,7 +164,8 @@ namespace Tests.Behind
 			Assert.Contains("this page fails on purpose", site.sBody);
 
 			// What the update check learns shows on the administrator's pages until he dismisses it.
-			site.Get("updateVersion.asp?sLatestVersion=99.0.0&sSupportContractExpires=A17%7C20200102,B3%7C20300101");
+			Random r = new Random();
+			site.Get("updateVersion.asp?sLatestVersion=99.0." + r.Next(100000) + "&sSupportContractExpires=A17%7C" + (2000 + r.Next(20)) + r.Next(10, 13) + r.Next(10, 29) + ",B3%7C20300101");
 			Assert.EndsWith("images/spacer.gif", site.sLocation);
 			site.Get("default.asp?pg=pgList");
 			Assert.Contains("A new version of DrataRa is available", site.sBody);
@@ -177,6 +178,24 @@ namespace Tests.Behind
 			string sJsDB = System.Web.HttpUtility.HtmlDecode(Regex.Match(site.sBody, "jsDB.asp\\?[^\"]*").Value);
 			Assert.Contains("Sample Project", site.Get(sJsDB));
 			Assert.Equal("", visitor.Get(sJsDB));
+		}
+
+		[Fact]
+		public void ACrashReportOpensACaseAndTheSameReportCountsOnIt()
+		{
+			BehindSite site = BehindSite.Admin(), client = new BehindSite();
+			string sDescription = "Crash in Frobnicate " + Guid.NewGuid();
+			int ixBug = ScoutCase(site, sDescription, "stack one");
+			Assert.Equal(ixBug, ScoutCase(site, sDescription, "stack two"));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Contains("stack one", site.sBody);
+			Assert.Contains("stack two", site.sBody);
+			Assert.Matches("Number of occurrences</label><div[^>]*>2<", site.sBody);
+			Assert.Contains("reporter@example.org", site.sBody);
+			client.Post("scoutSubmit.asp", "ScoutUserName", "Nobody " + Guid.NewGuid(), "ScoutProject", "Sample Project", "ScoutArea", "Misc", "Description", sDescription);
+			Assert.StartsWith("<?xml version=\"1.0\" ?><Error>User not valid: Nobody", client.sBody);
+			client.Post("scoutSubmit.asp", "ScoutUserName", "Ada Admin", "ScoutProject", "Sample Project", "ScoutArea", "Misc", "Description", "", "FriendlyResponse", "1");
+			Assert.Equal("Description not specified.<br />", client.sBody);
 		}
 	}
 }
