@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -82,6 +83,119 @@ namespace Tests.Behind
 
 			site.Post("default.asp", "pg", "pgDeleteRepository", "pre", "preDeleteRepository", "sActionToken", sDeleteToken, "ixRepository", ixRepository, "OK", "Yes");
 			Assert.DoesNotContain(sName, site.sBody);
+		}
+
+		// Part 001 as its upload: a .zip of its .dll and its script folder.
+		static byte[] PluginZip()
+		{
+			string sDir = AppDomain.CurrentDomain.BaseDirectory;
+			using (MemoryStream ms = new MemoryStream())
+			{
+				using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile())
+				{
+					zip.AddFile(Path.Combine(sDir, "ObdaLor.Plugins.Experiments.dll"), "");
+					zip.AddFile(Path.Combine(sDir, "js", "Experiments.js"), "js");
+					zip.Save(ms);
+				}
+				return ms.ToArray();
+			}
+		}
+
+		[Fact]
+		public void APluginUploadedThroughItsPageWorksOnTheCasePageUntilDisabled()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = ScoutCase(site, "Plugin case " + Guid.NewGuid());
+			string sColor = "teal" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			site.Get("default.asp?pg=pgPlugins&sView=InstallDialog");
+			string sToken = site.Field("sActionToken"), sInstall = "default.asp?pre=preEditPlugin&sActionToken=" + sToken + "&sAction=Install&pg=pgPlugins";
+			site.Post(sInstall, "fAlaCarte", "0", "filePlugin", new FileField("notes.txt", new byte[] { 1 }), "OK", "OK");
+			Assert.Contains("Plugins upload instructions", site.sBody);
+			site.Post(sInstall, "fAlaCarte", "0", "filePlugin", new FileField("Experiments.zip", PluginZip()), "OK", "OK");
+			Assert.Equal(302, site.nStatus);
+			site.Get("default.asp?pg=pgPlugins");
+			Assert.Contains("Adds a color link to the case page", site.sBody);
+			string ixPlugin = Regex.Match(site.sBody, "sView=ConfirmDisable&amp;ixPlugin=(\\d+)&amp;fEnabled=").Groups[1].Value;
+			Action<string> Enable = sEnabled => site.Post("default.asp", "pre", "preEditPlugin", "sActionToken", sToken, "pg", "pgPlugins", "sAction", "Disable", "fAlaCarte", "0", "ixPlugin", ixPlugin, "fEnabled", sEnabled, "OK", "OK");
+			Enable("1");
+
+			site.Get("default.asp?pg=pgNotifications");
+			foreach (Match mOld in Regex.Matches(site.sBody, "AJAX Test</b> - \\s*<a href=\"([^\"]*)\""))
+				site.Get(System.Web.HttpUtility.HtmlDecode(mOld.Groups[1].Value));
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			Assert.Contains("ExperimentsPlugin.doPopup(this)", site.sBody);
+			Assert.Contains("staticJS.asp?rgixPlugins=" + ixPlugin, site.sBody);
+			Match m = Regex.Match(site.sBody, "var url = '(default.asp\\?pg=pgPluginRaw[^']*)' \\+ sColor \\+ '([^']*)'");
+			Assert.Equal("Color added", site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value));
+			Assert.Equal("action token invalid", site.Get(Regex.Replace(m.Groups[1].Value + sColor + m.Groups[2].Value, "actionToken=\\w+", "actionToken=0")));
+			site.Get("default.asp?pg=pgNotifications");
+			Assert.Contains("Color selected in case " + ixBug + ": " + sColor, site.sBody);
+			Assert.Contains("var ExperimentsPlugin", site.Get("staticJS.asp?rgixPlugins=" + ixPlugin));
+			// Pages part 001 has not: those in the site's frame show the main page, the others are not found.
+			foreach (string pg in new[] { "pgPlugin", "pgPluginConfig", "pgPluginBinary", "pgPluginStatic&sFile=js/Experiments.js" })
+			{
+				site.Get("default.asp?pg=" + pg + "&ixPlugin=" + ixPlugin);
+				Assert.Contains(site.nStatus == 200 ? "pre=preLogOff" : "Invalid URL", site.sBody);
+			}
+			Assert.Equal(404, site.nStatus);
+
+			Enable("0");
+			Assert.Equal(302, site.nStatus);
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			Assert.DoesNotContain("ExperimentsPlugin.doPopup", site.sBody);
+			Assert.DoesNotContain("ExperimentsPlugin", site.Get("staticJS.asp?rgixPlugins=" + ixPlugin));
+			site.Get(m.Groups[1].Value + sColor + m.Groups[2].Value);
+			Assert.Equal(404, site.nStatus);
+		}
+
+		[Fact]
+		public void TheOtherEntryPagesAnswerALoggedOnUser()
+		{
+			BehindSite site = BehindSite.Admin(), visitor = new BehindSite();
+			Assert.Matches("<td>testDiffPatch</td><td>PASS</td>.*\\d+ passed, 0 failed", site.Get("unitTest.asp"));
+			Assert.Contains("Disabled until", site.Get("rebuildMetaphone.asp"));
+			Assert.Contains("rgSnippet = [", site.Get("snippetJSData.asp"));
+			site.Get("default.asp?pg=pgDownload&pgType=pgXmlSearchProvider");
+			Assert.Contains("<OpenSearchDescription", site.sBody);
+			Assert.Contains("searchFor={searchTerms}", site.sBody);
+			site.Get("crash.asp");
+			Assert.Equal(500, site.nStatus);
+			Assert.Contains("DrataRa Internal Error", site.sBody);
+			Assert.Contains("this page fails on purpose", site.sBody);
+
+			// What the update check learns shows on the administrator's pages until he dismisses it.
+			Random r = new Random();
+			site.Get("updateVersion.asp?sLatestVersion=99.0." + r.Next(100000) + "&sSupportContractExpires=A17%7C" + (2000 + r.Next(20)) + r.Next(10, 13) + r.Next(10, 29) + ",B3%7C20300101");
+			Assert.EndsWith("images/spacer.gif", site.sLocation);
+			site.Get("default.asp?pg=pgList");
+			Assert.Contains("A new version of DrataRa is available", site.sBody);
+			Assert.Contains("Your support contract has ended.", site.sBody);
+			foreach (string sPre in new[] { "preDismissVersionMessage", "preDismissContractMessage" })
+				site.Get(System.Web.HttpUtility.HtmlDecode(Regex.Match(site.sBody, "default.asp\\?pre=" + sPre + "[^\"]*").Value));
+			Assert.DoesNotContain("Your support contract has ended.", site.Get("default.asp?pg=pgList"));
+
+			// The pages load the site's data for their scripts; a visitor gets none.
+			string sJsDB = System.Web.HttpUtility.HtmlDecode(Regex.Match(site.sBody, "jsDB.asp\\?[^\"]*").Value);
+			Assert.Contains("Sample Project", site.Get(sJsDB));
+			Assert.Equal("", visitor.Get(sJsDB));
+		}
+
+		[Fact]
+		public void ACrashReportOpensACaseAndTheSameReportCountsOnIt()
+		{
+			BehindSite site = BehindSite.Admin(), client = new BehindSite();
+			string sDescription = "Crash in Frobnicate " + Guid.NewGuid();
+			int ixBug = ScoutCase(site, sDescription, "stack one");
+			Assert.Equal(ixBug, ScoutCase(site, sDescription, "stack two"));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Contains("stack one", site.sBody);
+			Assert.Contains("stack two", site.sBody);
+			Assert.Matches("Number of occurrences</label><div[^>]*>2<", site.sBody);
+			Assert.Contains("reporter@example.org", site.sBody);
+			client.Post("scoutSubmit.asp", "ScoutUserName", "Nobody " + Guid.NewGuid(), "ScoutProject", "Sample Project", "ScoutArea", "Misc", "Description", sDescription);
+			Assert.StartsWith("<?xml version=\"1.0\" ?><Error>User not valid: Nobody", client.sBody);
+			client.Post("scoutSubmit.asp", "ScoutUserName", "Ada Admin", "ScoutProject", "Sample Project", "ScoutArea", "Misc", "Description", "", "FriendlyResponse", "1");
+			Assert.Equal("Description not specified.<br />", client.sBody);
 		}
 	}
 }
