@@ -237,5 +237,137 @@ namespace Tests.Behind
 			site.Post("default.asp", "fAlaCarte", "1", "pre", "preDeleteHoliday", "pg", "pgDeleteHoliday", "ixToDelete", ixHoliday, "ixPerson", "0");
 			Assert.DoesNotContain(sHoliday, site.sBody);
 		}
+
+		// The fields the form holding the text sForm sends as a browser sends them, with rgsOver
+		// (name, value, ...) in place of the page's values; multipart, as that form posts.
+		static object[] FormFields(BehindSite site, string sForm, params string[] rgsOver)
+		{
+			Match mForm = Regex.Match(site.sBody, "(?is)<form\\b(?:(?!</form>).)*?" + Regex.Escape(sForm) + ".*?</form>");
+			var rg = new System.Collections.Generic.List<object>();
+			var setOver = new System.Collections.Generic.HashSet<string>();
+			foreach (Match m in Regex.Matches(mForm.Value, "(?is)<input\\b[^>]*>|<textarea\\b[^>]*>(.*?)</textarea>|<select\\b[^>]*>(.*?)</select>"))
+			{
+				string sTag = m.Value, sName = Regex.Match(sTag, "\\bname=\"([^\"]+)\"").Groups[1].Value, sType = Regex.Match(sTag, "\\btype=\"(\\w+)\"").Groups[1].Value;
+				string sValue = System.Web.HttpUtility.HtmlDecode(Regex.Match(sTag, "\\bvalue=\"([^\"]*)\"").Groups[1].Value);
+				if (sName == "" || sType == "submit" || sType == "file" || ((sType == "radio" || sType == "checkbox") && !Regex.IsMatch(sTag, "(?<![.\\w])checked\\b")))
+					continue;
+				if (sTag.StartsWith("<textarea", StringComparison.OrdinalIgnoreCase)) sValue = System.Web.HttpUtility.HtmlDecode(m.Groups[1].Value.TrimStart('\r', '\n'));
+				if (sTag.StartsWith("<select", StringComparison.OrdinalIgnoreCase))
+				{
+					Match mOption = Regex.Match(m.Groups[2].Value, "<option[^>]*(?<![.\\w])selected\\b[^>]*>");
+					if (!mOption.Success) mOption = Regex.Match(m.Groups[2].Value, "<option[^>]*>");
+					sValue = System.Web.HttpUtility.HtmlDecode(Regex.Match(mOption.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+				}
+				int i = Array.IndexOf(rgsOver, sName);
+				if (i >= 0 && i % 2 == 0) { if (!setOver.Add(sName)) continue; sValue = rgsOver[i + 1]; }
+				rg.Add(sName); rg.Add(sValue);
+			}
+			for (int i = 0; i < rgsOver.Length; i += 2)
+				if (!setOver.Contains(rgsOver[i])) { rg.Add(rgsOver[i]); rg.Add(rgsOver[i + 1]); }
+			rg.Add("File1"); rg.Add(new FileField("", new byte[0]));
+			return rg.ToArray();
+		}
+
+		static void Configure(BehindSite site, params string[] rgsOver)
+		{
+			site.Get("default.asp?pg=pgSiteConfigure");
+			site.Post("default.asp", FormFields(site, "formWithSettings", rgsOver));
+		}
+
+		[Fact]
+		public void ASiteSettingIsKeptAndUsedAndABadReturnAddressIsRefused()
+		{
+			BehindSite site = BehindSite.Admin();
+			try
+			{
+				Configure(site, "fRememberMeAllowed", "0", "OK", "OK");
+				Assert.Equal(302, site.nStatus);
+				Assert.DoesNotContain("fRememberPassword", new BehindSite().Get("default.asp?pg=pgLogon"));
+				site.Get("default.asp?pg=pgSiteConfigure");
+				Assert.Matches("(?s)name=\"fRememberMeAllowed\"(?:(?!</select>).)*<option selected value=\"0\"", site.sBody);
+			}
+			finally
+			{
+				Configure(site, "fRememberMeAllowed", "1", "OK", "OK");
+			}
+			Assert.Contains("fRememberPassword", new BehindSite().Get("default.asp?pg=pgLogon"));
+
+			Configure(site, "sSMTPServer", "", "sSMTPServerCustom", "smtp.example.org", "sReplyEmail", "not an address", "OK", "OK");
+			Assert.Contains("Need valid return email", site.sBody);
+			site.Get("default.asp?pg=pgSiteConfigure");
+			Assert.Matches("id=\"sSMTPServer_NONE\"[^>]*checked", site.sBody);
+		}
+
+		[Fact]
+		public void TheAdministratorsPagesAnswer()
+		{
+			BehindSite site = BehindSite.Admin();
+			foreach (string sPg in new[] { "pgAdmin", "pgAdminDashboard", "pgAbout", "pgHelp", "pgExtras", "pgSettings" })
+			{
+				site.Get("default.asp?pg=" + sPg);
+				Assert.Equal(200, site.nStatus);
+				Assert.Contains("pre=preLogOff", site.sBody);
+			}
+			site.Get("default.asp?pg=pgForceDatabaseCheck");
+			Assert.Contains("Database check complete", site.sBody);
+			site.Get("default.asp?pg=pgUpdates&yes=1");
+			Assert.Contains("You have latest version", site.sBody);
+			Assert.Equal("0", site.Get("default.asp?pg=pgIsNewVersionAvailable"));
+			foreach (string sPg in new[] { "pgResetSearch", "pgForceUnlockSearch" })
+			{
+				site.Get("default.asp?pg=" + sPg);
+				site.Post("default.asp", FormFields(site, "value=\"pre" + sPg.Substring(2) + "\"", "OK", "Yes"));
+				Assert.Contains("formWithSettings", site.sBody);
+			}
+			site.Get("diagnostics.asp?ixStep=-1");
+			Assert.Contains("Could not open the file Accessories/crc.txt", site.sBody);
+		}
+
+		[Fact]
+		public void TheSqlPageShowsASelectsRowsInDebugModeOnly()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sSwap = Regex.Match(site.Get("diagnostics.asp?ixStep=15"), "diagnostics\\.asp\\?ixStep=15&amp;fSwapDebug=1[^\"]*").Value.Replace("&amp;", "&");
+			bool fWasOn = site.sBody.Contains("Currently debugging is : ON");
+			if (fWasOn)
+			{
+				site.Get(sSwap);
+				sSwap = Regex.Match(site.sBody, "diagnostics\\.asp\\?ixStep=15&amp;fSwapDebug=1[^\"]*").Value.Replace("&amp;", "&");
+			}
+			Assert.DoesNotContain("formWithTextArea", site.Get("default.asp?pg=pgSQL"));
+			site.Get(sSwap);
+			Assert.Contains("Currently debugging is : ON", site.sBody);
+			try
+			{
+				string[] rgs = { "SELECT sPriority FROM Priority WHERE ixPriority = 7", "UPDATE Priority SET fDefault = fDefault WHERE ixPriority = 7", "SELECT x FROM NoSuchTable" };
+				foreach (string sSql in rgs)
+				{
+					site.Get("default.asp?pg=pgSQL");
+					site.Post("default.asp?pg=pgSQL", "pre", "preSQL", "sActionToken", site.ActionToken(), "sSQL", sSql);
+					string sResults = site.sBody.Substring(site.sBody.IndexOf("Results:"));
+					if (sSql == rgs[0]) Assert.Matches("<th>sPriority</th>(?s).*<td>", sResults);
+					if (sSql == rgs[1]) Assert.DoesNotContain("<td>", sResults);
+					if (sSql == rgs[2]) Assert.Contains("NoSuchTable' doesn't exist", sResults);
+				}
+			}
+			finally
+			{
+				if (!fWasOn) site.Get(Regex.Match(site.Get("diagnostics.asp?ixStep=15"), "diagnostics\\.asp\\?ixStep=15&amp;fSwapDebug=1[^\"]*").Value.Replace("&amp;", "&"));
+			}
+		}
+
+		[Fact]
+		public void TheLicencePagesListNoneAndALicenceThatDoesNotVerifyCountsForNothing()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgEditLicense");
+			Assert.Contains("pg=pgOfflineLicense", site.sBody);
+			Assert.DoesNotContain("Current licenses", site.sBody);
+			site.Get("default.asp?pg=pgOfflineLicense");
+			site.Post("default.asp", "pgBack", "pgEditLicense", "pg", "pgEditLicense", "pre", "preInstallLicense", "sSID", site.Field("sSID"),
+				"sComputer", site.Field("sComputer"), "sLicense[]", Unique("NOT-A-LICENCE"), "sSignature[]", "0x1234ABCD", "OK", "OK");
+			Assert.Contains("formWithLicense", site.sBody);
+			Assert.DoesNotContain("Current licenses", site.sBody);
+		}
 	}
 }

@@ -10,7 +10,8 @@ namespace ObdaLor.DrataRa
 	{
 		// The pages that answer with something other than an HTML page (feeds, files, plugin
 		// output), which the frame must not wrap.
-		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic" };
+		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic",
+			"pgIsNewVersionAvailable" };
 
 		private __Global g
 		{
