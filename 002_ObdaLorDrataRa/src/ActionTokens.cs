@@ -13,13 +13,14 @@ namespace ObdaLor.DrataRa
 		// The pre actions the pages reach by plain links and forms, with no token: they pass
 		// RunPre's token check without one.
 		private static readonly string[] s_rgsPreWithoutToken = {
-			"preConfigureInitial", "preDeleteFixFor", "preDeleteHoliday", "preDeleteInterval", "preDeleteMessage", "preDeleteNotification",
-			"preDeleteProjectPercentTime", "preDeleteSnippet", "preDiscardDraft", "preDiscussReviewTopics", "preEditFixFor", "preEditHoliday",
-			"preEditInterval", "preEditProjectPercentTime", "preEditSnippet", "preForceUnlockSearch", "preForgotPassword", "preInstallLicense",
-			"preLoadFilter", "preLogOff", "preMarkViewed", "preMoveDiscussReviewTopics", "preMultiSearch", "preNewHoliday", "preNewSnippet",
+			"preConfigureInitial", "preDeleteFixFor", "preDeleteInterval", "preDeleteMessage", "preDeleteNotification",
+			"preDeleteProjectPercentTime", "preDeleteSnippet", "preDiscardDraft", "preDiscussReviewTopics", "preEditFixFor",
+			"preEditInterval", "preEditProjectPercentTime", "preForceUnlockSearch", "preForgotPassword", "preInstallLicense",
+			"preLoadFilter", "preLogOff", "preMarkViewed", "preMoveDiscussReviewTopics", "preMultiSearch",
 			"preReassignDeactivated", "preResetPassword", "preResetStuckMessages", "preResumeFB", "preSaveFilterDueToday",
 			"preSaveFilterEZ", "preSaveFilterPastDue", "preSaveInboxFilter", "preSaveReleaseNotes", "preSearch",
 			"preSearchChangeView", "preShowError", "preSpam", "preSubscribe", "preUndeleteFixFor",
+			"preNewSnippet", "preEditSnippet", "preNewHoliday", "preEditHoliday", "preDeleteHoliday",
 			"preUnsubscribe", "preUpgradeDatabase", "preWorkOn" };
 
 		/// <summary>

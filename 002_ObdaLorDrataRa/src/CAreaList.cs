@@ -8,8 +8,9 @@ namespace ObdaLor.DrataRa
 {
 	/// <summary>
 	/// Lists of areas, for one project (Load) or all of them, as recordsets with the columns
-	/// ixArea, sArea, ixProject, sProject, nType, cDoc, fDeleted, ixPersonOwner (null for the project's primary contact) and the owner's
-	/// sPersonOwner, sEmail and sPhone, ordered by project and name.
+	/// ixArea, sArea, ixProject, sProject, nType, cDoc, fDeleted, ixPersonOwner (null for the
+	/// project's primary contact) and the owner's sPersonOwner, sEmail and sPhone, ordered by
+	/// project and name.
 	/// </summary>
 	internal class CAreaList
 	{
@@ -41,9 +42,9 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The areas not deleted of the loaded project, or of every
-		/// project when none is loaded. With fReadableOnly only those of projects the logged-on
-		/// user may read; with fAddProject those plus the loaded project's.
+		/// The areas not deleted of the loaded project, or of every project when none is loaded.
+		/// With fReadableOnly only those of projects the logged-on user may read; with
+		/// fAddProject those plus the loaded project's.
 		/// </summary>
 		internal RecordSet ListNow(bool? fIncludeDeleted, bool? fReadableOnly, bool? fAddProject)
 		{
