@@ -9,8 +9,9 @@ namespace ObdaLor.DrataRa
 	internal class CChrome
 	{
 		// The pages that answer with something other than an HTML page (feeds, files, plugin
-		// output, graph variables), which the frame must not wrap.
-		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic", "pgTextToImage", "pgGraphVars" };
+		// output, graph variables, answers to scripts), which the frame must not wrap.
+		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic", "pgTextToImage", "pgGraphVars",
+			"pgIsNewVersionAvailable", "pgGetPersonID", "pgGetPersonIDNormalUser", "pgGetPluginID", "pgGetSupportContractState" };
 
 		private __Global g
 		{
