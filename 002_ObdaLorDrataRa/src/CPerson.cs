@@ -565,11 +565,11 @@ namespace ObdaLor.DrataRa
 		/// person not deleted (errName, errEmail); community accounts need an address; a homepage
 		/// must be a web address (errHomepage). Unless fSkipPassword, the typed pair becomes the
 		/// password (see SetPassword); others than administrators must give the old one (errPassword).
-		/// fVirtual and fCommunity, when given, set the kind of
-		/// account. A new community account is unconfirmed and is mailed a link to choose its
-		/// password. Only the person or an administrator may change an existing account (errAdmin).
+		/// fCommunity, when given, sets the kind of account. A new community account is
+		/// unconfirmed; it, and a new account with fEmailPassword (the password not typed but
+		/// mailed), is mailed a link to choose its password. Only the person or an administrator may change an existing account (errAdmin).
 		/// </summary>
-		internal bool Modify(int ixPerson, bool? fSkipPassword, bool? fVirtual, bool? fCommunity)
+		internal bool Modify(int ixPerson, bool? fSkipPassword, bool? fEmailPassword, bool? fCommunity)
 		{
 			__Global g = __Global.__Current;
 			bool fNew = ixPerson == -1;
@@ -581,7 +581,6 @@ namespace ObdaLor.DrataRa
 				return false;
 			}
 			this.ixPerson = ixPerson;
-			if (fVirtual == true) { m_fVirtual = true; m_fCommunity = false; }
 			if (fCommunity.HasValue) m_fCommunity = fCommunity.Value;
 			if (m_fCommunity || m_fVirtual) m_fAdministrator = false;
 			m_sFullName = Strings.Trim(m_sFullName ?? "");
@@ -643,7 +642,7 @@ namespace ObdaLor.DrataRa
 				m_fConfirmed = !m_fCommunity;
 			}
 			Commit();
-			if (fNew && m_fCommunity && fSkipPassword == true && g.PasswordsOrLDAP())
+			if (fNew && (m_fCommunity || fEmailPassword == true) && !m_fVirtual && fSkipPassword == true && g.PasswordsOrLDAP())
 			{
 				g.SendForgotPasswordEmail(this.ixPerson);
 			}

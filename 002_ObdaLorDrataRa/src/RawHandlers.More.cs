@@ -167,7 +167,8 @@ namespace ObdaLor.DrataRa
 				person.fNotify = template.fNotify;
 				person.fMostRecentEventFirst = template.fMostRecentEventFirst;
 				person.fEscalationReport = template.fEscalationReport;
-				if (!person.Modify(-1, true, template.fVirtual, template.fCommunity))
+				person.fVirtual = template.fVirtual;
+				if (!person.Modify(-1, true, false, template.fCommunity))
 				{
 					pg = "pgClonePerson";
 					return;

@@ -775,12 +775,12 @@ namespace ObdaLor.DrataRa
 
                 if (SaveConfiguration(false, ref errMain, ref errDB, ref errNewUserCreate))
                 {
-                    // With passwords off, the built in auth type and a log on method other than 1
-                    // or 3, the admin is sent to set up passwords first.
+                    // With passwords off, the built in auth type and a log on method with
+                    // passwords (1 or 3), the admin is sent to set up passwords first.
                     if (!g_config.fPasswordEnable 
                             && g_config.iAuthType == 0
-                            && IntRequest("fLogOnMethod") != 1 
-                            && IntRequest("fLogOnMethod") != 3)
+                            && (IntRequest("fLogOnMethod") == 1 
+                            || IntRequest("fLogOnMethod") == 3))
                     {
                         Response.Redirect("default.asp?pg=pgSetupPasswords");
                     }

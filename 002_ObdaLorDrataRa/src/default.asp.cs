@@ -282,7 +282,7 @@ partial class __Global : GlobalBase
 				fPassword = IntRequest("bPassword", default(int?)) == 1;
 				person = new CPerson();
 				person.LoadFromRequest();
-				fCommitted = person.Modify(-1, fCommunity || !fPassword, !fCommunity && !fPassword, default(bool?));
+				fCommitted = person.Modify(-1, fCommunity || !fPassword, !fCommunity && !fPassword, fCommunity ? true : default(bool?));
 				if (!fCommitted)
 				{
 					PersonEditor().fCommitFail = true;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using MySql.Data.MySqlClient;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -157,6 +158,149 @@ namespace Tests.Behind
 				PostForm(admin, "preClonePerson", "sNewUserArea", "Clo " + s + " <k" + s + "@example.org>", "OK", "OK");
 				admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + IxPerson(admin, "Clo " + s));
 				Assert.Matches("id=\"rdo_admin\" value=\"1\"\\s+checked", admin.sBody);
+			}
+			finally
+			{
+				SetSmtp(admin, "NONE");
+			}
+		}
+
+		static int IxFromLink(BehindSite site, string sIxName, string sName)
+		{
+			Match m = Regex.Match(site.sBody, sIxName + "=(\\d+)\">" + Regex.Escape(sName) + "</a>");
+			Assert.True(m.Success, sName + " is listed");
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		[Fact]
+		public void OnlyTheMembersOfAGroupReadTheProjectItMayRead()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			int ixMember = NewPerson(admin, "Mem " + s, "m" + s + "@example.org", 0, "Pw" + s);
+			NewPerson(admin, "Non " + s, "n" + s + "@example.org", 0, "Pw" + s);
+
+			admin.Get("default.asp?pg=pgGroups&sView=Create&fCommunity=0");
+			PostForm(admin, "preEditGroup", "sName", "", "OK", "OK");
+			Assert.Contains("errormsg\">Enter name", admin.sBody);
+			PostForm(admin, "preEditGroup", "sName", "Grp " + s, "OK", "OK");
+			admin.Get("default.asp?pg=pgGroups");
+			int ixGroup = IxFromLink(admin, "ixPermissionGroup", "Grp " + s);
+			admin.Get("default.asp?pg=pgGroups&sView=AddMemberDialog&ixPermissionGroup=" + ixGroup);
+			PostForm(admin, "preEditGroup", "ixPerson", ixMember.ToString(), "OK", "OK");
+			admin.Get("default.asp?pg=pgGroups&sView=Edit&ixPermissionGroup=" + ixGroup);
+			Assert.Contains("Mem " + s, admin.sBody);
+
+			admin.Get("default.asp?pg=pgEditProject&ixProject=-1");
+			PostForm(admin, "preNewProject", "sProject", "Prj " + s, "OK", "OK");
+			admin.Get("default.asp?pg=pgProjects");
+			int ixProject = IxFromLink(admin, "ixProject", "Prj " + s);
+			admin.Get("default.asp?pg=pgPermissions&aclSect=0&sView=AddMember&ixSection=" + ixProject + "&fCommunity=0");
+			PostForm(admin, "preEditPermissions", "sixPersonOrGroup", "Group" + ixGroup, "OK", "OK");
+			Assert.Equal(302, admin.nStatus);
+			// The project page's permission table: the group reads only.
+			admin.Get("default.asp?pg=pgEditProject&ixProject=" + ixProject);
+			Match mRead = Regex.Match(admin.sBody, "(default.asp\\?pg=pgPermissions[^\"']*?sixPersonOrGroup=Group" + ixGroup + "&amp;iPermission=1&amp;fCommunity=0)");
+			Assert.True(mRead.Success, "the group has a row in the permissions of the project");
+			admin.Get(WebUtility.HtmlDecode(mRead.Groups[1].Value) + "&fAlaCarte=1");
+			Assert.Contains("Grp " + s, admin.sBody);
+			admin.Get("default.asp?pg=pgEditBug&command=new&ixProject=" + ixProject);
+			PostForm(admin, "preSubmitBug", "sTitle", "Case " + s, "ixProject", ixProject.ToString(), "OK", "OK");
+			string sIxBug = Regex.Match(admin.sBody, "ixBug=(\\d+)").Groups[1].Value;
+
+			BehindSite member = new BehindSite(), other = new BehindSite();
+			Assert.True(member.LogOn("m" + s + "@example.org", "Pw" + s));
+			member.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.Contains("Case " + s, member.sBody);
+			Assert.True(other.LogOn("n" + s + "@example.org", "Pw" + s));
+			other.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.DoesNotContain("Case " + s, other.sBody);
+			Assert.Contains("No permission on case: " + sIxBug, other.sBody);
+
+			admin.Get("default.asp?pg=pgPermissions");
+			Assert.Equal(200, admin.nStatus);
+			Assert.Contains("Invalid URL", admin.sBody);
+		}
+
+		// The error the form shows beside a field (the page's script holds the texts too).
+		static void AssertFieldError(BehindSite site, string sError)
+		{
+			Assert.Matches("sIDOldErrList\">\\s*<div class=\"errorLabel\">" + Regex.Escape(sError), site.sBody);
+		}
+
+		[Fact]
+		public void PreferencesKeepTheDateFormatAndTheMailChoiceAndChangeThePassword()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique(), sEmail = "r" + s + "@example.org";
+			NewPerson(admin, "Rae " + s, sEmail, 0, "Pw" + s);
+			BehindSite rae = new BehindSite();
+			Assert.True(rae.LogOn(sEmail, "Pw" + s));
+			rae.Get("default.asp?pg=pgEditBug&command=new&ixProject=1");
+			PostForm(rae, "preSubmitBug", "sTitle", "Dated " + s, "OK", "OK");
+			string sIxBug = Regex.Match(rae.sBody, "ixBug=(\\d+)").Groups[1].Value;
+			rae.Get("default.asp?pg=pgPrefs");
+			PostForm(rae, "prePrefs", "sLocale", "de-de", "fNotify", "0", "OK", "OK");
+			rae.Get("default.asp?pg=pgPrefs");
+			Assert.Contains("<option selected value=\"de-de\">", rae.sBody);
+			Assert.Contains("id=\"NotifyOff\" value=\"0\" checked", rae.sBody);
+			rae.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.Contains("Dated " + s, rae.sBody);
+			Assert.Contains(System.DateTime.UtcNow.ToString("dd.MM.yyyy"), rae.sBody);
+
+			System.Threading.Thread.Sleep(1000);
+			rae.Get("default.asp?pg=pgPrefs");
+			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "Pw" + s, "sPassword1", "New" + s, "sPassword2", "Other" + s, "OK", "OK");
+			AssertFieldError(rae, "Must match");
+			System.Threading.Thread.Sleep(1000);
+			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "wrong", "sPassword1", "New" + s, "sPassword2", "New" + s, "OK", "OK");
+			AssertFieldError(rae, "The name or password you entered is not correct.");
+			System.Threading.Thread.Sleep(1000);
+			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "Pw" + s, "sPassword1", "New" + s, "sPassword2", "New" + s, "OK", "OK");
+			Assert.False(new BehindSite().LogOn(sEmail, "Pw" + s), "the old password is refused");
+			Assert.True(new BehindSite().LogOn(sEmail, "New" + s), "the new password logs on");
+		}
+
+		// The link of the last mail queued for sEmail (the mail helper sends the queue).
+		static string QueuedLink(string sEmail)
+		{
+			MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
+			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
+			using (MySqlConnection conn = new MySqlConnection(csb.ConnectionString))
+			{
+				conn.Open();
+				MySqlCommand cmd = new MySqlCommand("SELECT sHeaders FROM MailQueue WHERE sHeaders LIKE @sTo ORDER BY ixMailQueue DESC LIMIT 1", conn);
+				cmd.Parameters.AddWithValue("@sTo", "%To: " + sEmail + "%");
+				Match m = Regex.Match(Convert.ToString(cmd.ExecuteScalar()), "default\\.asp\\?RP\\d+X\\S+");
+				Assert.True(m.Success, "a mail with a link is queued for " + sEmail);
+				return m.Value;
+			}
+		}
+
+		[Fact]
+		public void AForgottenPasswordIsSetAgainThroughTheMailedLink()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique(), sEmail = "f" + s + "@example.org";
+			NewPerson(admin, "For " + s, sEmail, 0, "Pw" + s);
+			SetSmtp(admin, "localhost");
+			try
+			{
+				BehindSite visitor = new BehindSite();
+				visitor.Get("default.asp?pg=pgForgotPassword");
+				PostForm(visitor, "preForgotPassword", "sPerson", "nobody" + s + "@example.org", "OK", "OK");
+				Assert.Contains("No matching name or email", visitor.sBody);
+				PostForm(visitor, "preForgotPassword", "sPerson", sEmail, "OK", "OK");
+				Assert.Contains("fEmailSent=1", visitor.sLocation);
+				visitor.Get(QueuedLink(sEmail));
+				PostForm(visitor, "preResetPassword", "sPassword1", "Re" + s, "sPassword2", "Other" + s, "OK", "OK");
+				AssertFieldError(visitor, "Must match");
+				PostForm(visitor, "preResetPassword", "sPassword1", "Re" + s, "sPassword2", "Re" + s, "OK", "OK");
+				Assert.Equal(302, visitor.nStatus);
+				Assert.True(new BehindSite().LogOn(sEmail, "Re" + s), "the new password logs on");
+				visitor = new BehindSite();
+				visitor.Get(QueuedLink(sEmail));
+				Assert.Contains("Unable to reset password", visitor.sBody);
 			}
 			finally
 			{
