@@ -52,7 +52,9 @@ namespace ObdaLor.DrataRa
 		internal RecordSet ListCommunityVisible(int iPermission, int ixPerson)
 		{
 			CSelectQuery query = Query();
-			query.AddWhere("Project.ixProject IN (" + __Global.__Current.SQLCommunityUsersProjects(iPermission, ixPerson) + ")");
+			// The sections from the permissions themselves (SQLCommunityUsersProjects is made from
+			// this list).
+			query.AddWhere("Project.ixProject IN (" + __Global.__Current.GetPermissionManager().UnsafeGetSectionIDsForPersonImpl(ACLSection.Project, ixPerson, iPermission) + ")");
 			return query.GetCommand().Execute();
 		}
 

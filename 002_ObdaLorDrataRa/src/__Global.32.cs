@@ -116,9 +116,9 @@ namespace ObdaLor.DrataRa {
 				}
 				g_config.fLogOnTextBox = IntRequest("fLogOnMethod") == 3;
 				iAuthType = Wasabi.Runtime.Conversion.CLng(Request["iAuthType"]);
-				// 0 means no choice was posted, so the existing auth type is kept. The LDAP
-				// create-accounts flag below still uses this local value.
-				if (iAuthType == 0) {
+				// With no choice posted, the existing auth type is kept (0 is the built-in one). The
+				// LDAP create-accounts flag below still uses this local value.
+				if (Wasabi.Runtime.Strings.Len(Request["iAuthType"]) == 0) {
 					// Leave it
 				}
 				else {

@@ -37,7 +37,7 @@ namespace Tests.Behind
 					if (!mOpt.Success) mOpt = Regex.Match(m.Groups[3].Value, "<option\\b[^>]*>");
 					sValue = mOpt.Success ? Attr(mOpt.Value, "value") ?? "" : "";
 				}
-				else if (m.Groups[4].Success) sValue = WebUtility.HtmlDecode(m.Groups[5].Value);
+				else if (m.Groups[4].Success) sValue = Regex.Replace(WebUtility.HtmlDecode(m.Groups[5].Value), "^\r?\n", "");  // as a browser reads a text area
 				rgField.Add(new KeyValuePair<string, string>(sName, sValue));
 			}
 			for (int i = 0; i < rgNameValue.Length; i += 2)
@@ -71,7 +71,7 @@ namespace Tests.Behind
 
 		internal static int IxPerson(BehindSite admin, string sName)
 		{
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=3&fPeopleNormal=1&fPeopleCommunity=1&fPeopleVirtual=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=3&fPeopleNormal=1&fPeopleCommunity=1&fPeopleVirtual=1&fRefine=1&sPeopleName=" + WebUtility.UrlEncode(sName));
 			Match m = Regex.Match(admin.sBody, "ixPerson=(\\d+)\"\\s*title=\"[^\"]*: " + Regex.Escape(sName) + "\"");
 			Assert.True(m.Success, sName + " is in the list of people");
 			return int.Parse(m.Groups[1].Value);
@@ -97,16 +97,16 @@ namespace Tests.Behind
 
 			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixPerson);
 			PostForm(admin, "prePrefs", "sFullName", "Pat Edited " + s, "sPhone", "555-" + s, "OK", "OK");
-			Assert.Contains("555-" + s, admin.sBody);
 			admin.Get("default.asp?pg=pgPersonInfo&ixPerson=" + ixPerson);
 			Assert.Contains("Pat Edited " + s, admin.sBody);
+			Assert.Contains("555-" + s, admin.sBody);
 
 			System.Threading.Thread.Sleep(1000);
 			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixPerson);
 			PostForm(admin, "prePrefs", "fDeleted", "1", "OK", "OK");
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=1&fPeopleNormal=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=1&fPeopleNormal=1&fRefine=1&sPeopleName=" + s);
 			Assert.DoesNotContain("Pat Edited " + s, admin.sBody);
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=2&fPeopleNormal=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=2&fPeopleNormal=1&fRefine=1&sPeopleName=" + s);
 			Assert.Contains("Pat Edited " + s, admin.sBody);
 			Assert.False(new BehindSite().LogOn(sEmail, "Pw" + s), "an inactive person does not log on");
 		}
@@ -136,8 +136,15 @@ namespace Tests.Behind
 		// The site's mail server through pgSiteConfigure (cloning and forgotten passwords need one).
 		internal static void SetSmtp(BehindSite admin, string sServer)
 		{
+			Configure(admin, "sSMTPServer", sServer);
+		}
+
+		// Site settings through pgSiteConfigure's form; it answers with a redirect.
+		internal static void Configure(BehindSite admin, params string[] rgNameValue)
+		{
 			admin.Get("default.asp?pg=pgSiteConfigure");
-			PostForm(admin, "preConfigure", "sSMTPServer", sServer, "OK", "OK");
+			List<string> rg = new List<string>(rgNameValue) { "OK", "OK" };
+			PostForm(admin, "preConfigure", rg.ToArray());
 			Assert.Equal(302, admin.nStatus);
 		}
 
@@ -236,9 +243,9 @@ namespace Tests.Behind
 			NewPerson(admin, "Rae " + s, sEmail, 0, "Pw" + s);
 			BehindSite rae = new BehindSite();
 			Assert.True(rae.LogOn(sEmail, "Pw" + s));
-			rae.Get("default.asp?pg=pgEditBug&command=new&ixProject=1");
-			PostForm(rae, "preSubmitBug", "sTitle", "Dated " + s, "OK", "OK");
-			string sIxBug = Regex.Match(rae.sBody, "ixBug=(\\d+)").Groups[1].Value;
+			admin.Get("default.asp?pg=pgEditBug&command=new&ixProject=1");
+			PostForm(admin, "preSubmitBug", "sTitle", "Dated " + s, "OK", "OK");
+			string sIxBug = Regex.Match(admin.sBody, "ixBug=(\\d+)").Groups[1].Value;
 			rae.Get("default.asp?pg=pgPrefs");
 			PostForm(rae, "prePrefs", "sLocale", "de-de", "fNotify", "0", "OK", "OK");
 			rae.Get("default.asp?pg=pgPrefs");
@@ -248,15 +255,13 @@ namespace Tests.Behind
 			Assert.Contains("Dated " + s, rae.sBody);
 			Assert.Contains(System.DateTime.UtcNow.ToString("dd.MM.yyyy"), rae.sBody);
 
-			System.Threading.Thread.Sleep(1000);
-			rae.Get("default.asp?pg=pgPrefs");
-			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "Pw" + s, "sPassword1", "New" + s, "sPassword2", "Other" + s, "OK", "OK");
-			AssertFieldError(rae, "Must match");
-			System.Threading.Thread.Sleep(1000);
-			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "wrong", "sPassword1", "New" + s, "sPassword2", "New" + s, "OK", "OK");
-			AssertFieldError(rae, "The name or password you entered is not correct.");
-			System.Threading.Thread.Sleep(1000);
-			PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", "Pw" + s, "sPassword1", "New" + s, "sPassword2", "New" + s, "OK", "OK");
+			foreach (string[] rgTry in new string[][] { new[] { "Pw" + s, "Other" + s, "Must match" }, new[] { "wrong", "New" + s, "The name or password you entered is not correct." }, new[] { "Pw" + s, "New" + s, null } })
+			{
+				System.Threading.Thread.Sleep(1000);
+				rae.Get("default.asp?pg=pgPrefs");
+				PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", rgTry[0], "sPassword1", "New" + s, "sPassword2", rgTry[1], "OK", "OK");
+				if (rgTry[2] != null) AssertFieldError(rae, rgTry[2]);
+			}
 			Assert.False(new BehindSite().LogOn(sEmail, "Pw" + s), "the old password is refused");
 			Assert.True(new BehindSite().LogOn(sEmail, "New" + s), "the new password logs on");
 		}
@@ -305,6 +310,94 @@ namespace Tests.Behind
 			finally
 			{
 				SetSmtp(admin, "NONE");
+			}
+		}
+
+		[Fact]
+		public void VisitorsMakeAccountsWhenTheSettingLetsThem()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			BehindSite visitor = new BehindSite();
+			try
+			{
+				Configure(admin, "fNewUserControl", "0");
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				Assert.Contains("Admin create people", visitor.sBody);
+				Configure(admin, "fNewUserControl", "1");
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				PostForm(visitor, "preSignup", "sFullName", "Vis " + s, "sEmail", "v" + s + "@example.org", "bPassword", "1", "sPassword1", "Pw" + s, "sPassword2", "Pw" + s, "OK", "OK");
+				Assert.True(new BehindSite().LogOn("v" + s + "@example.org", "Pw" + s), "the visitor's account logs on");
+
+				Configure(admin, "sSMTPServer", "localhost", "fNewUserControl", "2");
+				visitor = new BehindSite();
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				PostForm(visitor, "preSignup", "sFullName", "Cmy " + s, "sEmail", "c" + s + "@example.org", "OK", "OK");
+				Assert.Contains("fConfirmCommunity=1", visitor.sLocation);
+				visitor.Get(QueuedLink("c" + s + "@example.org"));
+				PostForm(visitor, "preResetPassword", "sPassword1", "Pw" + s, "sPassword2", "Pw" + s, "OK", "OK");
+				Assert.True(new BehindSite().LogOn("c" + s + "@example.org", "Pw" + s), "the community account logs on");
+				admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + IxPerson(admin, "Cmy " + s));
+				Assert.Matches("id=\"rdo_community\" value=\"2\"\\s+checked", admin.sBody);
+			}
+			finally
+			{
+				Configure(admin, "fNewUserControl", "0", "sSMTPServer", "NONE");
+			}
+		}
+
+		[Fact]
+		public void PasswordsTurnedOnAgainAreSetUpFirst()
+		{
+			BehindSite admin = BehindSite.Admin();
+			try
+			{
+				Configure(admin, "fLogOnMethod", "2");
+				Configure(admin, "fLogOnMethod", "3");
+				Assert.Contains("pg=pgSetupPasswords", admin.sLocation);
+				admin.Get("default.asp?pg=pgSetupPasswords");
+				PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", "other", "OK", "OK");
+				AssertFieldError(admin, "Must match");
+				PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", BehindSite.sAdminPassword, "OK", "OK");
+				Assert.False(new BehindSite().LogOn(BehindSite.sAdminEmail, "wrong"), "a wrong password is refused");
+				Assert.True(new BehindSite().LogOn(BehindSite.sAdminEmail, BehindSite.sAdminPassword));
+			}
+			finally
+			{
+				Configure(admin, "fLogOnMethod", "3");
+				if ((admin.sLocation ?? "").Contains("pgSetupPasswords"))
+				{
+					admin.Get("default.asp?pg=pgSetupPasswords");
+					PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", BehindSite.sAdminPassword, "OK", "OK");
+				}
+			}
+		}
+
+		// The directory of ./ldap-host.sh: one person, lena.
+		[Fact]
+		public void ADirectoryPersonLogsOnWithTheDirectoryPassword()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string sPassword = Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "LdapPass1";
+			try
+			{
+				Configure(admin, "iAuthType", "2", "sLDAPCustomUrl", "LDAP://127.0.0.1:" + (Environment.GetEnvironmentVariable("LDAP_PORT") ?? "3389") + "/o=example",
+					"sLDAPCustomUserTemplate", "uid=^USER,ou=people,o=example", "sLDAPCustomValidateFilter", "(uid=^USER)",
+					"sLDAPCustomNameAttribute", "cn", "sLDAPCustomTelephoneAttribute", "telephoneNumber", "sLDAPCustomEmailAttribute", "mail");
+				Assert.Contains("pg=pgSetupLDAP", admin.sLocation);
+				admin.Get("default.asp?pg=pgSetupLDAP&iAuthType=2");
+				PostForm(admin, "preSetupLDAP", "sPerson", "lena", "sPassword", "wrong", "OK", "OK");
+				Assert.Contains("class=\"errorLabel\">The name or password you entered is not correct.", admin.sBody);
+				// The administrator's account becomes the directory's lena.
+				PostForm(admin, "preSetupLDAP", "sPerson", "lena", "sPassword", sPassword, "OK", "OK");
+				BehindSite lena = new BehindSite();
+				Assert.True(lena.LogOn("lena", sPassword), "lena logs on with the directory's password");
+				Assert.Contains("Ada Admin", lena.sBody);
+				Assert.False(new BehindSite().LogOn("lena", "wrong"), "a wrong directory password is refused");
+			}
+			finally
+			{
+				Configure(admin, "iAuthType", "0");
 			}
 		}
 	}
