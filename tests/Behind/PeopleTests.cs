@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using MySql.Data.MySqlClient;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -36,7 +37,7 @@ namespace Tests.Behind
 					if (!mOpt.Success) mOpt = Regex.Match(m.Groups[3].Value, "<option\\b[^>]*>");
 					sValue = mOpt.Success ? Attr(mOpt.Value, "value") ?? "" : "";
 				}
-				else if (m.Groups[4].Success) sValue = WebUtility.HtmlDecode(m.Groups[5].Value);
+				else if (m.Groups[4].Success) sValue = Regex.Replace(WebUtility.HtmlDecode(m.Groups[5].Value), "^\r?\n", "");  // as a browser reads a text area
 				rgField.Add(new KeyValuePair<string, string>(sName, sValue));
 			}
 			for (int i = 0; i < rgNameValue.Length; i += 2)
@@ -70,7 +71,7 @@ namespace Tests.Behind
 
 		internal static int IxPerson(BehindSite admin, string sName)
 		{
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=3&fPeopleNormal=1&fPeopleCommunity=1&fPeopleVirtual=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=3&fPeopleNormal=1&fPeopleCommunity=1&fPeopleVirtual=1&fRefine=1&sPeopleName=" + WebUtility.UrlEncode(sName));
 			Match m = Regex.Match(admin.sBody, "ixPerson=(\\d+)\"\\s*title=\"[^\"]*: " + Regex.Escape(sName) + "\"");
 			Assert.True(m.Success, sName + " is in the list of people");
 			return int.Parse(m.Groups[1].Value);
@@ -96,16 +97,16 @@ namespace Tests.Behind
 
 			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixPerson);
 			PostForm(admin, "prePrefs", "sFullName", "Pat Edited " + s, "sPhone", "555-" + s, "OK", "OK");
-			Assert.Contains("555-" + s, admin.sBody);
 			admin.Get("default.asp?pg=pgPersonInfo&ixPerson=" + ixPerson);
 			Assert.Contains("Pat Edited " + s, admin.sBody);
+			Assert.Contains("555-" + s, admin.sBody);
 
 			System.Threading.Thread.Sleep(1000);
 			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixPerson);
 			PostForm(admin, "prePrefs", "fDeleted", "1", "OK", "OK");
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=1&fPeopleNormal=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=1&fPeopleNormal=1&fRefine=1&sPeopleName=" + s);
 			Assert.DoesNotContain("Pat Edited " + s, admin.sBody);
-			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=2&fPeopleNormal=1&fRefine=1");
+			admin.Get("default.asp?pg=pgPeople&fPeopleStatus=2&fPeopleNormal=1&fRefine=1&sPeopleName=" + s);
 			Assert.Contains("Pat Edited " + s, admin.sBody);
 			Assert.False(new BehindSite().LogOn(sEmail, "Pw" + s), "an inactive person does not log on");
 		}
@@ -135,8 +136,15 @@ namespace Tests.Behind
 		// The site's mail server through pgSiteConfigure (cloning and forgotten passwords need one).
 		internal static void SetSmtp(BehindSite admin, string sServer)
 		{
+			Configure(admin, "sSMTPServer", sServer);
+		}
+
+		// Site settings through pgSiteConfigure's form; it answers with a redirect.
+		internal static void Configure(BehindSite admin, params string[] rgNameValue)
+		{
 			admin.Get("default.asp?pg=pgSiteConfigure");
-			PostForm(admin, "preConfigure", "sSMTPServer", sServer, "OK", "OK");
+			List<string> rg = new List<string>(rgNameValue) { "OK", "OK" };
+			PostForm(admin, "preConfigure", rg.ToArray());
 			Assert.Equal(302, admin.nStatus);
 		}
 
@@ -161,6 +169,235 @@ namespace Tests.Behind
 			finally
 			{
 				SetSmtp(admin, "NONE");
+			}
+		}
+
+		static int IxFromLink(BehindSite site, string sIxName, string sName)
+		{
+			Match m = Regex.Match(site.sBody, sIxName + "=(\\d+)\">" + Regex.Escape(sName) + "</a>");
+			Assert.True(m.Success, sName + " is listed");
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		[Fact]
+		public void OnlyTheMembersOfAGroupReadTheProjectItMayRead()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			int ixMember = NewPerson(admin, "Mem " + s, "m" + s + "@example.org", 0, "Pw" + s);
+			NewPerson(admin, "Non " + s, "n" + s + "@example.org", 0, "Pw" + s);
+
+			admin.Get("default.asp?pg=pgGroups&sView=Create&fCommunity=0");
+			PostForm(admin, "preEditGroup", "sName", "", "OK", "OK");
+			Assert.Contains("errormsg\">Enter name", admin.sBody);
+			PostForm(admin, "preEditGroup", "sName", "Grp " + s, "OK", "OK");
+			admin.Get("default.asp?pg=pgGroups");
+			int ixGroup = IxFromLink(admin, "ixPermissionGroup", "Grp " + s);
+			admin.Get("default.asp?pg=pgGroups&sView=AddMemberDialog&ixPermissionGroup=" + ixGroup);
+			PostForm(admin, "preEditGroup", "ixPerson", ixMember.ToString(), "OK", "OK");
+			admin.Get("default.asp?pg=pgGroups&sView=Edit&ixPermissionGroup=" + ixGroup);
+			Assert.Contains("Mem " + s, admin.sBody);
+
+			admin.Get("default.asp?pg=pgEditProject&ixProject=-1");
+			PostForm(admin, "preNewProject", "sProject", "Prj " + s, "OK", "OK");
+			admin.Get("default.asp?pg=pgProjects");
+			int ixProject = IxFromLink(admin, "ixProject", "Prj " + s);
+			admin.Get("default.asp?pg=pgPermissions&aclSect=0&sView=AddMember&ixSection=" + ixProject + "&fCommunity=0");
+			PostForm(admin, "preEditPermissions", "sixPersonOrGroup", "Group" + ixGroup, "OK", "OK");
+			Assert.Equal(302, admin.nStatus);
+			// The project page's permission table: the group reads only.
+			admin.Get("default.asp?pg=pgEditProject&ixProject=" + ixProject);
+			Match mRead = Regex.Match(admin.sBody, "(default.asp\\?pg=pgPermissions[^\"']*?sixPersonOrGroup=Group" + ixGroup + "&amp;iPermission=1&amp;fCommunity=0)");
+			Assert.True(mRead.Success, "the group has a row in the permissions of the project");
+			admin.Get(WebUtility.HtmlDecode(mRead.Groups[1].Value) + "&fAlaCarte=1");
+			Assert.Contains("Grp " + s, admin.sBody);
+			admin.Get("default.asp?pg=pgEditBug&command=new&ixProject=" + ixProject);
+			PostForm(admin, "preSubmitBug", "sTitle", "Case " + s, "ixProject", ixProject.ToString(), "OK", "OK");
+			string sIxBug = Regex.Match(admin.sBody, "ixBug=(\\d+)").Groups[1].Value;
+
+			BehindSite member = new BehindSite(), other = new BehindSite();
+			Assert.True(member.LogOn("m" + s + "@example.org", "Pw" + s));
+			member.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.Contains("Case " + s, member.sBody);
+			Assert.True(other.LogOn("n" + s + "@example.org", "Pw" + s));
+			other.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.DoesNotContain("Case " + s, other.sBody);
+			Assert.Contains("No permission on case: " + sIxBug, other.sBody);
+
+			admin.Get("default.asp?pg=pgPermissions");
+			Assert.Equal(200, admin.nStatus);
+			Assert.Contains("Invalid URL", admin.sBody);
+		}
+
+		// The error the form shows beside a field (the page's script holds the texts too).
+		static void AssertFieldError(BehindSite site, string sError)
+		{
+			Assert.Matches("sIDOldErrList\">\\s*<div class=\"errorLabel\">" + Regex.Escape(sError), site.sBody);
+		}
+
+		[Fact]
+		public void PreferencesKeepTheDateFormatAndTheMailChoiceAndChangeThePassword()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique(), sEmail = "r" + s + "@example.org";
+			NewPerson(admin, "Rae " + s, sEmail, 0, "Pw" + s);
+			BehindSite rae = new BehindSite();
+			Assert.True(rae.LogOn(sEmail, "Pw" + s));
+			admin.Get("default.asp?pg=pgEditBug&command=new&ixProject=1");
+			PostForm(admin, "preSubmitBug", "sTitle", "Dated " + s, "OK", "OK");
+			string sIxBug = Regex.Match(admin.sBody, "ixBug=(\\d+)").Groups[1].Value;
+			rae.Get("default.asp?pg=pgPrefs");
+			PostForm(rae, "prePrefs", "sLocale", "de-de", "fNotify", "0", "OK", "OK");
+			rae.Get("default.asp?pg=pgPrefs");
+			Assert.Contains("<option selected value=\"de-de\">", rae.sBody);
+			Assert.Contains("id=\"NotifyOff\" value=\"0\" checked", rae.sBody);
+			rae.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + sIxBug);
+			Assert.Contains("Dated " + s, rae.sBody);
+			Assert.Contains(System.DateTime.UtcNow.ToString("dd.MM.yyyy"), rae.sBody);
+
+			foreach (string[] rgTry in new string[][] { new[] { "Pw" + s, "Other" + s, "Must match" }, new[] { "wrong", "New" + s, "The name or password you entered is not correct." }, new[] { "Pw" + s, "New" + s, null } })
+			{
+				System.Threading.Thread.Sleep(1000);
+				rae.Get("default.asp?pg=pgPrefs");
+				PostForm(rae, "prePrefs", "bPassword", "1", "sPassword", rgTry[0], "sPassword1", "New" + s, "sPassword2", rgTry[1], "OK", "OK");
+				if (rgTry[2] != null) AssertFieldError(rae, rgTry[2]);
+			}
+			Assert.False(new BehindSite().LogOn(sEmail, "Pw" + s), "the old password is refused");
+			Assert.True(new BehindSite().LogOn(sEmail, "New" + s), "the new password logs on");
+		}
+
+		// The link of the last mail queued for sEmail (the mail helper sends the queue).
+		static string QueuedLink(string sEmail)
+		{
+			MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
+			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
+			using (MySqlConnection conn = new MySqlConnection(csb.ConnectionString))
+			{
+				conn.Open();
+				MySqlCommand cmd = new MySqlCommand("SELECT sHeaders FROM MailQueue WHERE sHeaders LIKE @sTo ORDER BY ixMailQueue DESC LIMIT 1", conn);
+				cmd.Parameters.AddWithValue("@sTo", "%To: " + sEmail + "%");
+				Match m = Regex.Match(Convert.ToString(cmd.ExecuteScalar()), "default\\.asp\\?RP\\d+X\\S+");
+				Assert.True(m.Success, "a mail with a link is queued for " + sEmail);
+				return m.Value;
+			}
+		}
+
+		[Fact]
+		public void AForgottenPasswordIsSetAgainThroughTheMailedLink()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique(), sEmail = "f" + s + "@example.org";
+			NewPerson(admin, "For " + s, sEmail, 0, "Pw" + s);
+			SetSmtp(admin, "localhost");
+			try
+			{
+				BehindSite visitor = new BehindSite();
+				visitor.Get("default.asp?pg=pgForgotPassword");
+				PostForm(visitor, "preForgotPassword", "sPerson", "nobody" + s + "@example.org", "OK", "OK");
+				Assert.Contains("No matching name or email", visitor.sBody);
+				PostForm(visitor, "preForgotPassword", "sPerson", sEmail, "OK", "OK");
+				Assert.Contains("fEmailSent=1", visitor.sLocation);
+				visitor.Get(QueuedLink(sEmail));
+				PostForm(visitor, "preResetPassword", "sPassword1", "Re" + s, "sPassword2", "Other" + s, "OK", "OK");
+				AssertFieldError(visitor, "Must match");
+				PostForm(visitor, "preResetPassword", "sPassword1", "Re" + s, "sPassword2", "Re" + s, "OK", "OK");
+				Assert.Equal(302, visitor.nStatus);
+				Assert.True(new BehindSite().LogOn(sEmail, "Re" + s), "the new password logs on");
+				visitor = new BehindSite();
+				visitor.Get(QueuedLink(sEmail));
+				Assert.Contains("Unable to reset password", visitor.sBody);
+			}
+			finally
+			{
+				SetSmtp(admin, "NONE");
+			}
+		}
+
+		[Fact]
+		public void VisitorsMakeAccountsWhenTheSettingLetsThem()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			BehindSite visitor = new BehindSite();
+			try
+			{
+				Configure(admin, "fNewUserControl", "0");
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				Assert.Contains("Admin create people", visitor.sBody);
+				Configure(admin, "fNewUserControl", "1");
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				PostForm(visitor, "preSignup", "sFullName", "Vis " + s, "sEmail", "v" + s + "@example.org", "bPassword", "1", "sPassword1", "Pw" + s, "sPassword2", "Pw" + s, "OK", "OK");
+				Assert.True(new BehindSite().LogOn("v" + s + "@example.org", "Pw" + s), "the visitor's account logs on");
+
+				Configure(admin, "sSMTPServer", "localhost", "fNewUserControl", "2");
+				visitor = new BehindSite();
+				visitor.Get("default.asp?pg=pgCreateAccount");
+				PostForm(visitor, "preSignup", "sFullName", "Cmy " + s, "sEmail", "c" + s + "@example.org", "OK", "OK");
+				Assert.Contains("fConfirmCommunity=1", visitor.sLocation);
+				visitor.Get(QueuedLink("c" + s + "@example.org"));
+				PostForm(visitor, "preResetPassword", "sPassword1", "Pw" + s, "sPassword2", "Pw" + s, "OK", "OK");
+				Assert.True(new BehindSite().LogOn("c" + s + "@example.org", "Pw" + s), "the community account logs on");
+				admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + IxPerson(admin, "Cmy " + s));
+				Assert.Matches("id=\"rdo_community\" value=\"2\"\\s+checked", admin.sBody);
+			}
+			finally
+			{
+				Configure(admin, "fNewUserControl", "0", "sSMTPServer", "NONE");
+			}
+		}
+
+		[Fact]
+		public void PasswordsTurnedOnAgainAreSetUpFirst()
+		{
+			BehindSite admin = BehindSite.Admin();
+			try
+			{
+				Configure(admin, "fLogOnMethod", "2");
+				Configure(admin, "fLogOnMethod", "3");
+				Assert.Contains("pg=pgSetupPasswords", admin.sLocation);
+				admin.Get("default.asp?pg=pgSetupPasswords");
+				PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", "other", "OK", "OK");
+				AssertFieldError(admin, "Must match");
+				PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", BehindSite.sAdminPassword, "OK", "OK");
+				Assert.False(new BehindSite().LogOn(BehindSite.sAdminEmail, "wrong"), "a wrong password is refused");
+				Assert.True(new BehindSite().LogOn(BehindSite.sAdminEmail, BehindSite.sAdminPassword));
+			}
+			finally
+			{
+				Configure(admin, "fLogOnMethod", "3");
+				if ((admin.sLocation ?? "").Contains("pgSetupPasswords"))
+				{
+					admin.Get("default.asp?pg=pgSetupPasswords");
+					PostForm(admin, "preSetupPasswords", "sPassword1", BehindSite.sAdminPassword, "sPassword2", BehindSite.sAdminPassword, "OK", "OK");
+				}
+			}
+		}
+
+		// The directory of ./ldap-host.sh: one person, lena.
+		[Fact]
+		public void ADirectoryPersonLogsOnWithTheDirectoryPassword()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string sPassword = Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "LdapPass1";
+			try
+			{
+				Configure(admin, "iAuthType", "2", "sLDAPCustomUrl", "LDAP://127.0.0.1:" + (Environment.GetEnvironmentVariable("LDAP_PORT") ?? "3389") + "/o=example",
+					"sLDAPCustomUserTemplate", "uid=^USER,ou=people,o=example", "sLDAPCustomValidateFilter", "(uid=^USER)",
+					"sLDAPCustomNameAttribute", "cn", "sLDAPCustomTelephoneAttribute", "telephoneNumber", "sLDAPCustomEmailAttribute", "mail");
+				Assert.Contains("pg=pgSetupLDAP", admin.sLocation);
+				admin.Get("default.asp?pg=pgSetupLDAP&iAuthType=2");
+				PostForm(admin, "preSetupLDAP", "sPerson", "lena", "sPassword", "wrong", "OK", "OK");
+				Assert.Contains("class=\"errorLabel\">The name or password you entered is not correct.", admin.sBody);
+				// The administrator's account becomes the directory's lena.
+				PostForm(admin, "preSetupLDAP", "sPerson", "lena", "sPassword", sPassword, "OK", "OK");
+				BehindSite lena = new BehindSite();
+				Assert.True(lena.LogOn("lena", sPassword), "lena logs on with the directory's password");
+				Assert.Contains("Ada Admin", lena.sBody);
+				Assert.False(new BehindSite().LogOn("lena", "wrong"), "a wrong directory password is refused");
+			}
+			finally
+			{
+				Configure(admin, "iAuthType", "0");
 			}
 		}
 	}
