@@ -862,6 +862,7 @@ namespace ObdaLor.DrataRa
 			ixCategoryOrig = ixCategory;
 			ixStatusOrig = ixStatus;
 			bugOrig = (CBug)MemberwiseClone();
+			g.NotifyOfBugEvent(this, evt);
 			return evt.ixBugEvent;
 		}
 

@@ -150,7 +150,8 @@ namespace ObdaLor.DrataRa
 			// Category 3: inquiry.
 			bug.ixCategory = 3;
 			bug.ixMailbox = mailbox.ixMailbox;
-			bug.sCustomerEmail = msg.From == null ? "" : msg.From.ToString();
+			// The bare address: the case form takes no name with it (WellFormedEmail).
+			bug.sCustomerEmail = sFrom;
 			// Due nDue hours (nDueTime 1), working hours (2), days (3) or working days (4) from now.
 			if (mailbox.fDueDate)
 				bug.dtDue = (mailbox.nDueTime == 2 || mailbox.nDueTime == 4)

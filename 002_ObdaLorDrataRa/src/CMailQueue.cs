@@ -94,7 +94,7 @@ namespace ObdaLor.DrataRa
 
 
             ixBugOther = (int)oRS["ixOther"].Value;
-            nType = oRS["nType"].Value;
+            nType = Conversion.CLng(oRS["nType"].Value);
             try
             {
                 sHeaders = __Global.__Current.NullToBlank(oRS["sHeaders"]);
@@ -156,7 +156,7 @@ namespace ObdaLor.DrataRa
                 {
                     sError = __Global.__Current.Swap2(__Global.__Current.FB_SMTP_ERROR_SSL_TIMEOUT, __Global.__Current.GetWholeExceptionString(ex), sHeaders);
                     // These links lead to the page where the admin can delete this exact message.
-                    sURL = "default.asp?pre=preDeleteMessage&amp;pg=pgNotifications&amp;ixMessage=" + ixMessage;
+                    sURL = "default.asp?pre=preDeleteMessage&pg=pgNotifications&ixMessage=" + ixMessage;
                 }
                 else if (!__Global.__Current.IsNothingOrEmpty(__Global.__Current.g_config.sSMTPUser) && __Global.__Current.IsNothingOrEmpty(__Global.__Current.g_config.sSMTPPassword))
                 {
@@ -168,7 +168,7 @@ namespace ObdaLor.DrataRa
                     sError = __Global.__Current.Swap2(__Global.__Current.g_config.fDemo ? __Global.__Current.FB_SMTP_ERROR_BADMAIL_HOSTED : __Global.__Current.FB_SMTP_ERROR_BADMAIL,
                         __Global.__Current.GetWholeExceptionString(ex),
                         sHeaders);
-                    sURL = "default.asp?pre=preDeleteMessage&amp;pg=pgNotifications&amp;ixMessage=" + ixMessage;
+                    sURL = "default.asp?pre=preDeleteMessage&pg=pgNotifications&ixMessage=" + ixMessage;
                 }
                 result = false;
                 return result;
@@ -285,7 +285,7 @@ namespace ObdaLor.DrataRa
                 oRS = oCmd.Execute();
                 if (!(oRS.EOF))
                 {
-                    nType = oRS["nType"].Value;
+                    nType = Conversion.CLng(oRS["nType"].Value);
                     ixOther = (int)oRS["ixOther"].Value;
                     oBug = new CBug();
                     if ((MailType)nType == MailType.EmailEvent || (MailType)nType == MailType.BugSubmit)

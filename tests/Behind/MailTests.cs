@@ -109,16 +109,25 @@ namespace Tests.Behind
 			return site.sBody.Trim();
 		}
 
-		// The mail the program sent to sTo (in the catch-all account), waiting for its delivery.
-		static string SentMail(string sTo)
+		// The mail the program sent to sTo holding sText (in the catch-all account), waiting for it.
+		static string SentMail(string sTo, string sText = "")
 		{
 			for (int i = 0; i < 50; i++, Thread.Sleep(200))
 				foreach (string sFile in Directory.GetFiles(Path.Combine(sRun, "mail/catchall/Maildir/new")))
 				{
 					string s = File.ReadAllText(sFile);
-					if (s.Contains("Envelope-to: " + sTo + "\n")) return s;
+					if (s.Contains("Envelope-to: " + sTo + "\n") && s.Contains(sText)) return s;
 				}
 			return null;
+		}
+
+		// A case made from a mail to a new mailbox (which auto-replies): its number.
+		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle)
+		{
+			string sAccount = NewMailbox(site);
+			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
+			Heartbeat(site);
+			return Regex.Match(SentMail(sCustomer) ?? "", "Subject: \\(Case (\\d+)\\)").Groups[1].Value;
 		}
 
 		[Fact]
@@ -178,6 +187,55 @@ namespace Tests.Behind
 			Assert.Contains(sAccount + "@" + sDomain + ": 1 emails were bounced", site.sBody);
 			site.Get("default.asp?pg=pgList&search=2&searchFor=" + sAccount);
 			Assert.DoesNotContain("Undeliverable " + sAccount, site.sBody);
+		}
+	
+		[Fact]
+		public void ARepliesAndNotificationsGoOutThroughSmtp()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sCustomer = "dave-" + sId + "@example.com", sBob = "bob-" + sId + "@example.com";
+			string ixBug = NewCaseByMail(site, sCustomer, "Lamp " + sId);
+			Submit(site, "default.asp?pg=pgCreateAccount&pgBack=pgPeople", "name=\"sFullName\"", "sFullName", "Bob " + sId, "sEmail", sBob,
+				"bPassword", "1", "sPassword1", "Secret123", "sPassword2", "Secret123", "OK", "OK");
+			BehindSite bob = new BehindSite();
+			Assert.True(bob.LogOn(sBob, "Secret123"));
+			// The case's subscribe link (SubscribeLink2).
+			bob.Get("default.asp?pre=preSubscribe&pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "We are on it.", "OK", "Send");
+			Heartbeat(site);
+			string sReply = SentMail(sCustomer, "We are on it.");
+			Assert.Contains("Subject: Lamp " + sId, sReply);
+			Assert.Contains("Subject: (Case " + ixBug + ") Lamp " + sId, SentMail(sBob, "We are on it."));
+			string ixBob = Regex.Match(site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug), "value=\"(\\d+)\"[^>]*>Bob " + sId + "<").Groups[1].Value;
+			Submit(site, "default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug, "preSubmitBug", "ixPersonAssignedTo", ixBob, "sEvent", "Bob, yours.");
+			Heartbeat(site);
+			Assert.Contains("Bugevent email assigned: Bob " + sId, SentMail(sBob, "Bob, yours."));
+		}
+
+		[Fact]
+		public void MailTheSmtpServerRefusesIsReportedAndCanBeDeleted()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sCustomer = "erin-" + sId + "@example.com";
+			string ixBug = NewCaseByMail(site, sCustomer, "Fan " + sId);
+			try
+			{
+				Submit(site, "default.asp?pg=pgSiteConfigure", "name=\"formWithSettings\"", "nSMTPPort", "1", "OK", "OK");
+				Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "Lost " + sId, "OK", "Send");
+				Heartbeat(site);
+				Heartbeat(site);
+			}
+			finally
+			{
+				AdminWithMail();
+			}
+			site.Get("default.asp?pg=pgNotifications");
+			Assert.Contains("Connection refused", site.sBody);
+			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pre=preDeleteMessage[^\"]*)\"[^>]*>[^<]*Subject: Fan " + sId);
+			Assert.True(m.Success);
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.DoesNotContain("Subject: Fan " + sId, site.Get("default.asp?pg=pgNotifications"));
+			Assert.Contains("(outgoing message deleted by site administrator)", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
 		}
 	}
 }

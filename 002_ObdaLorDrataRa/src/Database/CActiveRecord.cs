@@ -230,7 +230,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Inserts the row when the id is -1 (and takes the new id), else updates the row of the
-		/// id; every column of rgsColumns is written, as a parameter.
+		/// id; every column of rgsColumns is written, as a parameter (on insert, an unset date is left
+		/// to the column's default).
 		/// </summary>
 		internal void SaveRow()
 		{
@@ -247,7 +248,8 @@ namespace ObdaLor.DrataRa
 				foreach (string sCol in rgsColumns)
 				{
 					object v = FieldFor(sCol).GetValue(this);
-					if (v is System.DateTime && (System.DateTime)v == Information.vbInvalidDate) insert.InsertValue(sCol, "NULL");
+					// No date yet: the column's default (NULL, or the date the schema gives).
+					if (v is System.DateTime && (System.DateTime)v == Information.vbInvalidDate) continue;
 					else if (v is System.DateTime) insert.InsertDate(sCol, (System.DateTime)v);
 					else if (v is bool) insert.InsertInt(sCol, (bool)v ? 1 : 0);
 					else if (v is int) insert.InsertInt(sCol, (int)v);

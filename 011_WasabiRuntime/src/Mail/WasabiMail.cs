@@ -265,7 +265,10 @@ namespace Wasabi.Mail {
 		public void Send(MailMessage message) {
 			MimeMessage mime = MimeMessage.CreateFromMailMessage((System.Net.Mail.MailMessage)message);
 			if (DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory) {
-				mime.WriteTo(Path.Combine(PickupDirectoryLocation, Guid.NewGuid().ToString() + ".eml"));
+				// A mail file has CRLF line ends, as on the wire (the mail queue splits at CRLF CRLF).
+				FormatOptions options = FormatOptions.Default.Clone();
+				options.NewLineFormat = NewLineFormat.Dos;
+				mime.WriteTo(options, Path.Combine(PickupDirectoryLocation, Guid.NewGuid().ToString() + ".eml"));
 				return;
 			}
 			using (MailKit.Net.Smtp.SmtpClient smtp = new MailKit.Net.Smtp.SmtpClient()) {
