@@ -95,6 +95,12 @@ namespace Tests.Behind
 			return sAccount;
 		}
 
+		// The ixMailbox of the account's mailbox, from the mailbox list.
+		static string IxMailbox(BehindSite site, string sAccount)
+		{
+			return Regex.Match(site.Get("default.asp?pg=pgDispatcho"), "ixMailbox=(\\d+)\"[^>]*\\s+title=\"[^\"]*" + sAccount).Groups[1].Value;
+		}
+
 		static void SendMail(string sFrom, string sTo, string sSubject, string sBody)
 		{
 			using (SmtpClient smtp = new SmtpClient("127.0.0.1", int.Parse(sSmtpPort)))
@@ -135,7 +141,7 @@ namespace Tests.Behind
 		{
 			BehindSite site = BehindSite.Admin();
 			string sAccount = NewMailbox(site, "ixProject", "1", "ixArea", "2", "ixPersonAssignedTo", "2", "fAutoReply", "1", "sReplySubject", "Thanks");
-			string ixMailbox = Regex.Match(site.sBody, "ixMailbox=(\\d+)\"[^>]*\\s+title=\"[^\"]*" + sAccount).Groups[1].Value;
+			string ixMailbox = IxMailbox(site, sAccount);
 			site.Get("default.asp?pg=pgEditDispatcho&pgBack=pgDispatcho&ixMailbox=" + ixMailbox);
 			Assert.Equal("127.0.0.1", site.Field("sServer"));
 			Assert.Contains("<option selected value=\"2\"", Regex.Match(site.sBody, "name=\"ixArea\".*?</select>", RegexOptions.Singleline).Value);
@@ -236,6 +242,46 @@ namespace Tests.Behind
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.DoesNotContain("Subject: Fan " + sId, site.Get("default.asp?pg=pgNotifications"));
 			Assert.Contains("(outgoing message deleted by site administrator)", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
+		}
+	
+		[Fact]
+		public void AnMboxOfTwoMailsMakesTwoCasesAndATestMailOne()
+		{
+			BehindSite site = AdminWithMail();
+			string sAccount = NewMailbox(site, "sReplySubject", "{title}"), ixMailbox = IxMailbox(site, sAccount);
+			string sMbox = "From x@example.com Mon Dec 14 00:00:00 2026\nFrom: ann-" + sAccount + "@example.com\nSubject: One " + sAccount + "\n\nFirst body.\n>From the start.\n\n"
+				+ "From y@example.com Mon Dec 14 00:00:01 2026\nFrom: ben-" + sAccount + "@example.com\nSubject: Two " + sAccount + "\n\nSecond body.\n";
+			Submit(site, "default.asp?pg=pgImportMbox", "name=\"sMbox\"", "ixMailbox", ixMailbox, "sMbox", sMbox, "OK", "OK");
+			Assert.Contains("<p>2</p>", site.sBody);
+			Submit(site, "default.asp?pg=pgImportTestMail", "name=\"sMessage\"", "ixMailbox", ixMailbox, "sMessage", "From: cy-" + sAccount + "@example.com\nSubject: Three " + sAccount + "\n\nThird body.\n", "OK", "OK");
+			Assert.Contains("<p>1</p>", site.sBody);
+			Heartbeat(site);
+			foreach (string s in new string[] { "ann One|First body.\r\nFrom the start.", "ben Two|Second body.", "cy Three|Third body." })
+			{
+				string[] rgs = s.Split('|'), rgsWho = rgs[0].Split(' ');
+				string ixBug = Regex.Match(SentMail(rgsWho[0] + "-" + sAccount + "@example.com") ?? "", "Subject: \\(Case (\\d+)\\) " + rgsWho[1]).Groups[1].Value;
+				site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+				Assert.Contains(rgsWho[1] + " " + sAccount, site.sBody);
+				Assert.Contains(rgs[1].Replace("\r\n", "<br>"), site.sBody);
+			}
+		}
+
+		[Fact]
+		public void MassMailGoesToEachAddressAndABadOneIsNamed()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sTo1 = "kim-" + sId + "@example.com", sTo2 = "lee-" + sId + "@example.com";
+			Submit(site, "default.asp?pg=pgComposeMassMail", "formWithEmail", "sTo", sTo1 + ", " + sTo2, "sSubject", "Mass " + sId, "sMessage", "Hello all.", "OK", "Send");
+			Assert.Equal(200, site.nStatus);
+			Heartbeat(site);
+			foreach (string sTo in new string[] { sTo1, sTo2 })
+			{
+				string sMail = SentMail(sTo, "Subject: Mass " + sId);
+				Assert.Contains("Hello all.", sMail);
+				Assert.Contains("To: " + sTo + "\n", sMail);
+			}
+			Submit(site, "default.asp?pg=pgComposeMassMail", "formWithEmail", "sTo", "not an address", "sSubject", "Mass " + sId, "sMessage", "x", "OK", "Send");
+			Assert.Contains("Invalid e-mail address: not an address", site.sBody);
 		}
 	}
 }
