@@ -1108,8 +1108,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Teaches the e-mail sorter that the case's first e-mail belongs in ixAreaTo rather than
-		/// ixAreaFrom (as CDiscussTopic.Train does for posts); a move within one area teaches
-		/// nothing.
+		/// ixAreaFrom; a move within one area teaches nothing.
 		/// </summary>
 		internal bool Train(int ixAreaFrom, int ixAreaTo)
 		{
@@ -1122,7 +1121,9 @@ namespace ObdaLor.DrataRa
 			}
 			cmd.SetParam(1, ixBug);
 			fTrained = 0 != cmd.ExecuteScalarInt32(0);
-			new CBayesianLearner().LearnTokens(new CTokenizer().GetTokenBag(evt.s, DocType.Email), ixAreaTo, ixAreaFrom, fTrained, true);
+			// Sorting mode (the areas of the auto-sorted project, spam among them), not the
+			// spam-or-not mode of discussion posts.
+			new CBayesianLearner().LearnTokens(new CTokenizer().GetTokenBag(evt.s, DocType.Email), ixAreaTo, ixAreaFrom, fTrained, false);
 			cmd = g.GetCmd("UPDATE Bug SET fTrained = 1 WHERE ixBug = ?", "I");
 			cmd.SetParam(1, ixBug);
 			cmd.ExecuteNonQuery();

@@ -128,9 +128,9 @@ namespace Tests.Behind
 		}
 
 		// A case made from a mail to a new mailbox (which auto-replies): its number.
-		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle)
+		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
 		{
-			string sAccount = NewMailbox(site);
+			string sAccount = NewMailbox(site, rgsMailbox);
 			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
 			Heartbeat(site);
 			return Regex.Match(SentMail(sCustomer) ?? "", "Subject: \\(Case (\\d+)\\)").Groups[1].Value;
@@ -282,6 +282,29 @@ namespace Tests.Behind
 			}
 			Submit(site, "default.asp?pg=pgComposeMassMail", "formWithEmail", "sTo", "not an address", "sSubject", "Mass " + sId, "sMessage", "x", "OK", "Send");
 			Assert.Contains("Invalid e-mail address: not an address", site.sBody);
+		}
+	
+		[Fact]
+		public void ACaseMovedInAnAutoSortedProjectTrainsTheSorterAndTheSorterResets()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10);
+			string ixBug = NewCaseByMail(site, "olga-" + sId + "@example.com", "Invoice " + sId, "fAutoSort", "1", "ixProjectAlternate", "-1");
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			// Another area of the case's project (the inbox the mailbox sorts into).
+			string sAreas = Regex.Match(site.sBody, "name=\"ixArea\".*?</select>", RegexOptions.Singleline).Value;
+			string ixProject = Regex.Match(sAreas, "<option selected value=\"\\d+\" ixProject=\"(\\d+)\"").Groups[1].Value;
+			Match area = Regex.Match(sAreas, "<option  value=\"(\\d+)\" ixProject=\"" + ixProject + "\">([^<]*)<");
+			Assert.True(area.Success);
+			Submit(site, "default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug, "preSubmitBug", "ixArea", area.Groups[1].Value, "sEvent", "Billing.");
+			Assert.Equal(302, site.nStatus);
+			// The heartbeat does the training request the move left.
+			Heartbeat(site);
+			Assert.Contains("&#8211; " + area.Groups[2].Value + "</div>", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
+			site.Get("default.asp?pg=pgResetSorter");
+			Assert.Contains("Sure reset sorter", site.sBody);
+			Submit(site, "default.asp?pg=pgResetSorter", "preResetSorter", "OK", "Yes");
+			Assert.Contains("name=\"formWithSettings\"", site.sBody);
 		}
 	}
 }
