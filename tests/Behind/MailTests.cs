@@ -306,5 +306,21 @@ namespace Tests.Behind
 			Submit(site, "default.asp?pg=pgResetSorter", "preResetSorter", "OK", "Yes");
 			Assert.Contains("name=\"formWithSettings\"", site.sBody);
 		}
+	
+		[Fact]
+		public void TheHeartbeatRunsTheDailyTasksAndAnotherWhileItRunsAnswersLocked()
+		{
+			BehindSite site = AdminWithMail();
+			string sEsc = "esc-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
+			Submit(site, "default.asp?pg=pgCreateAccount&pgBack=pgPeople", "name=\"sFullName\"", "sFullName", "Esc " + sEsc, "sEmail", sEsc, "fEscalationReport", "1", "OK", "OK");
+			// The daily tasks queue the person's escalation report; the next heartbeat sends it.
+			Heartbeat(site);
+			Heartbeat(site);
+			Assert.Contains("Subject: Escalation report subject none", SentMail(sEsc));
+			string[] rgs = System.Threading.Tasks.Task.WhenAll(Enumerable.Range(0, 4).Select(i =>
+				System.Threading.Tasks.Task.Run(() => new BehindSite().Get("heartbeat.asp").Trim()))).Result;
+			Assert.Contains(rgs, s => s.StartsWith("#"));
+			Assert.Contains(rgs, s => s == "-" || s == "+");
+		}
 	}
 }
