@@ -203,6 +203,7 @@ namespace ObdaLor.DrataRa
 				case "pgDiscussTopics": RunPgAs(PgAccess.Public, RawpgDiscussTopics); break;
 				case "pgDiscussArchive": RunPgAs(PgAccess.Public, RawpgDiscussArchive); break;
 				case "pgDiscussThread": RunPgAs(PgAccess.Public, RawpgDiscussThread); break;
+				case "pgDiscussPost": RunPgAs(PgAccess.Public, RawpgDiscussPost); break;
 				case "pgAlaCarteDiscussTopic": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgAlaCarteDiscussTopic); break;
 				case "pgDiscussGroup": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussGroup); break;
 				case "pgDiscussCustomize": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussCustomize); break;
@@ -215,6 +216,7 @@ namespace ObdaLor.DrataRa
 				case "pgWorkingSchedule": RunPgAs(PgAccess.Normal, RawpgWorkingSchedule); break;
 				case "pgEditInterval": RunPgAs(PgAccess.Normal, RawpgEditInterval); break;
 				case "pgTimesheet": RunPgAs(PgAccess.Normal, RawpgTimesheet); break;
+				case "pgDeleteInterval": RunPgAs(PgAccess.Normal, RawpgDeleteInterval); break;
 				case "pgListReleaseNotes": RunPgAs(PgAccess.Normal, RawpgListReleaseNotes); break;
 				case "pgEditReleaseNotes": RunPgAs(PgAccess.Normal, RawpgEditReleaseNotes); break;
 				case "pgAlaCarteReleaseNote": RunPgAs(PgAccess.Normal, RawpgAlaCarteReleaseNote); break;

@@ -92,12 +92,12 @@ namespace ObdaLor.DrataRa
 		// -------------------------------------------------------------
 
 		/// <summary>
-		/// The milestone editor of the project being edited: ala carte pages send it as
-		/// ixProjectEditing, other pages as ixProject (as RawpreDeleteFixFor does).
+		/// The milestone editor of the project being edited: the editor's own links and dialogs
+		/// send it as ixProjectEditing, other pages as ixProject; with neither, -1 (all projects).
 		/// </summary>
 		internal CMilestoneEditor RequestMilestoneEditor()
 		{
-			return MilestoneEditor(fAlaCarte ? IntRequest("ixProjectEditing") : IntRequest("ixProject"), BoolRequest("fAnyProject"));
+			return MilestoneEditor(IntRequest("ixProjectEditing", IntRequest("ixProject", -1)), BoolRequest("fAnyProject"));
 		}
 
 		[CodeGenerator("defaultrunner", "AnyKindOfAdmin"), UseAlias]
@@ -342,7 +342,8 @@ namespace ObdaLor.DrataRa
 		internal void RawpreDeleteSnippet()
 		{
 			pg = Request["pgBack"];
-			if (Request["OK"] == FB_YES)
+			// The confirmation's buttons are Delete and Cancel.
+			if (Request["OK"] != FB_CANCEL)
 			{
 				new CSnippet().DeleteSnippet(IntRequest("ixSnippet"));
 			}
@@ -503,6 +504,7 @@ namespace ObdaLor.DrataRa
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
 		internal void RawpgRepositories()
 		{
+			RepositoryPanes();
 			DoListRepositories();
 		}
 
@@ -523,6 +525,8 @@ namespace ObdaLor.DrataRa
 		{
 			CRepository repo = new CRepository(IntRequest("ixRepository"));
 
+			// The links chosen here post to preFirstEditRepository (RawpreFirstEditRepository).
+			Response.Write("<form method=\"post\" action=\"default.asp\" id=\"formFirstEditRepository\"><input type=\"hidden\" name=\"pg\" value=\"pgRepositories\" />" + ProtectedFormPre("preFirstEditRepository") + "<input type=\"hidden\" name=\"ixRepository\" value=\"" + repo.ixRepository + "\" />");
 			switch (repo.Type)
 			{
 				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
@@ -530,6 +534,7 @@ namespace ObdaLor.DrataRa
 				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
 				default: RepositoryFirstEditContent(repo, "", "", ""); break;
 			}
+			Response.Write("</form>");
 		}
 
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
@@ -597,6 +602,10 @@ namespace ObdaLor.DrataRa
 			while (!rs.EOF)
 			{
 				DlgItemBegin("");
+				if (IsAdmin())
+				{
+					DeleteIcon("default.asp?pg=pgDeleteProject&amp;ixProject=" + Conversion.CLng(rs["ixProject"].Value));
+				}
 				Response.Write("<a href=\"default.asp?pg=pgEditProject&amp;ixProject=" + Conversion.CLng(rs["ixProject"].Value) + "\">" + UnicodeClean(Conversion.CStr(rs["sProject"].Value)) + "</a>");
 				DlgItemEnd();
 				rs.MoveNext();
@@ -613,7 +622,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas and milestones.
+		/// existing project also shows its areas, milestones and permissions, the new one (-1) the global
+		/// milestones.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -650,6 +660,14 @@ namespace ObdaLor.DrataRa
 			{
 				DoListAreas(ixProject);
 				MilestoneEditor(ixProject, false).PgListFixFors();
+				// Who may read and write the project's cases (pgPermissions and preEditPermissions
+				// lead back here).
+				UI.PermissionEditor.EditUI(ACLSection.Project, ixProject);
+			}
+			else if (ixProject == -1)
+			{
+				// The global milestones' editor comes back here (its MilestonePageUrl).
+				MilestoneEditor(-1, true).PgListFixFors();
 			}
 		}
 

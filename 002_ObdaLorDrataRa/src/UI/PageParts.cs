@@ -9,8 +9,9 @@ namespace ObdaLor.DrataRa
 	internal class CChrome
 	{
 		// The pages that answer with something other than an HTML page (feeds, files, plugin
-		// output), which the frame must not wrap.
-		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic" };
+		// output, graph variables, answers to scripts), which the frame must not wrap.
+		private static readonly string[] rgsPgNoChrome = { "pgRss", "pgDownload", "pgPluginRaw", "pgPluginBinary", "pgPluginStatic", "pgTextToImage", "pgGraphVars",
+			"pgIsNewVersionAvailable", "pgGetPersonID", "pgGetPersonIDNormalUser", "pgGetPluginID", "pgGetSupportContractState" };
 
 		private __Global g
 		{
@@ -201,6 +202,8 @@ namespace ObdaLor.DrataRa
 					sUrlDelete = "default.asp?" + ProtectedURLPre("preDiscussDelete") + "&pg=pgDiscussThread&ixDiscussGroup=" + ixDiscussGroup + "&ixDiscussTopicParent=" + ixDiscussTopicParent
 						+ "&ixDiscussTopic=" + d.ixDiscussTopic + "&fDeleted=" + (d.nSpamState == SpamState.Spam ? 0 : 1) + GetSTopicFocus(d.ixDiscussTopic);
 					Response.Write("<a href=\"" + HtmlAttributeEncode(sUrlDelete) + "\">" + (d.nSpamState == SpamState.Spam ? FB_UNDELETE : FB_DELETE) + "</a>");
+					// The post becomes a new case (pgEditBug fills it from ixDiscussTopic).
+					Response.Write(" <a href=\"default.asp?pg=pgEditBug&amp;command=new&amp;ixDiscussTopic=" + d.ixDiscussTopic + "\">" + FB_NEW_BUG + "</a>");
 				}
 				Response.Write("</div>");
 			}
