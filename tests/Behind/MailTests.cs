@@ -95,6 +95,12 @@ namespace Tests.Behind
 			return sAccount;
 		}
 
+		// The ixMailbox of the account's mailbox, from the mailbox list.
+		static string IxMailbox(BehindSite site, string sAccount)
+		{
+			return Regex.Match(site.Get("default.asp?pg=pgDispatcho"), "ixMailbox=(\\d+)\"[^>]*\\s+title=\"[^\"]*" + sAccount).Groups[1].Value;
+		}
+
 		static void SendMail(string sFrom, string sTo, string sSubject, string sBody)
 		{
 			using (SmtpClient smtp = new SmtpClient("127.0.0.1", int.Parse(sSmtpPort)))
@@ -109,16 +115,25 @@ namespace Tests.Behind
 			return site.sBody.Trim();
 		}
 
-		// The mail the program sent to sTo (in the catch-all account), waiting for its delivery.
-		static string SentMail(string sTo)
+		// The mail the program sent to sTo holding sText (in the catch-all account), waiting for it.
+		static string SentMail(string sTo, string sText = "")
 		{
 			for (int i = 0; i < 50; i++, Thread.Sleep(200))
 				foreach (string sFile in Directory.GetFiles(Path.Combine(sRun, "mail/catchall/Maildir/new")))
 				{
 					string s = File.ReadAllText(sFile);
-					if (s.Contains("Envelope-to: " + sTo + "\n")) return s;
+					if (s.Contains("Envelope-to: " + sTo + "\n") && s.Contains(sText)) return s;
 				}
 			return null;
+		}
+
+		// A case made from a mail to a new mailbox (which auto-replies): its number.
+		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
+		{
+			string sAccount = NewMailbox(site, rgsMailbox);
+			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
+			Heartbeat(site);
+			return Regex.Match(SentMail(sCustomer) ?? "", "Subject: \\(Case (\\d+)\\)").Groups[1].Value;
 		}
 
 		[Fact]
@@ -126,7 +141,7 @@ namespace Tests.Behind
 		{
 			BehindSite site = BehindSite.Admin();
 			string sAccount = NewMailbox(site, "ixProject", "1", "ixArea", "2", "ixPersonAssignedTo", "2", "fAutoReply", "1", "sReplySubject", "Thanks");
-			string ixMailbox = Regex.Match(site.sBody, "ixMailbox=(\\d+)\"[^>]*\\s+title=\"[^\"]*" + sAccount).Groups[1].Value;
+			string ixMailbox = IxMailbox(site, sAccount);
 			site.Get("default.asp?pg=pgEditDispatcho&pgBack=pgDispatcho&ixMailbox=" + ixMailbox);
 			Assert.Equal("127.0.0.1", site.Field("sServer"));
 			Assert.Contains("<option selected value=\"2\"", Regex.Match(site.sBody, "name=\"ixArea\".*?</select>", RegexOptions.Singleline).Value);
@@ -178,6 +193,134 @@ namespace Tests.Behind
 			Assert.Contains(sAccount + "@" + sDomain + ": 1 emails were bounced", site.sBody);
 			site.Get("default.asp?pg=pgList&search=2&searchFor=" + sAccount);
 			Assert.DoesNotContain("Undeliverable " + sAccount, site.sBody);
+		}
+	
+		[Fact]
+		public void ARepliesAndNotificationsGoOutThroughSmtp()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sCustomer = "dave-" + sId + "@example.com", sBob = "bob-" + sId + "@example.com";
+			string ixBug = NewCaseByMail(site, sCustomer, "Lamp " + sId);
+			Submit(site, "default.asp?pg=pgCreateAccount&pgBack=pgPeople", "name=\"sFullName\"", "sFullName", "Bob " + sId, "sEmail", sBob,
+				"bPassword", "1", "sPassword1", "Secret123", "sPassword2", "Secret123", "OK", "OK");
+			BehindSite bob = new BehindSite();
+			Assert.True(bob.LogOn(sBob, "Secret123"));
+			// The case's subscribe link (SubscribeLink2).
+			bob.Get("default.asp?pre=preSubscribe&pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "We are on it.", "OK", "Send");
+			Heartbeat(site);
+			string sReply = SentMail(sCustomer, "We are on it.");
+			Assert.Contains("Subject: Lamp " + sId, sReply);
+			Assert.Contains("Subject: (Case " + ixBug + ") Lamp " + sId, SentMail(sBob, "We are on it."));
+			string ixBob = Regex.Match(site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug), "value=\"(\\d+)\"[^>]*>Bob " + sId + "<").Groups[1].Value;
+			Submit(site, "default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug, "preSubmitBug", "ixPersonAssignedTo", ixBob, "sEvent", "Bob, yours.");
+			Heartbeat(site);
+			Assert.Contains("Bugevent email assigned: Bob " + sId, SentMail(sBob, "Bob, yours."));
+		}
+
+		[Fact]
+		public void MailTheSmtpServerRefusesIsReportedAndCanBeDeleted()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sCustomer = "erin-" + sId + "@example.com";
+			string ixBug = NewCaseByMail(site, sCustomer, "Fan " + sId);
+			try
+			{
+				Submit(site, "default.asp?pg=pgSiteConfigure", "name=\"formWithSettings\"", "nSMTPPort", "1", "OK", "OK");
+				Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "Lost " + sId, "OK", "Send");
+				Heartbeat(site);
+				Heartbeat(site);
+			}
+			finally
+			{
+				AdminWithMail();
+			}
+			site.Get("default.asp?pg=pgNotifications");
+			Assert.Contains("Connection refused", site.sBody);
+			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pre=preDeleteMessage[^\"]*)\"[^>]*>[^<]*Subject: Fan " + sId);
+			Assert.True(m.Success);
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.DoesNotContain("Subject: Fan " + sId, site.Get("default.asp?pg=pgNotifications"));
+			Assert.Contains("(outgoing message deleted by site administrator)", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
+		}
+	
+		[Fact]
+		public void AnMboxOfTwoMailsMakesTwoCasesAndATestMailOne()
+		{
+			BehindSite site = AdminWithMail();
+			string sAccount = NewMailbox(site, "sReplySubject", "{title}"), ixMailbox = IxMailbox(site, sAccount);
+			string sMbox = "From x@example.com Mon Dec 14 00:00:00 2026\nFrom: ann-" + sAccount + "@example.com\nSubject: One " + sAccount + "\n\nFirst body.\n>From the start.\n\n"
+				+ "From y@example.com Mon Dec 14 00:00:01 2026\nFrom: ben-" + sAccount + "@example.com\nSubject: Two " + sAccount + "\n\nSecond body.\n";
+			Submit(site, "default.asp?pg=pgImportMbox", "name=\"sMbox\"", "ixMailbox", ixMailbox, "sMbox", sMbox, "OK", "OK");
+			Assert.Contains("<p>2</p>", site.sBody);
+			Submit(site, "default.asp?pg=pgImportTestMail", "name=\"sMessage\"", "ixMailbox", ixMailbox, "sMessage", "From: cy-" + sAccount + "@example.com\nSubject: Three " + sAccount + "\n\nThird body.\n", "OK", "OK");
+			Assert.Contains("<p>1</p>", site.sBody);
+			Heartbeat(site);
+			foreach (string s in new string[] { "ann One|First body.\r\nFrom the start.", "ben Two|Second body.", "cy Three|Third body." })
+			{
+				string[] rgs = s.Split('|'), rgsWho = rgs[0].Split(' ');
+				string ixBug = Regex.Match(SentMail(rgsWho[0] + "-" + sAccount + "@example.com") ?? "", "Subject: \\(Case (\\d+)\\) " + rgsWho[1]).Groups[1].Value;
+				site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+				Assert.Contains(rgsWho[1] + " " + sAccount, site.sBody);
+				Assert.Contains(rgs[1].Replace("\r\n", "<br>"), site.sBody);
+			}
+		}
+
+		[Fact]
+		public void MassMailGoesToEachAddressAndABadOneIsNamed()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10), sTo1 = "kim-" + sId + "@example.com", sTo2 = "lee-" + sId + "@example.com";
+			Submit(site, "default.asp?pg=pgComposeMassMail", "formWithEmail", "sTo", sTo1 + ", " + sTo2, "sSubject", "Mass " + sId, "sMessage", "Hello all.", "OK", "Send");
+			Assert.Equal(200, site.nStatus);
+			Heartbeat(site);
+			foreach (string sTo in new string[] { sTo1, sTo2 })
+			{
+				string sMail = SentMail(sTo, "Subject: Mass " + sId);
+				Assert.Contains("Hello all.", sMail);
+				Assert.Contains("To: " + sTo + "\n", sMail);
+			}
+			Submit(site, "default.asp?pg=pgComposeMassMail", "formWithEmail", "sTo", "not an address", "sSubject", "Mass " + sId, "sMessage", "x", "OK", "Send");
+			Assert.Contains("Invalid e-mail address: not an address", site.sBody);
+		}
+	
+		[Fact]
+		public void ACaseMovedInAnAutoSortedProjectTrainsTheSorterAndTheSorterResets()
+		{
+			BehindSite site = AdminWithMail();
+			string sId = Guid.NewGuid().ToString("N").Substring(0, 10);
+			string ixBug = NewCaseByMail(site, "olga-" + sId + "@example.com", "Invoice " + sId, "fAutoSort", "1", "ixProjectAlternate", "-1");
+			site.Get("default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug);
+			// Another area of the case's project (the inbox the mailbox sorts into).
+			string sAreas = Regex.Match(site.sBody, "name=\"ixArea\".*?</select>", RegexOptions.Singleline).Value;
+			string ixProject = Regex.Match(sAreas, "<option selected value=\"\\d+\" ixProject=\"(\\d+)\"").Groups[1].Value;
+			Match area = Regex.Match(sAreas, "<option  value=\"(\\d+)\" ixProject=\"" + ixProject + "\">([^<]*)<");
+			Assert.True(area.Success);
+			Submit(site, "default.asp?pg=pgEditBug&command=edit&ixBug=" + ixBug, "preSubmitBug", "ixArea", area.Groups[1].Value, "sEvent", "Billing.");
+			Assert.Equal(302, site.nStatus);
+			// The heartbeat does the training request the move left.
+			Heartbeat(site);
+			Assert.Contains("&#8211; " + area.Groups[2].Value + "</div>", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
+			site.Get("default.asp?pg=pgResetSorter");
+			Assert.Contains("Sure reset sorter", site.sBody);
+			Submit(site, "default.asp?pg=pgResetSorter", "preResetSorter", "OK", "Yes");
+			Assert.Contains("name=\"formWithSettings\"", site.sBody);
+		}
+	
+		[Fact]
+		public void TheHeartbeatRunsTheDailyTasksAndAnotherWhileItRunsAnswersLocked()
+		{
+			BehindSite site = AdminWithMail();
+			string sEsc = "esc-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
+			Submit(site, "default.asp?pg=pgCreateAccount&pgBack=pgPeople", "name=\"sFullName\"", "sFullName", "Esc " + sEsc, "sEmail", sEsc, "fEscalationReport", "1", "OK", "OK");
+			// The daily tasks queue the person's escalation report; the next heartbeat sends it.
+			Heartbeat(site);
+			Heartbeat(site);
+			Assert.Contains("Subject: Escalation report subject none", SentMail(sEsc));
+			string[] rgs = System.Threading.Tasks.Task.WhenAll(Enumerable.Range(0, 4).Select(i =>
+				System.Threading.Tasks.Task.Run(() => new BehindSite().Get("heartbeat.asp").Trim()))).Result;
+			Assert.Contains(rgs, s => s.StartsWith("#"));
+			Assert.Contains(rgs, s => s == "-" || s == "+");
 		}
 	}
 }
