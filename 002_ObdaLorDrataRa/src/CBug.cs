@@ -1107,7 +1107,7 @@ namespace ObdaLor.DrataRa
 				return 0;
 			}
 			ixBugEvent = Save(nAction, nAction == BugAction.EmailReply ? "Replied" : nAction == BugAction.EmailForward ? "Forwarded" : "Emailed", ixPerson, sRaw,
-				string.Join(",", (string[])listAttachments.ToArray(typeof(string))), fEmail, fExternal, null);
+				string.Join("\n", (string[])listAttachments.ToArray(typeof(string))), fEmail, fExternal, null);
 			if (nAction != BugAction.Email)
 			{
 				cmd = g.GetCmd("UPDATE Bug SET " + (nAction == BugAction.EmailReply ? "fReplied" : "fForwarded") + " = 1 WHERE ixBug = ?", "I");

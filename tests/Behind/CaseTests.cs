@@ -256,5 +256,36 @@ namespace Tests.Behind
 			Assert.True(Lists(site.sBody, ixA), "the list's assignedto: link");
 			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
 		}
+
+		// The mails waiting in MailQueue, as the site configuration page counts them.
+		static int QueuedMails(BehindSite site)
+		{
+			site.Get("default.asp?pg=pgSiteConfigure");
+			return int.Parse(Regex.Match(site.sBody, "Mailqueue pending plural: ([0-9]+)").Groups[1].Value);
+		}
+
+		[Fact]
+		public void MailFromACaseIsOnTheCaseAndWaitsInTheQueue()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgSiteConfigure");
+			PostForm(site, "formWithSettings", "sSMTPServer", "localhost");
+			int ixBug = NewCase(site, Unique("Mail"));
+			int cQueued = QueuedMails(site);
+			foreach (string sCommand in new[] { "email", "reply", "forward" })
+			{
+				site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=" + sCommand);
+				PostForm(site, "formWithProject", "sTo", sCommand + "@example.org", "sSubject", "Subject " + sCommand, "sEvent", "Body of " + sCommand, "OK", "Send");
+				Assert.Equal(302, site.nStatus);
+			}
+			Assert.Equal(cQueued + 3, QueuedMails(site));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Matches("Emailed(.|\\n)*Body of email(.|\\n)*Bugevent replied(.|\\n)*Body of reply(.|\\n)*Bugevent forwarded(.|\\n)*Body of forward", site.sBody);
+			// A bad address is refused with the program's message, and nothing is queued.
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=email");
+			PostForm(site, "formWithProject", "sTo", "not an address", "sEvent", "x", "OK", "Send");
+			Assert.Contains("No to address", site.sBody);
+			Assert.Equal(cQueued + 3, QueuedMails(site));
+		}
 	}
 }
