@@ -221,6 +221,8 @@ namespace ObdaLor.DrataRa
 					insert.SetParam(sCol, v, ParamType(sCol, v));
 				}
 				ixBugEvent = insert.Execute();
+				// The cases and wiki pages the text mentions ("case 12") become the case's relations.
+				CBugRelationList.AddBugRelations(ixBug, s ?? "");
 			}
 			else
 			{

@@ -649,7 +649,19 @@ namespace ObdaLor.DrataRa
 		/// <summary>Saves the row (as Commit; callers pass how far caches need clearing).</summary>
 		internal bool CommitWithCacheClearLevel(CacheClear nCacheClearLevel)
 		{
+			int ixBugWorkingOnBefore = 0;
+			if (m_ixPerson > 0)
+			{
+				CCmd cmd = __Global.__Current.GetCmd("SELECT ixBugWorkingOn FROM Person WHERE ixPerson = ?", "I");
+				cmd.SetParam(1, m_ixPerson);
+				ixBugWorkingOnBefore = cmd.ExecuteScalarInt32(0);
+			}
 			SaveRow();
+			// Work on another case (or on none) ends the time interval open and starts one on the new case.
+			if (m_ixPerson > 0 && ixBugWorkingOnBefore != m_ixBugWorkingOn)
+			{
+				CTimeInterval.WorkOn(m_ixPerson, m_ixBugWorkingOn);
+			}
 			return true;
 		}
 

@@ -283,6 +283,42 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
+		/// Person ixPerson now works on case ixBug (none when 0): the intervals left open end now,
+		/// and a new one starts on the case.
+		/// </summary>
+		internal static void WorkOn(int ixPerson, int ixBug)
+		{
+			System.Collections.Generic.List<CTimeInterval> list = new System.Collections.Generic.List<CTimeInterval>();
+			System.DateTime dtNow = Dates.UTCNow();
+			RecordSet rs = null;
+			CTimeInterval interval;
+			CCmd cmd = g.GetCmd("SELECT * FROM TimeInterval WHERE ixPerson = ? AND dtEnd IS NULL AND fDeleted = 0", "I");
+			cmd.SetParam(1, ixPerson);
+			try
+			{
+				for (rs = cmd.Execute(); !rs.EOF; rs.MoveNext())
+				{
+					interval = new CTimeInterval();
+					interval.Load(rs);
+					list.Add(interval);
+				}
+			}
+			finally
+			{
+				g.CloseRS(ref rs);
+			}
+			foreach (CTimeInterval open in list)
+			{
+				open.dtEnd = dtNow < open.dtStart ? open.dtStart : dtNow;
+				open.Commit();
+			}
+			if (ixBug > 0)
+			{
+				new CTimeInterval().Create(ixPerson, ixBug, dtNow, Information.vbInvalidDate);
+			}
+		}
+
+		/// <summary>
 		/// Sets Bug.hrsElapsed of case ixBug to the hours of its ended, undeleted intervals plus
 		/// its hrsElapsedExtra.
 		/// </summary>

@@ -237,7 +237,7 @@ namespace ObdaLor.DrataRa
 		internal void GridEstimateBoxContent()
 		{
 			Response.Write("<form id=\"idGridEstimateForm\" method=\"post\" action=\"default.asp\">" + ProtectedFormPre("preEnterEstimate"));
-			Response.Write("<input type=\"hidden\" name=\"pg\" value=\"pgList\" /><input type=\"hidden\" name=\"sBugs\" value=\"\" />");
+			Response.Write("<input type=\"hidden\" name=\"pg\" value=\"pgList\" /><input type=\"hidden\" name=\"ixBug\" value=\"\" />");
 			Response.Write(FB_ESTIMATE + ": <input type=\"text\" name=\"hrsCurrEst\" class=\"dlgText\" size=\"8\" />");
 			Response.Write("<input type=\"submit\" class=\"dlgButton\" value=\"" + HtmlAttributeEncode(FB_OK) + "\" /></form>");
 		}
@@ -247,7 +247,7 @@ namespace ObdaLor.DrataRa
 		internal void GridEstimateBoxJS()
 		{
 			Response.Write("$('#idGridEstimateForm').unbind('submit.gridEstimate').bind('submit.gridEstimate', function () {\r\n"
-				+ "\t$(this).find('input[name=sBugs]').val($('input[name=ixBug]:checked').map(function () { return this.value; }).get().join(','));\r\n"
+				+ "\t$(this).find('input[name=ixBug]').val($('input[name=ixBug]:checked').map(function () { return this.value; }).get().join(','));\r\n"
 				+ "});");
 		}
 

@@ -256,7 +256,7 @@ namespace ObdaLor.DrataRa
 		internal void EnterEstimatePopup()
 		{
 			Response.Write("<p class=\"headline\" id=\"idEnterEstimateTitle\">" + FB_ENTER_ESTIMATE + "</p><form action=\"javascript: EnterEstimatePopup.submit();\" method=\"get\" id=\"idEnterEstimateForm\">");
-			Response.Write("<input type=\"hidden\" id=\"idEnterEstimateIxBug\" name=\"sBugs\" value=\"0\" />");
+			Response.Write("<input type=\"hidden\" id=\"idEnterEstimateIxBug\" name=\"ixBug\" value=\"0\" />");
 			Response.Write(FB_ESTIMATE + ": <input type=\"text\" id=\"idEnterEstimateHrs\" name=\"hrsCurrEst\" class=\"dlgText\" size=\"8\" autocomplete=\"off\" />");
 			Response.Write("<div style=\"text-align: center;\"><input type=\"submit\" cHotKey=\"o\" class=\"dlgButton\" value=\"" + HtmlAttributeEncode(FB_OK) + "\" onclick=\"EnterEstimatePopup.submit(); return false;\" /> ");
 			Response.Write("<input type=\"submit\" cHotKey=\"c\" class=\"dlgButton\" value=\"" + HtmlAttributeEncode(FB_CANCEL) + "\" onclick=\"FancyPopupManager.hide(); return false;\" /></div></form>");
