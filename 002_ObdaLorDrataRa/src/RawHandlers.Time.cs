@@ -121,14 +121,15 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void SetEstimateFromRequest()
 		{
-			double hrsNew = HoursRequest("hrsCurrEst");
+			// An estimate is written as the case form's is ("3 hours", "2 days"); none typed is none entered.
+			double hrsNew = Strings.Len(Strings.Trim(Request["hrsCurrEst"] ?? "")) == 0 ? -1 : HoursFromS(Request["hrsCurrEst"]);
 			CBug bug;
 
 			hrsCurrentChange = 0;
 			hrsRemainingChange = 0;
 			if (hrsNew < 0)
 			{
-				errMain = FB_NO_ESTIMATE_ENTERED;
+				errMain = Swap1(FB_NO_ESTIMATE_ENTERED, sBugs);
 				return;
 			}
 			foreach (string sBug in Strings.Split(sBugs, ","))

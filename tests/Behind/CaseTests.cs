@@ -250,10 +250,10 @@ namespace Tests.Behind
 			Search(site, sWord + " orderby:\"-title\"");
 			Assert.True(site.sBody.IndexOf("Beta " + sWord) < site.sBody.IndexOf("Alpha " + sWord), "orderby:");
 			// The list's axis links search what they show.
-			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=assignedto%3a%22Ada\\+Admin%22)\"");
-			Assert.True(m.Success, "the list links to an assignedto: search");
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=project%3a%22Sample\\+Project%22)\"");
+			Assert.True(m.Success, "the list links to a project: search");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
-			Assert.True(Lists(site.sBody, ixA), "the list's assignedto: link");
+			Assert.True(Lists(site.sBody, ixA), "the list's project: link");
 			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
 		}
 
@@ -286,6 +286,63 @@ namespace Tests.Behind
 			PostForm(site, "formWithProject", "sTo", "not an address", "sEvent", "x", "OK", "Send");
 			Assert.Contains("No to address", site.sBody);
 			Assert.Equal(cQueued + 3, QueuedMails(site));
+		}
+
+		[Fact]
+		public void RelationsAndShortcutsOfACase()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixA = NewCase(site, Unique("Relation A"));
+			int ixB = NewCase(site, Unique("Relation B"), "sEvent", "This goes with case " + ixA + ".");
+			// Related: the text of B names A, and A's fields show B.
+			site.Get("default.asp?pg=pgBugFieldsNoCheck&fAlaCarte=1&ixBug=" + ixA);
+			Assert.Matches("<SeeAlsoHTML>.*default.asp\\?" + ixB + "\"", site.sBody);
+			// Subcase: B gets A as its parent.
+			Act(site, ixB, "edit", "ixBugParent", Convert.ToString(ixA), "sEvent", "a subcase");
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixB);
+			Assert.Contains("ixBugParent:" + ixA + ",", site.sBody);
+			// Duplicate: C resolved as a duplicate of A.
+			int ixC = NewCase(site, Unique("Relation C"));
+			Act(site, ixC, "resolve", "ixStatus", "4", "sDuplicates", Convert.ToString(ixA));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixC);
+			Assert.Matches("Resolved \\(Duplicate\\)(.|\\n)*default.asp\\?" + ixA + "\"", site.sBody);
+			// The shortcuts: an event, title suggestions by number, a grid row, the recent cases, a field page without a case.
+			site.Get("default.asp?pg=pgViewEvent&ixBug=" + ixB + "&ixEvent=7");
+			Assert.Equal("default.asp?" + ixB + "#BugEvent.7", site.sLocation.TrimStart('/'));
+			site.Get("default.asp?pg=pgBugTitleSuggestions&fAlaCarte=1&sTitle=" + ixA);
+			Assert.Contains("<s>" + ixA + ": Relation A", site.sBody);
+			site.Get("default.asp?pg=pgSpeedyEntry&fAlaCarte=1&ixBug=" + ixC);
+			Assert.Contains("<ixBug>" + ixC + "</ixBug>", site.sBody);
+			site.Get("default.asp?pg=pgFavorites");
+			Assert.Matches("Recent(.|\\n)*Relation C", site.sBody);
+			site.Get("default.asp?pg=pgBugFieldsNoCheck");
+			Assert.Equal(200, site.nStatus);
+		}
+
+		[Fact]
+		public void WorkOnACaseCountsItsTimeAndANewEstimateIsKept()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = NewCase(site, Unique("Time"));
+			site.Get("default.asp?pg=pgWorkingOnMenu");
+			site.Get("default.asp?pre=preWorkOn&pg=pgWorkingOnMenu&ixBug=" + ixBug);
+			Assert.Contains("Working on: " + ixBug, Regex.Replace(site.sBody, "<[^>]+>", ""));
+			site.Get("default.asp?pg=pgMyCase");
+			Assert.Equal("default.asp?" + ixBug, site.sLocation.TrimStart('/'));
+			System.Threading.Thread.Sleep(1500);
+			site.Get("default.asp?pre=preWorkOn&pg=pgWorkingOnMenu&ixBug=0");
+			site.Get("default.asp?pg=pgBugTimesheet&ixBug=" + ixBug);
+			Assert.Contains("Ada Admin", site.sBody);
+			Assert.Matches("[0-9]+:[0-9]+ [AP]M(.|\\n)*[0-9]+:[0-9]+ [AP]M", site.sBody);
+			// A new estimate, through the list's estimate box.
+			site.Get("default.asp?pg=pgAlaCartePopupContent&fList=1&fAlaCarte=1");
+			PostForm(site, "idGridEstimateForm", "ixBug", Convert.ToString(ixBug), "hrsCurrEst", "6");
+			site.Get("default.asp?pg=pgEstimate&fAlaCarte=1&ixBug=" + ixBug);
+			Assert.Contains("<nobr>6h</nobr>", site.sBody);
+			// A missing estimate is refused with the program's message.
+			site.Get("default.asp?pg=pgAlaCartePopupContent&fList=1&fAlaCarte=1");
+			PostForm(site, "idGridEstimateForm", "ixBug", Convert.ToString(ixBug), "hrsCurrEst", "", "pg", "pgEstimate", "fAlaCarte", "1");
+			Assert.Contains("No estimate entered", site.sBody);
 		}
 	}
 }
