@@ -84,6 +84,8 @@ namespace ObdaLor.DrataRa
 		private CPluginJoin m_pluginJoin;
 		private CBug bugOrig;
 		private string[] rgsTagsRequest;
+		// The tags added (true) or removed (false) since the last save, for its event's TagEvent rows.
+		private ArrayList listTagChanges = new ArrayList();
 		private int[] rgixChildrenRequest;
 		private bool fDescendentsSummed;
 		private double m_hrsOrigEstDescendentSum, m_hrsCurrEstDescendentSum, m_hrsElapsedDescendentSum, m_hrsElapsedExtraDescendentSum, m_hrsRemainingDescendentSum;
@@ -586,12 +588,18 @@ namespace ObdaLor.DrataRa
 			{
 				if (!setNew.ContainsKey(s) && (rgsKeep == null || setShared.ContainsKey(s)))
 				{
+					listTagChanges.Add(new object[] { CTag.IxTag(s, false), false });
 					CTag.Detach(s, ixBug);
 				}
 			}
+			ArrayList listBefore = new ArrayList(CTag.ListForBug(ixBug));
 			foreach (string s in setNew.Keys)
 			{
 				CTag.Attach(s, ixBug);
+				if (!listBefore.Contains(s))
+				{
+					listTagChanges.Add(new object[] { CTag.IxTag(s, false), true });
+				}
 			}
 			rgsTagsRequest = null;
 		}
@@ -864,6 +872,15 @@ namespace ObdaLor.DrataRa
 			{
 				UpdateChildren(rgixChildrenRequest);
 			}
+			foreach (object[] rg in listTagChanges)
+			{
+				CCmd cmdTag = g.GetCmd("INSERT INTO TagEvent (ixTag, fAdded, ixBugEvent, ixRevision, sTags) VALUES (?, ?, ?, -1, '')", "III");
+				cmdTag.SetParam(1, (int)rg[0]);
+				cmdTag.SetParam(2, (bool)rg[1] ? 1 : 0);
+				cmdTag.SetParam(3, evt.ixBugEvent);
+				cmdTag.ExecuteNonQuery();
+			}
+			listTagChanges.Clear();
 			dtLastUpdated = dt;
 			ixCategoryOrig = ixCategory;
 			ixStatusOrig = ixStatus;

@@ -132,7 +132,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal RecordSet ListResolvedByFixFor(int ixFixFor, bool fShowAnyStatus)
 		{
-			CCmd cmd = g.GetCmd("SELECT Bug.ixBug, Bug.ixCategory, Bug.sTitle, Bug.sReleaseNotes, Bug.ixProject FROM Bug INNER JOIN Status ON Status.ixStatus = Bug.ixStatus"
+			CCmd cmd = g.GetCmd("SELECT Bug.ixBug, Bug.ixCategory, Bug.sTitle, Bug.sReleaseNotes, Bug.ixProject, Bug.ixStatus, Bug.fOpen FROM Bug INNER JOIN Status ON Status.ixStatus = Bug.ixStatus"
 				+ " WHERE Bug.ixFixFor = ?" + (fShowAnyStatus ? "" : " AND Status.fResolved = 1")
 				+ " AND Bug.ixProject IN (" + g.SQLUsersProjects(1, null) + ") ORDER BY Bug.ixCategory, Bug.ixBug", "I");
 			cmd.SetParam(1, ixFixFor);

@@ -46,7 +46,7 @@ namespace ObdaLor.DrataRa
 		/// <summary>
 		/// The id of tag sTag (any case), made when missing and fCreate asks; 0 when there is none.
 		/// </summary>
-		private static int IxTag(string sTag, bool fCreate)
+		internal static int IxTag(string sTag, bool fCreate)
 		{
 			CCmd cmd = g.GetCmd("SELECT ixTag FROM Tag WHERE sTag = ?", "S");
 			CInsertQuery insert;

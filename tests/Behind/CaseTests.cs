@@ -344,5 +344,73 @@ namespace Tests.Behind
 			PostForm(site, "idGridEstimateForm", "ixBug", Convert.ToString(ixBug), "hrsCurrEst", "", "pg", "pgEstimate", "fAlaCarte", "1");
 			Assert.Contains("No estimate entered", site.sBody);
 		}
+
+		[Fact]
+		public void ReportsOfCasesFeedsDataSummaryReleaseNotesAndTags()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTitle = Unique("Report"), sTag = "rt" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			int ixBug = NewCase(site, sTitle, "sTags", sTag);
+			int ixOther = NewCase(site, Unique("Report other"));
+			// The RSS of the current filter, by the list's link and by rss.asp.
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "OK", "OK");
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pg=pgRss[^\"]*)\"");
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.Matches("<rss(.|\\n)*<title>Case " + ixBug + ": " + Regex.Escape(sTitle) + "</title>", site.sBody);
+			site.Get("rss.asp?" + HttpUtility.HtmlDecode(m.Groups[1].Value).Substring("default.asp?pg=pgRss&".Length));
+			site.Get(site.sLocation.TrimStart('/'));
+			Assert.Contains("<title>Case " + ixBug + ": ", site.sBody);
+			// bugData.asp: the cases asked for that the user may read.
+			site.Get("bugData.asp?ixBug=" + ixBug + "," + ixOther + ",99999999");
+			Assert.Matches("<response><case><ixBug>" + ixBug + "</ixBug><sTitle>" + Regex.Escape(sTitle) + "</sTitle>.*<case><ixBug>" + ixOther + "</ixBug>", site.sBody);
+			Assert.DoesNotContain("99999999", site.sBody);
+			site.Get("summary.asp");
+			Assert.Equal("/default.asp?pg=pgList", site.sLocation);
+			site.Get("default.asp?pg=pgMiniReport&nType=1");
+			Assert.Contains("searchFor=project%3a%22Sample+Project%22\">Sample Project</a>", site.sBody);
+			// Release notes: written on the case, listed for its milestone once it is resolved.
+			site.Get("default.asp?pg=pgEditReleaseNotes&ixBug=" + ixBug);
+			PostForm(site, "formWithReleaseNote", "sReleaseNotes", "Notes of " + sTitle, "OK", "OK");
+			Act(site, ixBug, "resolve", "ixStatus", "2");
+			site.Get("default.asp?pg=pgListReleaseNotes&ixProject=1&ixMultiFixFor=1");
+			Assert.Equal(200, site.nStatus);
+			Assert.Contains("Notes of " + sTitle, site.sBody);
+			// Tags: the report, the history of one, suggestions.
+			site.Get("default.asp?pg=pgTagReport");
+			string ixTag = Regex.Match(site.sBody, "pgTagHistory&amp;ixTag=([0-9]+)\">" + sTag + "<").Groups[1].Value;
+			site.Get("default.asp?pg=pgTagHistory&ixTag=" + ixTag);
+			Assert.Contains("Added tag '" + sTag + "' to <a href=\"default.asp?" + ixBug + "\">", site.sBody);
+			site.Get("default.asp?pg=pgTagSuggestions&fAlaCarte=1&sTag=" + sTag.Substring(0, 6));
+			Assert.Contains("<s>" + sTag + "</s>", site.sBody);
+			// A tag that is not there answers with the program's message.
+			site.Get("default.asp?pg=pgTagHistory&ixTag=99999999");
+			Assert.Contains("Invalid URL", site.sBody);
+		}
+
+		[Fact]
+		public void TheApiListsTheMailOfACaseEventForAToken()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgSiteConfigure");
+			PostForm(site, "formWithSettings", "sSMTPServer", "localhost");
+			int ixBug = NewCase(site, Unique("Api"));
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=email");
+			PostForm(site, "formWithProject", "sTo", "api@example.org", "sSubject", "Api subject", "sEvent", "Api body", "OK", "Send");
+			string ixBugEvent = Regex.Match(site.sLocation, "#([0-9]+)").Groups[1].Value;
+			site.Get("default.asp?pg=pgAlsoSentList&fAlaCarte=1&ixBugEvent=" + ixBugEvent);
+			Assert.Contains("api@example.org", site.sBody);
+			// The token the program gives a person who logs on to be remembered (CookiePersist).
+			BehindSite remembered = new BehindSite();
+			Assert.True(remembered.LogOn(BehindSite.sAdminEmail, BehindSite.sAdminPassword, true));
+			string sToken = remembered.cookies.GetCookies(new Uri(BehindSite.sBase))["fbToken"].Value;
+			BehindSite api = new BehindSite();
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=" + sToken);
+			Assert.Matches("<listEmails><ixBugEvent>" + ixBugEvent + "</ixBugEvent><ixBug>" + ixBug + "</ixBug>.*<sTo>api@example.org</sTo>.*<sSubject>Api subject</sSubject>.*<sBody>Api body", api.sBody);
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=99999999&token=" + sToken);
+			Assert.Contains("<error>Invalid case</error>", api.sBody);
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=nottoken");
+			Assert.Contains("<error>", api.sBody);
+		}
 	}
 }
