@@ -20,6 +20,7 @@ namespace ObdaLor.DrataRa
 			"preReassignDeactivated", "preResetPassword", "preResetStuckMessages", "preResumeFB", "preSaveFilterDueToday",
 			"preSaveCurrentFilter", "preSaveFilterEZ", "preSaveFilterPastDue", "preSaveInboxFilter", "preSaveReleaseNotes", "preSearch",
 			"preSearchChangeView", "preShowError", "preSpam", "preSubscribe", "preUndeleteFixFor",
+			"preNewSnippet", "preEditSnippet", "preNewHoliday", "preEditHoliday", "preDeleteHoliday",
 			"preUnsubscribe", "preUpgradeDatabase", "preWorkOn" };
 
 		/// <summary>

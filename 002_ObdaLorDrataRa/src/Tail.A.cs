@@ -242,7 +242,7 @@ namespace ObdaLor.DrataRa
 			Response.Write("<input type=\"submit\" class=\"dlgButton\" value=\"" + HtmlAttributeEncode(FB_OK) + "\" /></form>");
 		}
 
-		/// <summary>The script of the estimate box: the ticked cases go with the estimate.</summary>
+		/// <summary>The script of the estimate box: the ticked cases go with the estimate (as ixBug, read into sBugs).</summary>
 		[Picture()]
 		internal void GridEstimateBoxJS()
 		{
