@@ -843,6 +843,10 @@ namespace ObdaLor.DrataRa
 			ixPersonLastEditedBy = ixPerson;
 			sChanges = DescribeChanges();
 			CommitRow();
+			if (bugOrig == null || bugOrig.sTitle != sTitle)
+			{
+				UpdateTitleWords();
+			}
 			pluginJoin.Commit(ixBug);
 			sStatus = NameOf("Status", "sStatus", ixStatus);
 			evt.ixBug = ixBug;
@@ -908,6 +912,42 @@ namespace ObdaLor.DrataRa
 				}
 			}
 			return list;
+		}
+
+		/// <summary>
+		/// The words of the title in TitleWord (as StartBackfillTitleWords fills it), for title
+		/// suggestions.
+		/// </summary>
+		private void UpdateTitleWords()
+		{
+			Hashtable setSeen = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			string sWord;
+			int ixWord;
+			CCmd cmd = g.GetCmd("DELETE FROM TitleWord WHERE ixBug = ?", "I");
+			cmd.SetParam(1, ixBug);
+			cmd.ExecuteNonQuery();
+			foreach (string s in (sTitle ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+			{
+				sWord = Strings.Left(s.Trim(".,;:!?\"'()[]{}<>".ToCharArray()), 30);
+				if (sWord.Length == 0 || setSeen.ContainsKey(sWord))
+				{
+					continue;
+				}
+				setSeen[sWord] = true;
+				cmd = g.GetCmd("SELECT ixWord FROM TitleWordWord WHERE sWord = ?", "S");
+				cmd.SetParam(1, sWord);
+				ixWord = cmd.ExecuteScalarInt32(0);
+				if (ixWord < 1)
+				{
+					CInsertQuery insert = new CInsertQuery("TitleWordWord");
+					insert.InsertString("sWord", sWord);
+					ixWord = insert.Execute();
+				}
+				cmd = g.GetCmd("INSERT INTO TitleWord (ixBug, ixWord) VALUES (?, ?)", "II");
+				cmd.SetParam(1, ixBug);
+				cmd.SetParam(2, ixWord);
+				cmd.ExecuteNonQuery();
+			}
 		}
 
 		/// <summary>

@@ -128,10 +128,12 @@ namespace Tests.Behind
 			string sTitle = Unique("Lifecycle");
 			int ixBug = NewCase(site, sTitle);
 			Act(site, ixBug, "edit", "sTitle", sTitle + " edited", "sEvent", "c-edit");
-			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
-			string ixBob = Regex.Match(site.sBody, "<option[^>]*value=\"([0-9]+)\"[^>]*>" + sBob).Groups[1].Value;
-			Assert.NotEqual("", ixBob);
+			site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug);
+			string ixBob = Option(site, "ixPersonAssignedTo", sBob);
 			Act(site, ixBug, "assign", "ixPersonAssignedTo", ixBob, "sEvent", "c-assign");
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "OK", "OK");
+			site.Get("default.asp?pgx=FS&sView=list");
 			site.Get("default.asp?pg=pgList");
 			Assert.Matches(Regex.Escape(sTitle) + " edited(.|\\n)*?" + Regex.Escape(sBob), site.sBody);
 			Act(site, ixBug, "resolve", "ixStatus", "2", "sEvent", "c-resolve");
@@ -292,7 +294,8 @@ namespace Tests.Behind
 		public void RelationsAndShortcutsOfACase()
 		{
 			BehindSite site = BehindSite.Admin();
-			int ixA = NewCase(site, Unique("Relation A"));
+			string sTitleA = Unique("Relation A");
+			int ixA = NewCase(site, sTitleA);
 			int ixB = NewCase(site, Unique("Relation B"), "sEvent", "This goes with case " + ixA + ".");
 			// Related: the text of B names A, and A's fields show B.
 			site.Get("default.asp?pg=pgBugFieldsNoCheck&fAlaCarte=1&ixBug=" + ixA);
@@ -311,6 +314,8 @@ namespace Tests.Behind
 			Assert.Equal("default.asp?" + ixB + "#BugEvent.7", site.sLocation.TrimStart('/'));
 			site.Get("default.asp?pg=pgBugTitleSuggestions&fAlaCarte=1&sTitle=" + ixA);
 			Assert.Contains("<s>" + ixA + ": Relation A", site.sBody);
+			site.Get("default.asp?pg=pgBugTitleSuggestions&fAlaCarte=1&sTitle=" + sTitleA.Substring(sTitleA.Length - 10));
+			Assert.Contains("<s>" + ixA + ": " + sTitleA + "</s>", site.sBody);
 			site.Get("default.asp?pg=pgSpeedyEntry&fAlaCarte=1&ixBug=" + ixC);
 			Assert.Contains("<ixBug>" + ixC + "</ixBug>", site.sBody);
 			site.Get("default.asp?pg=pgFavorites");
