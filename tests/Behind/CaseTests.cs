@@ -131,8 +131,7 @@ namespace Tests.Behind
 			site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug);
 			string ixBob = Option(site, "ixPersonAssignedTo", sBob);
 			Act(site, ixBug, "assign", "ixPersonAssignedTo", ixBob, "sEvent", "c-assign");
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "OK", "OK");
+			OpenCasesFilter(site);
 			site.Get("default.asp?pgx=FS&sView=list");
 			site.Get("default.asp?pg=pgList");
 			Assert.Matches(Regex.Escape(sTitle) + " edited(.|\\n)*?" + Regex.Escape(sBob), site.sBody);
@@ -162,6 +161,18 @@ namespace Tests.Behind
 			return m.Groups[1].Value;
 		}
 
+		// Makes the current filter all open cases, with rgOverride put in, through the filter form.
+		static void OpenCasesFilter(BehindSite site, params object[] rgOverride)
+		{
+			List<object> rg = new List<object> { "OK", "OK" };
+			foreach (string s in new[] { "fOpenBugs", "fClosedBugs", "ixProject", "ixArea", "ixFixFor", "ixCategory", "ixStatus", "ixPriority", "ixPersonAssignedTo",
+				"ixPersonOpenedBy", "ixPersonResolvedBy", "ixPersonClosedBy", "openInLast", "resolvedInLast", "closedInLast", "dueInNext" })
+				if (Array.IndexOf(rgOverride, s) < 0) { rg.Add(s); rg.Add(s == "fOpenBugs" ? "1" : s == "fClosedBugs" ? "0" : "-1"); }
+			rg.AddRange(rgOverride);
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", rg.ToArray());
+		}
+
 		// The cases the list shows (their numbers), after pre (a query) has run on pgList.
 		static string ListOf(BehindSite site, string sQuery)
 		{
@@ -186,12 +197,11 @@ namespace Tests.Behind
 			string sName = Unique("Closed bugs");
 			site.Get("default.asp?pg=pgFilter");
 			string ixAda = Option(site, "ixPersonAssignedTo", "Ada Admin");
-			PostForm(site, "sGridColumns", "sFilterName", sName, "fOpenBugs", "0", "fClosedBugs", "1", "ixProject", "1", "ixCategory", "1",
-				"ixPersonAssignedTo", ixAda, "sGridColumns", "1,2,3,8", "sGridColumnWidths", "50,50,300,100", "OK", "OK");
+			OpenCasesFilter(site, "sFilterName", sName, "fOpenBugs", "0", "fClosedBugs", "1", "ixProject", "1", "ixCategory", "1",
+				"ixPersonAssignedTo", ixAda, "sGridColumns", "1,2,3,8", "sGridColumnWidths", "50,50,300,100");
 			string sList = ListOf(site, "");
 			Assert.True(Lists(sList, ixClosed) && !Lists(sList, ixOpen), "closed bugs assigned to Ada in the project");
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "ixCategory", "2", "OK", "OK");
+			OpenCasesFilter(site, "ixCategory", "2");
 			sList = ListOf(site, "");
 			Assert.True(Lists(sList, ixOpen) && !Lists(sList, ixClosed), "open features");
 			// The saved filter, picked again from the filters page, then renamed and deleted.
@@ -218,8 +228,7 @@ namespace Tests.Behind
 		{
 			BehindSite site = BehindSite.Admin();
 			int ixBug = NewCase(site, Unique("Grid"));
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100", "OK", "OK");
+			OpenCasesFilter(site, "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100");
 			site.Get("default.asp?pgx=FS&sView=grid-flat");
 			string sList = ListOf(site, "");
 			Assert.Contains("images/flat_large.png", sList);
@@ -358,8 +367,7 @@ namespace Tests.Behind
 			int ixBug = NewCase(site, sTitle, "sTags", sTag);
 			int ixOther = NewCase(site, Unique("Report other"));
 			// The RSS of the current filter, by the list's link and by rss.asp.
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "OK", "OK");
+			OpenCasesFilter(site);
 			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pg=pgRss[^\"]*)\"");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.Matches("<rss(.|\\n)*<title>Case " + ixBug + ": " + Regex.Escape(sTitle) + "</title>", site.sBody);
