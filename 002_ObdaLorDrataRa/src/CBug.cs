@@ -84,6 +84,8 @@ namespace ObdaLor.DrataRa
 		private CPluginJoin m_pluginJoin;
 		private CBug bugOrig;
 		private string[] rgsTagsRequest;
+		// The tags added (true) or removed (false) since the last save, for its event's TagEvent rows.
+		private ArrayList listTagChanges = new ArrayList();
 		private int[] rgixChildrenRequest;
 		private bool fDescendentsSummed;
 		private double m_hrsOrigEstDescendentSum, m_hrsCurrEstDescendentSum, m_hrsElapsedDescendentSum, m_hrsElapsedExtraDescendentSum, m_hrsRemainingDescendentSum;
@@ -586,12 +588,18 @@ namespace ObdaLor.DrataRa
 			{
 				if (!setNew.ContainsKey(s) && (rgsKeep == null || setShared.ContainsKey(s)))
 				{
+					listTagChanges.Add(new object[] { CTag.IxTag(s, false), false });
 					CTag.Detach(s, ixBug);
 				}
 			}
+			ArrayList listBefore = new ArrayList(CTag.ListForBug(ixBug));
 			foreach (string s in setNew.Keys)
 			{
 				CTag.Attach(s, ixBug);
+				if (!listBefore.Contains(s))
+				{
+					listTagChanges.Add(new object[] { CTag.IxTag(s, false), true });
+				}
 			}
 			rgsTagsRequest = null;
 		}
@@ -835,6 +843,10 @@ namespace ObdaLor.DrataRa
 			ixPersonLastEditedBy = ixPerson;
 			sChanges = DescribeChanges();
 			CommitRow();
+			if (bugOrig == null || bugOrig.sTitle != sTitle)
+			{
+				UpdateTitleWords();
+			}
 			pluginJoin.Commit(ixBug);
 			sStatus = NameOf("Status", "sStatus", ixStatus);
 			evt.ixBug = ixBug;
@@ -864,6 +876,15 @@ namespace ObdaLor.DrataRa
 			{
 				UpdateChildren(rgixChildrenRequest);
 			}
+			foreach (object[] rg in listTagChanges)
+			{
+				CCmd cmdTag = g.GetCmd("INSERT INTO TagEvent (ixTag, fAdded, ixBugEvent, ixRevision, sTags) VALUES (?, ?, ?, -1, '')", "III");
+				cmdTag.SetParam(1, (int)rg[0]);
+				cmdTag.SetParam(2, (bool)rg[1] ? 1 : 0);
+				cmdTag.SetParam(3, evt.ixBugEvent);
+				cmdTag.ExecuteNonQuery();
+			}
+			listTagChanges.Clear();
 			dtLastUpdated = dt;
 			ixCategoryOrig = ixCategory;
 			ixStatusOrig = ixStatus;
@@ -892,6 +913,42 @@ namespace ObdaLor.DrataRa
 				}
 			}
 			return list;
+		}
+
+		/// <summary>
+		/// The words of the title in TitleWord (as StartBackfillTitleWords fills it), for title
+		/// suggestions.
+		/// </summary>
+		private void UpdateTitleWords()
+		{
+			Hashtable setSeen = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			string sWord;
+			int ixWord;
+			CCmd cmd = g.GetCmd("DELETE FROM TitleWord WHERE ixBug = ?", "I");
+			cmd.SetParam(1, ixBug);
+			cmd.ExecuteNonQuery();
+			foreach (string s in (sTitle ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+			{
+				sWord = Strings.Left(s.Trim(".,;:!?\"'()[]{}<>".ToCharArray()), 30);
+				if (sWord.Length == 0 || setSeen.ContainsKey(sWord))
+				{
+					continue;
+				}
+				setSeen[sWord] = true;
+				cmd = g.GetCmd("SELECT ixWord FROM TitleWordWord WHERE sWord = ?", "S");
+				cmd.SetParam(1, sWord);
+				ixWord = cmd.ExecuteScalarInt32(0);
+				if (ixWord < 1)
+				{
+					CInsertQuery insert = new CInsertQuery("TitleWordWord");
+					insert.InsertString("sWord", sWord);
+					ixWord = insert.Execute();
+				}
+				cmd = g.GetCmd("INSERT INTO TitleWord (ixBug, ixWord) VALUES (?, ?)", "II");
+				cmd.SetParam(1, ixBug);
+				cmd.SetParam(2, ixWord);
+				cmd.ExecuteNonQuery();
+			}
 		}
 
 		/// <summary>
@@ -1108,7 +1165,7 @@ namespace ObdaLor.DrataRa
 				return 0;
 			}
 			ixBugEvent = Save(nAction, nAction == BugAction.EmailReply ? "Replied" : nAction == BugAction.EmailForward ? "Forwarded" : "Emailed", ixPerson, sRaw,
-				string.Join(",", (string[])listAttachments.ToArray(typeof(string))), fEmail, fExternal, null);
+				string.Join("\n", (string[])listAttachments.ToArray(typeof(string))), fEmail, fExternal, null);
 			if (nAction != BugAction.Email)
 			{
 				cmd = g.GetCmd("UPDATE Bug SET " + (nAction == BugAction.EmailReply ? "fReplied" : "fForwarded") + " = 1 WHERE ixBug = ?", "I");

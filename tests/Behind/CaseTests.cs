@@ -128,10 +128,11 @@ namespace Tests.Behind
 			string sTitle = Unique("Lifecycle");
 			int ixBug = NewCase(site, sTitle);
 			Act(site, ixBug, "edit", "sTitle", sTitle + " edited", "sEvent", "c-edit");
-			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
-			string ixBob = Regex.Match(site.sBody, "<option[^>]*value=\"([0-9]+)\"[^>]*>" + sBob).Groups[1].Value;
-			Assert.NotEqual("", ixBob);
+			site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug);
+			string ixBob = Option(site, "ixPersonAssignedTo", sBob);
 			Act(site, ixBug, "assign", "ixPersonAssignedTo", ixBob, "sEvent", "c-assign");
+			OpenCasesFilter(site);
+			site.Get("default.asp?pgx=FS&sView=list");
 			site.Get("default.asp?pg=pgList");
 			Assert.Matches(Regex.Escape(sTitle) + " edited(.|\\n)*?" + Regex.Escape(sBob), site.sBody);
 			Act(site, ixBug, "resolve", "ixStatus", "2", "sEvent", "c-resolve");
@@ -160,6 +161,18 @@ namespace Tests.Behind
 			return m.Groups[1].Value;
 		}
 
+		// Makes the current filter all open cases, with rgOverride put in, through the filter form.
+		static void OpenCasesFilter(BehindSite site, params object[] rgOverride)
+		{
+			List<object> rg = new List<object> { "OK", "OK" };
+			foreach (string s in new[] { "fOpenBugs", "fClosedBugs", "ixProject", "ixArea", "ixFixFor", "ixCategory", "ixStatus", "ixPriority", "ixPersonAssignedTo",
+				"ixPersonOpenedBy", "ixPersonResolvedBy", "ixPersonClosedBy", "openInLast", "resolvedInLast", "closedInLast", "dueInNext" })
+				if (Array.IndexOf(rgOverride, s) < 0) { rg.Add(s); rg.Add(s == "fOpenBugs" ? "1" : s == "fClosedBugs" ? "0" : "-1"); }
+			rg.AddRange(rgOverride);
+			site.Get("default.asp?pg=pgFilter");
+			PostForm(site, "sGridColumns", rg.ToArray());
+		}
+
 		// The cases the list shows (their numbers), after pre (a query) has run on pgList.
 		static string ListOf(BehindSite site, string sQuery)
 		{
@@ -184,12 +197,11 @@ namespace Tests.Behind
 			string sName = Unique("Closed bugs");
 			site.Get("default.asp?pg=pgFilter");
 			string ixAda = Option(site, "ixPersonAssignedTo", "Ada Admin");
-			PostForm(site, "sGridColumns", "sFilterName", sName, "fOpenBugs", "0", "fClosedBugs", "1", "ixProject", "1", "ixCategory", "1",
-				"ixPersonAssignedTo", ixAda, "sGridColumns", "1,2,3,8", "sGridColumnWidths", "50,50,300,100", "OK", "OK");
+			OpenCasesFilter(site, "sFilterName", sName, "fOpenBugs", "0", "fClosedBugs", "1", "ixProject", "1", "ixCategory", "1",
+				"ixPersonAssignedTo", ixAda, "sGridColumns", "1,2,3,8", "sGridColumnWidths", "50,50,300,100");
 			string sList = ListOf(site, "");
 			Assert.True(Lists(sList, ixClosed) && !Lists(sList, ixOpen), "closed bugs assigned to Ada in the project");
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "ixCategory", "2", "OK", "OK");
+			OpenCasesFilter(site, "ixCategory", "2");
 			sList = ListOf(site, "");
 			Assert.True(Lists(sList, ixOpen) && !Lists(sList, ixClosed), "open features");
 			// The saved filter, picked again from the filters page, then renamed and deleted.
@@ -216,8 +228,7 @@ namespace Tests.Behind
 		{
 			BehindSite site = BehindSite.Admin();
 			int ixBug = NewCase(site, Unique("Grid"));
-			site.Get("default.asp?pg=pgFilter");
-			PostForm(site, "sGridColumns", "fOpenBugs", "1", "fClosedBugs", "0", "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100", "OK", "OK");
+			OpenCasesFilter(site, "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100");
 			site.Get("default.asp?pgx=FS&sView=grid-flat");
 			string sList = ListOf(site, "");
 			Assert.Contains("images/flat_large.png", sList);
@@ -250,11 +261,169 @@ namespace Tests.Behind
 			Search(site, sWord + " orderby:\"-title\"");
 			Assert.True(site.sBody.IndexOf("Beta " + sWord) < site.sBody.IndexOf("Alpha " + sWord), "orderby:");
 			// The list's axis links search what they show.
-			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=assignedto%3a%22Ada\\+Admin%22)\"");
-			Assert.True(m.Success, "the list links to an assignedto: search");
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=project%3a%22Sample\\+Project%22)\"");
+			Assert.True(m.Success, "the list links to a project: search");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
-			Assert.True(Lists(site.sBody, ixA), "the list's assignedto: link");
+			Assert.True(Lists(site.sBody, ixA), "the list's project: link");
 			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
+		}
+
+		// The mails waiting in MailQueue, as the site configuration page counts them.
+		static int QueuedMails(BehindSite site)
+		{
+			site.Get("default.asp?pg=pgSiteConfigure");
+			return int.Parse(Regex.Match(site.sBody, "Mailqueue pending plural: ([0-9]+)").Groups[1].Value);
+		}
+
+		[Fact]
+		public void MailFromACaseIsOnTheCaseAndWaitsInTheQueue()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgSiteConfigure");
+			PostForm(site, "formWithSettings", "sSMTPServer", "localhost");
+			int ixBug = NewCase(site, Unique("Mail"));
+			int cQueued = QueuedMails(site);
+			foreach (string sCommand in new[] { "email", "reply", "forward" })
+			{
+				site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=" + sCommand);
+				PostForm(site, "formWithProject", "sTo", sCommand + "@example.org", "sSubject", "Subject " + sCommand, "sEvent", "Body of " + sCommand, "OK", "Send");
+				Assert.Equal(302, site.nStatus);
+			}
+			Assert.Equal(cQueued + 3, QueuedMails(site));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Matches("Emailed(.|\\n)*Body of email(.|\\n)*Bugevent replied(.|\\n)*Body of reply(.|\\n)*Bugevent forwarded(.|\\n)*Body of forward", site.sBody);
+			// A bad address is refused with the program's message, and nothing is queued.
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=email");
+			PostForm(site, "formWithProject", "sTo", "not an address", "sEvent", "x", "OK", "Send");
+			Assert.Contains("No to address", site.sBody);
+			Assert.Equal(cQueued + 3, QueuedMails(site));
+		}
+
+		[Fact]
+		public void RelationsAndShortcutsOfACase()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTitleA = Unique("Relation A");
+			int ixA = NewCase(site, sTitleA);
+			int ixB = NewCase(site, Unique("Relation B"), "sEvent", "This goes with case " + ixA + ".");
+			// Related: the text of B names A, and A's fields show B.
+			site.Get("default.asp?pg=pgBugFieldsNoCheck&fAlaCarte=1&ixBug=" + ixA);
+			Assert.Matches("<SeeAlsoHTML>.*default.asp\\?" + ixB + "\"", site.sBody);
+			// Subcase: B gets A as its parent.
+			Act(site, ixB, "edit", "ixBugParent", Convert.ToString(ixA), "sEvent", "a subcase");
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixB);
+			Assert.Contains("ixBugParent:" + ixA + ",", site.sBody);
+			// Duplicate: C resolved as a duplicate of A.
+			int ixC = NewCase(site, Unique("Relation C"));
+			Act(site, ixC, "resolve", "ixStatus", "4", "sDuplicates", Convert.ToString(ixA));
+			site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixC);
+			Assert.Matches("Resolved \\(Duplicate\\)(.|\\n)*default.asp\\?" + ixA + "\"", site.sBody);
+			// The shortcuts: an event, title suggestions by number, a grid row, the recent cases, a field page without a case.
+			site.Get("default.asp?pg=pgViewEvent&ixBug=" + ixB + "&ixEvent=7");
+			Assert.Equal("default.asp?" + ixB + "#BugEvent.7", site.sLocation.TrimStart('/'));
+			site.Get("default.asp?pg=pgBugTitleSuggestions&fAlaCarte=1&sTitle=" + ixA);
+			Assert.Contains("<s>" + ixA + ": Relation A", site.sBody);
+			site.Get("default.asp?pg=pgBugTitleSuggestions&fAlaCarte=1&sTitle=" + sTitleA.Substring(sTitleA.Length - 10));
+			Assert.Contains("<s>" + ixA + ": " + sTitleA + "</s>", site.sBody);
+			site.Get("default.asp?pg=pgSpeedyEntry&fAlaCarte=1&ixBug=" + ixC);
+			Assert.Contains("<ixBug>" + ixC + "</ixBug>", site.sBody);
+			site.Get("default.asp?pg=pgFavorites");
+			Assert.Matches("Recent(.|\\n)*Relation C", site.sBody);
+			site.Get("default.asp?pg=pgBugFieldsNoCheck");
+			Assert.Equal(200, site.nStatus);
+		}
+
+		[Fact]
+		public void WorkOnACaseCountsItsTimeAndANewEstimateIsKept()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixBug = NewCase(site, Unique("Time"));
+			site.Get("default.asp?pg=pgWorkingOnMenu");
+			site.Get("default.asp?pre=preWorkOn&pg=pgWorkingOnMenu&ixBug=" + ixBug);
+			Assert.Contains("Working on: " + ixBug, Regex.Replace(site.sBody, "<[^>]+>", ""));
+			site.Get("default.asp?pg=pgMyCase");
+			Assert.Equal("default.asp?" + ixBug, site.sLocation.TrimStart('/'));
+			System.Threading.Thread.Sleep(1500);
+			site.Get("default.asp?pre=preWorkOn&pg=pgWorkingOnMenu&ixBug=0");
+			site.Get("default.asp?pg=pgBugTimesheet&ixBug=" + ixBug);
+			Assert.Contains("Ada Admin", site.sBody);
+			Assert.Matches("[0-9]+:[0-9]+ [AP]M(.|\\n)*[0-9]+:[0-9]+ [AP]M", site.sBody);
+			// A new estimate, through the list's estimate box.
+			site.Get("default.asp?pg=pgAlaCartePopupContent&fList=1&fAlaCarte=1");
+			PostForm(site, "idGridEstimateForm", "ixBug", Convert.ToString(ixBug), "hrsCurrEst", "6");
+			site.Get("default.asp?pg=pgEstimate&fAlaCarte=1&ixBug=" + ixBug);
+			Assert.Contains("<nobr>6h</nobr>", site.sBody);
+			// A missing estimate is refused with the program's message.
+			site.Get("default.asp?pg=pgAlaCartePopupContent&fList=1&fAlaCarte=1");
+			PostForm(site, "idGridEstimateForm", "ixBug", Convert.ToString(ixBug), "hrsCurrEst", "", "pg", "pgEstimate", "fAlaCarte", "1");
+			Assert.Contains("No estimate entered", site.sBody);
+		}
+
+		[Fact]
+		public void ReportsOfCasesFeedsDataSummaryReleaseNotesAndTags()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTitle = Unique("Report"), sTag = "rt" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			int ixBug = NewCase(site, sTitle, "sTags", sTag);
+			int ixOther = NewCase(site, Unique("Report other"));
+			// The RSS of the current filter, by the list's link and by rss.asp.
+			OpenCasesFilter(site);
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pg=pgRss[^\"]*)\"");
+			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+			Assert.Matches("<rss(.|\\n)*<title>Case " + ixBug + ": " + Regex.Escape(sTitle) + "</title>", site.sBody);
+			site.Get("rss.asp?" + HttpUtility.HtmlDecode(m.Groups[1].Value).Substring("default.asp?pg=pgRss&".Length));
+			site.Get(site.sLocation.TrimStart('/'));
+			Assert.Contains("<title>Case " + ixBug + ": ", site.sBody);
+			// bugData.asp: the cases asked for that the user may read.
+			site.Get("bugData.asp?ixBug=" + ixBug + "," + ixOther + ",99999999");
+			Assert.Matches("<response><case><ixBug>" + ixBug + "</ixBug><sTitle>" + Regex.Escape(sTitle) + "</sTitle>.*<case><ixBug>" + ixOther + "</ixBug>", site.sBody);
+			Assert.DoesNotContain("99999999", site.sBody);
+			site.Get("summary.asp");
+			Assert.Equal("/default.asp?pg=pgList", site.sLocation);
+			site.Get("default.asp?pg=pgMiniReport&nType=1");
+			Assert.Contains("searchFor=project%3a%22Sample+Project%22\">Sample Project</a>", site.sBody);
+			// Release notes: written on the case, listed for its milestone once it is resolved.
+			site.Get("default.asp?pg=pgEditReleaseNotes&ixBug=" + ixBug);
+			PostForm(site, "formWithReleaseNote", "sReleaseNotes", "Notes of " + sTitle, "OK", "OK");
+			Act(site, ixBug, "resolve", "ixStatus", "2");
+			site.Get("default.asp?pg=pgListReleaseNotes&ixProject=1&ixMultiFixFor=1");
+			Assert.Equal(200, site.nStatus);
+			Assert.Contains("Notes of " + sTitle, site.sBody);
+			// Tags: the report, the history of one, suggestions.
+			site.Get("default.asp?pg=pgTagReport");
+			string ixTag = Regex.Match(site.sBody, "pgTagHistory&amp;ixTag=([0-9]+)\">" + sTag + "<").Groups[1].Value;
+			site.Get("default.asp?pg=pgTagHistory&ixTag=" + ixTag);
+			Assert.Contains("Added tag '" + sTag + "' to <a href=\"default.asp?" + ixBug + "\">", site.sBody);
+			site.Get("default.asp?pg=pgTagSuggestions&fAlaCarte=1&sTag=" + sTag.Substring(0, 6));
+			Assert.Contains("<s>" + sTag + "</s>", site.sBody);
+			// A tag that is not there answers with the program's message.
+			site.Get("default.asp?pg=pgTagHistory&ixTag=99999999");
+			Assert.Contains("Invalid URL", site.sBody);
+		}
+
+		[Fact]
+		public void TheApiListsTheMailOfACaseEventForAToken()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgSiteConfigure");
+			PostForm(site, "formWithSettings", "sSMTPServer", "localhost");
+			int ixBug = NewCase(site, Unique("Api"));
+			site.Get("default.asp?pg=pgEditBug&ixBug=" + ixBug + "&command=email");
+			PostForm(site, "formWithProject", "sTo", "api@example.org", "sSubject", "Api subject", "sEvent", "Api body", "OK", "Send");
+			string ixBugEvent = Regex.Match(site.sLocation, "#([0-9]+)").Groups[1].Value;
+			site.Get("default.asp?pg=pgAlsoSentList&fAlaCarte=1&ixBugEvent=" + ixBugEvent);
+			Assert.Contains("api@example.org", site.sBody);
+			// The token the program gives a person who logs on to be remembered (CookiePersist).
+			BehindSite remembered = new BehindSite();
+			Assert.True(remembered.LogOn(BehindSite.sAdminEmail, BehindSite.sAdminPassword, true));
+			string sToken = remembered.cookies.GetCookies(new Uri(BehindSite.sBase))["fbToken"].Value;
+			BehindSite api = new BehindSite();
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=" + sToken);
+			Assert.Matches("<listEmails><ixBugEvent>" + ixBugEvent + "</ixBugEvent><ixBug>" + ixBug + "</ixBug>.*<sTo>api@example.org</sTo>.*<sSubject>Api subject</sSubject>.*<sBody>Api body", api.sBody);
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=99999999&token=" + sToken);
+			Assert.Contains("<error>Invalid case</error>", api.sBody);
+			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=nottoken");
+			Assert.Contains("<error>", api.sBody);
 		}
 	}
 }
