@@ -102,7 +102,7 @@ namespace Tests.Behind
 		// The action token of the last page: a field, or the token in a form's action.
 		public string ActionToken()
 		{
-			Match m = Regex.Match(sBody, "sActionToken=([0-9a-f]+)");
+			Match m = Regex.Match(sBody, "pre=\\w+&(?:amp;)?sActionToken=([0-9a-f]+)");
 			return Field("sActionToken") ?? (m.Success ? m.Groups[1].Value : null);
 		}
 
@@ -139,7 +139,8 @@ namespace Tests.Behind
 		void FirstRun()
 		{
 			Get("default.asp?pg=pgSiteConfigure&fInitial=1");
-			Post("default.asp", "pre", "preConfigureInitial", "pg", "pgLogon", "sSMTPServer", "NONE", "OK", "OK");
+			Post("default.asp", "pre", "preConfigureInitial", "pg", "pgLogon", "sSMTPServer", "NONE", "sSMTPServerCustom", "",
+				"nSMTPPort", Field("nSMTPPort"), "sSMTPUser", "", "sSMTPPassword", "", "sReplyEmail", Field("sReplyEmail"), "OK", "OK");
 			Assert.Contains("pgPrefsAdminErrors", sLocation);
 			Get("default.asp?pg=pgPrefsAdminErrors");
 			Post("default.asp?pre=prePrefsAdmin&sActionToken=" + ActionToken(), "ixPerson", Field("ixPerson"), "pgBack", "pgMainMenu",
