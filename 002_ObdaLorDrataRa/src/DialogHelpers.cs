@@ -151,7 +151,7 @@ namespace ObdaLor.DrataRa
 		internal void TabJS(string sTabSetId, string[] rgsTabIds, string sJSClick = null)
 		{
 			List<string> rgs = new List<string>();
-			foreach (string s in rgsTabIds) rgs.Add(QuoteForJavaScript(s));
+			foreach (string s in rgsTabIds) rgs.Add(SingleQuote(s));
 			Response.Write("<script type=\"text/javascript\">\r\nvar " + sTabSetId + " = [" + string.Join(", ", rgs.ToArray()) + "];\r\n");
 			if (!IsNothingOrEmpty(sJSClick)) Response.Write(sTabSetId + ".onclick = function() { " + sJSClick + " };\r\n");
 			Response.Write(ShowCheckedTabJS(sTabSetId) + "\r\n</script>");
@@ -172,7 +172,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void TabTieJS(string sTabSetId, string sTabIds, string sId)
 		{
-			string sJS = sTabSetId + ".ties = (" + sTabSetId + ".ties || []).concat([[" + QuoteForJavaScript("," + sTabIds + ",") + ", " + QuoteForJavaScript(sId) + "]]);";
+			string sJS = sTabSetId + ".ties = (" + sTabSetId + ".ties || []).concat([[" + SingleQuote("," + sTabIds + ",") + ", " + SingleQuote(sId) + "]]);";
 			if (g_dictTabTies != null)
 			{
 				if (!g_dictTabTies.ContainsKey(sTabSetId)) g_dictTabTies[sTabSetId] = new List<string>();
@@ -237,7 +237,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void DynamicOptionBegin(string sId, string sLabelHtml)
 		{
-			string sJS = "document.getElementById(" + QuoteForJavaScript("idDynamicOptionLabel_" + sId) + ").style.display = 'none'; document.getElementById(" + QuoteForJavaScript("idDynamicOption_" + sId) + ").style.display = ''; return false;";
+			string sJS = "document.getElementById(" + SingleQuote("idDynamicOptionLabel_" + sId) + ").style.display = 'none'; document.getElementById(" + SingleQuote("idDynamicOption_" + sId) + ").style.display = ''; return false;";
 			Response.Write("<span id=\"idDynamicOptionLabel_" + HtmlAttributeEncode(sId) + "\" class=\"dynamicOptionLabel\"><a href=\"#\" onclick=\"" + HtmlAttributeEncode(sJS) + "\">" + sLabelHtml + "</a></span>");
 			Response.Write("<span id=\"idDynamicOption_" + HtmlAttributeEncode(sId) + "\" class=\"dynamicOption\" style=\"display:none\">");
 		}
@@ -253,7 +253,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal void ShowJSInfo(string sHtml)
 		{
-			Response.Write("<script type=\"text/javascript\">$(document).ready(function() { Info.showBriefly(" + QuoteForJavaScript(sHtml) + "); });</script>");
+			Response.Write("<script type=\"text/javascript\">$(document).ready(function() { Info.showBriefly(" + SingleQuote(sHtml) + "); });</script>");
 		}
 
 		/// <summary>

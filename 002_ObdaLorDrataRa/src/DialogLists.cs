@@ -225,7 +225,7 @@ namespace ObdaLor.DrataRa
 				+ (IsNothingOrEmpty(sOnChange) ? "" : " onchange=\"" + HtmlAttributeEncode(sOnChange) + "\"")
 				+ (IsNothingOrEmpty(sTabIndex) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndex) + "\"") + " " + DisabledIfTrue(fDisabled.GetValueOrDefault(), "disabled") + " />");
 			Response.Write("<a href=\"#\" class=\"calendarButton\"" + (IsNothingOrEmpty(sTabIndexButton) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndexButton) + "\"")
-				+ " onclick=\"return cal.show(document.getElementById(" + HtmlAttributeEncode(QuoteForJavaScript(sId)) + "), " + HtmlAttributeEncode(QuoteForJavaScript(fWithTime ? sTimeName : "")) + ");\">"
+				+ " onclick=\"return cal.show(document.getElementById(" + HtmlAttributeEncode(SingleQuote(sId)) + "), " + HtmlAttributeEncode(SingleQuote(fWithTime ? sTimeName : "")) + ");\">"
 				+ "<img src=\"" + StaticContentUrl("images/calendar.gif") + "\" width=\"16\" height=\"16\" border=\"0\" alt=\"\" title=\"" + HtmlAttributeEncode(FB_CALENDAR_TODAY) + "\" /></a>");
 		}
 
@@ -239,7 +239,7 @@ namespace ObdaLor.DrataRa
 			Response.Write("<input type=\"text\" name=\"" + HtmlAttributeEncode(sName) + "\" id=\"" + HtmlAttributeEncode(sName) + "\" size=\"10\" maxlength=\"20\" class=\"dlgText " + HtmlAttributeEncode(sClass) + "\" value=\"" + HtmlAttributeEncode(sValue) + "\""
 				+ (IsNothingOrEmpty(sTabIndex) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndex) + "\"") + " " + DisabledIfTrue(fDisabled.GetValueOrDefault(), "disabled") + " />");
 			Response.Write("<a href=\"#\" class=\"clockButton\"" + (IsNothingOrEmpty(sTabIndexButton) ? "" : " tabindex=\"" + HtmlAttributeEncode(sTabIndexButton) + "\"")
-				+ " onclick=\"return clo.show(document.getElementById(" + HtmlAttributeEncode(QuoteForJavaScript(sName)) + "));\">"
+				+ " onclick=\"return clo.show(document.getElementById(" + HtmlAttributeEncode(SingleQuote(sName)) + "));\">"
 				+ "<img src=\"" + StaticContentUrl("images/clock.gif") + "\" width=\"16\" height=\"16\" border=\"0\" alt=\"\" title=\"" + HtmlAttributeEncode(FB_CLOCK) + "\" /></a>");
 		}
 

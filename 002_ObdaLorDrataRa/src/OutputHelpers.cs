@@ -324,11 +324,12 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// s as a JavaScript string literal in double quotes.
+		/// s escaped for the inside of a JavaScript string literal in double quotes (the caller
+		/// writes the quotes).
 		/// </summary>
 		internal string QuoteForJavaScript(object o)
 		{
-			return HttpUtility.JavaScriptStringEncode(SFromObject(o), true);
+			return HttpUtility.JavaScriptStringEncode(SFromObject(o));
 		}
 
 		/// <summary>
@@ -356,7 +357,7 @@ namespace ObdaLor.DrataRa
 				foreach (object oItem in (IEnumerable)o) sb.Append(sb.Length == 0 ? "" : ",").Append(EscapeForSerialization(oItem));
 				return "[" + sb + "]";
 			}
-			return QuoteForJavaScript(o);
+			return "\"" + QuoteForJavaScript(o) + "\"";
 		}
 
 		/// <summary>

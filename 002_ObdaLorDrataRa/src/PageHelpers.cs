@@ -226,7 +226,7 @@ namespace ObdaLor.DrataRa
 			return "onclick=\"return popHelpWin(event, " + HtmlAttributeEncode(SingleQuote(sURL)) + ");\"";
 		}
 
-		private string SingleQuote(string s)
+		internal string SingleQuote(string s)
 		{
 			return "'" + SingleQuoteForJavascript(s) + "'";
 		}

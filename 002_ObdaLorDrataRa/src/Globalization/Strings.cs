@@ -436,13 +436,13 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal string JSLangString(string sKey, string sText)
 		{
-			return "var " + sKey + " = " + QuoteForJavaScript(sText) + ";";
+			return "var " + sKey + " = " + SingleQuote(sText) + ";";
 		}
 
 		internal string JSLangArray(string sKey, string[] rgsText)
 		{
 			List<string> rgs = new List<string>();
-			if (rgsText != null) foreach (string s in rgsText) rgs.Add(QuoteForJavaScript(s));
+			if (rgsText != null) foreach (string s in rgsText) rgs.Add(SingleQuote(s));
 			return "var " + sKey + " = [" + string.Join(", ", rgs.ToArray()) + "];";
 		}
 	}

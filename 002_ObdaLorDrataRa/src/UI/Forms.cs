@@ -130,7 +130,7 @@ namespace ObdaLor.DrataRa.UI
 			dict["size"] = "12";
 			dict["maxlength"] = "40";
 			return "<input" + Attributes(dict, null) + " />"
-				+ "<a href=\"#\" class=\"calendarButton\" onclick=\"return cal.show(document.getElementById(" + g.HtmlAttributeEncode(g.QuoteForJavaScript(sId)) + "), '');\">"
+				+ "<a href=\"#\" class=\"calendarButton\" onclick=\"return cal.show(document.getElementById(" + g.HtmlAttributeEncode(g.SingleQuote(sId)) + "), '');\">"
 				+ "<img src=\"" + g.StaticContentUrl("images/calendar.gif") + "\" width=\"16\" height=\"16\" border=\"0\" alt=\"\" title=\"" + g.HtmlAttributeEncode(g.FB_CALENDAR_TODAY) + "\" /></a>";
 		}
 
