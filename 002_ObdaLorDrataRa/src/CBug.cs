@@ -207,11 +207,30 @@ namespace ObdaLor.DrataRa
 		internal bool LoadFromTicket(string sTicket)
 		{
 			fEditable = false;
-			if (Strings.Len(Strings.Trim(sTicket ?? "")) == 0)
+			sTicket = Strings.Trim(sTicket ?? "");
+			if (!System.Text.RegularExpressions.Regex.IsMatch(sTicket, sReTicket))
 			{
 				return false;
 			}
-			return LoadWhere("Bug.sTicket = @sTicket", "sTicket", Strings.Trim(sTicket), "S");
+			// The customer holds the ticket's short form (SingleTicketFromFullTicket), its start.
+			return LoadWhere("Bug.ixBug = @ixBug", "ixBug", Conversion.CLng(Strings.Split(sTicket, "_")[0]), "I")
+				&& this.sTicket.StartsWith(sTicket, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>A ticket, whole or short: the case number, "_" and at least 8 letters and digits.</summary>
+		internal const string sReTicket = "^[0-9]{1,9}_[0-9A-Za-z]{8,}$";
+
+		/// <summary>
+		/// A case opened by mail or by a visitor gets its ticket: the case number, "_" and 16
+		/// letters and digits, of which the customer is given the first 8.
+		/// </summary>
+		private void IssueTicket()
+		{
+			sTicket = ixBug + "_" + g.GetUniqueID(16).ToLowerInvariant();
+			CCmd cmd = g.GetCmd("UPDATE Bug SET sTicket = ? WHERE ixBug = ?", "SI");
+			cmd.SetParam(1, sTicket);
+			cmd.SetParam(2, ixBug);
+			cmd.ExecuteNonQuery();
 		}
 
 		internal bool Load(RecordSet rs)
@@ -1005,7 +1024,12 @@ namespace ObdaLor.DrataRa
 			dtOpened = dt;
 			ixPersonOpenedBy = ixPerson;
 			bugOrig = null;
-			return Save(fEmail ? BugAction.CreateFromEmail : BugAction.Create, "Opened", ixPerson, sEvent, sAttachments, fEmail, fExternal, dt);
+			int ixBugEvent = Save(fEmail ? BugAction.CreateFromEmail : BugAction.Create, "Opened", ixPerson, sEvent, sAttachments, fEmail, fExternal, dt);
+			if (ixBugEvent > 0 && (fEmail || fPublic == true))
+			{
+				IssueTicket();
+			}
+			return ixBugEvent;
 		}
 
 		internal int Edit(int ixPerson, string sEvent, string sAttachments, bool fEmail, bool fExternal, bool? fRecurse = null, bool? fNotify = null)

@@ -5,7 +5,8 @@ namespace ObdaLor.DrataRa
 	internal partial class __Global : GlobalBase
 	{
 		/// <summary>
-		/// The short addresses that name a page by the query alone, with no pg: a wiki page
+		/// The short addresses that name a page by the query alone, with no pg: a case
+		/// "default.asp?12" or its ticket "default.asp?12_abcdefgh" (LinkToCase), a wiki page
 		/// "default.asp?W12" (CWikiPage.URL), a discussion thread "default.asp?name.3.42"
 		/// (DiscussThreadURL) and a discussion group "default.asp?name" (its sURLName).
 		/// </summary>
@@ -16,6 +17,19 @@ namespace ObdaLor.DrataRa
 			CDiscussGroup oGroup;
 			if (Strings.Len(pg) > 0 || Strings.Len(sQuery) == 0)
 			{
+				return;
+			}
+			if (Information.IsNumeric(sQuery))
+			{
+				pg = "pgEditBug";
+				sCommand = "view";
+				sBugs = sQuery;
+				return;
+			}
+			if (System.Text.RegularExpressions.Regex.IsMatch(sQuery, CBug.sReTicket))
+			{
+				pg = "pgPublicView";
+				sTicket = sQuery;
 				return;
 			}
 			mWiki = System.Text.RegularExpressions.Regex.Match(sQuery, Gen_sReShortWikiUrl());

@@ -197,5 +197,25 @@ namespace Tests.Behind
 			client.Post("scoutSubmit.asp", "ScoutUserName", "Ada Admin", "ScoutProject", "Sample Project", "ScoutArea", "Misc", "Description", "", "FriendlyResponse", "1");
 			Assert.Equal("Description not specified.<br />", client.sBody);
 		}
+
+		[Fact]
+		public void AVisitorOpensACaseWhereTheProjectAllowsItAndFollowsItByItsTicket()
+		{
+			BehindSite admin = BehindSite.Admin(), visitor = new BehindSite();
+			admin.Get("default.asp?pg=pgEditProject&ixProject=1");
+			admin.Get(System.Web.HttpUtility.HtmlDecode(Regex.Match(admin.sBody, "&#39;(default.asp\\?pg=pgPermissions[^#]*?sView=PermissionsTablePublic[^#]*?iPermission=2[^#]*?)&#39;").Groups[1].Value));
+			string sTitle = "Printer on fire " + Guid.NewGuid().ToString("N");
+			visitor.Get("default.asp?pg=pgPublicEdit");
+			visitor.Post(Regex.Match(visitor.sBody, "action=\"(default.asp\\?pre=preSubmitBug[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"),
+				"command", visitor.Field("command"), "dblTimeStamp", visitor.Field("dblTimeStamp"), "fPublic", "1", "ixProject", "1", "ixArea", "1",
+				"sTitle", sTitle, "sEvent", "It smokes.", "sCustomerEmail", "vera@example.org", "sHoneyPot", "");
+			string sTicket = Regex.Match(visitor.sLocation ?? "", "pgPublicView&sTicket=([0-9]+_[0-9a-z]{8})$").Groups[1].Value;
+			Assert.NotEqual("", sTicket);
+			visitor.Get("default.asp?" + sTicket);
+			Assert.Contains(sTitle, visitor.sBody);
+			Assert.Contains("It smokes.", visitor.sBody);
+			visitor.Get("default.asp?pg=pgPublicView&sTicket=" + sTicket.Split('_')[0] + "_zzzzzzzz");
+			Assert.Contains("Invalid case", visitor.sBody);
+		}
 	}
 }
