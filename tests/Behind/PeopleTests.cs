@@ -266,7 +266,8 @@ namespace Tests.Behind
 			Assert.True(new BehindSite().LogOn(sEmail, "New" + s), "the new password logs on");
 		}
 
-		// The link of the last mail queued for sEmail (the mail helper sends the queue).
+		// The link of the last mail queued for sEmail, read right after the request (a heartbeat
+		// would send it): the queue keeps the headers in sHeaders and the body in sMessage.
 		static string QueuedLink(string sEmail)
 		{
 			MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
@@ -274,7 +275,7 @@ namespace Tests.Behind
 			using (MySqlConnection conn = new MySqlConnection(csb.ConnectionString))
 			{
 				conn.Open();
-				MySqlCommand cmd = new MySqlCommand("SELECT sHeaders FROM MailQueue WHERE sHeaders LIKE @sTo ORDER BY ixMailQueue DESC LIMIT 1", conn);
+				MySqlCommand cmd = new MySqlCommand("SELECT CONCAT(sHeaders, sMessage) FROM MailQueue WHERE sHeaders LIKE @sTo ORDER BY ixMailQueue DESC LIMIT 1", conn);
 				cmd.Parameters.AddWithValue("@sTo", "%To: " + sEmail + "%");
 				Match m = Regex.Match(Convert.ToString(cmd.ExecuteScalar()), "default\\.asp\\?RP\\d+X\\S+");
 				Assert.True(m.Success, "a mail with a link is queued for " + sEmail);

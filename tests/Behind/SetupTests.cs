@@ -292,6 +292,8 @@ namespace Tests.Behind
 			}
 			Assert.Contains("fRememberPassword", new BehindSite().Get("default.asp?pg=pgLogon"));
 
+			// A refused form keeps the mail server the site had (other tests set one: set none first).
+			Configure(site, "sSMTPServer", "NONE", "OK", "OK");
 			Configure(site, "sSMTPServer", "", "sSMTPServerCustom", "smtp.example.org", "sReplyEmail", "not an address", "OK", "OK");
 			Assert.Contains("Need valid return email", site.sBody);
 			site.Get("default.asp?pg=pgSiteConfigure");
@@ -310,6 +312,8 @@ namespace Tests.Behind
 			}
 			site.Get("default.asp?pg=pgForceDatabaseCheck");
 			Assert.Contains("Database check complete", site.sBody);
+			// The update check (other tests report a newer version to it) last found none.
+			site.Get("updateVersion.asp?sLatestVersion=&sSupportContractExpires=");
 			site.Get("default.asp?pg=pgUpdates&yes=1");
 			Assert.Contains("You have latest version", site.sBody);
 			Assert.Equal("0", site.Get("default.asp?pg=pgIsNewVersionAvailable"));
