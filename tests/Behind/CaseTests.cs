@@ -67,12 +67,16 @@ namespace Tests.Behind
 			return site.Post(sAction.StartsWith("http") ? sAction.Substring(site.sSite.Length) : sAction, rg);
 		}
 
-		// Opens a case through the new case form (the first project, area, milestone and the
-		// administrator as its owner, unless rgOverride says else); returns its number.
+		// Opens a case through the new case form (Sample Project, its area Code, the milestone
+		// Undecided and the administrator as its owner, unless rgOverride says else); returns its
+		// number. The form selects no project: its first is whichever other tests made first.
 		public static int NewCase(BehindSite site, string sTitle, params object[] rgOverride)
 		{
 			site.Get("default.asp?pg=pgEditBug&command=new");
 			List<object> rg = new List<object> { "sTitle", sTitle, "OK", "OK" };
+			object[] rgDefault = { "ixProject", "1", "ixArea", "1", "ixFixFor", "1", "ixPersonAssignedTo", Option(site, "ixPersonAssignedTo", "Ada Admin") };
+			for (int i = 0; i < rgDefault.Length; i += 2)
+				if (Array.IndexOf(rgOverride, rgDefault[i]) < 0) { rg.Add(rgDefault[i]); rg.Add(rgDefault[i + 1]); }
 			rg.AddRange(rgOverride);
 			PostForm(site, "formWithProject", rg.ToArray());
 			Assert.Equal(200, site.nStatus);
