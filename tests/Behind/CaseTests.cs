@@ -249,34 +249,49 @@ namespace Tests.Behind
 			return ListOf(site, "&pre=preMultiSearch&searchFor=" + HttpUtility.UrlEncode(sSearch));
 		}
 
+		// A new project through the project form; its number and that of its area, from the new case form.
+		static int NewProject(BehindSite site, string sProject, out string ixArea)
+		{
+			site.Get("default.asp?pg=pgEditProject&ixProject=-1");
+			PostForm(site, "sProject", "sProject", sProject, "OK", "OK");
+			site.Get("default.asp?pg=pgEditBug&command=new");
+			string ixProject = Option(site, "ixProject", sProject);
+			ixArea = Regex.Match(site.sBody, "value=\"([0-9]+)\" ixProject=\"" + ixProject + "\"").Groups[1].Value;
+			return int.Parse(ixProject);
+		}
+
+		// In a project of its own: a search along the project: axis or its list link shows only
+		// a page of hits, and the cases of Sample Project may be more.
 		[Fact]
 		public void SearchFindsWordsOfTitlesAndCommentsAndTheAxesOnceTheHeartbeatIndexedThem()
 		{
 			BehindSite site = BehindSite.Admin();
-			string sWord = "qz" + Guid.NewGuid().ToString("N").Substring(0, 8), sComment = "cm" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			int ixA = NewCase(site, "Alpha " + sWord, "sEvent", "said " + sComment);
-			int ixB = NewCase(site, "Beta " + sWord, "ixCategory", "2");
+			string sWord = "qz" + Guid.NewGuid().ToString("N").Substring(0, 8), sComment = "cm" + Guid.NewGuid().ToString("N").Substring(0, 8), sProject = Unique("Search"), ixArea;
+			string ixProject = Convert.ToString(NewProject(site, sProject, out ixArea));
+			int ixA = NewCase(site, "Alpha " + sWord, "sEvent", "said " + sComment, "ixProject", ixProject, "ixArea", ixArea);
+			int ixB = NewCase(site, "Beta " + sWord, "ixCategory", "2", "ixProject", ixProject, "ixArea", ixArea);
 			Act(site, ixB, "resolve", "ixStatus", "9");
 			for (int i = 0; i < 5 && new BehindSite().Get("heartbeat.asp") != "-"; i++) { }
 			Assert.True(Lists(Search(site, sWord), ixA) && Lists(site.sBody, ixB), "a word of the titles");
 			Assert.True(Lists(Search(site, sComment), ixA) && !Lists(site.sBody, ixB), "a word of a comment");
-			Assert.True(Lists(Search(site, sWord + " assignedto:\"Ada Admin\" project:\"Sample Project\""), ixA), "assignedto: and project:");
+			Assert.True(Lists(Search(site, sWord + " assignedto:\"Ada Admin\" project:\"" + sProject + "\""), ixA), "assignedto: and project:");
 			Assert.True(!Lists(Search(site, sWord + " status:active"), ixB) && Lists(site.sBody, ixA), "status:");
 			Search(site, sWord + " orderby:\"-title\"");
 			Assert.True(site.sBody.IndexOf("Beta " + sWord) < site.sBody.IndexOf("Alpha " + sWord), "orderby:");
-			// The list's axis links search what they show.
-			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=project%3a%22Sample\\+Project%22)\"");
+			// The list's axis links search what they show, in the grid with the columns set here.
+			OpenCasesFilter(site, "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100");
+			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=project%3a%22" + sProject.Replace(" ", "\\+") + "%22)\"");
 			Assert.True(m.Success, "the list links to a project: search");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.True(Lists(site.sBody, ixA), "the list's project: link");
 			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
 		}
 
-		// The mails waiting in MailQueue, as the site configuration page counts them.
+		// The mails waiting in MailQueue, as the site configuration page counts them (one in the singular text).
 		static int QueuedMails(BehindSite site)
 		{
 			site.Get("default.asp?pg=pgSiteConfigure");
-			return int.Parse(Regex.Match(site.sBody, "Mailqueue pending plural: ([0-9]+)").Groups[1].Value);
+			return site.sBody.Contains("Mailqueue pending singular") ? 1 : int.Parse(Regex.Match(site.sBody, "Mailqueue pending plural: ([0-9]+)").Groups[1].Value);
 		}
 
 		[Fact]
