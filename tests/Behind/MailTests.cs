@@ -316,7 +316,7 @@ namespace Tests.Behind
 			// The daily tasks queue the person's escalation report; the next heartbeat sends it.
 			Heartbeat(site);
 			Heartbeat(site);
-			Assert.Contains("Subject: Escalation report subject", SentMail(sEsc));
+			Assert.NotNull(SentMail(sEsc, "Subject: Escalation report subject"));
 			string[] rgs = System.Threading.Tasks.Task.WhenAll(Enumerable.Range(0, 4).Select(i =>
 				System.Threading.Tasks.Task.Run(() => new BehindSite().Get("heartbeat.asp").Trim()))).Result;
 			Assert.Contains(rgs, s => s.StartsWith("#"));
