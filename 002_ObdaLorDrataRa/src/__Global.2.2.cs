@@ -174,22 +174,6 @@ Response.Write(@"
 			Response.Write( @"</form>" );
 		}
 
-		/// <summary>
-		/// The link of SendForgotPasswordEmail, default.asp?RP&lt;ixPerson&gt;X&lt;code&gt;, opens
-		/// pgResetPassword for that person and code.
-		/// </summary>
-		internal void SetArgsForPasswordResetUrl()
-		{
-			string s = Request.QueryStringFull ?? "";
-			int iX = s.IndexOf( 'X' );
-			int ixPerson;
-			if( s.StartsWith( "RP" ) && iX > 2 && int.TryParse( s.Substring( 2, iX - 2 ), out ixPerson ) ) {
-				pg = "pgResetPassword";
-				sixPersonPasswordReset = Conversion.CStr( ixPerson );
-				sPasswordResetCode = s.Substring( iX + 1 );
-			}
-		}
-
 		internal void SendForgotPasswordEmail( int ixPerson )
 		{
 			Person p = null;

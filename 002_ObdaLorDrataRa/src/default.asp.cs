@@ -57,7 +57,6 @@ partial class __Global : GlobalBase
 		sCommand = GetReallyPlainText(Request["command"]);
 
 		SetArgsForShortUrl(Strings.Trim(Request["pgx"]), ref sRedirect);
-		SetArgsForPasswordResetUrl();
 
 		sBugs = GetSBugs("ixBug");
 		sTicket = GetReallyPlainText(Request["sTicket"]);
