@@ -132,8 +132,14 @@ namespace Tests.Behind
 		{
 			string sAccount = NewMailbox(site, rgsMailbox);
 			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
-			Heartbeat(site);
-			return Regex.Match(SentMail(sCustomer) ?? "", "Subject: \\(Case (\\d+)\\)").Groups[1].Value;
+			// A heartbeat fetches the mail, the same or a later one sends the auto-reply.
+			string sReply = null;
+			for (int i = 0; i < 5 && sReply == null; i++)
+			{
+				Heartbeat(site);
+				sReply = SentMail(sCustomer);
+			}
+			return Regex.Match(sReply ?? "", "Subject: \\(Case (\\d+)\\)").Groups[1].Value;
 		}
 
 		[Fact]
