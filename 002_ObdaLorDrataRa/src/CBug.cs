@@ -1118,8 +1118,9 @@ namespace ObdaLor.DrataRa
 		/// Sends mail from the case (sCommand "reply", "forward" or "email"): the message, with
 		/// the attachments sAttachments (see AttachmentIds) and those of event
 		/// ixBugEventAttachment not in sOmitAtt, goes to the mail queue and is recorded on the case
-		/// as its text. Returns the new ixBugEvent, 0 with sError set when the message cannot be
-		/// made (a bad address).
+		/// as its text. Its subject names the case ("(Case 12) ", as the program's other mail does)
+		/// unless it already does, so an answer to it joins the case. Returns the new ixBugEvent, 0
+		/// with sError set when the message cannot be made (a bad address).
 		/// </summary>
 		internal int Email(string sCommand, int ixPerson, string sEvent, string sSubject, string sFrom, string sTo, string sCC, string sBCC, string sInReplyTo, string sAttachments, int ixBugEventAttachment, string sOmitAtt, ref string sError, bool fEmail, bool fExternal, bool? fNotify = null)
 		{
@@ -1129,7 +1130,7 @@ namespace ObdaLor.DrataRa
 			CAttachment att;
 			CCmd cmd;
 			RecordSet rs = null;
-			string sRaw, sAtt;
+			string sRaw, sAtt, sCase = "(" + g.FB_CASE_InSiteLanguage() + " " + g.g_config.sCasePrefix + ixBug + ")";
 			int ix, ixBugEvent;
 			BugAction nAction = sCommand == "reply" ? BugAction.EmailReply : sCommand == "forward" ? BugAction.EmailForward : BugAction.Email;
 			if (ixBug < 1)
@@ -1166,7 +1167,7 @@ namespace ObdaLor.DrataRa
 				msg.AddAddresses(msg.To, sTo, true);
 				msg.AddAddresses(msg.CC, sCC, true);
 				msg.AddAddresses(msg.Bcc, sBCC, true);
-				msg.Subject = sSubject ?? "";
+				msg.Subject = (sSubject ?? "").IndexOf(sCase, StringComparison.OrdinalIgnoreCase) < 0 ? sCase + " " + sSubject : sSubject;
 				if (Strings.Len(sInReplyTo) > 0)
 				{
 					msg.Headers["In-Reply-To"] = sInReplyTo;

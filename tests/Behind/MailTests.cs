@@ -181,9 +181,12 @@ namespace Tests.Behind
 			Assert.Contains("Printer " + sAccount, site.sBody);
 			Assert.Contains("The printer is on fire.", site.sBody);
 			Assert.Contains(sCustomer, site.sBody);
-			// The reply goes to another mailbox: its subject names the case, so it joins the case.
+			// The customer answers the case's reply (through another mailbox, checked at once): it joins the case.
+			Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "Unplug it.", "OK", "Send");
+			Heartbeat(site);
+			string sSubject = Regex.Match(SentMail(sCustomer, "Unplug it.") ?? "", "^Subject: ([^\r\n]*)", RegexOptions.Multiline).Groups[1].Value;
 			string sAccount2 = NewMailbox(site);
-			SendMail(sCustomer, sAccount2 + "@" + sDomain, "RE: (Case " + ixBug + ") Got Printer " + sAccount, "Still burning.");
+			SendMail(sCustomer, sAccount2 + "@" + sDomain, "Re: " + sSubject, "Still burning.");
 			Heartbeat(site);
 			Assert.Contains("Still burning.", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
 		}
@@ -216,7 +219,7 @@ namespace Tests.Behind
 			Submit(site, "default.asp?pg=pgEditBug&command=reply&ixBug=" + ixBug, "preSubmitBug", "sEvent", "We are on it.", "OK", "Send");
 			Heartbeat(site);
 			string sReply = SentMail(sCustomer, "We are on it.");
-			Assert.Contains("Subject: Lamp " + sId, sReply);
+			Assert.Contains("Subject: (Case " + ixBug + ") Lamp " + sId, sReply);
 			Assert.Contains("Subject: (Case " + ixBug + ") Lamp " + sId, SentMail(sBob, "We are on it."));
 			string ixBob = Regex.Match(site.Get("default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug), "value=\"(\\d+)\"[^>]*>Bob " + sId + "<").Groups[1].Value;
 			Submit(site, "default.asp?pg=pgEditBug&command=assign&ixBug=" + ixBug, "preSubmitBug", "ixPersonAssignedTo", ixBob, "sEvent", "Bob, yours.");
@@ -243,10 +246,10 @@ namespace Tests.Behind
 			}
 			site.Get("default.asp?pg=pgNotifications");
 			Assert.Contains("Connection refused", site.sBody);
-			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pre=preDeleteMessage[^\"]*)\"[^>]*>[^<]*Subject: Fan " + sId);
+			Match m = Regex.Match(site.sBody, "href=\"(default.asp\\?pre=preDeleteMessage[^\"]*)\"[^>]*>[^<]*Subject: \\(Case " + ixBug + "\\) Fan " + sId);
 			Assert.True(m.Success);
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
-			Assert.DoesNotContain("Subject: Fan " + sId, site.Get("default.asp?pg=pgNotifications"));
+			Assert.DoesNotContain("Subject: (Case " + ixBug + ") Fan " + sId, site.Get("default.asp?pg=pgNotifications"));
 			Assert.Contains("(outgoing message deleted by site administrator)", site.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug));
 		}
 	
