@@ -172,7 +172,7 @@ namespace ObdaLor.DrataRa
 			return filter;
 		}
 
-		private CGridColumn[] GetGridColumns( int ixPerson, int ixFilter, bool fLoadFromRequest )
+		internal CGridColumn[] GetGridColumns( int ixPerson, int ixFilter, bool fLoadFromRequest )
 		{
 			CGridColumn[] rgGridColumns;
 			CGridColumn cg;

@@ -12,7 +12,7 @@ namespace ObdaLor.DrataRa
 	/// </summary>
 	internal class CListView
 	{
-		private static readonly GridColumnType[] rgListViewTypes = { GridColumnType.Category, GridColumnType.CaseNumber, GridColumnType.Title, GridColumnType.Status, GridColumnType.AssignedTo, GridColumnType.Priority };
+		internal static readonly GridColumnType[] rgListViewTypes = { GridColumnType.Category, GridColumnType.CaseNumber, GridColumnType.Title, GridColumnType.Status, GridColumnType.AssignedTo, GridColumnType.Priority };
 
 		private ListDetails oDetails;
 		// Of the rows RenderTable wrote that match the list or search.

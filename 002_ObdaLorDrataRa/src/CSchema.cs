@@ -974,7 +974,7 @@ namespace ObdaLor.DrataRa {
                 tbl.AddInt("nPercent", true, "", "", "The percentage of time to be spent on the project: 0 - 100.");
                 tbl.AddIndex("ProjectPercentTimeixPerson", "ixPerson", "");
 
-                tbl = AddTable("GridColumn", "", "The GridColumn table contains one row for each grid view column associated with either a Person or a Filter.");
+                tbl = AddTable("GridColumn", "PopulateGridColumn", "The GridColumn table contains one row for each grid view column associated with either a Person or a Filter.");
                 tbl.AddPrimaryKey("ixGridColumn");
                 // Each row belongs either to a person or to a filter, and the other owner column
                 // is -1.

@@ -245,7 +245,7 @@ namespace ObdaLor.DrataRa
             if (filter.UsesBuiltInView())
             {
                 // Column definitions are loaded only for grid view; list view passes null.
-                rgColDef = (fGridView ? CGridColumnList.ListAsArray(GetMe().ixPerson, false) : null);
+                rgColDef = (fGridView ? FilterEditor().GetGridColumns(GetMe().ixPerson, -1, false) : null);
                 listDetails = GetListDetails(fGridView, fIgnoreMax, ixPageNum, rgColDef, fDownloadCsv, null, null);
                 ShowDetails(listDetails);
             }

@@ -272,18 +272,26 @@ namespace Tests.Behind
 			int ixB = NewCase(site, "Beta " + sWord, "ixCategory", "2", "ixProject", ixProject, "ixArea", ixArea);
 			Act(site, ixB, "resolve", "ixStatus", "9");
 			for (int i = 0; i < 5 && new BehindSite().Get("heartbeat.asp") != "-"; i++) { }
+			// A person made on the people page (an administrator: he sees the new project), who never picked columns, searches.
+			site.Get("default.asp?pg=pgCreateAccount&pgBack=pgPeople");
+			PostForm(site, "formWithGroup", "sFullName", "Sid " + sWord, "sEmail", sWord + "@example.org", "nType", "1", "bPassword", "1", "sPassword1", "Pw" + sWord, "sPassword2", "Pw" + sWord, "OK", "OK");
+			site = new BehindSite();
+			Assert.True(site.LogOn(sWord + "@example.org", "Pw" + sWord));
 			Assert.True(Lists(Search(site, sWord), ixA) && Lists(site.sBody, ixB), "a word of the titles");
 			Assert.True(Lists(Search(site, sComment), ixA) && !Lists(site.sBody, ixB), "a word of a comment");
 			Assert.True(Lists(Search(site, sWord + " assignedto:\"Ada Admin\" project:\"" + sProject + "\""), ixA), "assignedto: and project:");
 			Assert.True(!Lists(Search(site, sWord + " status:active"), ixB) && Lists(site.sBody, ixA), "status:");
 			Search(site, sWord + " orderby:\"-title\"");
 			Assert.True(site.sBody.IndexOf("Beta " + sWord) < site.sBody.IndexOf("Alpha " + sWord), "orderby:");
-			// The list's axis links search what they show, in the grid with the columns set here.
-			OpenCasesFilter(site, "sGridColumns", "2,3,8", "sGridColumnWidths", "50,300,100");
+			// The list's axis links search what they show, in the grid with the site's default columns.
 			Match m = Regex.Match(ListOf(site, ""), "href=\"(default.asp\\?pre=preMultiSearch&amp;pg=pgList&amp;search=2&amp;searchFor=project%3a%22" + sProject.Replace(" ", "\\+") + "%22)\"");
 			Assert.True(m.Success, "the list links to a project: search");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.True(Lists(site.sBody, ixA), "the list's project: link");
+			string sCols = "<th[^>]*>Case</th><th[^>]*>Title</th><th[^>]*>Status</th><th[^>]*>Assigned to</th><th[^>]*>Priority</th>(.|\\n)*?>" + ixA + "</a></td><td><a [^>]*>Alpha " + sWord + "</a></td><td>[^<]+</td><td>Ada Admin</td><td>[1-7] - ";
+			Assert.Matches(sCols, site.sBody);
+			site.Get("default.asp?pgx=FS&sView=grid-flat");
+			Assert.Matches(sCols, ListOf(site, ""));
 			Assert.Contains("Total</th><td><span class=\"caseTotal\">0", Search(site, "nomatch" + sWord));
 		}
 

@@ -288,6 +288,18 @@ namespace ObdaLor.DrataRa
 			new CTemplate(null).Commit();
 		}
 
+		/// <summary>
+		/// The site's default grid columns (ixPerson -1), those the list view draws; a person
+		/// with no columns of his own is given them (CopyDefaultGlobalsToPerson).
+		/// </summary>
+		internal void PopulateGridColumn()
+		{
+			for (int i = 0; i < CListView.rgListViewTypes.Length; i++)
+			{
+				new CGridColumn().Create(-1, -1, -1, (int)CListView.rgListViewTypes[i], i, 0, true);
+			}
+		}
+
 		/// <summary>The client or department group every site starts with.</summary>
 		internal void PopulatePermissionGroups()
 		{
