@@ -95,6 +95,7 @@ namespace Tests.Behind
 			pat.Get("default.asp?pg=pgPeople");
 			Assert.DoesNotContain("Add new person", pat.sBody);
 
+			System.Threading.Thread.Sleep(1000);
 			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixPerson);
 			PostForm(admin, "prePrefs", "sFullName", "Pat Edited " + s, "sPhone", "555-" + s, "OK", "OK");
 			admin.Get("default.asp?pg=pgPersonInfo&ixPerson=" + ixPerson);
@@ -157,6 +158,7 @@ namespace Tests.Behind
 			SetSmtp(admin, "localhost");
 			try
 			{
+				System.Threading.Thread.Sleep(1000);
 				admin.Get("default.asp?pg=pgClonePerson&pgBack=pgPeople&ixPerson=" + ixTemplate);
 				PostForm(admin, "preClonePerson", "sNewUserArea", "not an address", "OK", "OK");
 				Assert.Contains("class=\"errorLabel\">No email address", admin.sBody);
