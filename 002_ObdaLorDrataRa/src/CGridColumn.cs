@@ -105,6 +105,7 @@ namespace ObdaLor.DrataRa
 				case GridColumnType.ElapsedTime: return g.FB_ELAPSED;
 				case GridColumnType.OpenedBy: case GridColumnType.CommunityOpenedBy: return g.FB_OPENED_BY;
 				case GridColumnType.ResolvedBy: return g.FB_RESOLVED_BY;
+				case GridColumnType.LastEditedBy: return g.FB_LASTEDITED_BY;
 				case GridColumnType.EstimateCurrent: case GridColumnType.EstimateOriginal: return g.FB_ESTIMATE;
 				case GridColumnType.LastSeenByMe: return g.FB_LAST_SEEN_BY_ME;
 				case GridColumnType.Favorite: return g.FB_STARRED;

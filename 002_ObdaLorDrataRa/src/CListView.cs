@@ -35,7 +35,6 @@ namespace ObdaLor.DrataRa
 			CGridColumn[] rgCols = Columns();
 			CBugOutlineNode[] rgNodes = oDetails.outline == null ? new CBugOutlineNode[0] : oDetails.outline.FlatArray;
 			Dictionary<CGridColumn, string[]> dictPluginCells = PluginCells(rgCols, rgNodes);
-			ReadTags(rgCols, rgNodes);
 			string sGroupBy = g.GetGroupByNameFromIndex(oDetails.nGroupBy), sGroup = null, sValue;
 			g.ListWrapperBegin();
 			g.Response.Write("<table id=\"bugGrid\" class=\"bugGrid\" cellspacing=\"0\" cellpadding=\"0\"><tr class=\"grid-header\"><th class=\"bulk\"></th>");
@@ -145,7 +144,7 @@ namespace ObdaLor.DrataRa
 				case GridColumnType.OpenedBy: case GridColumnType.CommunityOpenedBy: case GridColumnType.ResolvedBy: case GridColumnType.ClosedBy: case GridColumnType.LastEditedBy:
 					sCol = "sPerson" + (GridColumnType)col.iType; break;
 				case GridColumnType.LastSeenByMe: sCol = "dtLastView"; break;
-				case GridColumnType.Tags: return g.GridContentTags(true, g.NullToBlank(node.data["sTags"]));
+				case GridColumnType.Tags: return g.GridContentTags(true, string.Join(":", CTag.ListForBug(node.ixBug)));
 				case GridColumnType.Favorite:
 					return g.Response.PictureOf<string, int, string, bool?, string>(g.FavoriteToggleIcon, __Global.SEARCH_TYPE_BUG, node.ixBug, null, g.NullToZero(node.data["fFavorite"]) > 0, null);
 				case GridColumnType.ElapsedTime: return g.SFromHours(Conversion.NullToZeroDbl(node.data["hrsElapsed"]));
@@ -156,36 +155,6 @@ namespace ObdaLor.DrataRa
 			}
 			o = sCol == null ? null : node.data[sCol];
 			return o is System.DateTime ? g.CTZsDateFromUTC((System.DateTime)o) : g.UnicodeClean(g.NullToBlank(o));
-		}
-
-		/// <summary>
-		/// With a Tags column, puts the tags of each case in its row as sTags (colon-separated, as
-		/// GridContentTags reads them), read for all the rows in one query.
-		/// </summary>
-		private static void ReadTags(CGridColumn[] rgCols, CBugOutlineNode[] rgNodes)
-		{
-			Dictionary<int, string> dict = new Dictionary<int, string>();
-			Wasabi.Runtime.ADO.RecordSet rs = null;
-			CCmd cmd;
-			int i = 1;
-			if (rgNodes.Length == 0 || !System.Array.Exists(rgCols, col => col.ixPlugin < 0 && col.iType == (int)GridColumnType.Tags)) return;
-			foreach (CBugOutlineNode node in rgNodes) dict[node.ixBug] = "";
-			cmd = g.GetCmd("SELECT TagAssociation.ixBug, Tag.sTag FROM TagAssociation INNER JOIN Tag ON Tag.ixTag = TagAssociation.ixTag WHERE TagAssociation.ixBug IN ("
-				+ string.Join(", ", System.Linq.Enumerable.Repeat("?", dict.Count)) + ") ORDER BY Tag.sTag", new string('I', dict.Count));
-			foreach (int ixBug in dict.Keys) cmd.SetParam(i++, ixBug);
-			try
-			{
-				for (rs = cmd.Execute(); !rs.EOF; rs.MoveNext())
-				{
-					int ixBug = g.NullToZero(rs["ixBug"]);
-					dict[ixBug] += (dict[ixBug].Length > 0 ? ":" : "") + g.NullToBlank(rs["sTag"]);
-				}
-			}
-			finally
-			{
-				g.CloseRS(ref rs);
-			}
-			foreach (CBugOutlineNode node in rgNodes) node.data["sTags"] = dict[node.ixBug];
 		}
 
 		/// <summary>

@@ -446,7 +446,7 @@ namespace Tests.Behind
 			string sToken = remembered.cookies.GetCookies(new Uri(BehindSite.sBase))["fbToken"].Value;
 			BehindSite api = new BehindSite();
 			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=" + sToken);
-			Assert.Matches("<listEmails><ixBugEvent>" + ixBugEvent + "</ixBugEvent><ixBug>" + ixBug + "</ixBug>.*<sTo>api@example.org</sTo>.*<sSubject>Api subject</sSubject>.*<sBody>Api body", api.sBody);
+			Assert.Matches("<listEmails><ixBugEvent>" + ixBugEvent + "</ixBugEvent><ixBug>" + ixBug + "</ixBug>.*<sTo>api@example.org</sTo>.*<sSubject>\\(Case " + ixBug + "\\) Api subject</sSubject>.*<sBody>Api body", api.sBody);
 			api.Get("api.asp?cmd=listEmails&ixBugEvent=99999999&token=" + sToken);
 			Assert.Contains("<error>Invalid case</error>", api.sBody);
 			api.Get("api.asp?cmd=listEmails&ixBugEvent=" + ixBugEvent + "&token=nottoken");
