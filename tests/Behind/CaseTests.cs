@@ -273,8 +273,7 @@ namespace Tests.Behind
 			Act(site, ixB, "resolve", "ixStatus", "9");
 			for (int i = 0; i < 5 && new BehindSite().Get("heartbeat.asp") != "-"; i++) { }
 			// A person made on the people page (an administrator: he sees the new project), who never picked columns, searches.
-			site.Get("default.asp?pg=pgCreateAccount&pgBack=pgPeople");
-			PostForm(site, "formWithGroup", "sFullName", "Sid " + sWord, "sEmail", sWord + "@example.org", "nType", "1", "bPassword", "1", "sPassword1", "Pw" + sWord, "sPassword2", "Pw" + sWord, "OK", "OK");
+			PeopleTests.NewPerson(site, "Sid " + sWord, sWord + "@example.org", 1, "Pw" + sWord);
 			site = new BehindSite();
 			Assert.True(site.LogOn(sWord + "@example.org", "Pw" + sWord));
 			Assert.True(Lists(Search(site, sWord), ixA) && Lists(site.sBody, ixB), "a word of the titles");

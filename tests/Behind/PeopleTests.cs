@@ -61,10 +61,12 @@ namespace Tests.Behind
 		// virtual); his id from the list of people.
 		internal static int NewPerson(BehindSite admin, string sName, string sEmail, int nType, string sPassword)
 		{
-			// A form posted twice with the same persontimestamp saves once: one form a second.
+			// A form posted twice with the same persontimestamp saves once: one form a second. The
+			// password box is ticked with a password typed, as the page's script ticks it.
 			System.Threading.Thread.Sleep(1000);
 			admin.Get("default.asp?pg=pgCreateAccount&pgBack=pgPeople");
-			PostForm(admin, "preSignup", "sFullName", sName, "sEmail", sEmail, "nType", nType.ToString(), "sPassword1", sPassword, "sPassword2", sPassword, "OK", "OK");
+			PostForm(admin, "preSignup", "sFullName", sName, "sEmail", sEmail, "nType", nType.ToString(),
+				"bPassword", sPassword.Length > 0 ? "1" : null, "sPassword1", sPassword, "sPassword2", sPassword, "OK", "OK");
 			Assert.Equal(200, admin.nStatus);
 			return IxPerson(admin, sName);
 		}
