@@ -93,14 +93,7 @@ namespace Tests.Behind
 		public void AProjectGetsAPercentOfAPersonsTime()
 		{
 			BehindSite site = BehindSite.Admin();
-			site.Get("default.asp?pg=pgProjectPercentTimes");
-			Assert.Equal(302, site.nStatus);
-			string sSchedule = site.sLocation.TrimStart('/');
-			string ixPerson = Regex.Match(sSchedule, "ixPerson=(\\d+)").Groups[1].Value;
-			site.Get(sSchedule);
-			foreach (Match m in Regex.Matches(site.sBody, "pgDeleteProjectPercentTime&amp;ixPerson=\\d+&amp;ixProjectPercentTime=(\\d+)"))
-				site.Post("default.asp?pg=pgDeleteProjectPercentTime", "pre", "preDeleteProjectPercentTime", "ixProjectPercentTime", m.Groups[1].Value,
-					"fAlaCarte", "0", "ixPerson", ixPerson, "OK", "OK");
+			string ixPerson = PercentTimesCleared(site), sSchedule = "default.asp?pg=pgWorkingSchedule&ixPerson=" + ixPerson;
 			site.Get("default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=-1");
 			Assert.Contains("name=\"nPercent\"", site.sBody);
 			string sEdit = "default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=-1";
@@ -112,6 +105,49 @@ namespace Tests.Behind
 			Assert.Equal(302, site.nStatus);
 			site.Get(sSchedule);
 			Assert.Contains("<td > 35% </td>", Regex.Replace(site.sBody, "\\s+", " "));
+		}
+
+		[Fact]
+		public void APersonsPercentOfTimeOnAProjectBringsItsMilestoneIn()
+		{
+			BehindSite site = BehindSite.Admin();
+			int ixFixFor = NewMilestone(site);
+			NewCase(site, ixFixFor, "40");
+			string ixPerson = PercentTimesCleared(site);
+			SetPercentTime(site, ixPerson, "0", "0", "20");
+			double dtAllOther = ShipDate(site, ixFixFor);
+			SetPercentTime(site, ixPerson, "-1", "1", "80");
+			SetPercentTime(site, ixPerson, "0", "0", "20");
+			Assert.True(ShipDate(site, ixFixFor) < dtAllOther);
+		}
+
+		// Deletes the logged-on person's project percent times through their schedule page; his ixPerson.
+		static string PercentTimesCleared(BehindSite site)
+		{
+			site.Get("default.asp?pg=pgProjectPercentTimes");
+			Assert.Equal(302, site.nStatus);
+			string ixPerson = Regex.Match(site.sLocation, "ixPerson=(\\d+)").Groups[1].Value;
+			site.Get(site.sLocation.TrimStart('/'));
+			foreach (Match m in Regex.Matches(site.sBody, "pgDeleteProjectPercentTime&amp;ixPerson=\\d+&amp;ixProjectPercentTime=(\\d+)"))
+				site.Post("default.asp?pg=pgDeleteProjectPercentTime", "pre", "preDeleteProjectPercentTime", "ixProjectPercentTime", m.Groups[1].Value,
+					"fAlaCarte", "0", "ixPerson", ixPerson, "OK", "OK");
+			return ixPerson;
+		}
+
+		// Posts the percent time form: a new one (-1) for ixProject, or 0 for all other projects.
+		static void SetPercentTime(BehindSite site, string ixPerson, string ixProjectPercentTime, string ixProject, string nPercent)
+		{
+			site.Post("default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=" + ixProjectPercentTime, "pre", "preEditProjectPercentTime",
+				"pg", "pgEditProjectPercentTime", "ixProjectPercentTime", ixProjectPercentTime, "fAlaCarte", "0", "ixPerson", ixPerson, "ixProject", ixProject,
+				"nPercent", nPercent, "OK", "OK");
+			Assert.Equal(302, site.nStatus);
+		}
+
+		// When the milestone ships in half the simulations (ms), from its ship date graph.
+		static double ShipDate(BehindSite site, int ixFixFor)
+		{
+			string sGraph = System.Web.HttpUtility.UrlDecode(site.Get("default.asp?pg=pgGraphVars&nGraphType=1&ixPriority=7&ixFixFor=" + ixFixFor));
+			return double.Parse(Regex.Match(sGraph, "<num name='x'>([0-9.]+)</num><num name='y'>50</num>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		// A new case of Sample Project (1) in milestone ixFixFor with the estimate sHours, through the case form.

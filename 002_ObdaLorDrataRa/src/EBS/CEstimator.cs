@@ -124,7 +124,7 @@ namespace ObdaLor.DrataRa
 				return (CSimulation[])o;
 			CSimulation[] rgsim = RawAllSimsCache(ixPriority, dt);
 			if (g_oFragmentCache != null)
-				g_oFragmentCache.Store("AllSimsCache", sParams, rgsim, "Bug,FixFor,WorkingSchedule,Holiday,Person", (int)CacheFormat.Memory, false);
+				g_oFragmentCache.Store("AllSimsCache", sParams, rgsim, "Bug,FixFor,WorkingSchedule,ProjectPercentTime,Holiday,Person", (int)CacheFormat.Memory, false);
 			return rgsim;
 		}
 
@@ -157,6 +157,7 @@ namespace ObdaLor.DrataRa
 				CWorkingSchedule ws = new CWorkingSchedule();
 				ws.Load(ixPerson);
 				CHoliday[] rgHoliday = HolidaysOf(ixPerson);
+				WasabiDictionary<int> dictPercent = CProjectPercentTime.GetDictPercentTime(ixPerson);
 				double[] rghrSoFar = new double[50];
 				System.DateTime[] rgdtSoFar = new System.DateTime[50];
 				for (int i = 0; i < 50; i++)
@@ -167,7 +168,7 @@ namespace ObdaLor.DrataRa
 					List<CEstimatedTask> listFixFor = new List<CEstimatedTask>();
 					for (; iTask < listTasks.Count && listTasks[iTask].ixFixFor == ixFixFor; iTask++)
 						listFixFor.Add(listTasks[iTask]);
-					listSim.Add(Simulate(ixFixFor, ixPerson, ws, rgHoliday, CEstimatedTask.WorkingHoursSims(listFixFor.ToArray()), rgdtSoFar));
+					listSim.Add(Simulate(ixFixFor, ixPerson, ws, dictPercent, rgHoliday, listFixFor.ToArray(), rgdtSoFar));
 				}
 			}
 			return listSim.ToArray();
@@ -185,16 +186,28 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// One milestone's outcomes for a developer, who starts each outcome where the previous
-		/// milestone's same outcome ended (rgdtSoFar, moved on to this one's ends).
+		/// milestone's same outcome ended (rgdtSoFar, moved on to this one's ends). Each case's
+		/// hours take the person's percent of time for its project (dictPercent), where one is
+		/// set, else the share for all other projects.
 		/// </summary>
-		private CSimulation Simulate(int ixFixFor, int ixPerson, CWorkingSchedule ws, CHoliday[] rgHoliday, double[] rghr, System.DateTime[] rgdtSoFar)
+		private CSimulation Simulate(int ixFixFor, int ixPerson, CWorkingSchedule ws, WasabiDictionary<int> dictPercent, CHoliday[] rgHoliday, CEstimatedTask[] rgtask, System.DateTime[] rgdtSoFar)
 		{
+			double[] rghr = CEstimatedTask.WorkingHoursSims(rgtask), rghrAtShare = new double[rghr.Length];
+			double nShare = 1;
+			foreach (CEstimatedTask task in rgtask)
+			{
+				string sProject = Conversion.CStr(task.ixProject);
+				double nShareTask = (dictPercent.Exists(sProject) ? dictPercent[sProject] : ws.nPercentTimeAllOtherProjects) / 100.0;
+				double[] rghrTask = CEstimatedTask.WorkingHoursSims(new CEstimatedTask[] { task });
+				for (int i = 0; i < rghr.Length; i++)
+					rghrAtShare[i] += rghrTask[i] / nShareTask;
+				nShare = System.Math.Min(nShare, nShareTask);
+			}
 			CSetCWarning setwarning = new CSetCWarning();
 			CDelay[] rgdelay = new CDelay[rghr.Length];
 			System.DateTime[] rgdtEnd = new System.DateTime[rghr.Length];
 			CFixFor fixfor = GetCachedFixFor(ixFixFor);
 			bool fWorks = ws.HoursPerDay() > 0 && System.Array.IndexOf(ws.rgWorkdays, true) >= 0;
-			double nShare = ws.nPercentTimeAllOtherProjects / 100.0;
 			int cZeros = 0;
 			if (!fWorks)
 				setwarning.Add(new CWarning(WarningReason.NoWorkingTime, ixPerson));
@@ -215,7 +228,7 @@ namespace ObdaLor.DrataRa
 					rgdtEnd[i] = Information.vbInvalidDate;
 				else
 				{
-					rgdtEnd[i] = ws.DtFromRelativeHrs(rghr[i] / nShare, dtStart, rgHoliday);
+					rgdtEnd[i] = ws.DtFromRelativeHrs(rghrAtShare[i], dtStart, rgHoliday);
 					rgdtSoFar[i] = rgdtEnd[i];
 					if (rgdtEnd[i] > dtStart.AddYears(10))
 						setwarning.Add(new CWarning(WarningReason.DistantFuture, ixPerson));
