@@ -622,8 +622,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas, milestones and permissions, the new one (-1) the global
-		/// milestones.
+		/// existing project also shows its areas, milestones and permissions, the new one (-1) its initial
+		/// permissions and the global milestones.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -653,6 +653,12 @@ namespace ObdaLor.DrataRa
 			DlgItemBegin(FB_PRIMARY_CONTACT);
 			DlgListOfNames("ixPersonOwner", fNew ? GetPersonID() : oProject.ixPersonOwner, FB_PROJECT_PRIMARY_CONTACT, false, false, true, false, "filter", MAX_DB_INDEX_FETCH);
 			DlgItemEnd();
+			if (fNew)
+			{
+				DlgItemBegin(FB_INITIAL_PERMISSIONS + ":");
+				UI.PermissionEditor.CloneUI(ACLSection.Project);
+				DlgItemEnd();
+			}
 			DlgOKCancel();
 			DlgEnd();
 			Response.Write("</form>");
@@ -700,6 +706,10 @@ namespace ObdaLor.DrataRa
 				if (!oProject.CreateNewProject(Request["sProject"], IntRequest("ixPersonOwner"), false, null, ref errName, ref errMain))
 				{
 					pg = "pgEditProject";
+				}
+				else
+				{
+					UI.PermissionEditor.SetInitialPermissionsFromRequest(ACLSection.Project, oProject.ixProject);
 				}
 			}
 		}
