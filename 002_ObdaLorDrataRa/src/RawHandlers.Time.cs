@@ -197,14 +197,9 @@ namespace ObdaLor.DrataRa
 			holiday.sHoliday = Request["sHolidayToEdit"] ?? "";
 			holiday.dtHoliday = UTCDateTimeRequest("dtHolidayToEdit", "dtTimeToEdit");
 			holiday.dtHolidayEnd = UTCDateTimeRequest("dtHolidayEndToEdit", "dtEndTimeToEdit");
-			if (holiday.dtHoliday == Information.vbInvalidDate)
+			if (!OurIsDate(holiday.dtHoliday, ref errDate) | !OurIsDate(holiday.dtHolidayEnd, ref errDate2))
 			{
-				errDate = FB_DATE;
 				return false;
-			}
-			if (holiday.dtHolidayEnd == Information.vbInvalidDate)
-			{
-				holiday.dtHolidayEnd = holiday.dtHoliday;
 			}
 			if (BoolRequest("fAllDay"))
 			{

@@ -227,7 +227,7 @@ namespace Tests.Behind
 				"sHolidayToEdit", sHoliday, "dtHolidayToEdit", "mm/dd/yyyy", "dtTimeToEdit", "hh:mm AM", "dtHolidayEndToEdit", "mm/dd/yyyy", "dtEndTimeToEdit", "hh:mm AM", "fAllDay", "1" };
 			site.Post("default.asp", rgPane);
 			Assert.Contains("<sId><![CDATA[dtHolidayToEdit]]></sId>", site.sBody);
-			rgPane[15] = "07/04/2031";
+			rgPane[15] = rgPane[19] = "07/04/2031";
 			site.Post("default.asp", rgPane);
 			Assert.Contains(sHoliday, site.sBody);
 			int ixHoliday = RowId(site, "HolidayTable", sHoliday);
