@@ -1,4 +1,5 @@
 using Wasabi.Runtime;
+using Wasabi.Runtime.Functional;
 using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa
@@ -532,7 +533,11 @@ namespace ObdaLor.DrataRa
 				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
 				case RepositoryType.Mercurial: RepositoryFirstEditMercurial(); break;
 				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
-				default: RepositoryFirstEditContent(repo, "", "", ""); break;
+				case RepositoryType.SVN: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub(RepositorySVNDiffLogLinkRows))); break;
+				case RepositoryType.VSS: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub(RepositoryVSSDiffLogLinkRows))); break;
+				case RepositoryType.CVS: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "CVSweb", "http://www.freebsd.org/projects/cvsweb.html", "http://www.example.org/cgi-bin/cvsweb.cgi/", FB_CVSWEB_PATH)); break;
+				case RepositoryType.Perforce: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "P4Web", "http://www.perforce.com/", "http://www.example.org:8080/", FB_P4WEB_PATH)); break;
+				default: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "Team System Web Access", "http://www.microsoft.com/", "http://www.example.org:8090/", FB_TFS_PATH)); break;
 			}
 			Response.Write("</form>");
 		}
