@@ -1,4 +1,5 @@
 using Wasabi.Runtime;
+using Wasabi.Runtime.Functional;
 using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa
@@ -532,7 +533,11 @@ namespace ObdaLor.DrataRa
 				case RepositoryType.Vault: RepositoryFirstEditVault(); break;
 				case RepositoryType.Mercurial: RepositoryFirstEditMercurial(); break;
 				case RepositoryType.Unknown: RepositoryFirstEditUnknown(repo); break;
-				default: RepositoryFirstEditContent(repo, "", "", ""); break;
+				case RepositoryType.SVN: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub(RepositorySVNDiffLogLinkRows))); break;
+				case RepositoryType.VSS: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub(RepositoryVSSDiffLogLinkRows))); break;
+				case RepositoryType.CVS: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "CVSweb", "http://www.freebsd.org/projects/cvsweb.html", "http://www.example.org/cgi-bin/cvsweb.cgi/", FB_CVSWEB_PATH)); break;
+				case RepositoryType.Perforce: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "P4Web", "http://www.perforce.com/", "http://www.example.org:8080/", FB_P4WEB_PATH)); break;
+				default: RepositoryFirstEditContent(repo, "", "", Response.PictureOf(new Sub<string, string, string, string>(RepositoryStandardDiffLogLinkRows), "Team System Web Access", "http://www.microsoft.com/", "http://www.example.org:8090/", FB_TFS_PATH)); break;
 			}
 			Response.Write("</form>");
 		}
@@ -622,8 +627,8 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// The form of a project (ixProject -1: a new one): its name and primary contact; an
-		/// existing project also shows its areas, milestones and permissions, the new one (-1) the global
-		/// milestones.
+		/// existing project also shows its areas, milestones and permissions, the new one (-1) its initial
+		/// permissions and the global milestones.
 		/// </summary>
 		[CodeGenerator("defaultrunner", "Normal"), UseAlias]
 		internal void RawpgEditProject()
@@ -653,6 +658,12 @@ namespace ObdaLor.DrataRa
 			DlgItemBegin(FB_PRIMARY_CONTACT);
 			DlgListOfNames("ixPersonOwner", fNew ? GetPersonID() : oProject.ixPersonOwner, FB_PROJECT_PRIMARY_CONTACT, false, false, true, false, "filter", MAX_DB_INDEX_FETCH);
 			DlgItemEnd();
+			if (fNew)
+			{
+				DlgItemBegin(FB_INITIAL_PERMISSIONS + ":");
+				UI.PermissionEditor.CloneUI(ACLSection.Project);
+				DlgItemEnd();
+			}
 			DlgOKCancel();
 			DlgEnd();
 			Response.Write("</form>");
@@ -700,6 +711,10 @@ namespace ObdaLor.DrataRa
 				if (!oProject.CreateNewProject(Request["sProject"], IntRequest("ixPersonOwner"), false, null, ref errName, ref errMain))
 				{
 					pg = "pgEditProject";
+				}
+				else
+				{
+					UI.PermissionEditor.SetInitialPermissionsFromRequest(ACLSection.Project, oProject.ixProject);
 				}
 			}
 		}
