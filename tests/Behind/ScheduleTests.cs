@@ -30,7 +30,7 @@ namespace Tests.Behind
 				"sHolidayToEdit", sHoliday, "dtHolidayToEdit", "12/24/2030", "dtHolidayEndToEdit", "12/26/2030", "fAllDay", "1");
 			Assert.Contains(sHoliday, site.sBody);
 			site.Post("default.asp", "pre", "preNewHoliday", "pg", "pgEditHoliday", "fAlaCarte", "1", "ixPersonToEdit", "0",
-				"sHolidayToEdit", "", "dtHolidayToEdit", "12/24/2030", "fAllDay", "1");
+				"sHolidayToEdit", "", "dtHolidayToEdit", "12/24/2030", "dtHolidayEndToEdit", "12/24/2030", "fAllDay", "1");
 			Assert.Contains("<sId><![CDATA[sHolidayToEdit]]></sId>", site.sBody);
 			site.Get("default.asp?pg=pgWorkingSchedule");
 			Assert.Contains(sHoliday, site.sBody);
