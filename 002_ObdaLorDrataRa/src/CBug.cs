@@ -1083,7 +1083,9 @@ namespace ObdaLor.DrataRa
 			fOpen = false;
 			ixPersonClosedBy = ixPerson;
 			dtClosed = Dates.UTCNow();
-			return Save(BugAction.Close, "Closed", ixPerson, sEvent, "", fEmail, fExternal, null);
+			int ixBugEvent = Save(BugAction.Close, "Closed", ixPerson, sEvent, "", fEmail, fExternal, null);
+			CPersonList.StopAllWorkOnBug(ixBug);
+			return ixBugEvent;
 		}
 
 		/// <summary>

@@ -1185,11 +1185,25 @@ namespace ObdaLor.DrataRa
         internal static void StopAllWorkOnBug(int ixBug)
         {
             CCmd cmd;
+            RecordSet rs;
+            List<int> listPeople = new List<int>();
+            cmd = __Global.__Current.GetCmd("SELECT ixPerson FROM Person WHERE ixBugWorkingOn = ?", "I");
+            cmd.SetParam(1, ixBug);
+            for (rs = cmd.Execute(); !rs.EOF; rs.MoveNext())
+            {
+                listPeople.Add(__Global.__Current.NullToZero(rs["ixPerson"]));
+            }
+            __Global.__Current.CloseRS(ref rs);
             // Everyone working on this bug is cleared at once. Passing 0 clears nothing, because 0
             // is the "not working on anything" value written here.
             cmd = __Global.__Current.GetCmd("UPDATE Person SET ixBugWorkingOn = 0 WHERE ixBugWorkingOn = ?", "I");
             cmd.SetParam(1, ixBug);
             cmd.ExecuteNonQuery(CacheClear.None);
+            // Their running intervals end as stopping work ends them.
+            foreach (int ixPerson in listPeople)
+            {
+                CTimeInterval.WorkOn(ixPerson, 0);
+            }
         }
 
         internal static void DeleteUnconfirmedCommunity()

@@ -98,7 +98,7 @@ namespace Tests.Behind
 			PostForm(site, "formWithProject", rg.ToArray());
 		}
 
-		static string Unique(string s) { return s + " " + Guid.NewGuid().ToString("N").Substring(0, 10); }
+		public static string Unique(string s) { return s + " " + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
 		[Fact]
 		public void ANewCaseShowsItsFieldsItsTagsAndItsFile()
