@@ -143,6 +143,7 @@ namespace ObdaLor.DrataRa {
 				cmdUpdate.SetParam(1, bugParent.ixBug);
 				cmdUpdate.SetParam(2, bugParent.ixBug);
 				cmdUpdate.ExecuteNonQuery();
+				bugParent.ixBugRoot = bugParent.ixBug;
 			}
 
 			// Shift all bug boundaries to the right of bugParent.iSetRight over to the right by iSetWidth to prepare for the insert
@@ -159,7 +160,8 @@ namespace ObdaLor.DrataRa {
 
 			// The child subtree starts at 0, so adding the parent's old iSetRight puts it in the
 			// gap just opened. Example: parent 0..1 with a child of 0..3 gives the parent 0..5 and
-			// the child 1..4. The subtree also moves into the parent's tree.
+			// the child 1..4. The subtree also moves into the parent's tree. A child with no stored
+			// root is the root of its own set, as CNestedSetQueryResult reads it.
 			cmdShiftRightParent = __Global.__Current.GetCmd("UPDATE Bug SET"
 				+ "\tiSetLeft = iSetLeft + " + bugParent.iSetRight
 				+ ", \t\tiSetRight = iSetRight + " + bugParent.iSetRight
@@ -167,7 +169,7 @@ namespace ObdaLor.DrataRa {
 				+ "\tixBugRoot = ? AND "
 				+ "\t\tiSetLeft BETWEEN ? AND ?", "IIII");
 			cmdShiftRightParent.SetParam(1, bugParent.ixBugRoot);
-			cmdShiftRightParent.SetParam(2, bug.ixBugRoot);
+			cmdShiftRightParent.SetParam(2, bug.ixBugRoot > 0 ? bug.ixBugRoot : bug.ixBug);
 			cmdShiftRightParent.SetParam(3, bug.iSetLeft);
 			cmdShiftRightParent.SetParam(4, bug.iSetRight);
 			cmdShiftRightParent.ExecuteNonQuery();

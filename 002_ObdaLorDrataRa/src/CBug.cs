@@ -522,7 +522,6 @@ namespace ObdaLor.DrataRa
 		{
 			CBug bugChild;
 			Hashtable setKeep = new Hashtable();
-			CCmd cmd;
 			if (ixBug < 1 || rgixChildren == null)
 			{
 				rgixChildrenRequest = rgixChildren;
@@ -536,18 +535,13 @@ namespace ObdaLor.DrataRa
 					continue;
 				}
 				setKeep[ix] = true;
-				cmd = g.GetCmd("UPDATE Bug SET ixBugParent = ? WHERE ixBug = ?", "II");
-				cmd.SetParam(1, ixBug);
-				cmd.SetParam(2, ix);
-				cmd.ExecuteNonQuery();
+				BugOutlineUpdate.AppendToParent(ix, ixBug);
 			}
 			foreach (int ix in ChildIds(ixBug))
 			{
 				if (!setKeep.ContainsKey(ix))
 				{
-					cmd = g.GetCmd("UPDATE Bug SET ixBugParent = 0 WHERE ixBug = ?", "I");
-					cmd.SetParam(1, ix);
-					cmd.ExecuteNonQuery();
+					BugOutlineUpdate.RemoveFromParent(ix);
 				}
 			}
 			rgixChildrenRequest = null;
@@ -756,7 +750,7 @@ namespace ObdaLor.DrataRa
 		// -------------------------------------------------------------
 		// Saving
 		// -------------------------------------------------------------
-		private static readonly string[] rgsColumns = new string[] { "fOpen", "dtOpened", "sTitle", "sOriginalTitle", "ixBugEventLatestText", "sLatestTextSummary", "ixProject", "ixArea", "ixPersonOpenedBy", "ixPersonCommunityOpenedBy", "ixPersonAssignedTo", "ixPersonResolvedBy", "ixPersonClosedBy", "ixPersonLastEditedBy", "ixStatus", "ixPriority", "ixFixFor", "sVersion", "sComputer", "hrsOrigEst", "hrsCurrEst", "hrsElapsed", "hrsElapsedExtra", "c", "sCustomerEmail", "ixCategory", "dtResolved", "dtClosed", "ixMailbox", "ixBugEventLatest", "fEstLocked", "sTicket", "sReleaseNotes", "ixDiscussTopic", "dtDue", "ixBugParent" };
+		private static readonly string[] rgsColumns = new string[] { "fOpen", "dtOpened", "sTitle", "sOriginalTitle", "ixBugEventLatestText", "sLatestTextSummary", "ixProject", "ixArea", "ixPersonOpenedBy", "ixPersonCommunityOpenedBy", "ixPersonAssignedTo", "ixPersonResolvedBy", "ixPersonClosedBy", "ixPersonLastEditedBy", "ixStatus", "ixPriority", "ixFixFor", "sVersion", "sComputer", "hrsOrigEst", "hrsCurrEst", "hrsElapsed", "hrsElapsedExtra", "c", "sCustomerEmail", "ixCategory", "dtResolved", "dtClosed", "ixMailbox", "ixBugEventLatest", "fEstLocked", "sTicket", "sReleaseNotes", "ixDiscussTopic", "dtDue" };
 
 		private object ColumnValue(string sColumn)
 		{
@@ -862,6 +856,11 @@ namespace ObdaLor.DrataRa
 			ixPersonLastEditedBy = ixPerson;
 			sChanges = DescribeChanges();
 			CommitRow();
+			// The parent is stored with the nested set that places the case under it.
+			if ((bugOrig == null ? 0 : bugOrig.ixBugParent) != ixBugParent)
+			{
+				if (ixBugParent > 0) BugOutlineUpdate.AppendToParent(ixBug, ixBugParent); else BugOutlineUpdate.RemoveFromParent(ixBug);
+			}
 			if (bugOrig == null || bugOrig.sTitle != sTitle)
 			{
 				UpdateTitleWords();

@@ -23,5 +23,24 @@ namespace Tests.Behind
 			Assert.Matches("<td>Ada Admin</td><td>[^<]+</td><td>[^<]+</td>", site.sBody);
 			Assert.DoesNotMatch("<td>Ada Admin</td><td>[^<]+</td><td></td>", site.sBody);
 		}
+
+		[Fact]
+		public void AParentSetOnACaseBringsItsFamilyIntoTheOutlineUntilItIsCleared()
+		{
+			BehindSite site = BehindSite.Admin();
+			string ixArea, ixProject = Convert.ToString(CaseTests.NewProject(site, CaseTests.Unique("Family"), out ixArea));
+			int ixParent = CaseTests.NewCase(site, CaseTests.Unique("Parent"), "ixProject", ixProject, "ixArea", ixArea, "ixCategory", "1");
+			int ixChild = CaseTests.NewCase(site, CaseTests.Unique("Child"), "ixProject", ixProject, "ixArea", ixArea, "ixCategory", "3");
+			CaseTests.Act(site, ixChild, "edit", "ixBugParent", Convert.ToString(ixParent));
+			CaseTests.OpenCasesFilter(site, "ixProject", ixProject, "ixCategory", "3");
+			site.Get("default.asp?pgx=FS&sView=grid-outline");
+			string sList = CaseTests.ListOf(site, "");
+			int iParent = sList.IndexOf("href=\"default.asp?" + ixParent + "\"");
+			Assert.True(iParent >= 0 && iParent < sList.IndexOf("href=\"default.asp?" + ixChild + "\""), "the Inquiry outline shows the parent with its subcase under it");
+			CaseTests.Act(site, ixChild, "edit", "ixBugParent", "");
+			sList = CaseTests.ListOf(site, "");
+			Assert.True(!sList.Contains("href=\"default.asp?" + ixParent + "\"") && sList.Contains("href=\"default.asp?" + ixChild + "\""), "the cleared parent is gone");
+			site.Get("default.asp?pgx=FS&sView=list");
+		}
 	}
 }

@@ -166,7 +166,7 @@ namespace Tests.Behind
 		}
 
 		// Makes the current filter all open cases, with rgOverride put in, through the filter form.
-		static void OpenCasesFilter(BehindSite site, params object[] rgOverride)
+		public static void OpenCasesFilter(BehindSite site, params object[] rgOverride)
 		{
 			List<object> rg = new List<object> { "OK", "OK" };
 			foreach (string s in new[] { "fOpenBugs", "fClosedBugs", "ixProject", "ixArea", "ixFixFor", "ixCategory", "ixStatus", "ixPriority", "ixPersonAssignedTo",
@@ -178,7 +178,7 @@ namespace Tests.Behind
 		}
 
 		// The cases the list shows (their numbers), after pre (a query) has run on pgList.
-		static string ListOf(BehindSite site, string sQuery)
+		public static string ListOf(BehindSite site, string sQuery)
 		{
 			site.Get("default.asp?pg=pgList" + sQuery);
 			Assert.Equal(200, site.nStatus);
@@ -250,7 +250,7 @@ namespace Tests.Behind
 		}
 
 		// A new project through the project form; its number and that of its area, from the new case form.
-		static int NewProject(BehindSite site, string sProject, out string ixArea)
+		public static int NewProject(BehindSite site, string sProject, out string ixArea)
 		{
 			site.Get("default.asp?pg=pgEditProject&ixProject=-1");
 			PostForm(site, "sProject", "sProject", sProject, "OK", "OK");
