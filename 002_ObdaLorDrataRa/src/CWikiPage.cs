@@ -412,9 +412,35 @@ namespace ObdaLor.DrataRa
 				return false;
 			}
 			DeleteDraft();
+			EmailSubscribers();
 			sResult = Conversion.CStr(nRevision);
 			sResultSecondary = URL();
 			return true;
+		}
+
+		/// <summary>
+		/// Mails each subscriber of the page but its editor, in his own language, that the page
+		/// changed, as CDiscussTopic mails the subscribers of a topic.
+		/// </summary>
+		private void EmailSubscribers()
+		{
+			__Global g = __Global.__Current;
+			string sLang = g.FB_LANGUAGE, sLocale = Strings.GetLocale(), sFullNameSender = g.GetMe().sFullName, sError = null;
+			string sURLUnsubscribe = g.GetURLPrefix() + "/default.asp?pre=preUnsubscribe&pg=pgWiki&command=view&ixWikiPage=" + ixWikiPage;
+			RecordSet rs = CPersonList.ListSubscribersToWikiPage(ixWikiPage);
+			while (!rs.EOF)
+			{
+				if (Conversion.CLng(rs["ixPerson"].Value) != g.GetPersonID())
+				{
+					g.LoadLanguageForPerson(Conversion.CLng(rs["ixPerson"].Value));
+					g.SendEmail(g.g_config.sReplyEmail, g.NullToBlank(rs["sEmail"]), g.Swap1(g.FB_ARTICLE_CHANGED, PrettyHeadline),
+						g.SwapN(g.FB_ARTICLE_EMAIL_BODY, sFullNameSender, PrettyHeadline, g.GetURLPrefix() + "/" + URL()) + "\n\n" + g.Swap1(g.FB_EMAIL_SUBSCRIBE_OUT_ARTICLE, sURLUnsubscribe),
+						MailType.Other, 0, ref sError);
+				}
+				rs.MoveNext();
+			}
+			g.CloseRS(ref rs);
+			g.LoadLanguageExplicit(sLang, sLocale);
 		}
 
 		/// <summary>Removes the page with its revisions, views, links, tags, subscriptions and drafts.</summary>

@@ -15,7 +15,7 @@ namespace Tests.Behind
 	// MAIL_RUN/mail/catchall/Maildir), on the copy of the site behind the licence check.
 	public class MailTests
 	{
-		static readonly string sRun = Environment.GetEnvironmentVariable("MAIL_RUN") ?? "/tmp/dratara-mail";
+		internal static readonly string sRun = Environment.GetEnvironmentVariable("MAIL_RUN") ?? "/tmp/dratara-mail";
 		static readonly string sSmtpPort = Environment.GetEnvironmentVariable("MAIL_SMTP_PORT") ?? "2525";
 		static readonly string sPop3Port = Environment.GetEnvironmentVariable("MAIL_POP3_PORT") ?? "1110";
 		static readonly string sPassword = Environment.GetEnvironmentVariable("MAIL_PASSWORD") ?? "dratara";
@@ -75,7 +75,7 @@ namespace Tests.Behind
 		}
 
 		// The site sends its mail through the SMTP host (pgSiteConfigure).
-		static BehindSite AdminWithMail()
+		internal static BehindSite AdminWithMail()
 		{
 			BehindSite site = BehindSite.Admin();
 			Submit(site, "default.asp?pg=pgSiteConfigure", "name=\"formWithSettings\"", "sSMTPServer", "", "sSMTPServerCustom", "127.0.0.1",
@@ -108,7 +108,7 @@ namespace Tests.Behind
 		}
 
 		// One heartbeat that runs (one holding the lock answers "#"): its answer.
-		static string Heartbeat(BehindSite site)
+		internal static string Heartbeat(BehindSite site)
 		{
 			for (int i = 0; i < 60 && site.Get("heartbeat.asp").Trim() == "#"; i++) Thread.Sleep(1000);
 			Assert.Equal(200, site.nStatus);
@@ -116,7 +116,7 @@ namespace Tests.Behind
 		}
 
 		// The mail the program sent to sTo holding sText (in the catch-all account), waiting for it.
-		static string SentMail(string sTo, string sText = "")
+		internal static string SentMail(string sTo, string sText = "")
 		{
 			for (int i = 0; i < 50; i++, Thread.Sleep(200))
 				foreach (string sFile in Directory.GetFiles(Path.Combine(sRun, "mail/catchall/Maildir/new")))

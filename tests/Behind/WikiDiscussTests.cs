@@ -166,6 +166,27 @@ namespace Tests.Behind
 			Assert.Equal("PNG", Encoding.ASCII.GetString(site.rgbBody, 1, 3));
 			Assert.Equal(site.rgbBody.Length, Encoding.ASCII.GetString(site.rgbBody).IndexOf("IEND") + 8);
 		}
+
+		[Fact]
+		public void AWikiPagesSubscriberIsMailedWhenAnotherPersonSavesIt()
+		{
+			BehindSite site = MailTests.AdminWithMail();
+			string sWord = Unique("zq"), sEmail = sWord + "@example.org";
+			PeopleTests.NewPerson(site, "Sub " + sWord, sEmail, 0, "Pw" + sWord);
+			string sRoot = NewWiki(site, Unique("Wiki"));
+			BehindSite subscriber = new BehindSite();
+			Assert.True(subscriber.LogOn(sEmail, "Pw" + sWord));
+			subscriber.Get(sRoot);
+			subscriber.Get(Link(subscriber, "default.asp\\?pre=preSubscribe[^\"]*"));
+			SaveWikiPage(site, sRoot, "Front " + sWord, "Changed by Ada " + sWord);
+			string sMail = null;
+			for (int i = 0; i < 5 && sMail == null; i++)
+			{
+				MailTests.Heartbeat(site);
+				sMail = MailTests.SentMail(sEmail, "Front " + sWord);
+			}
+			Assert.Contains("Ada Admin edited the article \"Front " + sWord + "\"", sMail);
+		}
 			// A new discussion group made through pgDiscussGroup (no approval needed); its id.
 		static string NewGroup(BehindSite site, string sUrlName)
 		{
@@ -252,5 +273,6 @@ namespace Tests.Behind
 			site.Get("default.asp?pg=pgDiscussGroups");
 			Assert.DoesNotContain(sUrlName, site.sBody);
 		}
+
 	}
 }
