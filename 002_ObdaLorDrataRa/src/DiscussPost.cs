@@ -58,5 +58,34 @@ namespace ObdaLor.DrataRa
 			Response.Write("</form>");
 			DiscussLayoutEnd();
 		}
+
+		/// <summary>
+		/// The form of a private reply to post ixDiscussTopic (preDiscussEmailReply, which goes back
+		/// to thread ixDiscussTopicParent of group ixDiscussGroup), with the error of one refused.
+		/// </summary>
+		[CodeGenerator("defaultrunner", "Public"), UseAlias]
+		internal void RawpgComposeEmailReply()
+		{
+			foreach (string sErr in new string[] { errMain, errEmail })
+			{
+				if (Strings.Len(sErr) > 0) Response.Write("<h3 style=\"color:red\">" + sErr + "</h3>");
+			}
+			Response.Write("<form method=\"post\" action=\"default.asp\">" + ProtectedFormPre("preDiscussEmailReply") + Forms.HiddenInput("pg", "pgDiscussThread")
+				+ Forms.HiddenInput("ixDiscussGroup", Conversion.CStr(ixDiscussGroup)) + Forms.HiddenInput("ixDiscussTopicParent", Conversion.CStr(ixDiscussTopicParent))
+				+ Forms.HiddenInput("ixDiscussTopic", Conversion.CStr(IntRequest("ixDiscussTopic"))) + Forms.HiddenInput("sUniqueEmail", VeryUniqueID()));
+			DlgBegin(FB_SEND_EMAIL);
+			foreach (string[] rgs in new string[][] { new string[] { FB_NAME, "sFullName" }, new string[] { FB_YOUR_EMAIL, "sFrom" }, new string[] { FB_SUBJECT, "sSubject" } })
+			{
+				DlgItemBegin(rgs[0]);
+				Response.Write("<input type=\"text\" class=\"dlgText\" name=\"" + rgs[1] + "\" size=\"60\" value=\"" + HtmlAttributeEncode(Request[rgs[1]] ?? "") + "\" />");
+				DlgItemEnd();
+			}
+			DlgItemBegin(FB_MESSAGE);
+			Response.Write("<textarea class=\"dlg\" name=\"sMessage\" rows=\"12\" cols=\"60\">" + UnicodeCleanTextArea(Request["sMessage"] ?? "") + "</textarea>");
+			DlgItemEnd();
+			DlgOKCancel();
+			DlgEnd();
+			Response.Write("</form>");
+		}
 	}
 }

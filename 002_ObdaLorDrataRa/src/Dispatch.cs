@@ -204,6 +204,7 @@ namespace ObdaLor.DrataRa
 				case "pgDiscussArchive": RunPgAs(PgAccess.Public, RawpgDiscussArchive); break;
 				case "pgDiscussThread": RunPgAs(PgAccess.Public, RawpgDiscussThread); break;
 				case "pgDiscussPost": RunPgAs(PgAccess.Public, RawpgDiscussPost); break;
+				case "pgComposeEmailReply": RunPgAs(PgAccess.Public, RawpgComposeEmailReply); break;
 				case "pgAlaCarteDiscussTopic": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgAlaCarteDiscussTopic); break;
 				case "pgDiscussGroup": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussGroup); break;
 				case "pgDiscussCustomize": RunPgAs(PgAccess.AnyKindOfAdmin, RawpgDiscussCustomize); break;

@@ -561,10 +561,13 @@ namespace ObdaLor.DrataRa
 		/// <summary>
 		/// Mails the author of post ixDiscussTopic the private answer typed (sFrom, sSubject,
 		/// sMessage); false with errEmail (the address) or errMain (the post) set when it cannot.
+		/// A form sent again (its sUniqueEmail) sends nothing more, and a visitor not logged on is
+		/// refused past CDiscussEmail's daily count (errMain).
 		/// </summary>
 		internal bool SendEmailReply(ref string errEmail, ref string errMain)
 		{
 			CDiscussTopic topic = new CDiscussTopic();
+			CDiscussEmail discussEmail = new CDiscussEmail();
 			if (!topic.Load(IntRequest("ixDiscussTopic")) || !topic.IsReadable() || !WellFormedEmail(topic.sEmail))
 			{
 				errMain = FB_NO_TO_ADDRESS;
@@ -575,7 +578,21 @@ namespace ObdaLor.DrataRa
 				errEmail = FB_NEED_VALID_RETURN_EMAIL;
 				return false;
 			}
-			return SendEmail(Request["sFrom"], topic.sEmail, Request["sSubject"], Request["sMessage"], MailType.Other, topic.ixDiscussTopic, ref errMain);
+			if (discussEmail.AlreadySent(Request["sUniqueEmail"]))
+			{
+				return true;
+			}
+			if (discussEmail.TooManyEmails(g_DiscussCookie, GetRemoteAddress()))
+			{
+				errMain = FB_TOO_MANY_EMAILS;
+				return false;
+			}
+			if (!SendEmail(Request["sFrom"], topic.sEmail, Request["sSubject"], Request["sMessage"], MailType.Other, topic.ixDiscussTopic, ref errMain))
+			{
+				return false;
+			}
+			discussEmail.Record(topic.ixDiscussTopic, g_DiscussCookie, Request["sUniqueEmail"], Request["sFullName"], Request["sFrom"], GetRemoteAddress());
+			return true;
 		}
 
 		// -------------------------------------------------------------

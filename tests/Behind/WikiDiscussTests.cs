@@ -274,5 +274,49 @@ namespace Tests.Behind
 			Assert.DoesNotContain(sUrlName, site.sBody);
 		}
 
+		[Fact]
+		public void APrivateReplyReachesTheAuthorOnceAndOnePastTheDailyCountIsRefused()
+		{
+			BehindSite site = MailTests.AdminWithMail();
+			string sUrlName = Unique("g"), sWord = Unique("zq"), sAuthor = sWord + "@example.org";
+			string ixGroup = NewGroup(site, sUrlName);
+			site.Get("default.asp?pg=pgDiscussGroup&ixDiscussGroup=" + ixGroup);
+			site.Get(HttpUtility.HtmlDecode(Regex.Match(site.sBody, "&#39;(default.asp\\?pg=pgPermissions[^&]*?(?:&amp;[^&#]*?)*?sView=PermissionsTablePublic[^#]*?iPermission=2[^#]*?)&#39;").Groups[1].Value));
+			BehindSite visitor = new BehindSite();
+			visitor.Get("default.asp?pg=pgDiscussPost&ixDiscussTopicParent=0&ixDiscussGroup=" + ixGroup);
+			string sThread = PostTopic(visitor, "sFullName", "Vera Visitor", "sEmail", sAuthor, "sHeadline", "Ask " + sWord, "sPost", "Mail me " + sWord);
+			string ixTopic = Regex.Match(visitor.Get(sThread), "discussTopic(\\d+)").Groups[1].Value;
+
+			// The rule counts a day's mail from one address, and the tests' visitors all come from
+			// 127.0.0.1: the mail of earlier runs is dated a day back.
+			MySql.Data.MySqlClient.MySqlConnectionStringBuilder csb = new MySql.Data.MySqlClient.MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
+			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
+			using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(csb.ConnectionString))
+			{
+				conn.Open();
+				new MySql.Data.MySqlClient.MySqlCommand("UPDATE DiscussEmail SET dt = DATE_SUB(dt, INTERVAL 1 DAY)", conn).ExecuteNonQuery();
+			}
+
+			// Another visitor answers privately seven times, the first form sent twice (as a refresh).
+			BehindSite sender = new BehindSite();
+			for (int i = 1; i <= 7; i++)
+			{
+				sender.Get("default.asp?pg=pgComposeEmailReply&ixDiscussGroup=" + ixGroup + "&ixDiscussTopicParent=" + ixTopic + "&ixDiscussTopic=" + ixTopic);
+				object[] rgForm = Form(sender, "preDiscussEmailReply", "sFullName", "Sam", "sFrom", "sam@example.org", "sSubject", "Re " + i + " " + sWord, "sMessage", "Privately " + sWord, "OK", "OK");
+				sender.Post("default.asp", rgForm);
+				if (i == 1) sender.Post("default.asp", rgForm);
+				Assert.Contains(i < 7 ? "Email sent" : "Too many emails", sender.sBody);
+			}
+			string sMail = null;
+			for (int i = 0; i < 5 && sMail == null; i++)
+			{
+				MailTests.Heartbeat(site);
+				sMail = MailTests.SentMail(sAuthor, "Subject: Re 6 " + sWord);
+			}
+			Assert.Contains("Privately " + sWord, sMail);
+			string[] rgsMail = System.Array.ConvertAll(System.IO.Directory.GetFiles(MailTests.sRun + "/mail/catchall/Maildir/new"), System.IO.File.ReadAllText);
+			Assert.Single(rgsMail, sFile => sFile.Contains("Subject: Re 1 " + sWord));
+			Assert.DoesNotContain(rgsMail, sFile => sFile.Contains("Subject: Re 7 " + sWord));
+		}
 	}
 }
