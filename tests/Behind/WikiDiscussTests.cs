@@ -301,7 +301,8 @@ namespace Tests.Behind
 			BehindSite sender = new BehindSite();
 			for (int i = 1; i <= 7; i++)
 			{
-				sender.Get("default.asp?pg=pgComposeEmailReply&ixDiscussGroup=" + ixGroup + "&ixDiscussTopicParent=" + ixTopic + "&ixDiscussTopic=" + ixTopic);
+				sender.Get(sThread);
+				sender.Get(HttpUtility.HtmlDecode(Regex.Match(sender.sBody, "default.asp\\?pg=pgComposeEmailReply[^\"]*").Value));
 				object[] rgForm = Form(sender, "preDiscussEmailReply", "sFullName", "Sam", "sFrom", "sam@example.org", "sSubject", "Re " + i + " " + sWord, "sMessage", "Privately " + sWord, "OK", "OK");
 				sender.Post("default.asp", rgForm);
 				if (i == 1) sender.Post("default.asp", rgForm);

@@ -189,6 +189,12 @@ namespace ObdaLor.DrataRa
 			Response.Write("<div class=\"discussBody" + sState + "\">" + TranslateTextIntoLinksImpl(0, StripBelow32(d.sPost), IsNormalUser(), false, false, IsNormalUser(), -1) + "</div>");
 			Response.Write("<div class=\"discussSign\">" + (IsNothingOrEmpty(d.sURL) || !IsLikelyURL(d.sURL) ? UnicodeClean(d.sFullName) : "<a href=\"" + HtmlAttributeEncode(GetCompleteURL(d.sURL)) + "\" rel=\"nofollow\">" + UnicodeClean(d.sFullName) + "</a>")
 				+ " &nbsp; " + CTZsDateTimeFromUTC(d.dt) + "</div>");
+			// A post that holds its author's address can be answered privately (pgComposeEmailReply).
+			if (WellFormedEmail(d.sEmail))
+			{
+				Response.Write("<div class=\"discussReply\"><a href=\"default.asp?pg=pgComposeEmailReply&amp;ixDiscussGroup=" + ixDiscussGroup + "&amp;ixDiscussTopicParent=" + ixDiscussTopicParent
+					+ "&amp;ixDiscussTopic=" + d.ixDiscussTopic + "\">" + FB_REPLY + "</a></div>");
+			}
 			if (IsDiscussGroupAdmin(ixDiscussGroup))
 			{
 				Response.Write("<div class=\"discussAdmin\">");
