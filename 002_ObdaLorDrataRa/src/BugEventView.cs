@@ -39,7 +39,7 @@ namespace ObdaLor.DrataRa
 		{
 			CBugEventList list = new CBugEventList();
 			if (!list.Load(bug.ixBug, fOrderAscending, fShowLastEvent)) return;
-			CBugEvent[] rgEvent = list.ToArray();
+			CBugEvent[] rgEvent = FilterVisibleEvents(bug, list.ToArray(), 0, false);
 			string[] rgsDisplay = BugEventDisplayArray(bug, rgEvent);
 			string[] rgsChanges = BugEventChangesArray(bug, rgEvent);
 			string[] rgsHeader = BugEventHeaderArray(bug, rgEvent);

@@ -45,7 +45,7 @@ namespace ObdaLor.DrataRa
 
 			if (bug.LoadFromTicket(sTicket))
 			{
-				RenderPublicBug(bug, "view", true);
+				RenderPublicBug(bug, "view", false);
 			}
 			else
 			{
