@@ -93,7 +93,11 @@ namespace ObdaLor.DrataRa
 		private string[] BugEventDisplayArray(CBug bug, CBugEvent[] rgEvent)
 		{
 			string[] rgs = new string[rgEvent.Length];
-			for (int i = 0; i < rgEvent.Length; i++) rgs[i] = rgEvent[i].RenderHTML();
+			for (int i = 0; i < rgEvent.Length; i++)
+			{
+				CBugEvent ev = rgEvent[i];
+				rgs[i] = (ev.ParseEmail() ? Response.PictureOf(delegate { BugDetailMailHeader(FB_FROM, ev.sFrom); BugDetailMailHeader(FB_TO, ev.sTo); BugDetailMailHeader(FB_CC, ev.sCC); BugDetailMailHeader(FB_BCC, ev.sBCC); BugDetailMailHeader(FB_SUBJECT, ev.sSubject); }) : "") + ev.RenderHTML();
+			}
 			return PluginBugEventDisplay(bug, rgEvent, rgs);
 		}
 

@@ -377,7 +377,7 @@ namespace ObdaLor.DrataRa
 			{
 				msgEmail = new Wasabi.Mail.Message(stream, true, true, false, null, "html");
 			}
-			sFrom = msgEmail.From;
+			sFrom = Strings.Len(msgEmail.From) > 0 ? "\"" + msgEmail.From + "\" <" + msgEmail.FromAddress + ">" : msgEmail.FromAddress;
 			sReplyTo = msgEmail.ReplyTo;
 			sSubject = msgEmail.Subject;
 			sTo = JoinAddresses(msgEmail.To);
