@@ -77,7 +77,17 @@ namespace ObdaLor.DrataRa
 				BugViewFieldExplicit("ixStatus", "", FB_STATUS, "", BugViewFieldEditable(dicts["status"])
 					? Response.PictureOf(delegate { DlgListOfStatuses(c.ixStatus, "", fMultipleBugs, dicts["status"] == "Resolve", dicts["status"] == "Active", false, "bugEditing", -1, sTab); })
 					: UnicodeClean(StatusName(c.ixStatus, !c.fOpen)));
-			if (!fMultipleBugs && dicts["duplicatesOf"] != "None") BugViewDuplicatesOfRow(dicts, sBugs);
+			if (!fMultipleBugs && dicts["duplicatesOf"] != "None")
+			{
+				// The duplicate names its original; the original lists its duplicates.
+				BugViewDuplicatesOfRow(dicts, sBugs);
+				string sDupes = "";
+				RecordSet rsDupes = CDuplicates.ListDuplicates(Conversion.CStr(c.ixBug));
+				for (; !rsDupes.EOF; rsDupes.MoveNext())
+					sDupes += (sDupes == "" ? "" : ", ") + BugLink("default.asp?" + NullToZero(rsDupes["ixBugDupe"]), NullToZero(rsDupes["ixBugDupe"]), Conversion.CStr(NullToZero(rsDupes["ixBugDupe"])), NullToZero(rsDupes["ixBugEventLatest"]), NullToZero(rsDupes["ixBugEventLastView"]), null);
+				CloseRS(ref rsDupes);
+				BugViewFieldExplicit("ixBugDupes", "", FB_DUPLICATES, "", sDupes);
+			}
 			if (dicts["category"] != "None")
 				BugViewFieldExplicit("ixCategory", "", FB_CATEGORY, "", BugViewFieldEditable(dicts["category"])
 					? Response.PictureOf(delegate { BugViewCategoryList(c.ixCategory, fMultipleBugs, sTab); })
