@@ -75,7 +75,7 @@ namespace Tests.Behind
 		}
 
 		// The site sends its mail through the SMTP host (pgSiteConfigure).
-		static BehindSite AdminWithMail()
+		internal static BehindSite AdminWithMail()
 		{
 			BehindSite site = BehindSite.Admin();
 			Submit(site, "default.asp?pg=pgSiteConfigure", "name=\"formWithSettings\"", "sSMTPServer", "", "sSMTPServerCustom", "127.0.0.1",
@@ -116,7 +116,7 @@ namespace Tests.Behind
 		}
 
 		// The mail the program sent to sTo holding sText (in the catch-all account), waiting for it.
-		static string SentMail(string sTo, string sText = "")
+		internal static string SentMail(string sTo, string sText = "")
 		{
 			for (int i = 0; i < 50; i++, Thread.Sleep(200))
 				foreach (string sFile in Directory.GetFiles(Path.Combine(sRun, "mail/catchall/Maildir/new")))
@@ -128,7 +128,7 @@ namespace Tests.Behind
 		}
 
 		// A case made from a mail to a new mailbox (which auto-replies): its number.
-		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
+		internal static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
 		{
 			string sAccount = NewMailbox(site, rgsMailbox);
 			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
