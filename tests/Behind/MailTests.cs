@@ -128,7 +128,7 @@ namespace Tests.Behind
 		}
 
 		// A case made from a mail to a new mailbox (which auto-replies): its number.
-		static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
+		internal static string NewCaseByMail(BehindSite site, string sCustomer, string sTitle, params string[] rgsMailbox)
 		{
 			string sAccount = NewMailbox(site, rgsMailbox);
 			SendMail(sCustomer, sAccount + "@" + sDomain, sTitle, "Help with " + sTitle);
