@@ -78,6 +78,9 @@ namespace ObdaLor.DrataRa
 			NewAccount(errName, ref errEmail, errPassword, errHomepage, errLicense, errAdmin);
 		}
 
+		// prePrefs turned the person it saved inactive: pgPeople confirms it (ConfirmDeactivated).
+		private bool fDeactivated;
+
 		/// <summary>
 		/// Saves the preferences form (prePrefs) or the first administrator's account
 		/// (prePrefsAdmin) for the person it posts; a failed save shows the form again with the
@@ -94,6 +97,7 @@ namespace ObdaLor.DrataRa
 				person = new CPerson();
 				if (person.Load(IntRequest("ixPerson")))
 				{
+					fDeactivated = !person.fDeleted;
 					person.LoadFromRequest();
 					if (!person.Modify(person.ixPerson, default(bool?), default(bool?), default(bool?)))
 					{
@@ -104,6 +108,7 @@ namespace ObdaLor.DrataRa
 					{
 						LoadLanguage();
 					}
+					fDeactivated = fDeactivated && person.fDeleted;
 				}
 				DbSession()["personTimeStamp"] = Request["persontimestamp"];
 			}
@@ -155,7 +160,7 @@ namespace ObdaLor.DrataRa
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
 		internal void RawpgPeople()
 		{
-			ListPeople();
+			if (fDeactivated) ConfirmDeactivated(); else ListPeople();
 		}
 
 		[CodeGenerator("defaultrunner", "Admin"), UseAlias]
