@@ -689,6 +689,7 @@ namespace ObdaLor.DrataRa
 				person = new CPerson();
 				person.sFullName = LdapProperty(res, ldapSettings.sNameAttribute);
 				if (Strings.Len(person.sFullName) == 0) person.sFullName = GetLDAPUserName(sPerson);
+				person.sFullName = CPersonList.SafePersonName(person.ixPerson, person.sFullName);
 				person.sPhone = LdapProperty(res, ldapSettings.sTelephoneAttribute);
 				person.sEmail = LdapProperty(res, ldapSettings.sEmailAttribute);
 				person.sLDAPUid = GetDomainUser(sPerson);

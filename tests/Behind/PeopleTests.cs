@@ -274,17 +274,24 @@ namespace Tests.Behind
 		// would send it): the queue keeps the headers in sHeaders and the body in sMessage.
 		static string QueuedLink(string sEmail)
 		{
-			MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
-			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
-			using (MySqlConnection conn = new MySqlConnection(csb.ConnectionString))
+			using (MySqlConnection conn = BehindDb())
 			{
-				conn.Open();
 				MySqlCommand cmd = new MySqlCommand("SELECT CONCAT(sHeaders, sMessage) FROM MailQueue WHERE sHeaders LIKE @sTo ORDER BY ixMailQueue DESC LIMIT 1", conn);
 				cmd.Parameters.AddWithValue("@sTo", "%To: " + sEmail + "%");
 				Match m = Regex.Match(Convert.ToString(cmd.ExecuteScalar()), "default\\.asp\\?RP\\d+X\\S+");
 				Assert.True(m.Success, "a mail with a link is queued for " + sEmail);
 				return m.Value;
 			}
+		}
+
+		// The database of the copy of the site behind the licence check, open.
+		static MySqlConnection BehindDb()
+		{
+			MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
+			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
+			MySqlConnection conn = new MySqlConnection(csb.ConnectionString);
+			conn.Open();
+			return conn;
 		}
 
 		[Fact]
@@ -378,18 +385,28 @@ namespace Tests.Behind
 			}
 		}
 
-		// The directory of ./ldap-host.sh: one person, lena.
+		// The directory of ./ldap-host.sh: one person, lena (cn "Lena Ldap").
+		static readonly string sLdapPassword = Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "LdapPass1";
+
+		// Log-on through that directory, with the settings rgNameValue besides.
+		static void ConfigureLdap(BehindSite admin, params string[] rgNameValue)
+		{
+			List<string> rg = new List<string> { "iAuthType", "2", "sLDAPCustomUrl", "LDAP://127.0.0.1:" + (Environment.GetEnvironmentVariable("LDAP_PORT") ?? "3389") + "/o=example",
+				"sLDAPCustomUserTemplate", "uid=^USER,ou=people,o=example", "sLDAPCustomValidateFilter", "(uid=^USER)",
+				"sLDAPCustomNameAttribute", "cn", "sLDAPCustomTelephoneAttribute", "telephoneNumber", "sLDAPCustomEmailAttribute", "mail" };
+			rg.AddRange(rgNameValue);
+			Configure(admin, rg.ToArray());
+			Assert.Contains("pg=pgSetupLDAP", admin.sLocation);
+		}
+
 		[Fact]
 		public void ADirectoryPersonLogsOnWithTheDirectoryPassword()
 		{
 			BehindSite admin = BehindSite.Admin();
-			string sPassword = Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "LdapPass1";
+			string sPassword = sLdapPassword;
 			try
 			{
-				Configure(admin, "iAuthType", "2", "sLDAPCustomUrl", "LDAP://127.0.0.1:" + (Environment.GetEnvironmentVariable("LDAP_PORT") ?? "3389") + "/o=example",
-					"sLDAPCustomUserTemplate", "uid=^USER,ou=people,o=example", "sLDAPCustomValidateFilter", "(uid=^USER)",
-					"sLDAPCustomNameAttribute", "cn", "sLDAPCustomTelephoneAttribute", "telephoneNumber", "sLDAPCustomEmailAttribute", "mail");
-				Assert.Contains("pg=pgSetupLDAP", admin.sLocation);
+				ConfigureLdap(admin);
 				admin.Get("default.asp?pg=pgSetupLDAP&iAuthType=2");
 				PostForm(admin, "preSetupLDAP", "sPerson", "lena", "sPassword", "wrong", "OK", "OK");
 				Assert.Contains("class=\"errorLabel\">The name or password you entered is not correct.", admin.sBody);
@@ -404,6 +421,56 @@ namespace Tests.Behind
 			{
 				Configure(admin, "iAuthType", "0");
 			}
+		}
+
+		// Ties the directory's lena to no account, as on a fresh site (the test above ties her to
+		// the administrator, the one below to the account it makes).
+		static void UntieLena()
+		{
+			using (MySqlConnection conn = BehindDb())
+				new MySqlCommand("UPDATE Person SET sLDAPUid = '' WHERE sLDAPUid = 'lena'", conn).ExecuteNonQuery();
+		}
+
+		[Fact]
+		public void ADirectoryPersonWhoseNameIsTakenLogsOnUnderTheProgramsName()
+		{
+			BehindSite admin = BehindSite.Admin();
+			NewPerson(admin, "Lena Ldap", "l" + Unique() + "@example.org", 0, "Pw" + Unique());
+			UntieLena();
+			try
+			{
+				ConfigureLdap(admin, "fLDAPCustomCanCreateAccounts", "1");
+				// The first log-on makes her account. The copy behind the licence check has its licence
+				// counts set before each request, so an account made within one logs on from the next.
+				BehindSite lena = new BehindSite();
+				lena.LogOn("lena", sLdapPassword);
+				Assert.True(lena.LogOn("lena", sLdapPassword), "lena logs on with the account made for her");
+				Assert.Matches("Lena Ldap \\([0-9]+\\)", lena.sBody);
+			}
+			finally
+			{
+				Configure(admin, "iAuthType", "0");
+				UntieLena();
+			}
+		}
+
+		[Fact]
+		public void DeactivatingAPersonWithCasesOffersToReassignThem()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			int ixNina = NewPerson(admin, "Nina " + s, "n" + s + "@example.org", 0, "Pw" + s);
+			int ixBug = CaseTests.NewCase(admin, "Case of Nina " + s, "ixPersonAssignedTo", ixNina.ToString());
+			System.Threading.Thread.Sleep(1000);
+			admin.Get("default.asp?pg=pgEditPerson&pgBack=pgPeople&ixPerson=" + ixNina);
+			PostForm(admin, "prePrefs", "fDeleted", "1", "OK", "OK");
+			Assert.Contains("Deactivated: Nina " + s, admin.sBody);
+			Match m = Regex.Match(admin.sBody, "href=\"(default.asp\\?pre=preReassignDeactivated[^\"]*)\">Person has cases single<");
+			Assert.True(m.Success, "the tip links to the reassignment of her case");
+			admin.Get(WebUtility.HtmlDecode(m.Groups[1].Value));
+			CaseTests.PostForm(admin, "formWithProject", "ixPersonAssignedTo", CaseTests.Option(admin, "ixPersonAssignedTo", "Ada Admin"), "OK", "OK");
+			admin.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
+			Assert.Contains("Assigned to</label><div  class=\"content \">Ada Admin</div>", admin.sBody);
 		}
 	}
 }
