@@ -202,15 +202,15 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// Saves the wiki; a new one also gets its root page, headed with the wiki's name. A blank
-		/// name, or one another wiki has, is refused with errName set.
+		/// Saves the wiki; a new one also gets its root page, headed with the wiki's name. A name
+		/// IsValidWikiName refuses, or one another wiki has, is refused with errName set.
 		/// </summary>
 		[ProxyRequireWrite, ProxyForceReload]
 		public bool Commit()
 		{
 			CWikiPage pageRoot;
 			sWiki = Strings.Trim(sWiki ?? "");
-			if (sWiki.Length == 0 || sWiki.Length > 128)
+			if (sWiki.Length > 128 || !fDeleted && !__Global.__Current.IsValidWikiName(sWiki))
 			{
 				__Global.__Current.errName = __Global.__Current.FB_WIKI_TOPLEVEL_DUPLICATE_NAME;
 				return false;

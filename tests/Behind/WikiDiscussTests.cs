@@ -158,6 +158,18 @@ namespace Tests.Behind
 		}
 
 		[Fact]
+		public void NumericAndColonWikiNamesAreRefused()
+		{
+			BehindSite site = BehindSite.Admin();
+			foreach (string sName in new[] { "42", "ops:team" })
+			{
+				site.Get("default.asp?pg=pgEditWiki");
+				site.Post("default.asp", Form(site, "preSaveWiki", "sWiki", sName, "OK", "OK"));
+				Assert.Contains("Wiki toplevel duplicate name", site.sBody);
+			}
+		}
+
+		[Fact]
 		public void TextToImageDrawsAPicture()
 		{
 			BehindSite site = BehindSite.Admin();
