@@ -203,7 +203,7 @@ namespace Tests.Behind
 			Assert.Contains("Mem " + s, admin.sBody);
 
 			admin.Get("default.asp?pg=pgEditProject&ixProject=-1");
-			PostForm(admin, "preNewProject", "sProject", "Prj " + s, "OK", "OK");
+			PostForm(admin, "preNewProject", "sProject", "Prj " + s, "nCloneOption", "0", "OK", "OK");
 			admin.Get("default.asp?pg=pgProjects");
 			int ixProject = IxFromLink(admin, "ixProject", "Prj " + s);
 			admin.Get("default.asp?pg=pgPermissions&aclSect=0&sView=AddMember&ixSection=" + ixProject + "&fCommunity=0");
