@@ -8,10 +8,10 @@ namespace ObdaLor.DrataRa
 {
 	/// <summary>
 	/// Lists of cases: those a filter selects or a search found, as the outline query the case
-	/// list, grid and feeds read (each case with its names and those of its people, its assignee's
-	/// contact, its remaining hours, the latest event the current person has seen and when, and
-	/// whether he starred it), and smaller lists by assignee, milestone or the current person's
-	/// recent views.
+	/// list, grid and feeds read (each case with its names, its people's names and contacts, its
+	/// remaining hours, its status's order, its latest event, and the latest event the current
+	/// person has seen and when), and smaller lists by assignee, milestone or the current
+	/// person's recent views.
 	/// </summary>
 	internal class CBugList
 	{
@@ -37,11 +37,18 @@ namespace ObdaLor.DrataRa
 			query.SetParamInt("BUGLIST_ixPerson", g.GetPersonID());
 			query.AddSelect("BugView.ixBugEvent AS ixBugEventLastView");
 			query.AddSelect("BugView.dt AS dtLastView");
-			query.DontValidate(() => query.AddSelect("(SELECT COUNT(*) FROM DocListItem INNER JOIN DocList ON DocList.ixDocList = DocListItem.ixDocList WHERE DocList.ixPerson = @BUGLIST_ixPerson AND DocList.fFavorites = 1 AND DocListItem.sType = 'Bug' AND DocListItem.ixItem = Bug.ixBug) AS fFavorite"));
+			query.AddSelect("Status.iOrder AS nStatusSort");
+			query.AddSelect("BugEvent.sVerb AS sVerb");
+			query.AddSelect("BugEvent.ixPerson AS ixPersonEvt");
+			query.AddSelect("BugEvent.ixPersonAssignedTo AS ixPersonAssignedToEvt");
+			query.AddSelect("BugEvent.sStatus AS sStatusEvt");
+			query.AddSelect("BugEvent.fExternal AS bExternalEvt");
 			foreach (string s in new string[] { "OpenedBy", "CommunityOpenedBy", "ResolvedBy", "ClosedBy", "LastEditedBy" })
 			{
 				query.AddLeftJoin("Person", "Person" + s + ".ixPerson = Bug.ixPerson" + s, "Person" + s);
 				query.AddSelect("Person" + s + ".sFullName AS sPerson" + s);
+				query.AddSelect("Person" + s + ".sEmail AS sEmail" + s);
+				query.AddSelect("Person" + s + ".sPhone AS sPhone" + s);
 			}
 			query.EnforceReadPermissionsForWholeOutline = true;
 			foreach (CGridColumn col in rgGridColumns ?? new CGridColumn[0])

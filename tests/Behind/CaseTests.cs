@@ -187,7 +187,7 @@ namespace Tests.Behind
 
 		static bool Lists(string sBody, int ixBug)
 		{
-			return sBody.Contains("href=\"default.asp?" + ixBug + "\"");
+			return Regex.IsMatch(sBody, "href=\"default.asp\\?" + ixBug + "[\"#]");
 		}
 
 		[Fact]
@@ -236,8 +236,8 @@ namespace Tests.Behind
 			site.Get("default.asp?pgx=FS&sView=grid-flat");
 			string sList = ListOf(site, "");
 			Assert.Contains("images/flat_large.png", sList);
-			Assert.Matches("<th[^>]*>Case</th><th[^>]*>Title</th><th[^>]*>Project</th>", sList);
-			Assert.Matches("default.asp\\?" + ixBug + "\">[^<]*</a></td><td>Sample Project</td>", sList);
+			Assert.Matches("<th[^>]*>Case(<img [^>]*>)?</th><th[^>]*>Title</th><th[^>]*>Project</th>", sList);
+			Assert.Matches("default.asp\\?" + ixBug + "[^>]*>[^<]*</a></td><td>Sample Project</td>", sList);
 			site.Get("default.asp?pgx=FS&sView=grid-outline");
 			Assert.Contains("images/outline_large.png", ListOf(site, ""));
 			site.Get("default.asp?pgx=FS&sView=list");
@@ -287,7 +287,7 @@ namespace Tests.Behind
 			Assert.True(m.Success, "the list links to a project: search");
 			site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
 			Assert.True(Lists(site.sBody, ixA), "the list's project: link");
-			string sCols = "<th[^>]*>Case</th><th[^>]*>Title</th><th[^>]*>Status</th><th[^>]*>Assigned to</th><th[^>]*>Priority</th>(.|\\n)*?>" + ixA + "</a></td><td><a [^>]*>Alpha " + sWord + "</a></td><td>[^<]+</td><td>Ada Admin</td><td>[1-7] - ";
+			string sCols = "<th[^>]*>Case(<img [^>]*>)?</th><th[^>]*>Title</th><th[^>]*>Status</th><th[^>]*>Assigned to</th><th[^>]*>Priority</th>(.|\\n)*?>" + ixA + "</a></td><td><a [^>]*>Alpha " + sWord + "</a></td><td>[^<]+</td><td><a [^>]*><fb:x>Ada Admin</fb:x></a></td><td>[1-7] – ";
 			Assert.Matches(sCols, site.sBody);
 			site.Get("default.asp?pgx=FS&sView=grid-flat");
 			Assert.Matches(sCols, ListOf(site, ""));

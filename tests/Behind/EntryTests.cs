@@ -36,7 +36,7 @@ namespace Tests.Behind
 			Assert.Equal("<?xml version=\"1.0\" ?><Success>Thanks</Success>", site.sBody);
 			site.Get("default.asp?pre=preMultiSearch&pg=pgList&search=2&searchFor=");
 			site.Get("default.asp?pg=pgList");
-			Match m = Regex.Match(site.sBody, "href=\"default.asp\\?(\\d+)\">" + Regex.Escape(sDescription) + "</a>");
+			Match m = Regex.Match(site.sBody, "href=\"default.asp\\?(\\d+)[^>]*>(\\s*\\d+\\. )?" + Regex.Escape(sDescription) + "</a>");
 			Assert.True(m.Success, "the case list shows the new case");
 			return int.Parse(m.Groups[1].Value);
 		}

@@ -38,10 +38,31 @@ namespace Tests.Behind
 				ProtectActions(site, true);
 			}
 			site.Get("default.asp?pg=pgList");
-			Assert.Matches(">" + ixBug + "</a></td><td>Ada Admin</td><td></td><td>Ada Admin</td><td>Ada Admin</td><td>Ada Admin</td><td>" + sTag
+			string sAda = "<td><a href=\"default.asp\\?pg=pgPersonInfo&amp;ixPerson=[0-9]+\"[^>]*><fb:x>Ada Admin</fb:x></a></td>";
+			Assert.Matches(">" + ixBug + "</a></td>" + sAda + "<td>&nbsp;</td>" + sAda + sAda + sAda + "<td>" + sTag
 				+ ", second</td><td><img [^>]*star-on.gif[^>]*></td><td>[0-9]+/[0-9]+/[0-9]{4}[^<]*</td></tr>", site.sBody);
 			// Back to the open cases in the list, as the site starts.
 			site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&sView=list");
+		}
+
+		// A closed case shows as closed: in the list as the list draws a case, in the grid (flat
+		// and outline) with its closed status and CLOSED for its owner.
+		[Fact]
+		public void AClosedCaseShowsAsClosedInTheListAndTheGrid()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTag = "gc" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			int ixBug = CaseTests.NewCase(site, "Closed " + sTag, "sTags", sTag);
+			CaseTests.Act(site, ixBug, "resolve", "ixStatus", "2");
+			CaseTests.Act(site, ixBug, "close");
+			site.Get("default.asp?pg=pgFilter");
+			CaseTests.PostForm(site, "sGridColumns", "sGridColumns", "2,4,5", "sGridColumnWidths", "", "OK", "OK");
+			foreach (string sView in new[] { "list", "grid-flat", "grid-outline" })
+			{
+				site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&fOpenBugs=1&fClosedBugs=1&sView=" + sView + "&sTags=" + sTag);
+				Assert.Matches(sView == "list" ? ixBug + ". Closed " + sTag + "</a>(.|\\n)*CLOSED \\(" : ">" + ixBug + "</a></td><td>Closed \\(Fixed\\)</td><td>CLOSED</td></tr>", site.sBody);
+			}
+			site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&fClosedBugs=0&sView=list");
 		}
 	}
 }
