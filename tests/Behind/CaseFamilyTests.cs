@@ -35,12 +35,18 @@ namespace Tests.Behind
 			CaseTests.OpenCasesFilter(site, "ixProject", ixProject, "ixCategory", "3");
 			site.Get("default.asp?pgx=FS&sView=grid-outline");
 			string sList = CaseTests.ListOf(site, "");
-			int iParent = sList.IndexOf("href=\"default.asp?" + ixParent + "\"");
-			Assert.True(iParent >= 0 && iParent < sList.IndexOf("href=\"default.asp?" + ixChild + "\""), "the Inquiry outline shows the parent with its subcase under it");
+			Match mParent = Link(sList, ixParent);
+			Assert.True(mParent.Success && mParent.Index < Link(sList, ixChild).Index, "the Inquiry outline shows the parent with its subcase under it");
 			CaseTests.Act(site, ixChild, "edit", "ixBugParent", "");
 			sList = CaseTests.ListOf(site, "");
-			Assert.True(!sList.Contains("href=\"default.asp?" + ixParent + "\"") && sList.Contains("href=\"default.asp?" + ixChild + "\""), "the cleared parent is gone");
+			Assert.True(!Link(sList, ixParent).Success && Link(sList, ixChild).Success, "the cleared parent is gone");
 			site.Get("default.asp?pgx=FS&sView=list");
+		}
+
+		// The link of a case in a list (to the case, or to its latest event).
+		static Match Link(string sList, int ixBug)
+		{
+			return Regex.Match(sList, "href=\"default.asp\\?" + ixBug + "[\"#]");
 		}
 	}
 }
