@@ -394,7 +394,7 @@ namespace ObdaLor.DrataRa
 		// -------------------------------------------------------------
 		// Subcases
 		// -------------------------------------------------------------
-		private int[] ChildIds(int ixBugOf)
+		internal int[] ChildIds(int ixBugOf)
 		{
 			ArrayList list = new ArrayList();
 			RecordSet rs = null;
@@ -854,6 +854,8 @@ namespace ObdaLor.DrataRa
 				sOriginalTitle = sTitle;
 			}
 			ixPersonLastEditedBy = ixPerson;
+			// The first estimate a case gets is its original estimate (as the upgrade to 607 sets it).
+			if (hrsOrigEst == 0) hrsOrigEst = hrsCurrEst;
 			sChanges = DescribeChanges();
 			CommitRow();
 			// The parent is stored with the nested set that places the case under it.

@@ -272,13 +272,14 @@ namespace ObdaLor.DrataRa
 		}
 
 		/// <summary>
-		/// The case numbers typed as subcases ("12, 30, #41").
+		/// The case numbers typed as subcases ("12, 30, #41"); null when the form has no such field.
 		/// </summary>
 		internal int[] SubcasesRequest()
 		{
 			List<int> list = new List<int>();
 			int n;
-			foreach (string s in (GlobalRequest("ixBugChildren") ?? "").Split(',', ';', ' '))
+			if (GlobalRequest("ixBugChildren") == null) return null;
+			foreach (string s in GlobalRequest("ixBugChildren").Split(',', ';', ' '))
 			{
 				if (int.TryParse(s.Trim().TrimStart('#'), out n) && n > 0 && !list.Contains(n)) list.Add(n);
 			}

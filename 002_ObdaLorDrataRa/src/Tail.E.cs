@@ -92,6 +92,23 @@ namespace ObdaLor.DrataRa
 				BugViewFieldExplicit("ixCategory", "", FB_CATEGORY, "", BugViewFieldEditable(dicts["category"])
 					? Response.PictureOf(delegate { BugViewCategoryList(c.ixCategory, fMultipleBugs, sTab); })
 					: Response.PictureOf(delegate { CategoryIcon(c.ixCategory, "leftalign"); Response.Write("&nbsp;" + UnicodeClean(CategoryName(c.ixCategory))); }));
+			if (dicts["parent"] != "None")
+				BugViewFieldExplicit("ixBugParent", "", FB_PARENT_CASE, "", BugViewFieldEditable(dicts["parent"])
+					? "<input type=\"text\" name=\"ixBugParent\" id=\"ixBugParent\" class=\"bugEditing dlgText\" value=\"" + (c.ixBugParent > 0 ? Conversion.CStr(c.ixBugParent) : c.ixBugParent < 0 ? FB_VARIOUS : "") + "\" " + sTab + " />"
+					: c.ixBugParent > 0 ? "<a href=\"default.asp?" + c.ixBugParent + "\">" + c.ixBugParent + "</a>" : "");
+			if (!fMultipleBugs && dicts["children"] != "None")
+			{
+				// The subcases: their numbers in the input, comma-separated, or links to them.
+				string sChildren = "", sChildLinks = "";
+				foreach (int ix in c.ixBug > 0 ? c.ChildIds(c.ixBug) : new int[0])
+				{
+					sChildren += (sChildren == "" ? "" : ", ") + ix;
+					sChildLinks += (sChildLinks == "" ? "" : ", ") + "<a href=\"default.asp?" + ix + "\">" + ix + "</a>";
+				}
+				BugViewFieldExplicit("ixBugChildren", "", FB_SUBCASES, "", BugViewFieldEditable(dicts["children"])
+					? "<input type=\"text\" name=\"ixBugChildren\" id=\"ixBugChildren\" class=\"bugEditing dlgText\" value=\"" + sChildren + "\" " + sTab + " />"
+					: sChildLinks);
+			}
 			if (dicts["priority"] != "None")
 				BugViewFieldExplicit("ixPriority", "", FB_PRIORITY, "", BugViewFieldEditable(dicts["priority"])
 					? Response.PictureOf(delegate { DlgListOfPriorities(c.ixPriority, "", fMultipleBugs, "bugEditing", -1, "", sTab); })
@@ -99,6 +116,15 @@ namespace ObdaLor.DrataRa
 			if (dicts["dueDate"] != "None")
 				BugViewFieldExplicit("sDueDate", "", FB_DUE, "", Response.PictureOf(delegate { BugViewDueDateInfo(dicts["dueDate"], c.dtDue); }));
 			if (dicts["estimate"] != "None" && !fMultipleBugs) BugViewEstimateRow(dicts["estimate"], c, sBugs);
+			// The two extra fields, under the names the site gives them.
+			if (dicts["custom1"] != "None" && g_config.fCustom1Visible)
+				BugViewFieldExplicit("sVersion", "", UnicodeClean(g_config.sCustom1), "", BugViewFieldEditable(dicts["custom1"])
+					? "<input type=\"text\" name=\"sVersion\" id=\"sVersion\" class=\"bugEditing dlgText\" value=\"" + UnicodeClean(c.sVersion) + "\" " + sTab + GetExtraAttributes("sVersion") + " />"
+					: UnicodeClean(c.sVersion));
+			if (dicts["custom2"] != "None" && g_config.fCustom2Visible)
+				BugViewFieldExplicit("sComputer", "", UnicodeClean(g_config.sCustom2), "", BugViewFieldEditable(dicts["custom2"])
+					? "<input type=\"text\" name=\"sComputer\" id=\"sComputer\" class=\"bugEditing dlgText\" value=\"" + UnicodeClean(c.sComputer) + "\" " + sTab + GetExtraAttributes("sComputer") + " />"
+					: UnicodeClean(c.sComputer));
 			if (dicts["tags"] != "None")
 				BugViewFieldExplicit("sTags", "", FB_TAGS, "", Response.PictureOf(delegate { BugViewTagsRow(dicts["tags"], sBugs, c); }));
 			if (dicts["sCustomerEmail"] != "None")
