@@ -33,6 +33,8 @@ namespace ObdaLor.DrataRa
 			else if (fMultipleBugs)
 			{
 				Response.Write(UnicodeClean(sBugs));
+				// A bulk edit posts the "various" marker as the title; saving puts each case's own title in its place.
+				if (BugViewFieldEditable(dicts["idAndTitle"])) Response.Write(UI.Forms.HiddenInput("sTitle", FB_VARIOUS));
 			}
 			else if (c.ixBug > 0)
 			{
@@ -116,7 +118,9 @@ namespace ObdaLor.DrataRa
 			if (dicts["dueDate"] != "None")
 				BugViewFieldExplicit("sDueDate", "", FB_DUE, "", Response.PictureOf(delegate { BugViewDueDateInfo(dicts["dueDate"], c.dtDue); }));
 			if (dicts["estimate"] != "None" && !fMultipleBugs) BugViewEstimateRow(dicts["estimate"], c, sBugs);
-			// The two extra fields, under the names the site gives them.
+			// The two extra fields, under the names the site gives them; a hidden one keeps its value.
+			if (!g_config.fCustom1Visible) Response.Write(UI.Forms.HiddenInput("sVersion", c.sVersion));
+			if (!g_config.fCustom2Visible) Response.Write(UI.Forms.HiddenInput("sComputer", c.sComputer));
 			if (dicts["custom1"] != "None" && g_config.fCustom1Visible)
 				BugViewFieldExplicit("sVersion", "", UnicodeClean(g_config.sCustom1), "", BugViewFieldEditable(dicts["custom1"])
 					? "<input type=\"text\" name=\"sVersion\" id=\"sVersion\" class=\"bugEditing dlgText\" value=\"" + UnicodeClean(c.sVersion) + "\" " + sTab + GetExtraAttributes("sVersion") + " />"
