@@ -128,7 +128,7 @@ namespace ObdaLor.DrataRa
 			}
 			sSql = SortSql(sort.iType, out fReverse);
 			if (sSql != null)
-				query.AddOrderBy(sSql + ((sort.fDescending != fReverse) ? " DESC" : " ASC"));
+				query.DontValidate(() => query.AddOrderBy(sSql + ((sort.fDescending != fReverse) ? " DESC" : " ASC")));
 		}
 
 		/// <summary>

@@ -64,5 +64,23 @@ namespace Tests.Behind
 			}
 			site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&fClosedBugs=0&sView=list");
 		}
+
+		// Sorted by status (its order is a subquery on Status), the grid shows the cases in the
+		// order of their statuses, each under its status heading.
+		[Fact]
+		public void AGridSortedByStatusShowsTheCasesInTheOrderOfTheirStatuses()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sTag = "gs" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			int ixFixed = CaseTests.NewCase(site, "Fixed " + sTag, "sTags", sTag);
+			int ixActive = CaseTests.NewCase(site, "Active " + sTag, "sTags", sTag);
+			int ixNotReproducible = CaseTests.NewCase(site, "Not reproducible " + sTag, "sTags", sTag);
+			CaseTests.Act(site, ixFixed, "resolve", "ixStatus", "2");
+			CaseTests.Act(site, ixNotReproducible, "resolve", "ixStatus", "3");
+			site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&fOpenBugs=1&sView=grid-flat&sort1=7&sTags=" + sTag);
+			Assert.Matches("<th colspan=\"999\">[^<]+</th></tr><tr class=\"g-r\" id=\"bugRow" + ixActive + "\"(.|\\n)*<th colspan=\"999\">Resolved \\(Fixed\\)</th></tr><tr class=\"g-r\" id=\"bugRow"
+				+ ixFixed + "\"(.|\\n)*<th colspan=\"999\">Resolved \\(Not Reproducible\\)</th></tr><tr class=\"g-r\" id=\"bugRow" + ixNotReproducible + "\"", site.sBody);
+			site.Get("default.asp?pg=pgList&pre=preSaveFilterEZ&sView=list");
+		}
 	}
 }
