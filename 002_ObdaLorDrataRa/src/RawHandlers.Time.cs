@@ -142,10 +142,6 @@ namespace ObdaLor.DrataRa
 				{
 					hrsCurrentChange += hrsNew - bug.hrsCurrEst;
 					hrsRemainingChange += hrsNew - bug.hrsCurrEst;
-					if (bug.hrsOrigEst == 0)
-					{
-						bug.hrsOrigEst = hrsNew;
-					}
 					bug.hrsCurrEst = hrsNew;
 					bug.Edit(GetPersonID(), "", "", false, false);
 				}
