@@ -105,8 +105,9 @@ namespace ObdaLor.DrataRa {
 		sSortIx = null;
 	    }
 
-	    // Clears earlier results so the object can be reloaded, but the built-node record in
-	    // BuildNodeIntoTree is not cleared, so a second load skips cases already placed.
+	    // Clears earlier results, including the built-node record in BuildNodeIntoTree, so the
+	    // object can be reloaded.
+	    this.__BuildNodeIntoTree_dictBuilt = new WasabiDictionary<bool>();
 	    this.cCount = 0;
 	    this.cCountQuery = 0;
 	    this.listNodesDuringBuild = new ArrayList();
@@ -125,6 +126,7 @@ namespace ObdaLor.DrataRa {
 	
 	public IEnumerator GetEnumerator() {
 	    IEnumerator result = null;
+	    this.Reset();
 	    result = this;
 	    return result;
 	}
@@ -225,7 +227,7 @@ namespace ObdaLor.DrataRa {
 		}
 
 		foreach (CBugOutlineNode nodeRootSort in this.listNodesDuringBuild) {
-		    this.BuildNodeIntoTree(nodeRootSort);
+		    this.BuildNodeIntoTree(nodeRootSort, fSortIx);
 		}
 	    }
 
