@@ -143,7 +143,7 @@ namespace ObdaLor.DrataRa {
 					case "text":
 						//  Means longtext in MySQL, ntext in MSSQL, memo in Access
 						sType = "MEMO";
-						this.nLength = -1;
+						nLength = -1;
 						break;
 					case "varchar":
 						//  Means varchar in MySQL, nvarchar in MSSQL, text in Access
