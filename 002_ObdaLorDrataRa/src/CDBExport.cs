@@ -67,9 +67,8 @@ namespace ObdaLor.DrataRa
 			{
 				long ixBytesRet = 0;
 				// The size is stored as text in sixBytes. An empty string, which is both the
-				// default and what a null column loads as, makes Convert.ToInt64 throw, so reading
-				// ixBytes or Size() on an unloaded record fails.
-				ixBytesRet = System.Convert.ToInt64(sixBytes);
+				// default and what a null column loads as, reads as zero.
+				ixBytesRet = System.String.IsNullOrEmpty(sixBytes) ? 0 : System.Convert.ToInt64(sixBytes);
 				return ixBytesRet;
 			}
 			set
