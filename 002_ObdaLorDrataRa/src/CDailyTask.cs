@@ -42,10 +42,10 @@ namespace ObdaLor.DrataRa
       dt = oSetting.ReadDateDef("dtLastDailyTask", Dates.DateAdd("d", -1d, Dates.UTCNow()));
 
       long lSecondsElapsed = Dates.DateDiff("s", dt, Dates.UTCNow(), null, null);
-      // The daily work runs only when more than 86400 seconds (24 hours) have passed since
-      // dtLastDailyTask. When the setting is missing, it defaults to exactly one day ago, which is
-      // not greater than 86400. The first run therefore waits until the default ages a little.
-      if (lSecondsElapsed > 86400L)
+      // The daily work runs once at least 86400 seconds (24 hours) have passed since
+      // dtLastDailyTask. When the setting is missing, it defaults to exactly one day ago, which
+      // reaches 86400. The first run therefore goes ahead at once.
+      if (lSecondsElapsed >= 86400L)
       {
 
         //delete some SPAM
