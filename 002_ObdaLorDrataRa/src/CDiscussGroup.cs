@@ -60,6 +60,7 @@ namespace ObdaLor.DrataRa {
             {
                 CCmd cmd = null;
                 string functionReturnValue = null;
+                RecordSet rs = null;
                 /* Discussion Group Sidebar */
                 if (m_sSidebarHTML != null)
                 {
@@ -71,8 +72,8 @@ namespace ObdaLor.DrataRa {
                     FROM DiscussGroup
                     WHERE ixDiscussGroup = ?", "I");
                 cmd.SetParam(1, ixDiscussGroup);
-                // This uses the shared rs field, which is also the cursor for ListActive and
-                // GetNext, so reading this property during a listing replaces that cursor.
+                // This uses a local record set, so the rs field that ListActive and GetNext use as
+                // their cursor is left untouched during a listing.
                 rs = cmd.Execute();
                 if (rs.EOF)
                 {
@@ -113,7 +114,7 @@ namespace ObdaLor.DrataRa {
                     FROM DiscussGroup
                     WHERE ixDiscussGroup = ?", "I");
                 cmd.SetParam(1, ixDiscussGroup);
-                // Also uses the shared rs field; the constructor preloads the cache, so this runs
+                // This uses the shared rs field; the constructor preloads the cache, so this runs
                 // only after the value was set to null.
                 rs = cmd.Execute();
                 if (rs.EOF)
@@ -512,7 +513,7 @@ namespace ObdaLor.DrataRa {
         CArea caNonSpam = null;
         CArea caUndecided = null;
         CTrainingRequest tr = null;
-        if (!__Global.__Current.IsDiscussGroupAdmin(ixDiscussGroup))
+        if (!__Global.__Current.IsDiscussGroupAdmin(ixDiscussGroup) || !__Global.__Current.IsSiteAdmin(__Global.__Current.GetPersonID()))
         {
             return;
         }
