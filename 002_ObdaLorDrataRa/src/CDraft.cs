@@ -197,17 +197,17 @@ namespace ObdaLor.DrataRa
 			ixDiscussTopic = __Global.__Current.IntRequest("ixDiscussTopic");
 			// The order of these checks sets priority: a wiki page ID wins over a bug ID, and a
 			// bug ID wins over a discussion topic ID.
-			if(Information.IsNumeric(ixWikiPage))
+			if(ixWikiPage != int.MinValue)
 			{
 				ixItem = ixWikiPage;
 				sType = "WikiPage";
 			}
-			else if(Information.IsNumeric(ixBug))
+			else if(ixBug != int.MinValue)
 			{
 				ixItem = ixBug;
 				sType = "Bug";
 			}
-			else if(Information.IsNumeric(ixDiscussTopic))
+			else if(ixDiscussTopic != int.MinValue)
 			{
 				ixItem = ixDiscussTopic;
 				sType = "DiscussTopic";
