@@ -69,9 +69,9 @@ namespace ObdaLor.DrataRa
 			}
 
 			// only save current filter if it was an edit of an existing filter
-			if (ixFilter < 0)
+			if (ixFilter < 1)
 			{   
-				// The current filter is saved only for a negative ixFilter; zero and positive
+				// The current filter is saved only for a zero or negative ixFilter; positive
 				// values skip this and the grid column save.
 				if (!filter.SaveCurrent(ixPerson)) // always call to save 'clean' copy of filter
 				{
