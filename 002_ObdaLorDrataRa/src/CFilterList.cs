@@ -65,8 +65,8 @@ namespace ObdaLor.DrataRa {
 			CCmd cmd = null;
 			Wasabi.Runtime.ADO.RecordSet rs = null;
 			// Shared filters sort first (fGlobal DESC), then all by name; the visibility clauses
-			// follow the OR unbracketed, so SQL precedence binds them to the fGlobal branch.
-			cmd = __Global.__Current.GetCmd("  SELECT *     FROM Filter    WHERE ixPerson = ?       OR fGlobal = 1 " + __Global.__Current.SQLVisibleFilterClauses() + "ORDER BY fGlobal DESC,          sFilterName ",
+			// follow the bracketed OR, so they apply to both branches.
+			cmd = __Global.__Current.GetCmd("  SELECT *     FROM Filter    WHERE (ixPerson = ?       OR fGlobal = 1) " + __Global.__Current.SQLVisibleFilterClauses() + "ORDER BY fGlobal DESC,          sFilterName ",
 				"I");
 			cmd.SetParam(1, ixPerson);
 			rs = cmd.Execute();
