@@ -380,6 +380,7 @@ namespace ObdaLor.DrataRa
             cmd.SetParam(1, ixFixForDependency);
             cmd.ExecuteNonQuery();
             ActiveRecord_AfterDelete();
+            Delete = true;
             return Delete;
         }
         internal bool List(string sConditions = null, string sOrderBy = null)
