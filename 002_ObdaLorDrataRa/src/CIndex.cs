@@ -415,9 +415,11 @@ namespace ObdaLor.DrataRa
 				fDrop = false;
 				if (CheckExists(sTableName)) {
 					if (__Global.__Current.g_fMSSQL) {
-						// SQL Server takes the table.index form of DROP INDEX, while the other
-						// databases take "index ON table".
+						// SQL Server takes the table.index form of DROP INDEX, SQLite takes the
+						// stored index name alone, while the other databases take "index ON table".
 						__Global.__Current.g_SQLRunner.RunSQL("DROP INDEX " + sTableName + "." + sName);
+					} else if (__Global.__Current.g_fSqlite) {
+						__Global.__Current.g_SQLRunner.RunSQL("DROP INDEX " + sName + sTableName);
 					} else {
 						__Global.__Current.g_SQLRunner.RunSQL("DROP INDEX " + sName + " ON " + sTableName);
 					}
