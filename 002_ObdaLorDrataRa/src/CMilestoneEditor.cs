@@ -745,7 +745,7 @@ namespace ObdaLor.DrataRa
 				return;
 			}
 			ff = CFixFor.GetFixFor(ixFixFor);
-			if (ff != null && FB.IsProjectAdmin(ixProject))
+			if (ff != null && ff.ixProject == (fAnyProject ? -1 : ixProject) && (fAnyProject ? FB.IsSiteAdmin(FB.GetPersonID()) : FB.IsProjectAdmin(ixProject)))
 			{
 				sMessage = "";
 				sDateMessage = "";
