@@ -1576,7 +1576,7 @@ namespace ObdaLor.DrataRa
                         // builds levels above iAllPermission. For example, iAllPermission = 1
                         // builds normal Write and Admin, plus community Read and Write.
                         // iAllPermission = 0 builds all three normal levels.
-                        if ((fCommunityPass && iPer != 3) || iPer > iAllPermission) 
+                        if ((fCommunityPass && iPer != 3) || (!fCommunityPass && iPer > iAllPermission)) 
                         {
                             CPermissionGroup returnedGroup = BackfillPopulateSinglePermissionGroup(ixGroup, fCommunityPass, fACLUsesIxGroup, iPer, groupSubsections, null);
                             if (!object.ReferenceEquals(returnedGroup, null))
