@@ -1022,7 +1022,11 @@ namespace ObdaLor.DrataRa {
 			string[] iReturn;
 			
 			sKey = "ObdaLor.DrataRa.CPermissionManager.GetPersonIDsForPerson";
-			// The caller's person argument, not the resolved logged-in ID, goes into the key.
+			if (ixPerson_optional == null)
+			{
+				ixPerson_optional = __Global.__Current.GetPersonID();
+			}
+			// The resolved person ID, with null taken as the logged-in user, goes into the key.
 			sText = Strings.Join(new object[] { ixPerson_optional }, ",");
 
 			// Without a fragment cache the lists are rebuilt on every call.
@@ -1033,8 +1037,8 @@ namespace ObdaLor.DrataRa {
 			else
 			{
 				// The key hashes the language together with the person argument, so the same
-				// person gets separate entries per language; a null argument gives its own key,
-				// separate from the explicit ID of the logged-in user.
+				// person gets separate entries per language; a null argument shares the key of
+				// the explicit ID of the logged-in user.
 				sHashedTextKey = __Global.__Current.MD5Hash(__Global.__Current.FB_LANGUAGE + ":" + sText);
 
 				oResult = null;
