@@ -310,7 +310,8 @@ namespace ObdaLor.DrataRa {
             Cmd = __Global.__Current.GetCmd( "DELETE FROM Priority " + "WHERE ixPriority = ?", "I");
             Cmd.SetParam(1, ixPriority);
             Cmd.ExecuteNonQuery();
-            // Delete always returns false, whatever the DELETE statement did.
+            // Delete returns true once the DELETE statement has run.
+            Delete = true;
             return Delete;
         }
 
