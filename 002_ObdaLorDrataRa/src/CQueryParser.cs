@@ -37,6 +37,11 @@ namespace ObdaLor.DrataRa
         private Hashtable hashParse; /// Cache results so we don't repeat things unnecesarily
 
         /// <summary>
+        /// Keyed by the raw query text, holding the axis dictionary built for each cached parse.
+        /// </summary>
+        private Hashtable hashAxis;
+
+        /// <summary>
         /// Constructor
         /// </summary>
         public CQueryParser()
@@ -257,11 +262,14 @@ namespace ObdaLor.DrataRa
             if ((this.hashParse == null))
             {
                 this.hashParse = new System.Collections.Hashtable();
+                this.hashAxis = new System.Collections.Hashtable();
             }
             if (!this.hashParse.ContainsKey(s))
             {
                 this.hashParse[s] = this.InternalParse(s);
+                this.hashAxis[s] = ((this.hashParse[s] == null) ? null : this.dictAxis);
             }
+            this.dictAxis = ((WasabiDictionary<bool>)(this.hashAxis[s]));
             // Sets oToken from the cache on every call, including cache hits, so ToString and
             // AxisValue always refer to the last query parsed.
             this.oToken = ((CQueryToken)(this.hashParse[s]));
