@@ -49,8 +49,8 @@ namespace ObdaLor.DrataRa {
 			Calculate(rgpt, null);
 		}
 		/// <summary>
-		/// cPoints and dblSSxx are not reset here, so calling again on the same instance adds to
-		/// the previous totals.
+		/// cPoints and dblSSxx are reset here, so calling again on the same instance starts from
+		/// fresh totals.
 		/// </summary>
 		public void Calculate(CPoint[] rgpt, Boolean? fDebugMode) {
 			double dblYBar = 0;
@@ -69,6 +69,8 @@ namespace ObdaLor.DrataRa {
 			dblYBar = 0;
 			dblSumY = 0;
 			dblSumX = 0;
+			cPoints = 0;
+			dblSSxx = 0;
 			
 			// Calc dblYBar, dblXBar and cPoints
 			foreach (CPoint pt in rgpt) {
