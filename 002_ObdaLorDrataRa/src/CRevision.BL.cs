@@ -400,6 +400,7 @@ namespace ObdaLor.DrataRa
 			// The first revision always gets strength 0, because there is no earlier text.
 			// Otherwise strength is the ratio of changed lines to lines in the earlier body, so 3
 			// changed lines against a 9-line body plus its title line gives 3 / 10 = 0.3.
+			this.sTitle = oDiffable.sPrimaryRaw;
 			this.dblStrength = fNew ? 0 : this.CalculateStrength(fWikiPage, oRevisionLast, sDiff);
 			this.nRevision = GetNextRevisionNumber(oDiffable.nRevision);
 
