@@ -1190,7 +1190,7 @@ namespace ObdaLor.DrataRa
 		/// Sets this template as the default template for new wikis
 		/// </summary>
 		/// <returns>True on success</returns>
-		[ProxyRequireRead]
+		[ProxyRequireWrite]
 		public bool SetDefault()
 		{
 			bool		fSuccess		= false;

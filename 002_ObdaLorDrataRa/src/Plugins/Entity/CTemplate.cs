@@ -429,13 +429,13 @@ namespace ObdaLor.DrataRa.Plugins.Entity
             
         }
         /// <summary>
-        /// Only read rights are checked before the default is changed.
+        /// Write rights are checked before the default is changed.
         /// </summary>
         public bool SetDefault()
         {
             bool returnValue = false;
             bool returnValueCast = false;
-            if (!IgnorePermissions) { AssertReadable(); }
+            if (!IgnorePermissions) { AssertWritable(); }
             fDirty = true;
             returnValue = inner.SetDefault();
             returnValueCast = (returnValue);
