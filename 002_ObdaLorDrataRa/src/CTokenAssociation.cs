@@ -87,8 +87,8 @@ namespace ObdaLor.DrataRa
 		}
 		
 		/// <summary>
-		/// Fills the counts and project from the stored row. Returns false and leaves fLoaded
-		/// unchanged when no row exists for this token and area, so the mutating methods below stay
+		/// Fills the counts and project from the stored row. Returns false and clears fLoaded
+		/// when no row exists for this token and area, so the mutating methods below stay
 		/// inert until Load or Insert succeeds.
 		/// </summary>
 		public bool Load(int ixTokenInit, int ixAreaInit)
@@ -107,6 +107,7 @@ namespace ObdaLor.DrataRa
 				
 				ixToken = ixTokenInit;
 				ixArea = ixAreaInit;
+				fLoaded = false;
 				
 				cmdLoad.SetParam(1, ixArea);
 				cmdLoad.SetParam(2, ixToken);
