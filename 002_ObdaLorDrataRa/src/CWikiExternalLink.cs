@@ -119,7 +119,7 @@ namespace ObdaLor.DrataRa {
                     // When the record was loaded through FillQuery, the joined ixWiki column is
                     // already in the query fields, so the page lookup is skipped as long as
                     // ixWikiPage has not changed since the load.
-                    if (this.fLoaded && Conversion.NullToNegativeOne(this.QueryField("ixWikiPage")) == __ixWiki_memo_ixWikiPage)
+                    if (this.fLoaded && this.QueryField("ixWiki") != null && Conversion.NullToNegativeOne(this.QueryField("ixWikiPage")) == __ixWiki_memo_ixWikiPage)
                     {
                         __ixWiki_memo_ixWiki = Conversion.NullToNegativeOne(this.QueryField("ixWiki"));
                     }
