@@ -758,7 +758,7 @@ namespace ObdaLor.DrataRa.Database
                     // are kept. With limit 0, the upper bound equals the offset and no rows are
                     // returned.
                     sQuery = "SELECT * FROM ( " + sSelect + ", row_number() OVER (" + sOrderBy + ") AS rownumber " +
-                        sFrom + sWhere + ") AS ordered WHERE rownumber BETWEEN " + (nOffset + 1) + " AND " + (nOffset + nLimit);
+                        sFrom + sWhere + sGroupBy + ") AS ordered WHERE rownumber BETWEEN " + (nOffset + 1) + " AND " + (nOffset + nLimit);
                 }
                 else if (__Global.__Current.g_fMySQL)
                 {
