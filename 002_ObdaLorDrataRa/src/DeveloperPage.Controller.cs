@@ -160,11 +160,11 @@ namespace ObdaLor.DrataRa {
 				// On cancel of a reply or email, a single open case is assigned back to the owner
 				// it had before the form opened, when that owner id is positive.
 				bool fUpdateIxPersonLastOwner = ("reply" == sCommand || "email" == sCommand);
-				fUpdateIxPersonLastOwner = fUpdateIxPersonLastOwner && (Strings.Len(sIxPersonLastOwner) > 0);
+				fUpdateIxPersonLastOwner = fUpdateIxPersonLastOwner && (Strings.Len(sIxPersonLastOwner) > 0) && fActionTokenOK;
 				if(fUpdateIxPersonLastOwner) {
 					if(!fMultipleCases) {
 						CBug caseTemp = new CBug();
-						if(caseTemp.Load(sBugs) && caseTemp.fOpen) {
+						if(caseTemp.Load(sBugs) && caseTemp.fOpen && GetMe().CanWrite(ACLSection.Project, caseTemp.ixProject)) {
 							if(OurIsNumeric(sIxPersonLastOwner) && Conversion.CLng(sIxPersonLastOwner) > 0) {
 								caseTemp.ixPersonAssignedTo = Conversion.CLng(sIxPersonLastOwner);
 								caseTemp.Assign(this.GetPersonID(), "", "", false, false);
@@ -818,10 +818,9 @@ namespace ObdaLor.DrataRa {
 										// self-notification forced on.
 										nResult = cCase.Create(ixPersonOwner, cReqWrap.FormInput("sEvent"), sAttachments, false, true, false, true);
 
-										// The public path treats only a negative result as
-										// failure; the staff paths above treat anything below 1 as
-										// failure.
-										if(nResult < 0) {
+										// Like the staff paths above, the public path treats
+										// anything below 1 as failure.
+										if(nResult < 1) {
 											BugEditor().fCommitFail = true;
 										} else {
 											sNewBugFirstRefresh = cCase.ixBug.ToString();
