@@ -296,9 +296,11 @@ namespace ObdaLor.DrataRa.Globalization
       }
     }
 
+    private static readonly object langCurrentLock = new object();
+
     /// <summary>
     /// Every call reloads the language for the calling thread's UI culture into one shared static
-    /// instance, so the strings read afterwards reflect whichever thread loaded last. The instance
+    /// instance and returns a copy of it, so each caller keeps the strings of its own culture. The instance
     /// is created lazily on first use and then reused.
     /// </summary>
     public static CLocalizer Current
@@ -306,10 +308,13 @@ namespace ObdaLor.DrataRa.Globalization
       get
       {
         CLocalizer current = null;
-        if (CLocalizer.langCurrent == null)
-          CLocalizer.langCurrent = new CLocalizer();
-        CLocalizer.LoadLanguageFromUICulture(CLocalizer.langCurrent);
-        current = CLocalizer.langCurrent;
+        lock (CLocalizer.langCurrentLock)
+        {
+          if (CLocalizer.langCurrent == null)
+            CLocalizer.langCurrent = new CLocalizer();
+          CLocalizer.LoadLanguageFromUICulture(CLocalizer.langCurrent);
+          current = (CLocalizer)CLocalizer.langCurrent.MemberwiseClone();
+        }
         return current;
       }
     }
