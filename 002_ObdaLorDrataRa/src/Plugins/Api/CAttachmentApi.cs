@@ -56,6 +56,7 @@ namespace ObdaLor.DrataRa.Plugins.Api
         int ixNewAttachment = 0;
         ObdaLor.DrataRa.Plugins.Entity.CAttachment returnvalue = null;
 
+        __Global.__Current.RestoreContext();
         att = new CAttachment();
         ixNewAttachment = att.StoreAttachmentInDB(post.rgbData, post.sFileName);
         // Load is tried only for a positive new id; a zero or negative id counts as a failed
