@@ -50,14 +50,20 @@ namespace ObdaLor.DrataRa.Plugins.Api
         }
 
         /// <summary>
-        /// Opens the API only for the length of fx. If fx throws, the reset after it does not run,
-        /// because there is no finally block.
+        /// Opens the API only for the length of fx. The reset runs in a finally block, so it
+        /// happens even if fx throws.
         /// </summary>
         internal void Enable(Sub fx)
         {
             this.fEnabled = true;
-            fx();
-            this.fEnabled = false;
+            try
+            {
+                fx();
+            }
+            finally
+            {
+                this.fEnabled = false;
+            }
         }
 
         private void AssertEnabled()
