@@ -184,12 +184,13 @@ namespace ObdaLor.DrataRa.Plugins.Entity
         }
 
         /// <summary>
-        /// No permission assertion is made before rendering.
+        /// Read permission is asserted before rendering.
         /// </summary>
         public string RenderHTML()
         {
             if (!this.IgnorePermissions)
             {
+                this.AssertReadable();
             }
             this.fDirty = true;
             return this.inner.RenderHTML();
