@@ -309,6 +309,7 @@ namespace ObdaLor.DrataRa.Plugins.Entity
             {
                 if (!IgnorePermissions)
                 {
+                    AssertReadable();
                 }
                 if (fDirty)
                 {
