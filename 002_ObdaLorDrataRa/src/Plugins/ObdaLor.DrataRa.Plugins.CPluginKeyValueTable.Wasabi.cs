@@ -121,6 +121,10 @@ namespace ObdaLor.DrataRa.Plugins
     {
       string sKey = null;
       string lockKey = null;
+      if ((object) this.dictKeyValue == null)
+      {
+        return;
+      }
       // Holds the plugin lock for 120 seconds while saving. Each row is written with fLockInsert
       // false, because this lock already covers the insert-if-missing check.
       lockKey = CPluginKeyValueTable.AcquirePluginLock(this.ixPlugin, 120);
