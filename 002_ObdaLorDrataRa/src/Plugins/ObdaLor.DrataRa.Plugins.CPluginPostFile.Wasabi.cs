@@ -46,8 +46,8 @@ namespace ObdaLor.DrataRa.Plugins
     }
     
     /// <summary>
-    /// Each read allocates a new array sized to ContentLength and reads from the input stream's
-    /// current position.
+    /// Each read allocates a new array sized to ContentLength and reads from the start of the input
+    /// stream.
     /// </summary>
     public byte[] rgbData
     {
@@ -58,7 +58,16 @@ namespace ObdaLor.DrataRa.Plugins
         // The expression ContentLength - 1 + 1 is simply ContentLength. A zero-length upload gives
         // an empty array.
         rgbData = new byte[this.file.ContentLength - 1 + 1];
-        this.file.InputStream.Read(rgbData, 0, this.file.ContentLength);
+        if (this.file.InputStream.CanSeek)
+          this.file.InputStream.Position = 0;
+        int cbRead = 0;
+        while (cbRead < rgbData.Length)
+        {
+          int cb = this.file.InputStream.Read(rgbData, cbRead, rgbData.Length - cbRead);
+          if (cb <= 0)
+            break;
+          cbRead += cb;
+        }
         Return = rgbData;
         return Return;
       }
