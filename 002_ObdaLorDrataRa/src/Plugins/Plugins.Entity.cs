@@ -824,14 +824,14 @@ namespace ObdaLor.DrataRa.Plugins
 			} //prop Property
 			
 			/// <summary>
-			/// Rights are checked against the discussion group of the current request
-			/// (__Global.__Current), not against this topic's m_ixDiscussGroup. It throws
+			/// Rights are checked against this topic's own discussion group, as the record holds
+			/// it. It throws
 			/// DrataRaSecurityException when the user is not a section admin there. personUser must
 			/// not be null here.
 			/// </summary>
 			internal void AssertDiscussAdmin()
 			{
-				if (!(personUser.IsSectionAdmin(ACLSection.DiscussGroup, __Global.__Current.ixDiscussGroup)))
+				if (!(personUser.IsSectionAdmin(ACLSection.DiscussGroup, inner.ixDiscussGroup)))
 				{ 
 					throw new ObdaLor.DrataRa.Exception.DrataRaSecurityException("The user is not an administrator on this discussion group.");
 				} //end if
