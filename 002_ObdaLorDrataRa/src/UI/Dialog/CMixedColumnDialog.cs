@@ -86,7 +86,7 @@ namespace ObdaLor.DrataRa.UI.Dialog {
           nItemType = nDefaultItemType;
           if (IsMixedColumnDialogItem(item)) {
             mcItem = ((CMixedColumnDialogItem)(item));
-            nItemType = mcItem.nItemType;
+            if ((mcItem.nItemType != MixedColumnItemType.Default)) { nItemType = mcItem.nItemType; }
           }
           
           MixedColumnItemType nSelectedType = nItemType;
