@@ -432,7 +432,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
                     __Global.__Current.Response.Write("', '");
                     // A null form value goes through CStr before encoding.
                     __Global.__Current.Response.Write(JavaScript.JsStringEncode(Conversion.CStr(this.dictInlineForms[sId])));
-                    __Global.__Current.Response.Write("')");
+                    __Global.__Current.Response.Write("');");
                 }
                 __Global.__Current.Response.Write("</script>");
             }
@@ -499,10 +499,9 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         public static void RenderInlineFormErrorXml(string sInlineFormId, string sMessage)
         {
             __Global.__Current.XMLElementStart("InlineError");
-            // The id and message are passed through as given, with no EncXML call here as the
-            // other XML builders use.
-            __Global.__Current.XMLElement("sId", sInlineFormId);
-            __Global.__Current.XMLElement("sMessage", sMessage);
+            // The id and message are XML encoded, as the other XML builders do.
+            __Global.__Current.XMLElement("sId", __Global.__Current.EncXML(sInlineFormId));
+            __Global.__Current.XMLElement("sMessage", __Global.__Current.EncXML(sMessage));
             __Global.__Current.XMLElementStop("InlineError");
         }
 
