@@ -649,9 +649,9 @@ namespace ObdaLor.DrataRa
 			Response.Write("		");
 			if (fLicenseMakesAddressesRequired)
 			{
-				// Hidden language is always posted as "*", not the stored value, so on this path
-				// the language is reset to the browser default.
-				DlgItemHidden("sLanguage", "*");
+				// Hidden language is posted as "*" for a new account and as the stored value
+				// otherwise, so an existing person keeps their language on this path.
+				DlgItemHidden("sLanguage", (fNew) ? "*" : somePerson.sLanguage);
 				Response.Write("\r\n");
 				Response.Write("		");
 			}
