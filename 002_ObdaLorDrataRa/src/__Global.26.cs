@@ -100,7 +100,7 @@ namespace ObdaLor.DrataRa
                 Response.Write("\r\n\t\t\t" + "\r\n\t\t\t");
                 Response.Write(Strings.UCase(FB_CLOSED));
                 Response.Write(" (");
-                Response.Write(data["sStatus"]);
+                Response.Write(UnicodeClean(Wasabi.Runtime.Conversion.CStr(data["sStatus"])));
                 Response.Write(")" + "\r\n\t\t" + "\r\n\t\t");
             }
             else
@@ -652,7 +652,7 @@ namespace ObdaLor.DrataRa
         [Picture]
         internal void SearchTitleContent(string sSearchFor)
         {
-            Response.Write(CFilter.LinkPop(sSearchFor, "Term", false, null, default(bool?)));
+            Response.Write(CFilter.LinkPop(UnicodeClean(sSearchFor), "Term", false, null, default(bool?)));
             Response.Write("&nbsp;");
         }
     }
