@@ -422,7 +422,8 @@ namespace ObdaLor.DrataRa
             else
             {
                 // The cache key includes the language, so cached HTML is never shared between UI
-                // languages; sParams is empty here, so the key varies only by language.
+                // languages; sParams is empty here, so the key varies by language (and, in the
+                // cache itself, by person).
                 sPage = MD5Hash(FB_LANGUAGE + ":" + sParams);
                 if (!this.g_oFragmentCache.Retrieve(sName, sPage, ref vOut, 2, false))
                 {
@@ -460,8 +461,11 @@ namespace ObdaLor.DrataRa
                 }
 
                 // This drops the trailing comma, so ixBugs 5 and 9 give "5,9". When no bugs are
-                // assigned sList is still null, and the length passed to Left is -1.
-                sList = Wasabi.Runtime.Strings.Left(sList, Wasabi.Runtime.Strings.Len(sList) - 1);
+                // assigned sList is still null and is left as it is.
+                if (Wasabi.Runtime.Strings.Len(sList) > 0)
+                {
+                    sList = Wasabi.Runtime.Strings.Left(sList, Wasabi.Runtime.Strings.Len(sList) - 1);
+                }
             }
 
             return sList;
