@@ -395,9 +395,9 @@ namespace ObdaLor.DrataRa {
             for (; !(i > iEnd); i += iStep) {
                 Response.Write("\r\n\t\t\t\t\t\t<option ");
 #line 145 "DrataRa/configuration.aspx"
-                // The selected option is matched against the stored setting, so a stored "*" marks
-                // no language option as selected.
-                Response.Write(SelectedIfSame(g_config.sLanguage, sCodeList[i]));
+                // The selected option is matched against sLang, so a stored "*" marks the en-US
+                // option as selected.
+                Response.Write(SelectedIfSame(Strings.LCase(sLang), sCodeList[i]));
                 Response.Write(" value=\"");
 #line 146 "DrataRa/configuration.aspx"
                 Response.Write(sCodeList[i]);
