@@ -68,7 +68,13 @@ namespace ObdaLor.DrataRa {
 				if (fLanguageChanged) {
 					sOldLanguage = FB_LANGUAGE;
 					sOldLocale = Wasabi.Runtime.Strings.GetLocale();
+					string sConfigLanguage = g_config.sLanguage;
+					string sConfigLocale = g_config.sLocale;
+					g_config.sLanguage = Request["sLanguage"];
+					g_config.sLocale = Request["sLocale"];
 					LoadSiteLanguage();
+					g_config.sLanguage = sConfigLanguage;
+					g_config.sLocale = sConfigLocale;
 					sNewLanguage = FB_LANGUAGE;
 					sNewLocale = Wasabi.Runtime.Strings.GetLocale();
 					LoadLanguageExplicit(sOldLanguage, sOldLocale);
