@@ -700,7 +700,7 @@ namespace ObdaLor.DrataRa
 				zWiki_open = true;
 				while (zWiki.MoveNext())
 				{
-					if (! IsSectionAdmin(ACLSection.Wiki, zWiki.ixWiki))
+					if (! IsSectionAdmin(ACLSection.Wiki, zWiki.ixWiki, ixPerson))
 					{
 						IsTemplateAdmin = false;
                         return IsTemplateAdmin;
@@ -721,7 +721,7 @@ namespace ObdaLor.DrataRa
 		{
 			bool IsMailboxAdmin = false;
             // Only site administrators can administer a mailbox.
-            IsMailboxAdmin = IsSiteAdmin();
+            IsMailboxAdmin = IsSiteAdmin(ixPerson);
 			return IsMailboxAdmin;
 		}
 		[Wasabi.Runtime.UseAlias]
