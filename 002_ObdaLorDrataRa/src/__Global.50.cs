@@ -229,7 +229,7 @@ namespace ObdaLor.DrataRa
 		{
 			string sD = null;
 			string[] rgs = null;
-			int nDivisor = 0;
+			double nDivisor = 0;
 			int n = 0;
 			int nStart = 0;
 			int nStop = 0;
@@ -248,8 +248,7 @@ namespace ObdaLor.DrataRa
 				return rtn;
 			}
 			// nDivisor is 10 to the power of the count of decimal digits, e.g. "3.25" gives a
-			// divisor of 100, so the result is 3 + 25/100 = 3.25. More than nine digits overflows
-			// the int.
+			// divisor of 100, so the result is 3 + 25/100 = 3.25.
 			nDivisor = 1;
 			nStart = 1;
 			nStop = Strings.Len(rgs[1]);
@@ -262,7 +261,12 @@ namespace ObdaLor.DrataRa
 			if (Information.IsNumeric(rgs[0]))
 				rtn = Conversion.CDbl(rgs[0]);
 			if (Information.IsNumeric(rgs[1]))
-				rtn = Conversion.CDbl(rtn) + Conversion.CDbl(Conversion.CDbl(rgs[1]) / nDivisor);
+			{
+				if (StartsWith(rgs[0], "-"))
+					rtn = Conversion.CDbl(rtn) - Conversion.CDbl(Conversion.CDbl(rgs[1]) / nDivisor);
+				else
+					rtn = Conversion.CDbl(rtn) + Conversion.CDbl(Conversion.CDbl(rgs[1]) / nDivisor);
+			}
 			return rtn;
 		}
 		internal void AddJSRefreshPage(string sRefreshURL, int nMillis)
@@ -621,9 +625,11 @@ namespace ObdaLor.DrataRa
 				sParentPath = Strings.LCase(sParentPath);
 			}
 			// The path must begin with the parent path, and what follows must hold no ".." so it
-			// cannot climb back out. Names are compared without case on Windows. A bare prefix
-			// match also accepts siblings such as "/ab" under "/a".
-			if (Strings.InStr(sPath, sParentPath) == 1 && Strings.InStr(sPath.Substring(sParentPath.Length), "..") == 0)
+			// cannot climb back out. Names are compared without case on Windows. The parent path
+			// must be followed by a separator unless it ends in one or the paths are equal.
+			if (Strings.InStr(sPath, sParentPath) == 1 && Strings.InStr(sPath.Substring(sParentPath.Length), "..") == 0
+				&& (sPath.Length == sParentPath.Length || EndsWith(sParentPath, "/") || EndsWith(sParentPath, "\\")
+					|| StartsWith(sPath.Substring(sParentPath.Length), "/") || StartsWith(sPath.Substring(sParentPath.Length), "\\")))
 				rtn = true;
 			return rtn;
 		}
