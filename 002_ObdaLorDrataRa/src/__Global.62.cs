@@ -763,7 +763,7 @@ namespace ObdaLor.DrataRa
 			string[] aDNs = null;
 			string[] aDNsDC = null;
 			string RETURN = null;
-			aDNs = Strings.Split(g_config.sLDAPServer, ".", null, null);
+			aDNs = Strings.Split(sLDAPServer, ".", null, null);
 			aDNsDC = ObdaLor.Core.Arrays.MapString(aDNs, new Lambda_ActiveDirectoryDefaultDC_191().__Create(this));
 			RETURN = Strings.Join(aDNsDC, ",");
 			return RETURN;
