@@ -223,6 +223,7 @@ namespace ObdaLor.DrataRa
 				sURLName = Request["sURLName"];
 				sTagLineHTML = Request["sTagLineHTML"];
 				sSidebarHTML = Request["sSidebarHTML"];
+				sPostHelpHTML = Request["sPostHelpHTML"];
 				fRequireApproval = BoolRequest("fRequireApproval");
 				vDaysHomePage = Request["cDaysHomePage"];
 			}
