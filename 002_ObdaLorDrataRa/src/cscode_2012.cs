@@ -429,14 +429,13 @@ internal class CFilterSort : CMarshalByRefObject
 	internal bool IsValid()
 	{
 		CPlugin p;
-		// The plugin cache is consulted only for indexes above 0. Index 0 satisfies the second
-		// clause without any lookup.
-		p = ixPlugin > 0 ? __Global.__Current.PluginCache().PluginByIx(ixPlugin) : null;
+		// The plugin cache is consulted for every plugin index, including 0.
+		p = ixPlugin >= 0 ? __Global.__Current.PluginCache().PluginByIx(ixPlugin) : null;
 
-		// A built-in sort needs a non-negative type. A plugin sort with an index above 0 needs a
-		// loaded, enabled plugin.
+		// A built-in sort needs a non-negative type. A plugin sort needs a loaded, enabled
+		// plugin.
 		return (ixPlugin != -1 || iType >= 0) &&
-			(ixPlugin <= 0 || (p != null && p.fEnabled));
+			(ixPlugin < 0 || (p != null && p.fEnabled));
 	}
 
 	internal bool Invert()
