@@ -283,7 +283,7 @@ internal bool RawTestLogin()
 			else {
 				cmd = GetCmd("SELECT id FROM ID");
 				if (Strings.Len(Wasabi.Runtime.Conversion.CStr(GetRequestCookie("DBID"))) > 0 && Wasabi.Runtime.Conversion.CStr(GetRequestCookie("DBID")) != Wasabi.Runtime.Conversion.CStr(cmd.ExecuteScalarDef(""))) {
-					DiagnosticError("You are not logged on.  The database (ID: " + Wasabi.Runtime.Conversion.CStr(cmd.ExecuteScalarDef("")) + ") you are trying to log on to does not match your cookies (ID: " + Wasabi.Runtime.Conversion.CStr(GetRequestCookie("DBID")) + "). <A href=\"default.asp?pre=preLogOff\">Click here</a> to clear your login cookies and try logging on again.");
+					DiagnosticError("You are not logged on.  The database (ID: " + HttpUtility.HtmlEncode(Wasabi.Runtime.Conversion.CStr(cmd.ExecuteScalarDef(""))) + ") you are trying to log on to does not match your cookies (ID: " + HttpUtility.HtmlEncode(Wasabi.Runtime.Conversion.CStr(GetRequestCookie("DBID"))) + "). <A href=\"default.asp?pre=preLogOff\">Click here</a> to clear your login cookies and try logging on again.");
 				}
 				else {
 					Info("<b>You are not logged on.</b> Try to <a href=\"default.asp?pg=pgLogon\" target='_blank'>log on here</a> and then hit refresh on this page.");
@@ -370,7 +370,7 @@ internal bool RawTestFileWrite()
 			try {
 				if (Information.IsRunningUnix()) {
 					try {
-						strTemp = Strings.Replace(strTemp, @"\\", "/");
+						strTemp = Strings.Replace(strTemp, "\\", "/");
 					}
 					catch (System.Exception _ex) {
 						ex = _ex;
