@@ -494,7 +494,7 @@ Response.Write(@"<table>
 					<tr>	
 						<td id=""wiki-editing-title"">
 							<input type=""text"" size=""30"" maxlength=""128"" class=""wiki-edit-title"" autocomplete=""off"" name=""sHeadline"" id=""sHeadline"" value=""");
- Response.Write(UnicodeClean(oSource.sHeadline));
+ Response.Write(UnicodeClean(nRevisionRequest != oSource.nRevision ? sTitle : oSource.sHeadline));
  Response.Write(@""" />
 						</td>
 						<td id=""wiki-editing-tags"">
