@@ -80,8 +80,9 @@ namespace ObdaLor.Database {
 			using (Command cmd = this.GetCmd("SELECT * FROM " + this.sTable + " WHERE ix" + this.sTable + " = @1", "I")) {
 				cmd.SetParam(1, ix);
 				using (RecordSet rs = cmd.Execute()) {
+					this.fLoaded = false;
 					if (rs.Read()) {
-						// If no row is found, fLoaded keeps its earlier value.
+						// If no row is found, fLoaded stays false.
 						this.fLoaded = InternalLoad(rs);
 					}
 				}
