@@ -6,6 +6,7 @@ namespace ObdaLor.Database {
 	using System.Data.Odbc;
 	using System.Collections;
 	using System.Text;
+	using System.Text.RegularExpressions;
 	using Wasabi.Runtime;
 
 	/// <summary>
@@ -61,11 +62,11 @@ namespace ObdaLor.Database {
 					DbParameter param = cmd.CreateParameter();
 					param.ParameterName = "@" + (i+1);
 					// Other non-SqlClient providers use positional "?", so parameters must be
-					// added in the order they appear in the text. "@1" replacement also hits
-					// "@10".
+					// added in the order they appear in the text. "@1" replacement leaves
+					// "@10" alone.
 					if (!isMyFreakinSQLServer) {
 						// The non-native database drivers must use '?'
-						cmd.CommandText = cmd.CommandText.Replace("@" + (i + 1), "?");
+						cmd.CommandText = Regex.Replace(cmd.CommandText, "@" + (i + 1) + "(?![0-9])", "?");
 					}
 					param.Direction = ParameterDirection.Input;
 					param.Value = rgParams[i];
