@@ -178,6 +178,16 @@ namespace ObdaLor.Database {
 		<param name="sConditions">Conditions to match, or empty string to match all rows. Must not contain the "WHERE" keyword</param>
 		*/
 		public void ListNow(string sConditions) {
+			this.ListNow(sConditions, "");
+		}
+
+		/**
+		<summary>
+		As ListNow(sConditions), with values bound to the parameters @1, @2... of sConditions.
+		</summary>
+		<param name="sParams">The parameter type string, as for GetCmd</param>
+		*/
+		public void ListNow(string sConditions, string sParams, params object[] rgValues) {
 			// sConditions is raw SQL; callers must escape any literal themselves.
 			string sql = string.Format("SELECT * FROM {0}", this.sTable);
 			if (!string.IsNullOrEmpty(sConditions)) {
@@ -192,7 +202,10 @@ namespace ObdaLor.Database {
 				listCommand.Dispose();
 				listCommand = null;
 			}
-			this.listCommand = this.GetCmd(sql, "");
+			this.listCommand = this.GetCmd(sql, sParams);
+			for (int i = 0; i < rgValues.Length; ++i) {
+				this.listCommand.SetParam(i + 1, rgValues[i]);
+			}
 			this.listReader = this.listCommand.Execute();
 		}
 

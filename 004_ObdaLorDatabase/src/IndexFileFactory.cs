@@ -41,9 +41,8 @@ namespace ObdaLor.Database {
 		public IndexFile[] GetFiles(string sPrefix, bool fIncludeAllGenerations) {
 			using (IndexFile file = new IndexFile(this)) {
 				if (fIncludeAllGenerations) {
-					// This branch ignores sPrefix and picks only rows spanning more than one
-					// generation.
-					file.ListNow("ixFirstGeneration < ixLastGeneration");
+					// This branch picks rows of sPrefix visible in at least one generation.
+					file.ListNow("ixFirstGeneration <= ixLastGeneration AND sPrefix = @1", "S", sPrefix ?? "");
 				} else {
 					file.ListNow(string.Format("ixFirstGeneration <= {0} AND ixLastGeneration >= {0} AND sPrefix = '{1}'", ixGeneration, (sPrefix ?? "").Replace("'", "''")));
 				}
