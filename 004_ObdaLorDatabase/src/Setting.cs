@@ -86,6 +86,9 @@ namespace ObdaLor.Database
 			}
 			// Writes only pend in changedSettings until Commit; reads see them at once.
 			set {
+				if (!fSettingsLoaded) {
+					Load();
+				}
 				changedSettings[key] = value;
 			}
 		}
