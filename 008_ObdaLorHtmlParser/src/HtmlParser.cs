@@ -751,6 +751,14 @@ namespace ObdaLor.HtmlParser {
 						continue;
 					}
 
+					// URL-valued attributes must carry a permitted scheme (or none)
+					if ( ( attribute.Name == "background" || attribute.Name == "longdesc" || attribute.Name == "cite"
+						|| ( attribute.Name == "src" && node.Name == "input" ) )
+						&& !HasPermittedScheme( attribute.Value ) ) {
+						node.Attributes.Remove( attribute );
+						continue;
+					}
+
 					// Deal with the CSS in the style attribute
 					if ( attribute.Name == "style" ) {
 						// Get rid of any invaild CSS declarations in the attribute's value.
