@@ -16,13 +16,14 @@ namespace Wasabi.Runtime {
       eventInfo.AddEventHandler(me, subscribeDelegate);
     }
     /// <summary>
-    /// Builds a delegate to the handler's Invoke method, which is not the same delegate that
-    /// Subscribe added, so removal does not match it by equality.
+    /// Rebinds the handler's target and method to the event's delegate type, as Subscribe does,
+    /// so removal matches the delegate that Subscribe added.
     /// </summary>
     public static void Unsubscribe(object me, string @event, object handler) {
       Type type = me.GetType();
       EventInfo eventInfo = type.GetEvent(@event, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance| BindingFlags.IgnoreCase);
-      Delegate deregisterDelegate = Delegate.CreateDelegate(eventInfo.EventHandlerType,handler,"Invoke",false,true);
+      Delegate handlerDelegate = (Delegate)handler;
+      Delegate deregisterDelegate = Delegate.CreateDelegate(eventInfo.EventHandlerType,handlerDelegate.Target,handlerDelegate.Method,true);
       eventInfo.RemoveEventHandler(me,deregisterDelegate);
     }
     /// <summary>
