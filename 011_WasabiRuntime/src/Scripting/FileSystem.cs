@@ -236,9 +236,9 @@ namespace Wasabi.Runtime.Scripting
                 case 0:
                     return new TextStream(new StreamReader(Console.OpenStandardInput()));
                 case 1:
-                    return new TextStream(new StreamWriter(Console.OpenStandardOutput()));
+                    return new TextStream(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
                 case 2:
-                    return new TextStream(new StreamWriter(Console.OpenStandardError()));
+                    return new TextStream(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
                 default:
                     throw new ArgumentOutOfRangeException("fd");
             }
