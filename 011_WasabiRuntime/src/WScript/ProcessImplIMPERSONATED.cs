@@ -363,9 +363,11 @@ namespace Wasabi.Runtime.WScript
             {
                 // Wraps the parent's write end of the child's stdin pipe. StreamWriter defaults to
                 // UTF-8 without a byte order mark.
-                return new Scripting.TextStream(
-                    new StreamWriter(
-                        new FileStream(hInputWrite, FileAccess.Write, true)));
+                if (stdIn == null)
+                    stdIn = new Scripting.TextStream(
+                        new StreamWriter(
+                            new FileStream(hInputWrite, FileAccess.Write, true)));
+                return stdIn;
             }
         }
         public Scripting.TextStream StdOut
@@ -374,9 +376,11 @@ namespace Wasabi.Runtime.WScript
             {
                 // Reads the parent's end of the child's stdout pipe. It reaches end-of-file once
                 // the child and every inherited copy of the write end are gone.
-                return new Scripting.TextStream(
-                    new StreamReader(
-                        new FileStream(hOutputRead, FileAccess.Read, true)));
+                if (stdOut == null)
+                    stdOut = new Scripting.TextStream(
+                        new StreamReader(
+                            new FileStream(hOutputRead, FileAccess.Read, true)));
+                return stdOut;
             }
         }
 
@@ -403,6 +407,8 @@ namespace Wasabi.Runtime.WScript
         /// </summary>
         public void WaitForExit()
         {
+            if (cleaned_up)
+                return;
             // Get process handle
             // Wait for the process to end
             int dw = WaitForSingleObject(pi.hProcess, INFINITE);
@@ -421,5 +427,7 @@ namespace Wasabi.Runtime.WScript
         private PROCESS_INFORMATION pi = new PROCESS_INFORMATION();
         private uint pid;
         private StringBuilder sbStdErr = new StringBuilder();
+        private Scripting.TextStream stdIn;
+        private Scripting.TextStream stdOut;
     }
 }
