@@ -63,7 +63,7 @@ namespace Wasabi.Runtime.WScript
         void proc_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
             if (!string.IsNullOrEmpty(e.Data))
-                sbStdErr.Append(e.Data);
+                sbStdErr.AppendLine(e.Data);
         }
 
         Encoding GetEncoding()
