@@ -59,8 +59,11 @@ namespace Wasabi.Runtime
         /// </summary>
         public T[] Items()
         {
-            // Value order follows the backing dictionary even on Mono, so Items() may not line up
-            // index by index with Keys() there.
+            // Value order follows Keys(), so Items() lines up index by index with Keys().
+            if (this.storeKeys)
+            {
+                return keys.ConvertAll<T>(delegate(string k) { return data[k]; }).ToArray();
+            }
             return ToArray(data.Values);
         }
 
