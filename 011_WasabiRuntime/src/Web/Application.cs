@@ -90,7 +90,8 @@ namespace Wasabi.Runtime.Web
             {
                 get
                 {
-                    return data[key];
+                    object value;
+                    return data.TryGetValue(key, out value) ? value : null;
                 }
                 set
                 {
