@@ -531,10 +531,10 @@ namespace Wasabi.Runtime.Web {
 				}
 				set {
 					// Flush before swapping writers so text buffered under the old encoding
-					// reaches the stream first. The new writer lacks AutoFlush, so later writes
-					// stay buffered.
+					// reaches the stream first. The new writer also flushes each write at once.
 					this.writer.Flush();
 					this.writer = new StreamWriter(this.writer.BaseStream, Encoding.GetEncoding(value));
+					this.writer.AutoFlush = true;
 				}
 			}
 
@@ -545,6 +545,7 @@ namespace Wasabi.Runtime.Web {
 				set {
 					this.writer.Flush();
 					this.writer = new StreamWriter(this.writer.BaseStream, Encoding.GetEncoding(value));
+					this.writer.AutoFlush = true;
 				}
 			}
 
