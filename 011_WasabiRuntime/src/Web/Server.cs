@@ -120,7 +120,7 @@ namespace Wasabi.Runtime.Web
             HttpServerUtility server;
 
             /// <summary>
-            /// Set only through SetLastError. While it is non-null, GetLastError returns it instead
+            /// Set through SetLastError and reset by ClearError. While it is non-null, GetLastError returns it instead
             /// of the ASP.NET error.
             /// </summary>
             Exception lastError;
@@ -148,6 +148,7 @@ namespace Wasabi.Runtime.Web
 
             public void ClearError()
             {
+                lastError = null;
                 server.ClearError();
             }
 
