@@ -53,8 +53,7 @@ namespace Wasabi.Runtime.Web
 
             public object this[string key]
             {
-                // The ASP.NET session returns null for a missing key. LocalSession throws instead,
-                // so tests can behave differently from the server.
+                // The ASP.NET session returns null for a missing key. LocalSession does the same.
                 get { return session[key]; }
                 set { session[key] = value; }
             }
@@ -111,8 +110,12 @@ namespace Wasabi.Runtime.Web
 
             public object this[string key]
             {
-                // A missing key throws KeyNotFoundException.
-                get { return dict[key]; }
+                // A missing key returns null, as the ASP.NET session does.
+                get
+                {
+                    object value;
+                    return dict.TryGetValue(key, out value) ? value : null;
+                }
                 set { dict[key] = value; }
             }
 
