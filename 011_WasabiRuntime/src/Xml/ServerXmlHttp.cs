@@ -75,6 +75,10 @@ namespace Wasabi.Runtime.Xml
         /// </summary>
         public void Open(string method, string url, bool? async = null, string username = null, string password = null)
         {
+            if(response != null)
+                response.Close();
+            response = null;
+            content = null;
             request = (HttpWebRequest) WebRequest.Create(url);
             request.Method = method;
             request.Timeout = msTimeout;
@@ -96,10 +100,13 @@ namespace Wasabi.Runtime.Xml
             if(postData != null && postData.Length == 0 && request.Method.ToUpper() == "GET")
                 postData = null;
 
-            // The handler is added to the process-wide callback on every HTTPS send and is never
-            // removed, so it piles up.
+            // The handler is added to the process-wide callback on HTTPS sends; any earlier copy
+            // is removed first so only one stays registered.
             if(request.RequestUri.ToString().ToLower().StartsWith("https"))
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= CustomValidation;
                 ServicePointManager.ServerCertificateValidationCallback += CustomValidation;
+            }
 
             if(postData != null)
             {
@@ -138,7 +145,7 @@ namespace Wasabi.Runtime.Xml
             try { response = (HttpWebResponse) request.EndGetResponse(ar); }
             catch(WebException e)
             {
-                if(e.Response == null) throw;
+                if(e.Response == null) return;
                 else response = (HttpWebResponse) e.Response;
             }
         }
