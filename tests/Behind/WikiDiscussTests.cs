@@ -286,6 +286,33 @@ namespace Tests.Behind
 			Assert.DoesNotContain(sUrlName, site.sBody);
 		}
 
+		// Deleting a group is a site admin's step: another admin of the group leaves it and its three
+		// areas whole.
+		[Fact]
+		public void AGroupAdminWhoIsNoSiteAdminDeletesNeitherTheGroupNorItsAreas()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sUrlName = Unique("g"), sEmail = sUrlName + "@example.org";
+			string ixGroup = NewGroup(site, sUrlName);
+			int ixPerson = PeopleTests.NewPerson(site, "Gus " + sUrlName, sEmail, 0, "Pw" + sUrlName);
+			site.Get("default.asp?pg=pgPermissions&aclSect=2&sView=AddMember&ixSection=" + ixGroup + "&fCommunity=0");
+			PeopleTests.PostForm(site, "preEditPermissions", "sixPersonOrGroup", "Person" + ixPerson, "OK", "OK");
+			site.Get("default.asp?pg=pgDiscussGroup&ixDiscussGroup=" + ixGroup);
+			site.Get(HttpUtility.HtmlDecode(Regex.Match(site.sBody, "default.asp\\?pg=pgPermissions[^\"']*?sixPersonOrGroup=Person" + ixPerson + "&amp;iPermission=3&amp;fCommunity=0").Value) + "&fAlaCarte=1");
+
+			BehindSite gus = new BehindSite();
+			Assert.True(gus.LogOn(sEmail, "Pw" + sUrlName));
+			gus.Get("default.asp?pg=pgDeleteDiscussGroup&ixDiscussGroup=" + ixGroup);
+			gus.Post("default.asp", Form(gus, "preDeleteDiscussGroup", "OK", "Yes"));
+			MySql.Data.MySqlClient.MySqlConnectionStringBuilder csb = new MySql.Data.MySqlClient.MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("DRATARA_TEST_DB") ?? "Server=127.0.0.1;Uid=dratara;Pwd=dratara");
+			csb.Database = Environment.GetEnvironmentVariable("BEHIND_DB") ?? "dratara_behind";
+			using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(csb.ConnectionString))
+			{
+				conn.Open();
+				Assert.Equal("0 3", Convert.ToString(new MySql.Data.MySqlClient.MySqlCommand("SELECT CONCAT(g.fDeleted, ' ', COUNT(*)) FROM DiscussGroup g JOIN Area a ON a.ixArea IN (g.ixAreaSpam, g.ixAreaNonSpam, g.ixAreaUndecided) AND a.fDeleted = 0 WHERE g.ixDiscussGroup = " + ixGroup + " GROUP BY g.fDeleted", conn).ExecuteScalar()));
+			}
+		}
+
 		[Fact]
 		public void APrivateReplyReachesTheAuthorOnceAndOnePastTheDailyCountIsRefused()
 		{
