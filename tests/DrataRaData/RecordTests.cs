@@ -27,7 +27,7 @@ namespace Tests.DrataRaData
 			__Global g = DataLayer.G();
 			CSchema schema = new CSchema();
 			schema.LoadTables();
-			foreach (string sTable in new[] { "Status", "FixFor", "FixForDependency", "Project", "Setting", "Category" })
+			foreach (string sTable in new[] { "Status", "FixFor", "FixForDependency", "Project", "Setting", "Category", "FBLock", "PluginKeyValue" })
 				schema.LookupTable(sTable).Create(schema.dispatch);
 			return g;
 		}
@@ -185,6 +185,17 @@ namespace Tests.DrataRaData
 			CCmd cmd = g.GetCmd("SELECT COUNT(*) FROM Setting WHERE sKey = ?", "S");
 			cmd.SetParam(1, sKey);
 			Assert.Equal(1, cmd.ExecuteScalarInt32(0));
+		}
+
+		[Fact]
+		public void PluginSettingsCanBeCommittedTwice()
+		{
+			G();
+			ObdaLor.DrataRa.Plugins.CPluginKeyValueTable table = new ObdaLor.DrataRa.Plugins.CPluginKeyValueTable(rnd.Next(100000, 1000000));
+			Assert.Empty(table.Keys);
+			table.Commit();
+			table.Commit();
+			Assert.Empty(table.Keys);
 		}
 
 		[Fact]
