@@ -47,6 +47,18 @@ namespace Tests.DrataRaPlugins
 		}
 
 		[Fact]
+		public void AnUploadedFileGivesAllItsBytesOnEveryRead()
+		{
+			byte[] rgb = System.Text.Encoding.ASCII.GetBytes("plain text file");
+			System.Web.HttpPostedFile file = (System.Web.HttpPostedFile)Activator.CreateInstance(typeof(System.Web.HttpPostedFile),
+				System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null,
+				new object[] { "notes.txt", "text/plain", new MemoryStream(rgb), 0L, (long)rgb.Length }, null);
+			ObdaLor.DrataRa.Plugins.CPluginPostFile post = new ObdaLor.DrataRa.Plugins.CPluginPostFile(file);
+			Assert.Equal(rgb, post.rgbData);
+			Assert.Equal(rgb, post.rgbData);
+		}
+
+		[Fact]
 		public void FolderWithoutAPluginAssemblyIsRefused()
 		{
 			// Wasabi.Runtime.dll does not reference ObdaLor.DrataRa, so it is no plugin.
