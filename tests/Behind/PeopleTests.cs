@@ -472,5 +472,15 @@ namespace Tests.Behind
 			admin.Get("default.asp?pg=pgEditBug&command=view&ixBug=" + ixBug);
 			Assert.Contains("Assigned to</label><div  class=\"content \">Ada Admin</div>", admin.sBody);
 		}
+
+		[Fact]
+		public void TheReassignLinkOfAPersonWithoutCasesOpensThePage()
+		{
+			BehindSite admin = BehindSite.Admin();
+			string s = Unique();
+			int ixOlga = NewPerson(admin, "Olga " + s, "o" + s + "@example.org", 0, "Pw" + s);
+			admin.Get("default.asp?pre=preReassignDeactivated&command=assign&ixPerson=" + ixOlga);
+			Assert.Equal(200, admin.nStatus);
+		}
 	}
 }
