@@ -119,4 +119,18 @@ namespace Tests.Runtime
 			Assert.False(fs.FolderExists(sRoot));
 		}
 	}
+
+	public class WasabiDictionaryTests
+	{
+		[Fact]
+		public void ItemsLineUpWithKeysAfterARemove()
+		{
+			WasabiDictionary<string> dict = new WasabiDictionary<string>();
+			foreach (string s in new[] { "a", "b", "c" })
+				dict[s] = s.ToUpper();
+			dict.Remove("a");
+			dict["d"] = "D";
+			Assert.Equal(Array.ConvertAll(dict.Keys(), s => s.ToUpper()), dict.Items());
+		}
+	}
 }
