@@ -37,6 +37,21 @@ namespace Tests.Behind
 		}
 
 		[Fact]
+		public void AWorkdayStartingAtTwentyPastIsSaved()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgWorkingSchedule");
+			string sToken = site.ActionToken();
+			foreach (string sStarts in new[] { "8:20 AM", "9:00 AM" })
+			{
+				site.Post("default.asp", "pre", "preSaveWorkingSchedule", "sActionToken", sToken, "pg", "pgWorkingSchedule", "pgBack", "pgWorkingSchedule",
+					"ixPerson", "0", "fMonday", "1", "fTuesday", "1", "fWednesday", "1", "fThursday", "1", "fFriday", "1",
+					"nWorkdayStarts", sStarts, "nWorkdayEnds", "6:00 PM", "fHasLunch", "1", "nLunchStarts", "12:00 PM", "hrsLunchLength", "1", "OK", "OK");
+				Assert.DoesNotContain("Workday ends at", site.sBody);
+			}
+		}
+
+		[Fact]
 		public void AnIntervalOnACaseIsAddedEditedAndDeletedAndTheElapsedTimeFollows()
 		{
 			BehindSite site = BehindSite.Admin();
