@@ -262,6 +262,17 @@ namespace Tests.Behind
 		}
 
 		[Fact]
+		public void AGroupFormRefusedForAMissingNameKeepsTheEditedPostHelp()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sHelp = Unique("Post help ");
+			site.Get("default.asp?pg=pgDiscussGroup&ixDiscussGroup=0");
+			site.Post("default.asp", Form(site, "preDiscussSubmitGroup", "sFullName", "", "sURLName", Unique("g"), "sPostHelpHTML", sHelp, "OK", "OK"));
+			Assert.Contains("name=\"sPostHelpHTML\"", site.sBody);
+			Assert.Contains(sHelp, site.sBody);
+		}
+
+		[Fact]
 		public void AVisitorPostsWhereTheGroupAllowsItAndGroupsAreDeleted()
 		{
 			BehindSite site = BehindSite.Admin();
