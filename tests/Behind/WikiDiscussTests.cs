@@ -128,6 +128,20 @@ namespace Tests.Behind
 		}
 
 		[Fact]
+		public void AOneLineEditUnderTheSameTitleIsATinyChange()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sWiki = Unique("Wiki");
+			string sRoot = NewWiki(site, sWiki);
+			string sBody = "one\ntwo\nthree\nfour\nfive\nsix\nseven\neight\nnine\nten";
+			SaveWikiPage(site, sRoot, "Plan " + sWiki, sBody);
+			SaveWikiPage(site, sRoot, "Plan " + sWiki, sBody.Replace("five", "5"));
+			site.Get(sRoot.Replace("?W", "?pg=pgWiki&command=history&ixWikiPage="));
+			Assert.Contains("title=\"Tiny change\"", site.sBody);
+			Assert.DoesNotContain("title=\"Minor change\"", site.sBody);
+		}
+
+		[Fact]
 		public void PagesAndWikisAreDeletedAndWikisUndeleted()
 		{
 			BehindSite site = BehindSite.Admin();
