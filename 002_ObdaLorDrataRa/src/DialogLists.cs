@@ -8,7 +8,8 @@ using ADO = Wasabi.Runtime.ADO;
 namespace ObdaLor.DrataRa
 {
 	// The drop-down lists of the dialogs that read the database, written as the milestone and
-	// priority lists in __Global__.2.cs are: value 0 is "no change", -1 the wildcard.
+	// priority lists in __Global.FixForListsAndTabs.cs are: value 0 is "no change", -1 the
+	// wildcard.
 	internal partial class __Global : GlobalBase
 	{
 		public int nDlgOkConfirmations;

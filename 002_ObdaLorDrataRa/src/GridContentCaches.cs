@@ -2,9 +2,9 @@ namespace ObdaLor.DrataRa
 {
 	internal partial class __Global
 	{
-		// The last arguments and result of each GridContent* cell (__Global.29.cs): a row whose
-		// key fields repeat the previous row's reuses its html. The keys start out null so the
-		// first call always renders.
+		// The last arguments and result of each GridContent* cell
+		// (__Global.ListSortsAndCachedCells.cs): a row whose key fields repeat the previous row's
+		// reuses its html. The keys start out null so the first call always renders.
 		public int? g_cacheLast_GridContentAssignedTo_fopen, g_cacheLast_GridContentAssignedTo_ixpersonassignedto;
 		public string g_cacheLast_GridContentAssignedTo_Result;
 		public int? g_cacheLast_GridContentOpenedBy_ixpersonopenedby;

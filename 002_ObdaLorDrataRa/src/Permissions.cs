@@ -38,8 +38,8 @@ namespace ObdaLor.DrataRa
 		public CPerson g_me;
 		public const string ACL_DISCUSS_GROUP_SECTION_NAME = "DiscussGroup";
 
-		// What the person signed in may do, worked out once a request (__Global.62.cs) and
-		// cleared when the person changes.
+		// What the person signed in may do, worked out once a request
+		// (__Global.PersonAndPermissionCache.cs) and cleared when the person changes.
 		public CPermissionManager g_pm;
 		public CPermissionToken g_securitytoken;
 		public CFilter g_my_filter;

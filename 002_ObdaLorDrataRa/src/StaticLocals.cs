@@ -8,7 +8,7 @@ namespace ObdaLor.DrataRa
 		// __Function_local with an _inited flag: made on a function's first call in the request,
 		// then reused.
 
-		// __Global.50.cs
+		// __Global.Utilities.cs
 		private Wasabi.Runtime.RegExp __StripLeadingZeros_re;
 		private bool __StripLeadingZeros_re_inited;
 		private Wasabi.Runtime.RegExp __StripNonNumeric_re;
@@ -16,7 +16,7 @@ namespace ObdaLor.DrataRa
 		private Wasabi.Runtime.RegExp __ContainsAdvancedTables_reAdvancedTable;
 		private bool __ContainsAdvancedTables_reAdvancedTable_inited;
 
-		// __Global.51.cs (the server's offset is read once a request)
+		// __Global.DatesAndTimeZones.cs (the server's offset is read once a request)
 		private object g_nServerTimeZoneOffset;
 		private ObdaLor.DateTime.TimeZoneHelper __ListTimeZones_o;
 		private bool __ListTimeZones_o_inited;
@@ -39,7 +39,7 @@ namespace ObdaLor.DrataRa
 		private ObdaLor.DateTime.TimeZoneHelper __GetSiteTimeZoneOffsetAdjusted_oTimeZoneHelper;
 		private bool __GetSiteTimeZoneOffsetAdjusted_oTimeZoneHelper_inited;
 
-		// __Global.62.cs
+		// __Global.PersonAndPermissionCache.cs
 		private int __GetAnyAdmin_ixFailSafeAdmin;
 		private bool __GetAnyAdmin_ixFailSafeAdmin_inited;
 		private int __AdminCount_ixAdminCount;

@@ -15,7 +15,7 @@ namespace ObdaLor.DrataRa
 		public const string PGX_VIEW_CASE = "CV";
 
 		// Pairs {function, wrapper name} written by GenJsFxnMap, declared as their siblings in
-		// __Global.27.cs are.
+		// __Global.ListToolbar.cs are.
 		public string[] JS_DOPOPUPCLICK;
 		public string[] JS_HANDLEFILTERCHANGECLICK;
 		public string[] JS_TOGGLEFILTERREFINE;

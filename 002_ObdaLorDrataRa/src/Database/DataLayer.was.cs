@@ -1,8 +1,8 @@
 namespace ObdaLor.DrataRa
 {
 	/// <summary>
-	/// The module set-up of the data-layer files (__Global.10.cs runs each once a request). Only
-	/// the schema keeps module-level state: the loaded table list and table names.
+	/// The module set-up of the data-layer files (__Global.IncludesAndHtmlHeader.cs runs each once
+	/// a request). Only the schema keeps module-level state: the loaded table list and table names.
 	/// </summary>
 	internal partial class __Global
 	{
