@@ -176,7 +176,7 @@ namespace ObdaLor.DrataRa
             }
             if (!fIncludeNormal)
             {
-                // BUG #4701: We want (fCommunity = false AND fVirtual = false)
+                // We want (fCommunity = false AND fVirtual = false)
                 // The correct minimal-branching reduction is to IgnoreNormal OR IgnoreCommunity OR IgnoreVirtual
                 sWhere += "(Person.fCommunity <> 0 Or Person.fVirtual <> 0) AND ";
             }
