@@ -2,8 +2,6 @@ using System;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Api;
 using Wasabi.Runtime;
-using BugWikiId = System.String;
-using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Database
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.Text;
 using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Api;
 using Wasabi.Runtime;
-using BugWikiId = System.String;
-using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Database
 {
     /// <summary>

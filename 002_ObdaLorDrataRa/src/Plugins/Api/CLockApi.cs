@@ -4,8 +4,6 @@ using ObdaLor.DrataRa;
 using ObdaLor.DrataRa.Api;
 using ObdaLor.DrataRa.Database;
 using Wasabi.Runtime;
-using BugWikiId = System.String;
-using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Plugins.Api
 {
     /// <summary>

@@ -5,8 +5,6 @@ using ObdaLor.DrataRa.Api;
 using ObdaLor.DrataRa.Database;
 using ObdaLor.Utilities;
 using Wasabi.Runtime;
-using BugWikiId = System.String;
-using ScoutUserName = System.String;
 namespace ObdaLor.DrataRa.Plugins.Api
 {
     using DateTime = System.DateTime;
