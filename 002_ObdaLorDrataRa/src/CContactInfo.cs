@@ -1,7 +1,7 @@
 using System.Net;
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Mma = Wasabi.Runtime.Information;
+using Information = Wasabi.Runtime.Information;
 
 
 namespace ObdaLor.DrataRa {
@@ -16,7 +16,7 @@ public CContactInfo() {
 [ExecuteAnywhere()]
 public void Load(int ix) {
 RecordSet rs = null;
-    if (!Mma.IsNumeric(ix)) {
+    if (!Information.IsNumeric(ix)) {
         return;
     }
     // Id 1 stands for the closed placeholder, 0 for no one, and -1 for the system user; none of

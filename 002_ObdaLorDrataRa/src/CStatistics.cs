@@ -1,6 +1,6 @@
 using Wasabi.Runtime;
 using Wasabi.Runtime.ADO;
-using Mma = Wasabi.Runtime.Information;
+using Information = Wasabi.Runtime.Information;
 
 
 namespace ObdaLor.DrataRa {
@@ -18,10 +18,10 @@ RecordSet rs = null;
 int nCountT = 0;
 int nRet = 0;
 nRet = 0;
-    if (!Mma.IsNumeric(nStatType)) {
+    if (!Information.IsNumeric(nStatType)) {
         return nRet;
     }
-    if (!Mma.IsNumeric(ixProject)) {
+    if (!Information.IsNumeric(ixProject)) {
         return nRet;
     }
     sSql = "SELECT COUNT(ixBug) ";
@@ -58,10 +58,10 @@ RecordSet rs = null;
 int nCountT = 0;
 int nRet = 0;
 nRet = 0;
-    if (!Mma.IsNumeric(nStatType)) {
+    if (!Information.IsNumeric(nStatType)) {
         return nRet;
     }
-    if (!Mma.IsNumeric(ixArea)) {
+    if (!Information.IsNumeric(ixArea)) {
         return nRet;
     }
     areaSected = new CArea();
@@ -132,7 +132,7 @@ string sLimit = "";
 CCmd cmd = null;
 RecordSet rs = null;
 rs = null;
-    if (!Mma.IsNumeric(ixArea)) {
+    if (!Information.IsNumeric(ixArea)) {
         return rs;
     }
     // MySQL caps rows with a trailing LIMIT, other databases with TOP after SELECT, so only one of
