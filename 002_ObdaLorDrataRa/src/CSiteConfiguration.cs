@@ -1719,7 +1719,7 @@ namespace ObdaLor.DrataRa
 
 		/// <summary>
 		/// Test-opens the current global connection string. The result is true only when the
-		/// database answers with a known version of 770 or lower.
+		/// database answers with a known version of DB_VERSION or lower.
 		/// </summary>
 		internal bool TestDBConfig(string sOldCOnnectionString, ref string sErrMain, ref string sErrDb)
 		{
@@ -1774,7 +1774,7 @@ namespace ObdaLor.DrataRa
 								err.LoadFromException(e);
 							}
 						}
-						else if (lDBVersion > 770)
+						else if (lDBVersion > __Global.DB_VERSION)
 						{
 							try
 							{
@@ -1786,7 +1786,7 @@ namespace ObdaLor.DrataRa
 							}
 							try
 							{
-								sErrDb = __Global.__Current.Swap2(__Global.__Current.FB_DATABASE_VER_TOO_HIGH, Conversion.CStr(lDBVersion), Conversion.CStr(770));
+								sErrDb = __Global.__Current.Swap2(__Global.__Current.FB_DATABASE_VER_TOO_HIGH, Conversion.CStr(lDBVersion), Conversion.CStr(__Global.DB_VERSION));
 							}
 							catch (System.Exception e)
 							{
