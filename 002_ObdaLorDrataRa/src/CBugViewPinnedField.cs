@@ -14,17 +14,17 @@ namespace ObdaLor.DrataRa
         [Wasabi.Runtime.ConvertToProperty()]
         [ProxyReadOnly()] 
         [ProxyRequireNone()]
-        private int m_ixBugViewPinnedField = (int)-1;
+        private int m_ixBugViewPinnedField = -1;
 
         // required fields
         [Wasabi.Runtime.ConvertToProperty()]
-        private int m_ixPerson = (int)0;
+        private int m_ixPerson = 0;
 
         /// <summary>
         /// The default of -1 is what is stored if a plugin is never assigned before Commit.
         /// </summary>
         [Wasabi.Runtime.ConvertToProperty()]
-        private int m_ixPlugin = (int)-1;
+        private int m_ixPlugin = -1;
 
         [Wasabi.Runtime.ConvertToProperty()]
         private string m_sField;

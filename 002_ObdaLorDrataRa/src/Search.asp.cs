@@ -81,7 +81,7 @@ namespace ObdaLor.DrataRa
                         
                         // Swap2 fills the two placeholders in the add or remove template: first
                         // the quoted tag name, then "Case N: title".
-                        sTitle = __this.Swap2(sAddRemove, "'" + tag.sTag + "'", (string)__this.FB_CASE + (string) (" " + __this.UnicodeClean(Wasabi.Runtime.Conversion.CStr((int)rsBug["ixBug"].Value))) + (string) ": " + __this.UnicodeClean((string) rsBug["sBugTitle"].Value)); 
+                        sTitle = __this.Swap2(sAddRemove, "'" + tag.sTag + "'", __this.FB_CASE + (" " + __this.UnicodeClean(Wasabi.Runtime.Conversion.CStr((int)rsBug["ixBug"].Value))) + ": " + __this.UnicodeClean((string) rsBug["sBugTitle"].Value)); 
                         sAuthor = __this.UnicodeClean((string) rsBug["sNameBug"].Value);
                         dtUpdated = (DateTime) rsBug["dtBug"].Value;
                     }

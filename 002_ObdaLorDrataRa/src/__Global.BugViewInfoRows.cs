@@ -660,7 +660,7 @@ namespace ObdaLor.DrataRa
             if (sView == "View")
             {
                 // With no original or current estimate there is nothing to show in View mode.
-                if ((double)0 == hrsOrigEst && (double)0 == hrsCurrEst) return;
+                if (0 == hrsOrigEst && 0 == hrsCurrEst) return;
 
                 // Breakdown links exist only for cases with subcases. For other cases the URLs and
                 // script stay null, and the row helpers turn them into empty strings.

@@ -105,7 +105,7 @@ namespace ObdaLor.DrataRa {
 		System.DateTime dReturn = default(System.DateTime);
 
 		// Seconds are always set to zero and the time part of dt is ignored.
-		dReturn = new System.DateTime(Year(dt), Month(dt), Day(dt), Hour(dtTime), Minute(dtTime), (int)0);
+		dReturn = new System.DateTime(Year(dt), Month(dt), Day(dt), Hour(dtTime), Minute(dtTime), 0);
 		return dReturn;
 	}
 

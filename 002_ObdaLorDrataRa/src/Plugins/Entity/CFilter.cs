@@ -140,7 +140,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -800,7 +800,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -1010,7 +1010,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -1040,7 +1040,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -1070,7 +1070,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -1100,7 +1100,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -1134,7 +1134,7 @@ public class CFilter : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();

@@ -77,7 +77,7 @@ public class CFilterSort : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -136,7 +136,7 @@ public class CFilterSort : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -165,7 +165,7 @@ public class CFilterSort : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
@@ -194,7 +194,7 @@ public class CFilterSort : CProxyBase
     {
         get
         {
-            string s = (string)null;
+            string s = null;
             if(!this.IgnorePermissions) 
             {
                 this.AssertReadable();
