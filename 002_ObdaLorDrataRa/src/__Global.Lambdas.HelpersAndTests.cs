@@ -17,11 +17,9 @@ namespace ObdaLor.DrataRa
     {
       private string __Run()
       {
-        string sScript = null;
         // The script loads only when this delegate is invoked. It returns the string PictureOf
         // produces for SendJSFile with this file, rather than writing the script directly.
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "history/dhtmlHistory.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "history/dhtmlHistory.js");
       }
     }
 
@@ -37,9 +35,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "multifile.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "multifile.js");
       }
     }
 
@@ -55,9 +51,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "sliders.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "sliders.js");
       }
     }
 
@@ -73,9 +67,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "workingSchedule.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "workingSchedule.js");
       }
     }
 
@@ -91,9 +83,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "repositories.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "repositories.js");
       }
     }
 
@@ -109,9 +99,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "filter.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "filter.js");
       }
     }
 
@@ -127,9 +115,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "projectpercent.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "projectpercent.js");
       }
     }
 
@@ -145,9 +131,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "hideshowtable.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "hideshowtable.js");
       }
     }
 
@@ -163,9 +147,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "milestonetable.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "milestonetable.js");
       }
     }
 
@@ -181,9 +163,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sScript = null;
-        sScript = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "accordion.js");
-        return sScript;
+        return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "accordion.js");
       }
     }
 
@@ -199,10 +179,8 @@ namespace ObdaLor.DrataRa
 
       private string __Run(CApp app)
       {
-        string sId = null;
         // Maps an app to its ID string, for example when building a list of IDs.
-        sId = app.ID;
-        return sId;
+        return app.ID;
       }
     }
 
@@ -303,10 +281,8 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s)
       {
-        string sItem = null;
         // Each item is wrapped in the start and end tags. No escaping happens here.
-        sItem = sItemTag + s + sItemTagEnd;
-        return sItem;
+        return sItemTag + s + sItemTagEnd;
       }
     }
 
@@ -388,11 +364,9 @@ namespace ObdaLor.DrataRa
 
       private bool __Run(Match mIgnore, int ixWikiPage)
       {
-        bool fOk = false;
         // IsReadable runs only when Load returned true, so it never sees a page that failed to
         // load.
-        fOk = oWikiPage.Load(ixWikiPage, default(bool?), default(bool?), default(bool?)) && oWikiPage.IsReadable();
-        return fOk;
+        return oWikiPage.Load(ixWikiPage, default(bool?), default(bool?), default(bool?)) && oWikiPage.IsReadable();
       }
     }
 
@@ -408,11 +382,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(int ixIgnore)
       {
-        string sPattern = null;
         // The page number is ignored. $2 is the number group and $1 is whatever srePattern
         // captured in front of it.
-        sPattern = "<a href=\"default.asp?W$2\"><fb:x>$1$2</fb:x></a>";
-        return sPattern;
+        return "<a href=\"default.asp?W$2\"><fb:x>$1$2</fb:x></a>";
       }
     }
 
@@ -430,12 +402,10 @@ namespace ObdaLor.DrataRa
 
       private bool __Run(Match match, int ixBug)
       {
-        bool fOk = false;
         // The cheap false-positive test runs first. Because && short-circuits, a rejected match
         // never loads the case. The read check uses oBug.ixProject, so it is only meaningful after
         // LoadNonEditable succeeded.
-        fOk = !__this.IsCaseLinkFalsePositive(match, ixBug) && oBug.LoadNonEditable(Conversion.CStr(ixBug)) && __this.GetMe().CanRead(ACLSection.Project, oBug.ixProject);
-        return fOk;
+        return !__this.IsCaseLinkFalsePositive(match, ixBug) && oBug.LoadNonEditable(Conversion.CStr(ixBug)) && __this.GetMe().CanRead(ACLSection.Project, oBug.ixProject);
       }
     }
 
@@ -451,11 +421,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(int ixOtherBug)
       {
-        string sPattern = null;
         // The link and the hover script both take the case number from group 2 of the regex match,
         // not from ixOtherBug.
-        sPattern = "<a href=\"default.asp?$2\" " + __this.CaseIdHoverJS("$2") + " >$1$2</a>";
-        return sPattern;
+        return "<a href=\"default.asp?$2\" " + __this.CaseIdHoverJS("$2") + " >$1$2</a>";
       }
     }
 
@@ -471,10 +439,8 @@ namespace ObdaLor.DrataRa
 
       private bool __Run(string s)
       {
-        bool fNotMissing = false;
         // Only non-empty values count as present. Null and "" are both treated as missing.
-        fNotMissing = !__this.IsNothingOrEmpty(s);
-        return fNotMissing;
+        return !__this.IsNothingOrEmpty(s);
       }
     }
 
@@ -490,11 +456,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s1, string s2)
       {
-        string sPath = null;
         // Path.Combine returns s2 alone if s2 is rooted, and returns the other argument if one is
         // empty. So ("a", "b") gives a\b on Windows, while ("a", "\b") gives \b.
-        sPath = Path.Combine(s1, s2);
-        return sPath;
+        return Path.Combine(s1, s2);
       }
     }
 
@@ -512,11 +476,9 @@ namespace ObdaLor.DrataRa
 
       private int __Run(string sError, string sURL)
       {
-        int ixNotification = 0;
         // The maintenance notice is tied to the URL, and the returned value is the notification's
         // index.
-        ixNotification = cn.AddNotificationUniqueURL(__this.FB_NOTIFICATION_MAINTENANCE, sError, sURL, default(bool?));
-        return ixNotification;
+        return cn.AddNotificationUniqueURL(__this.FB_NOTIFICATION_MAINTENANCE, sError, sURL, default(bool?));
       }
     }
 
@@ -552,9 +514,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run(double dbl)
       {
-        string sHours = null;
-        sHours = __this.SFromHours(dbl, default(bool?));
-        return sHours;
+        return __this.SFromHours(dbl, default(bool?));
       }
     }
 
@@ -570,11 +530,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s)
       {
-        string sResult = null;
         // A string that IsInt accepts comes back as itself and anything else as "nope", so a test
         // can compare the output directly.
-        sResult = __this.sIif(__this.IsInt(s), Conversion.CStr(s), "nope");
-        return sResult;
+        return __this.sIif(__this.IsInt(s), Conversion.CStr(s), "nope");
       }
     }
 
@@ -590,9 +548,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = "monkey";
-        return sResult;
+        return "monkey";
       }
     }
 
@@ -608,9 +564,7 @@ namespace ObdaLor.DrataRa
 
       private int __Run(int temp1)
       {
-        int ixResult = 0;
-        ixResult = temp1 * 5;
-        return ixResult;
+        return temp1 * 5;
       }
     }
 
@@ -626,9 +580,7 @@ namespace ObdaLor.DrataRa
 
       private int __Run(int temp1, int temp2, int temp3)
       {
-        int ixResult = 0;
-        ixResult = temp1 + temp2 + temp3;
-        return ixResult;
+        return temp1 + temp2 + temp3;
       }
     }
 
@@ -714,9 +666,7 @@ namespace ObdaLor.DrataRa
 
       private int __Run(int x)
       {
-        int ixResult = 0;
-        ixResult = 5 + x;
-        return ixResult;
+        return 5 + x;
       }
     }
 
@@ -732,9 +682,7 @@ namespace ObdaLor.DrataRa
 
       private Obj __Run()
       {
-        Obj oResult = null;
-        oResult = new Obj();
-        return oResult;
+        return new Obj();
       }
     }
 
@@ -752,10 +700,8 @@ namespace ObdaLor.DrataRa
 
       private int __Run(DateTime dt)
       {
-        int ixWorking = 0;
         // The boolean is converted to 1 or 0 so results can be listed and compared as numbers.
-        ixWorking = __this.IntFromBool(ows.UTCIsWorking(dt));
-        return ixWorking;
+        return __this.IntFromBool(ows.UTCIsWorking(dt));
       }
     }
 
@@ -771,11 +717,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(DateTime dt)
       {
-        string sDate = null;
         // Dates are converted through DefaultOwsConvert before formatting, so the expected strings
         // are in that converted time.
-        sDate = __this.YYYYMMDDHHMMSS(__this.DefaultOwsConvert(dt), true);
-        return sDate;
+        return __this.YYYYMMDDHHMMSS(__this.DefaultOwsConvert(dt), true);
       }
     }
 
@@ -791,11 +735,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s)
       {
-        string sDate = null;
         // CDate parsing depends on the string's format. Expected values are formatted the same way
         // as actual ones so the two compare as text.
-        sDate = __this.YYYYMMDDHHMMSS(Conversion.CDate(s), true);
-        return sDate;
+        return __this.YYYYMMDDHHMMSS(Conversion.CDate(s), true);
       }
     }
 
@@ -813,9 +755,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.TestHTMLScrubber(sSource);
-        return sResult;
+        return __this.TestHTMLScrubber(sSource);
       }
     }
 
@@ -864,11 +804,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s)
       {
-        string sResult = null;
         // The output shows the cleaned text and the bag's frequency for the raw input string, side
         // by side.
-        sResult = __this.UnicodeClean(s) + " | " + tokenBag.GetFrequency(s);
-        return sResult;
+        return __this.UnicodeClean(s) + " | " + tokenBag.GetFrequency(s);
       }
     }
 
@@ -982,9 +920,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run(string s)
       {
-        string sEscaped = null;
-        sEscaped = __this.LdapFilterEscape(s);
-        return sEscaped;
+        return __this.LdapFilterEscape(s);
       }
     }
 
@@ -1000,11 +936,9 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
         // Each graph case is wrapped in its own delegate, so the cases run independently and one
         // failing input does not stop the others.
-        sResult = __this.testCGraph("#");
-        return sResult;
+        return __this.testCGraph("#");
       }
     }
 
@@ -1020,9 +954,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0#");
-        return sResult;
+        return __this.testCGraph("0#");
       }
     }
 
@@ -1038,9 +970,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0#0:0");
-        return sResult;
+        return __this.testCGraph("0#0:0");
       }
     }
 
@@ -1056,9 +986,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("#0:0");
-        return sResult;
+        return __this.testCGraph("#0:0");
       }
     }
 
@@ -1074,9 +1002,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1#");
-        return sResult;
+        return __this.testCGraph("0,1#");
       }
     }
 
@@ -1092,9 +1018,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1#1:0");
-        return sResult;
+        return __this.testCGraph("0,1#1:0");
       }
     }
 
@@ -1110,9 +1034,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1#0:1|1:0");
-        return sResult;
+        return __this.testCGraph("0,1#0:1|1:0");
       }
     }
 
@@ -1128,9 +1050,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1#0:1");
-        return sResult;
+        return __this.testCGraph("0,1#0:1");
       }
     }
 
@@ -1146,9 +1066,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1,2,3#0:1|1:2|2:3|3:0");
-        return sResult;
+        return __this.testCGraph("0,1,2,3#0:1|1:2|2:3|3:0");
       }
     }
 
@@ -1164,9 +1082,7 @@ namespace ObdaLor.DrataRa
 
       private string __Run()
       {
-        string sResult = null;
-        sResult = __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4|4:5");
-        return sResult;
+        return __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4|4:5");
       }
     }
 

@@ -27,12 +27,10 @@ namespace ObdaLor.DrataRa {
             /// Maps a label to its display text for the label axis.
             /// </summary>
             private string __Run(CGraphLabel label) {
-                string __arg__a = default(string);
                 // The label text is passed through the CDATA helper captured at creation. The
                 // label must therefore be wrapped for XML here rather than by the caller, or it
                 // would be wrapped twice.
-                __arg__a = fxcdatastr(label.sLabel);
-                return __arg__a;
+                return fxcdatastr(label.sLabel);
             }
         }
         
@@ -50,9 +48,7 @@ namespace ObdaLor.DrataRa {
             /// content is that method's job, not this one's.
             /// </summary>
             private string __Run(CGraphFormat format) {
-                string __arg__a = default(string);
-                __arg__a = format.FlashXML();
-                return __arg__a;
+                return format.FlashXML();
             }
         }
         
@@ -77,13 +73,11 @@ namespace ObdaLor.DrataRa {
             /// The wrapper tags are always present around the formats.
             /// </summary>
             private string __Run(CGraphLabel label) {
-                string __arg__a = default(string);
                 // The formats are mapped in array order and joined with no separator, so each
                 // fragment must be self-delimiting XML. For example, two formats give "<array>"
                 // followed by both fragments back to back, then "</array>". An empty rgformat
                 // still yields "<array></array>", never an empty string.
-                __arg__a = "<array>" + Strings.Join(Arrays.MapCGraphFormatToString(label.rgformat, fxformat), "") + "</array>";
-                return __arg__a;
+                return "<array>" + Strings.Join(Arrays.MapCGraphFormatToString(label.rgformat, fxformat), "") + "</array>";
             }
         }
         
@@ -107,11 +101,9 @@ namespace ObdaLor.DrataRa {
             /// Maps a label to its link target for the axis.
             /// </summary>
             private string __Run(CGraphLabel label) {
-                string __arg__a = default(string);
                 // The link is wrapped with the same CDATA helper as the label text. This lets
                 // characters such as ampersands in query strings pass through the XML.
-                __arg__a = fxcdatastr(label.sHref);
-                return __arg__a;
+                return fxcdatastr(label.sHref);
             }
         }
         
@@ -131,11 +123,9 @@ namespace ObdaLor.DrataRa {
             /// Maps a label to its tooltip text for the axis.
             /// </summary>
             private string __Run(CGraphLabel label) {
-                string __arg__a = default(string);
                 // The tooltip goes through the same CDATA helper, so all three label strings are
                 // encoded the same way.
-                __arg__a = fxcdatastr(label.sTooltip);
-                return __arg__a;
+                return fxcdatastr(label.sTooltip);
             }
         }
         
@@ -179,12 +169,10 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Each script entry pairs SendJSFile with one file name and returns whatever
                 // Response.PictureOf yields for that pair. The name must match the file as
                 // SendJSFile expects it.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery-1.3.2.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery-1.3.2.js");
             }
         }
         
@@ -198,11 +186,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // The file name carries its version number, so moving to a newer library means
                 // changing this literal.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery-ui-1.7.2.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery-ui-1.7.2.js");
             }
         }
         
@@ -216,10 +202,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Same pattern as the other script entries, for the start-up script.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "init.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "init.js");
             }
         }
         
@@ -233,10 +217,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Serves the shared script through SendJSFile on request.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "common.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "common.js");
             }
         }
         
@@ -250,10 +232,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Serves the utility script through SendJSFile on request.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "util.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "util.js");
             }
         }
         
@@ -267,9 +247,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "default.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "default.js");
             }
         }
         
@@ -283,9 +261,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "dombuilder.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "dombuilder.js");
             }
         }
         
@@ -299,9 +275,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "functional.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "functional.js");
             }
         }
         
@@ -315,9 +289,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "keyboard.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "keyboard.js");
             }
         }
         
@@ -331,9 +303,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "actionToken.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "actionToken.js");
             }
         }
         
@@ -347,9 +317,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "ajax.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "ajax.js");
             }
         }
         
@@ -363,9 +331,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "calendar.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "calendar.js");
             }
         }
         
@@ -379,9 +345,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "magnify.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "magnify.js");
             }
         }
         
@@ -395,9 +359,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "obdalor.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "obdalor.js");
             }
         }
         
@@ -411,9 +373,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "effect.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "effect.js");
             }
         }
         
@@ -427,11 +387,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // The name contains dots beyond the extension and is passed through as a single
                 // name.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery.dratara.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "jquery.dratara.js");
             }
         }
         
@@ -445,9 +403,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "editableTable.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "editableTable.js");
             }
         }
         
@@ -461,9 +417,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "droplist.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "droplist.js");
             }
         }
         
@@ -477,9 +431,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "clockpopup.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "clockpopup.js");
             }
         }
         
@@ -493,9 +445,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "favorites.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "favorites.js");
             }
         }
         
@@ -509,9 +459,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "estimate.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "estimate.js");
             }
         }
         
@@ -525,9 +473,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "tags.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "tags.js");
             }
         }
         
@@ -541,9 +487,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "api.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "api.js");
             }
         }
         
@@ -557,11 +501,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // This entry serves the test script the same way as the production ones. Nothing
                 // here limits when it may be sent.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "unitTest.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "unitTest.js");
             }
         }
         
@@ -575,9 +517,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugEditHelper.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugEditHelper.js");
             }
         }
         
@@ -591,9 +531,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "context.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "context.js");
             }
         }
         
@@ -607,9 +545,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "grid.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "grid.js");
             }
         }
         
@@ -623,9 +559,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "gridContext.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "gridContext.js");
             }
         }
         
@@ -639,9 +573,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "list.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "list.js");
             }
         }
         
@@ -655,9 +587,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wiki.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wiki.js");
             }
         }
         
@@ -671,9 +601,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wikiViews.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wikiViews.js");
             }
         }
         
@@ -687,11 +615,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // The case of the name is kept exactly as written. Where file lookup is
                 // case-sensitive, a changed spelling would not find the file.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "FogScheduler.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "FogScheduler.js");
             }
         }
         
@@ -705,10 +631,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Mixed-case name, passed through unchanged like the others.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "CMetaphone.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "CMetaphone.js");
             }
         }
         
@@ -722,9 +646,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "vocabulary.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "vocabulary.js");
             }
         }
         
@@ -738,9 +660,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "spellcheck.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "spellcheck.js");
             }
         }
         
@@ -754,9 +674,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wysiwyg.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "wysiwyg.js");
             }
         }
         
@@ -770,9 +688,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "projectHomepage.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "projectHomepage.js");
             }
         }
         
@@ -786,9 +702,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "graphs.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "graphs.js");
             }
         }
         
@@ -802,11 +716,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Names under flash_graph include a subfolder, so the path is relative rather than
                 // a bare name. SendJSFile must resolve it from the same root as the other scripts.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/Exception.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/Exception.js");
             }
         }
         
@@ -820,10 +732,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Relative path inside the flash_graph folder.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashTag.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashTag.js");
             }
         }
         
@@ -837,10 +747,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Relative path inside the flash_graph folder.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashSerializer.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashSerializer.js");
             }
         }
         
@@ -854,10 +762,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Relative path inside the flash_graph folder.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashProxy.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/FlashProxy.js");
             }
         }
         
@@ -871,10 +777,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Relative path inside the flash_graph folder.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/graph.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "flash_graph/graph.js");
             }
         }
         
@@ -888,9 +792,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugs.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugs.js");
             }
         }
         
@@ -904,9 +806,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "dlgBugEditing.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "dlgBugEditing.js");
             }
         }
         
@@ -920,9 +820,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugedit.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugedit.js");
             }
         }
         
@@ -936,9 +834,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugitem.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bugitem.js");
             }
         }
         
@@ -952,9 +848,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bulkReply.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "bulkReply.js");
             }
         }
         
@@ -968,9 +862,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "minigrid.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "minigrid.js");
             }
         }
         
@@ -984,9 +876,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "snippet.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "snippet.js");
             }
         }
         
@@ -1000,10 +890,8 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string __arg__a = default(string);
                 // Mixed-case name, passed through unchanged.
-                __arg__a = __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "CWorkflowRule.js");
-                return __arg__a;
+                return __this.Response.PictureOf<string>(new Sub<string>(__this.SendJSFile), "CWorkflowRule.js");
             }
         }
         
