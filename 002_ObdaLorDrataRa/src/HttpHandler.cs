@@ -30,9 +30,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string StartTestCGraph = default(string);
-                StartTestCGraph = __this.testCGraph("0,1,2,3,4,5#0:1|1:3|2:0|3:4|4:5");
-                return StartTestCGraph;
+                return __this.testCGraph("0,1,2,3,4,5#0:1|1:3|2:0|3:4|4:5");
             }
         }
         
@@ -50,9 +48,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string StartTestCGraph = default(string);
-                StartTestCGraph = __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4|4:5,0");
-                return StartTestCGraph;
+                return __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4|4:5,0");
             }
         }
         
@@ -70,9 +66,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string StartTestCGraph = default(string);
-                StartTestCGraph = __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|6:4|4:5,0");
-                return StartTestCGraph;
+                return __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|6:4|4:5,0");
             }
         }
         
@@ -90,9 +84,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run() {
-                string StartTestCGraph = default(string);
-                StartTestCGraph = __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4,6|4:5,0");
-                return StartTestCGraph;
+                return __this.testCGraph("0,1,2,3,4,5#0:1,2|1:2,3|2:3,5|3:4,6|4:5,0");
             }
         }
         
@@ -110,9 +102,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private int __Run(string @s) {
-                int Lambda_Lambda_ParseCGraphTest_184_185 = 0;
-                Lambda_Lambda_ParseCGraphTest_184_185 = Wasabi.Runtime.Conversion.CLng(((object)(@s)));
-                return Lambda_Lambda_ParseCGraphTest_184_185;
+                return Wasabi.Runtime.Conversion.CLng(((object)(@s)));
             }
         }
         
@@ -130,11 +120,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private int[] __Run(string[] rgs) {
-                int[] ParseCGraphTest = null;
                 // A new converter instance is created on every call. It is bound to the same
                 // __Global as this delegate.
-                ParseCGraphTest = ObdaLor.Core.Arrays.MapStringToInt32(rgs, new Lambda_Lambda_ParseCGraphTest_184_185().__Create(__this));
-                return ParseCGraphTest;
+                return ObdaLor.Core.Arrays.MapStringToInt32(rgs, new Lambda_Lambda_ParseCGraphTest_184_185().__Create(__this));
             }
         }
         
@@ -152,9 +140,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run(string @s) {
-                string ActiveDirectoryDefaultDC = default(string);
-                ActiveDirectoryDefaultDC = "dc=" + @s;
-                return ActiveDirectoryDefaultDC;
+                return "dc=" + @s;
             }
         }
         
@@ -256,11 +242,9 @@ namespace ObdaLor.DrataRa {
             }
             
             private bool __Run(ObdaLor.DrataRa.CHoliday @oh) {
-                bool GetFutureHolidays = default(bool);
                 // With ixPerson 5, a holiday with ixPerson 0 or 5 passes and one with ixPerson 3
                 // does not. If the captured ixPerson is 0, only entries with ixPerson 0 pass.
-                GetFutureHolidays = @oh.ixPerson == 0 || @oh.ixPerson == @ixPerson;
-                return GetFutureHolidays;
+                return @oh.ixPerson == 0 || @oh.ixPerson == @ixPerson;
             }
         }
         
@@ -278,9 +262,7 @@ namespace ObdaLor.DrataRa {
             }
             
             private string __Run(int @ixFF, int @ixPri) {
-                string GetLatestShipDate = default(string);
-                GetLatestShipDate = ((@ixFF).ToString() + ",") + @ixPri;
-                return GetLatestShipDate;
+                return ((@ixFF).ToString() + ",") + @ixPri;
             }
         }
     }

@@ -601,9 +601,7 @@ namespace ObdaLor.DrataRa
 
             private int __Run(string s)
             {
-                int functionReturnValue = 0;
-                functionReturnValue = Wasabi.Runtime.Conversion.CLng(s);
-                return functionReturnValue;
+                return Wasabi.Runtime.Conversion.CLng(s);
             }
 
             public Lambda_AllSimsCache_92()
@@ -633,9 +631,7 @@ namespace ObdaLor.DrataRa
 
             private bool __Run(CFixFor ff)
             {
-                bool functionReturnValue = false;
-                functionReturnValue = ff.ixProject == ixProject;
-                return functionReturnValue;
+                return ff.ixProject == ixProject;
             }
 
             public Lambda_ProjectFixForExecutionOrder_93()
@@ -693,9 +689,7 @@ namespace ObdaLor.DrataRa
 
             private int __Run(CFixFor ff)
             {
-                int functionReturnValue = 0;
-                functionReturnValue = ff.ixFixFor;
-                return functionReturnValue;
+                return ff.ixFixFor;
             }
 
             public Lambda_TopoSortByDependencies_95()
@@ -726,9 +720,7 @@ namespace ObdaLor.DrataRa
 
             private bool __Run(int ix)
             {
-                bool functionReturnValue = false;
-                functionReturnValue = dictff.Exists(Wasabi.Runtime.Conversion.CStr(ix));
-                return functionReturnValue;
+                return dictff.Exists(Wasabi.Runtime.Conversion.CStr(ix));
             }
 
             public Lambda_TopoSortByDependencies_96()
@@ -759,9 +751,7 @@ namespace ObdaLor.DrataRa
 
             private CFixFor __Run(int ix)
             {
-                CFixFor functionReturnValue = null;
-                functionReturnValue = dictff[Wasabi.Runtime.Conversion.CStr(ix)];
-                return functionReturnValue;
+                return dictff[Wasabi.Runtime.Conversion.CStr(ix)];
             }
 
             public Lambda_TopoSortByDependencies_97()
@@ -1225,9 +1215,7 @@ namespace ObdaLor.DrataRa
 
             private string __Run(string s)
             {
-                string functionReturnValue = null;
-                functionReturnValue = @"<str>" + (__this.XMLCData(s)) + @"</str>";
-                return functionReturnValue;
+                return @"<str>" + (__this.XMLCData(s)) + @"</str>";
             }
 
             public Lambda_XMLLabelAxis_111()

@@ -435,9 +435,7 @@ namespace ObdaLor.DrataRa {
             return result;
         }
         internal CStatus GetStatus(int ixStatus) {
-            CStatus result = null;
-            result = CStatus.GetStatus(ixStatus);
-            return result;
+            return CStatus.GetStatus(ixStatus);
         }
         [ExecuteAnywhereAttribute]
         internal bool IsResolvedStatus(int ixStatus) {
@@ -581,9 +579,7 @@ namespace ObdaLor.DrataRa {
         }
         [ExecuteAnywhereAttribute]
         internal bool AllowBugTitleSuggestions(string sTitle) {
-            bool result = false;
-            result = OurIsNumeric(sTitle) || Strings.Len(sTitle) > 3;
-            return result;
+            return OurIsNumeric(sTitle) || Strings.Len(sTitle) > 3;
         }
         internal object[] BugTitleSuggestions(string sTitle, int cLimit) {
             if (!AllowBugTitleSuggestions(sTitle)) {

@@ -483,12 +483,10 @@ namespace ObdaLor.DrataRa {
         }
         [ExecuteAnywhere()]
         internal string FormatEmailForOutput(String sEmail) {
-            string sRet = null;
             // Escaped quotes are first swapped to a placeholder, then bare quotes are removed,
             // then the placeholder becomes a plain quote. Example: a\"b"c becomes a"bc. A literal
             // double backslash in the input also turns into a quote.
-            sRet = Strings.Replace(Strings.Replace(Strings.Replace(sEmail, "\\\"", "\\\\", null, null, null), "\"", "", null, null, null), "\\\\", "\"", null, null, null);
-            return sRet;
+            return Strings.Replace(Strings.Replace(Strings.Replace(sEmail, "\\\"", "\\\\", null, null, null), "\"", "", null, null, null), "\\\\", "\"", null, null, null);
         }
 
         internal void BugDetailMailHeader(String sName, String sValue) {

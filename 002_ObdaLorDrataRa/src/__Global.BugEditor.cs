@@ -18,75 +18,55 @@ namespace ObdaLor.DrataRa
       [ExecuteAnywhere]
       internal bool QueryPageNew(string sCommand)
       {
-         bool QueryPageNew = false;
-         QueryPageNew = sCommand == "new" || sCommand == "newemail";
-         return QueryPageNew;
+         return sCommand == "new" || sCommand == "newemail";
       }
       
       [ExecuteAnywhere]
       internal bool QueryPageEditable(string sCommand)
       {
-         bool QueryPageEditable = false;
-         QueryPageEditable = sCommand == "assign" || sCommand == "close" || sCommand == "edit" || sCommand == "editClosed" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "reopen" || sCommand == "resolve" || sCommand == "reply" || sCommand == "move" || sCommand == "forward" || sCommand == "email";
-         return QueryPageEditable;
+         return sCommand == "assign" || sCommand == "close" || sCommand == "edit" || sCommand == "editClosed" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "reopen" || sCommand == "resolve" || sCommand == "reply" || sCommand == "move" || sCommand == "forward" || sCommand == "email";
       }
       
       [ExecuteAnywhere]
       internal bool QueryPageEmail(string sCommand)
       {
-         bool QueryPageEmail = false;
-         QueryPageEmail = sCommand == "reply" || sCommand == "forward" || sCommand == "newemail" || sCommand == "email";
-         return QueryPageEmail;
+         return sCommand == "reply" || sCommand == "forward" || sCommand == "newemail" || sCommand == "email";
       }
       
       internal bool QueryProjectEditable(string sCommand)
       {
-         bool QueryProjectEditable = false;
-         QueryProjectEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen";
-         return QueryProjectEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen";
       }
       
       internal bool QueryStatusEditable(string sCommand)
       {
-         bool QueryStatusEditable = false;
-         QueryStatusEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
-         return QueryStatusEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
       }
       
       internal bool QueryCategoryEditable(string sCommand)
       {
-         bool QueryCategoryEditable = false;
-         QueryCategoryEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
-         return QueryCategoryEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
       }
       
       internal bool QueryAssignedToEditable(string sCommand)
       {
-         bool QueryAssignedToEditable = false;
-         QueryAssignedToEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
-         return QueryAssignedToEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
       }
       
       internal bool QueryTagsEditable(string sCommand)
       {
-         bool QueryTagsEditable = false;
-         QueryTagsEditable = sCommand == "new" || sCommand == "assign" || sCommand == "edit" || sCommand == "editClosed" || sCommand == "reactivate" || sCommand == "resolve" || sCommand == "newemail" || sCommand == "email" || sCommand == "reply" || sCommand == "forward" || sCommand == "reopen";
-         return QueryTagsEditable;
+         return sCommand == "new" || sCommand == "assign" || sCommand == "edit" || sCommand == "editClosed" || sCommand == "reactivate" || sCommand == "resolve" || sCommand == "newemail" || sCommand == "email" || sCommand == "reply" || sCommand == "forward" || sCommand == "reopen";
       }
       
       internal bool QueryFixForEditable(string sCommand)
       {
-         bool QueryFixForEditable = false;
-         QueryFixForEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
-         return QueryFixForEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
       }
       
       [ExecuteAnywhere]
       internal bool QueryFieldsEditable(string sCommand)
       {
-         bool QueryFieldsEditable = false;
-         QueryFieldsEditable = sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
-         return QueryFieldsEditable;
+         return sCommand == "assign" || sCommand == "edit" || sCommand == "new" || sCommand == "newemail" || sCommand == "reactivate" || sCommand == "move" || sCommand == "reopen" || sCommand == "resolve";
       }
       
       /// <summary>
@@ -584,9 +564,7 @@ namespace ObdaLor.DrataRa
       [ExecuteAnywhere]
       internal string GetTabIndex(TabIndexArea nArea)
       {
-         string GetTabIndex = null;
-         GetTabIndex = "tabindex='" + this.GetIxTabIndex(nArea) + "'";
-         return GetTabIndex;
+         return "tabindex='" + this.GetIxTabIndex(nArea) + "'";
       }
       
       [ExecuteAnywhere]
@@ -606,9 +584,7 @@ namespace ObdaLor.DrataRa
       /// </summary>
       internal string DefineTabIndex()
       {
-         string DefineTabIndex = null;
-         DefineTabIndex = Strings.FormatString("g_rgixTabIndex = [{0}];", new object[] { Strings.Join(this.g_rgixTabIndex, ",") });
-         return DefineTabIndex;
+         return Strings.FormatString("g_rgixTabIndex = [{0}];", new object[] { Strings.Join(this.g_rgixTabIndex, ",") });
       }
       
       [ExecuteAnywhere]

@@ -318,9 +318,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
 
     [Wasabi.Runtime.ExecuteAnywhereAttribute()]
     internal string GetPinnedFieldDictKey(string sField, int ixPlugin) {
-        string _output0 = null;
-        _output0 = sField + "_" + ixPlugin;
-        return _output0;
+        return sField + "_" + ixPlugin;
     }
 
     /// <summary>
@@ -367,9 +365,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
     /// session is current at the time of the call.
     /// </summary>
     internal CDbSession DbSession() {
-        CDbSession _output0 = null;
-        _output0 = CDbSession.Current;
-        return _output0;
+        return CDbSession.Current;
     }
 
     internal void CDbSession_was() {
@@ -618,9 +614,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         /// CSS is generated.
         /// </summary>
         private string __Run(string s) {
-            string _output0 = null;
-            _output0 = __this.GenPluginStaticCSS(_CV.CLng(s));
-            return _output0;
+            return __this.GenPluginStaticCSS(_CV.CLng(s));
         }
     }
 
@@ -633,9 +627,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run(string s) {
-            string _output0 = null;
-            _output0 = __this.GenPluginStaticJS(_CV.CLng(s));
-            return _output0;
+            return __this.GenPluginStaticJS(_CV.CLng(s));
         }
     }
 
@@ -652,9 +644,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         /// are encoded as well.
         /// </summary>
         private string __Run(string[] rgs) {
-            string _output0 = null;
-            _output0 = Url.UrlEncode(string.Join(",", rgs));
-            return _output0;
+            return Url.UrlEncode(string.Join(",", rgs));
         }
     }
 
@@ -667,9 +657,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run(CPlugin plugin) {
-            string _output0 = null;
-            _output0 = _CV.CStr(plugin.ixPlugin);
-            return _output0;
+            return _CV.CStr(plugin.ixPlugin);
         }
     }
 
@@ -682,9 +670,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run(CPlugin plugin) {
-            string _output0 = null;
-            _output0 = plugin.Attributes.sVersion;
-            return _output0;
+            return plugin.Attributes.sVersion;
         }
     }
 
@@ -753,11 +739,9 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] __Run(ObdaLor.DrataRa.Plugins.Interfaces.IPluginBugDisplay i) {
-            ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] _output0 = null;
             // The cases are wrapped in proxies before being passed to plugin code, so the plugin
             // never receives the CBug objects themselves.
-            _output0 = i.BugDisplayViewTop(CBug.WrapWithProxyArray(rgoBug), fPublic);
-            return _output0;
+            return i.BugDisplayViewTop(CBug.WrapWithProxyArray(rgoBug), fPublic);
         }
     }
 
@@ -776,9 +760,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] __Run(ObdaLor.DrataRa.Plugins.Interfaces.IPluginBugDisplay i) {
-            ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] _output0 = null;
-            _output0 = i.BugDisplayEditTop(CBug.WrapWithProxyArray(rgoBug), nMode, fPublic);
-            return _output0;
+            return i.BugDisplayEditTop(CBug.WrapWithProxyArray(rgoBug), nMode, fPublic);
         }
     }
 
@@ -795,9 +777,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] __Run(ObdaLor.DrataRa.Plugins.Interfaces.IPluginBugDisplay i) {
-            ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] _output0 = null;
-            _output0 = i.BugDisplayViewLeft(CBug.WrapWithProxyArray(rgoBug), fPublic);
-            return _output0;
+            return i.BugDisplayViewLeft(CBug.WrapWithProxyArray(rgoBug), fPublic);
         }
     }
 
@@ -816,9 +796,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] __Run(ObdaLor.DrataRa.Plugins.Interfaces.IPluginBugDisplay i) {
-            ObdaLor.DrataRa.UI.Dialog.CBugDisplayDialogItem[] _output0 = null;
-            _output0 = i.BugDisplayEditLeft(CBug.WrapWithProxyArray(rgoBug), nMode, fPublic);
-            return _output0;
+            return i.BugDisplayEditLeft(CBug.WrapWithProxyArray(rgoBug), nMode, fPublic);
         }
     }
 
@@ -835,11 +813,9 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
             // Public rendering passes null for the person, while the edit-page callbacks pass the
             // current CPerson.
-            _output0 = __this.PluginTopHTML(rgBugProxy, sCommand, null);
-            return _output0;
+            return __this.PluginTopHTML(rgBugProxy, sCommand, null);
         }
     }
 
@@ -856,9 +832,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = __this.PluginLeftHTML(rgBugProxy, sCommand, null);
-            return _output0;
+            return __this.PluginLeftHTML(rgBugProxy, sCommand, null);
         }
     }
 
@@ -875,9 +849,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = __this.PluginBugLinkHTML(rgBugProxy, sCommand, null);
-            return _output0;
+            return __this.PluginBugLinkHTML(rgBugProxy, sCommand, null);
         }
     }
 
@@ -896,9 +868,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = __this.PluginTopHTML(rgBug, sCommand, cp);
-            return _output0;
+            return __this.PluginTopHTML(rgBug, sCommand, cp);
         }
     }
 
@@ -917,9 +887,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = __this.PluginLeftHTML(rgBug, sCommand, cp);
-            return _output0;
+            return __this.PluginLeftHTML(rgBug, sCommand, cp);
         }
     }
 
@@ -938,9 +906,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = __this.PluginBugLinkHTML(rgBug, sCommand, cp);
-            return _output0;
+            return __this.PluginBugLinkHTML(rgBug, sCommand, cp);
         }
     }
 
@@ -1001,9 +967,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         /// what the previous call loaded.
         /// </summary>
         private bool __Run(int ixProj) {
-            bool _output0 = false;
-            _output0 = proj.Load(ixProj);
-            return _output0;
+            return proj.Load(ixProj);
         }
     }
 
@@ -1018,9 +982,7 @@ internal partial class __Global : Wasabi.Runtime.GlobalBase
         }
 
         private string __Run() {
-            string _output0 = null;
-            _output0 = proj.sProject;
-            return _output0;
+            return proj.sProject;
         }
     }
 

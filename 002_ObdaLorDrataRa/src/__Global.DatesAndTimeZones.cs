@@ -32,9 +32,7 @@ return fIsDate;
 
 [Deprecated]
 	internal string sDateLong(System.DateTime dt) {
-string sResult = null;
-sResult = CTZsDateLongFromUTC(dt);
-return sResult;
+return CTZsDateLongFromUTC(dt);
 }
 
 internal string CTZsDateLongFromUTC(System.DateTime dt) {
@@ -54,28 +52,20 @@ return sResult;
 }
 
 internal string sDateLongRaw(System.DateTime dt) {
-string sResult = null;
-sResult = OurFormatDateTime(dt, 1);
-return sResult;
+return OurFormatDateTime(dt, 1);
 }
 
 [Deprecated]
 	internal string sTime(System.DateTime dt) {
-string sResult = null;
-sResult = CTZsTimeFromUTC(dt);
-return sResult;
+return CTZsTimeFromUTC(dt);
 }
 
 internal string CTZsTimeFromUTC(System.DateTime dt) {
-string sResult = null;
-sResult = ObdaLor.Utilities.StringUtil.GetTimeFormat(CTZFromUTC(dt), Wasabi.Runtime.Strings.GetLocale());
-return sResult;
+return ObdaLor.Utilities.StringUtil.GetTimeFormat(CTZFromUTC(dt), Wasabi.Runtime.Strings.GetLocale());
 }
 
 internal string InternalsTime(System.DateTime ctzdt) {
-string sResult = null;
-sResult = ObdaLor.Utilities.StringUtil.GetTimeFormat(ctzdt, Wasabi.Runtime.Strings.GetLocale());
-return sResult;
+return ObdaLor.Utilities.StringUtil.GetTimeFormat(ctzdt, Wasabi.Runtime.Strings.GetLocale());
 }
 
 internal string ConvertDoubleToTime(double dblHour) {
@@ -205,9 +195,7 @@ return ReturnValue;
 	[ExecuteAnywhere]
 internal string 
 	sDateForFixFor(System.DateTime dt) {
-string sResult = null;
-sResult = CTZsDateForFixForFromUTC(dt);
-return sResult;
+return CTZsDateForFixForFromUTC(dt);
 }
 
 [ExecuteAnywhere]
@@ -784,11 +772,9 @@ return ReturnValue;
 }
 
 internal System.Double CTZHoursFromUTCHours(double nHours, System.DateTime dt) {
-System.Double ReturnValue = 0;
 // The offset is taken at dt, so the same hours can shift differently on either side of a
 // daylight-saving change.
-ReturnValue = AdjustHours(nHours, GetClientTimeZoneOffsetAdjusted(dt, true));
-return ReturnValue;
+return AdjustHours(nHours, GetClientTimeZoneOffsetAdjusted(dt, true));
 }
  
 }

@@ -756,37 +756,27 @@ namespace ObdaLor.DrataRa
 
 		internal Boolean TestCookies()
 		{
-			Boolean fRet = false;
-			fRet = RawTestCookies();
-			return fRet;
+			return RawTestCookies();
 		}
 
 		internal Boolean TestLogin()
 		{
-			Boolean fRet = false;
-			fRet = RawTestLogin();
-			return fRet;
+			return RawTestLogin();
 		}
 
 		internal Boolean TestFileWrite()
 		{
-			Boolean fRet = false;
-			fRet = RawTestFileWrite();
-			return fRet;
+			return RawTestFileWrite();
 		}
 
 		internal Boolean TestRegistryWrite()
 		{
-			Boolean fRet = false;
-			fRet = RawTestRegistryWrite();
-			return fRet;
+			return RawTestRegistryWrite();
 		}
 
 		internal Boolean TestRegistryInfo()
 		{
-			Boolean fRet = false;
-			fRet = RawTestRegistryInfo();
-			return fRet;
+			return RawTestRegistryInfo();
 		}
 
 		internal Boolean TestLicenseInfo()
@@ -798,86 +788,62 @@ namespace ObdaLor.DrataRa
 
 		internal Boolean TestBackfills(Int32 ixStep)
 		{
-			Boolean fRet = false;
-			fRet = RawTestBackfills((6));
-			return fRet;
+			return RawTestBackfills((6));
 		}
 
 		internal Boolean TestRogueCases()
 		{
-			Boolean fRet = false;
-			fRet = RawTestRogueCases();
-			return fRet;
+			return RawTestRogueCases();
 		}
 
 		internal Boolean TestMail()
 		{
-			Boolean fRet = false;
-			fRet = RawTestMail();
-			return fRet;
+			return RawTestMail();
 		}
 
 		internal Boolean TestMailboxes()
 		{
-			Boolean fRet = false;
-			fRet = RawTestMailboxes();
-			return fRet;
+			return RawTestMailboxes();
 		}
 
 		internal Boolean TestPlugins(Int32 ixStep)
 		{
-			Boolean fRet = false;
-			fRet = RawTestPlugins((10));
-			return fRet;
+			return RawTestPlugins((10));
 		}
 
 		internal Boolean TestMaintenance()
 		{
-			Boolean fRet = false;
-			fRet = RawTestMaintenance();
-			return fRet;
+			return RawTestMaintenance();
 		}
 
 		internal Boolean TestStoredProcs()
 		{
-			Boolean fRet = false;
-			fRet = RawTestStoredProcs();
-			return fRet;
+			return RawTestStoredProcs();
 		}
 
 		internal Boolean TestFileUpload1(Int32 ixStep)
 		{
-			Boolean fRet = false;
-			fRet = RawTestFileUpload1((13));
-			return fRet;
+			return RawTestFileUpload1((13));
 		}
 
 		internal Boolean TestFileUpload2()
 		{
-			Boolean fRet = false;
-			fRet = RawTestFileUpload2();
-			return fRet;
+			return RawTestFileUpload2();
 		}
 
 		internal Boolean TestDebug(Int32 ixStep)
 		{
-			Boolean fRet = false;
-			fRet = RawTestDebug((15));
-			return fRet;
+			return RawTestDebug((15));
 		}
 
 		internal Boolean Welcome()
 		{
-			Boolean fRet = false;
-			fRet = RawWelcome();
-			return fRet;
+			return RawWelcome();
 		}
 
 		internal Boolean ShowCRC()
 		{
-			Boolean fRet = false;
-			fRet = RawShowCRC();
-			return fRet;
+			return RawShowCRC();
 		}
 
 		internal Boolean SelectDiagnosticStep(Int32 ixStep, ref Int32 LAST_STEP)

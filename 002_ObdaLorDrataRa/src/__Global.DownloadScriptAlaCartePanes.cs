@@ -720,10 +720,8 @@ namespace ObdaLor.DrataRa
 		}
 
 		internal String EditableRowId(String sTableId, String sRowId) {
-			String sRet = null;
 			// For example, ("tbl", "5") gives id="tbl_5", written as a ready-made attribute.
-			sRet = "id=\"" + sTableId + "_" + sRowId + "\"";
-			return sRet;
+			return "id=\"" + sTableId + "_" + sRowId + "\"";
 		}
 		
 		[ExecuteAnywhere()]

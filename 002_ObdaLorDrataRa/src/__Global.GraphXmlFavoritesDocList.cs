@@ -301,9 +301,7 @@ namespace ObdaLor.DrataRa
 		/// <returns>a string representing the Axis tooltip portion of the entire axis</returns>
 		internal string XMLAxisTooltip(string sTooltip)
 		{
-			string sReturn = null;
-			sReturn = "<str name='sTooltipLabel'>" + XMLCData(sTooltip) + "</str>";
-			return sReturn;
+			return "<str name='sTooltipLabel'>" + XMLCData(sTooltip) + "</str>";
 		}
 		/// <summary>
 		/// Generates xml for the Padding whitespace around the Graph.
@@ -339,9 +337,7 @@ namespace ObdaLor.DrataRa
 		/// <returns>a string representing the serialized format of a background object</returns>
 		internal string XMLBackground(int nColor)
 		{
-			string sReturn = null;
-			sReturn = "<obj name='oBackground'>" + XMLBool("fVisible", true) + XMLNumber("nColor", nColor) + "</obj>";
-			return sReturn;
+			return "<obj name='oBackground'>" + XMLBool("fVisible", true) + XMLNumber("nColor", nColor) + "</obj>";
 		}
 		/// <summary>
 		/// Stream a bool object as xml. 
@@ -351,9 +347,7 @@ namespace ObdaLor.DrataRa
 		/// <returns>a string representing a serialized bool</returns>
 		internal string XMLBool(string sName, bool fVal)
 		{
-			string sReturn = null;
-			sReturn = Strings.FormatString("<bool name='{0}' val='{1}'/>", sName, fVal ? "true" : "false");
-			return sReturn;
+			return Strings.FormatString("<bool name='{0}' val='{1}'/>", sName, fVal ? "true" : "false");
 		}
 		/// <summary>
 		/// Stream a number object as xml. 
@@ -363,9 +357,7 @@ namespace ObdaLor.DrataRa
 		/// <returns>a string representing a serialized number object</returns>
 		internal string XMLNumber(string sName, int nVal)
 		{
-			string sReturn = null;
-			sReturn = Strings.FormatString("<num name='{0}'>{1}</num>", sName, nVal);
-			return sReturn;
+			return Strings.FormatString("<num name='{0}'>{1}</num>", sName, nVal);
 		}
 		/// <summary>
 		/// Stream a string object as xml
@@ -375,9 +367,7 @@ namespace ObdaLor.DrataRa
 		/// <returns>a string representing a serialized string object</returns>
 		internal string XMLString(string sName, string sVal)
 		{
-			string sReturn = null;
-			sReturn = Strings.FormatString("<str name='{0}'>{1}</str>", sName, XMLCData(sVal));
-			return sReturn;
+			return Strings.FormatString("<str name='{0}'>{1}</str>", sName, XMLCData(sVal));
 		}
 		/// <summary>
 		/// Creates a <![CDATA[ wrapping of the string passed in.
@@ -386,11 +376,9 @@ namespace ObdaLor.DrataRa
 		/// <returns>a serialized string set off as CDATA</returns>
 		internal string XMLCData(string sData)
 		{
-			string sReturn = null;
 			// The data is inserted unchanged, so a value containing "]]>" would end the CDATA
 			// section early.
-			sReturn = "<![CDATA[" + sData + "]]>";
-			return sReturn;
+			return "<![CDATA[" + sData + "]]>";
 		}
 		/// <summary>
 		/// Generate a flash id for identifying this graph
@@ -398,11 +386,9 @@ namespace ObdaLor.DrataRa
 		/// <returns>A flash id for identifying the graph</returns>
 		internal int GetFlashId()
 		{
-			int nReturn = 0;
 			// The id is a random number from GetRnd(1, 1000000); two graphs on one page are not
 			// guaranteed distinct ids.
-			nReturn = GetRnd(1, 1000000);
-			return nReturn;
+			return GetRnd(1, 1000000);
 		}
 		/// <summary>
 		/// Draw a flash graph
@@ -471,16 +457,12 @@ namespace ObdaLor.DrataRa
 		}
 		internal string ViewedBySearch()
 		{
-			string sReturn = null;
 			//Favorites search (most recent views)
-			sReturn = FBUrlPathEncode(BuildAxis(FB_SEARCH_AXIS_VIEWEDBY, FB_ME) + " " + BuildAxis(FB_SEARCH_AXIS_ORDER_BY, "-lastViewed"));
-			return sReturn;
+			return FBUrlPathEncode(BuildAxis(FB_SEARCH_AXIS_VIEWEDBY, FB_ME) + " " + BuildAxis(FB_SEARCH_AXIS_ORDER_BY, "-lastViewed"));
 		}
 		internal string StarredBySearch()
 		{
-			string sReturn = null;
-			sReturn = FBUrlPathEncode(BuildAxis(FB_SEARCH_AXIS_STARREDBY, FB_ME));
-			return sReturn;
+			return FBUrlPathEncode(BuildAxis(FB_SEARCH_AXIS_STARREDBY, FB_ME));
 		}
 		internal void FavoritesPopupContent()
 		{

@@ -272,11 +272,9 @@ namespace ObdaLor.DrataRa
 
         internal bool SearchIsFlatView()
         {
-            bool SearchIsFlatViewRet = false;
             // Flat is the default. Outline view needs view=outline, or the "outline" axis present
             // with a view other than flat. Both comparisons ignore case.
-            SearchIsFlatViewRet = !(Strings.LCase(QueryParser().AxisValue("view")) == Strings.LCase(FB_OUTLINE)) && (!QueryParser().HasAxis("outline") || (Strings.LCase(QueryParser().AxisValue("view")) == Strings.LCase(FB_FLAT)));
-            return SearchIsFlatViewRet;
+            return !(Strings.LCase(QueryParser().AxisValue("view")) == Strings.LCase(FB_OUTLINE)) && (!QueryParser().HasAxis("outline") || (Strings.LCase(QueryParser().AxisValue("view")) == Strings.LCase(FB_FLAT)));
         }
 
         internal ListDetails GetListDetails(bool fGridView, bool fIgnoreMax, int ixPageNum, CGridColumn[] rgGridColumns, bool fSearch, [System.Runtime.InteropServices.Optional()] string sSearchOverride, [System.Runtime.InteropServices.Optional()] CFilter filterOverride)

@@ -376,11 +376,9 @@ namespace ObdaLor.DrataRa {
         }
 
         internal string FilterViewPopupItemLink(CViewMenuItem view) {
-            string popupUrl = null;
             // Opens the save-filter page with the chosen view. For example, view "grid-flat" gives
             // "default.asp?pgx=FS&sView=grid-flat".
-            popupUrl = string.Format("default.asp?pgx={0}&sView={1}", PGX_SAVE_FILTER, view.sView);
-            return popupUrl;
+            return string.Format("default.asp?pgx={0}&sView={1}", PGX_SAVE_FILTER, view.sView);
         }
 
         internal string SearchViewPopupItemLink(CViewMenuItem view) {
@@ -397,15 +395,11 @@ namespace ObdaLor.DrataRa {
         }
 
         internal CFilterTool RssFilterTool(string sUrl) {
-            CFilterTool RetValue = null;
-            RetValue = new CFilterTool(sUrl, FB_RSS_TITLE, StaticContentUrl("images/rss.gif"));
-            return RetValue;
+            return new CFilterTool(sUrl, FB_RSS_TITLE, StaticContentUrl("images/rss.gif"));
         }
 
         internal CFilterTool PermalinkFilterTool(string sUrl) {
-            CFilterTool RetValue = null;
-            RetValue = new CFilterTool(sUrl, FB_FILTER_PERMALINK, StaticContentUrl("images/link.gif"));
-            return RetValue;
+            return new CFilterTool(sUrl, FB_FILTER_PERMALINK, StaticContentUrl("images/link.gif"));
         }
 
         /// <summary>
@@ -426,17 +420,13 @@ namespace ObdaLor.DrataRa {
         }
 
         internal string RssUrlSearch(string sSearchFor) {
-            string RetValue = null;
             // The RSS link uses search=2 and the permalink uses search=1; both URL-encode the
             // search text.
-            RetValue = "default.asp?pg=pgRss&ixPerson=" + CStr(GetPersonID()) + "&searchFor=" + UrlEncode(sSearchFor) + "&search=2";
-            return RetValue;
+            return "default.asp?pg=pgRss&ixPerson=" + CStr(GetPersonID()) + "&searchFor=" + UrlEncode(sSearchFor) + "&search=2";
         }
 
         internal string PermalinkUrlSearch(string sSearchFor) {
-            string RetValue = null;
-            RetValue = "default.asp?pg=pgList&searchFor=" + UrlEncode(sSearchFor) + "&search=1";
-            return RetValue;
+            return "default.asp?pg=pgList&searchFor=" + UrlEncode(sSearchFor) + "&search=1";
         }
 
         /// <summary>
