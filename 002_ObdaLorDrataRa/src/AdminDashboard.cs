@@ -87,9 +87,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal static string EditLink(string sLink, string sText)
 		{
-			string functionReturnValue = null;
-			functionReturnValue = sLink + __Global.__Current.EditIconOnly().ToString() + "</a> " + sLink + sText + "</a>";
-			return functionReturnValue;
+			return sLink + __Global.__Current.EditIconOnly().ToString() + "</a> " + sLink + sText + "</a>";
 		}
 
 		/// <summary>

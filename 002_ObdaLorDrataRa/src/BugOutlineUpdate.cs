@@ -369,9 +369,7 @@ namespace ObdaLor.DrataRa {
 		/// <remarks>We will attempt to spin for up to 30 seconds to see if we can acquire the lock</remarks>
 		private static String GetLockForRoot(int ixRoot) {
 			bool fSoftTImeout = false;
-			String keyLock = null;
-			keyLock = CLock.GetLockOrSpin("NestedSetRoot_" + ixRoot, 120, ref fSoftTImeout, 30);
-			return keyLock;
+			return CLock.GetLockOrSpin("NestedSetRoot_" + ixRoot, 120, ref fSoftTImeout, 30);
 		}
 
 		/// <summary>

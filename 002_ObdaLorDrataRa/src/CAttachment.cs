@@ -103,9 +103,7 @@ namespace ObdaLor.DrataRa {
       }
       public bool fDeleted {
         get {
-          bool functionReturnValue = false;
-          functionReturnValue = fFileStatus;
-          return functionReturnValue;
+          return fFileStatus;
         }
         set {
           fFileStatus = value;
@@ -113,9 +111,7 @@ namespace ObdaLor.DrataRa {
       }
       public string DownloadUrl {
         get {
-          string functionReturnValue = null;
-          functionReturnValue = Strings.FormatString("default.asp?pg=pgDownload&pgType=pgDBAttachment&ixAttachment={0}&sFileName={1}", ixAttachment, sFileName);
-          return functionReturnValue;
+          return Strings.FormatString("default.asp?pg=pgDownload&pgType=pgDBAttachment&ixAttachment={0}&sFileName={1}", ixAttachment, sFileName);
         }
       }
       public byte[] rgbData {
@@ -150,9 +146,7 @@ namespace ObdaLor.DrataRa {
 #region COMPATABILITY
       public bool fLoaded {
         get {
-          bool functionReturnValue = false;
-          functionReturnValue = m_fLoaded;
-          return functionReturnValue;
+          return m_fLoaded;
         }
         set {
           m_fLoaded = value;
@@ -617,57 +611,43 @@ namespace ObdaLor.DrataRa {
 
         [ProxyRequireRead()]
         public int[] GetBugEventReferences() {
-            int[] functionReturnValue = null;
-            functionReturnValue = GetReferences("ixBugEvent");
-            return functionReturnValue;
+            return GetReferences("ixBugEvent");
         }
         [ProxyRequireRead()]
         public int[] GetWikiPageReferences() {
-            int[] functionReturnValue = null;
-            functionReturnValue = GetReferences("ixWikiPage");
-            return functionReturnValue;
+            return GetReferences("ixWikiPage");
         }
         [ProxyRequireRead()]
         public int[] GetTemplateReferences() {
-            int[] functionReturnValue = null;
-            functionReturnValue = GetReferences("ixTemplate");
-            return functionReturnValue;
+            return GetReferences("ixTemplate");
         }
 
    /// <summary>
    /// Returns True if the powers that be have decreed you can view this.
    /// </summary>
         public bool IsReadable() {
-            bool functionReturnValue = false;
-            functionReturnValue = IsReadableByPerson(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return IsReadableByPerson(__Global.__Current.GetPersonID());
         }
    /// <summary>
    /// Returns True if the person you pass as a parameter can view this.
    /// </summary>
    [ProxyRequireCanSee("ixPerson")]
         public bool IsReadableByPerson(int ixPerson) {
-            bool functionReturnValue = false;
-            functionReturnValue = CanRead(ixPerson);
-            return functionReturnValue;
+            return CanRead(ixPerson);
         }
 
    /// <summary>
    /// Returns True if you can modify this
    /// </summary>
         internal bool IsWritable() {
-            bool functionReturnValue = false;
-            functionReturnValue = IsWritableByPerson(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return IsWritableByPerson(__Global.__Current.GetPersonID());
         }
    /// <summary>
    /// Returns True if the person you pass as a parameter can modify this.
    /// </summary>
    [ProxyRequireCanSee("ixPerson")]
         internal bool IsWritableByPerson(int ixPerson) {
-            bool functionReturnValue = false;
-            functionReturnValue = CanWrite(ixPerson);
-            return functionReturnValue;
+            return CanWrite(ixPerson);
         }
         internal void ActiveRecord_FillQuery(CSelectQuery query) {
         // The select columns are named against Attachment, so any other base table is refused.
@@ -762,9 +742,7 @@ namespace ObdaLor.DrataRa {
       [ProxyForceReload]
       [ProxyRequireWrite]
       public bool Commit() {
-        bool functionReturnValue = false;
-        functionReturnValue = this.Commit(CacheClear.All);
-        return functionReturnValue;
+        return this.Commit(CacheClear.All);
       }
       internal bool Commit(CacheClear nCacheClearLevel) {
         bool functionReturnValue = false;
@@ -847,9 +825,7 @@ namespace ObdaLor.DrataRa {
         return functionReturnValue;
       }
       internal bool List(CSelectQuery query) {
-        bool functionReturnValue = false;
-        functionReturnValue = this.InternalList(query.GetCommand().Execute());
-        return functionReturnValue;
+        return this.InternalList(query.GetCommand().Execute());
       }
       internal bool ListNow(string sOrderBy = null, string sConditions = null, CNamedQueryParam[] rgNamedParams = null, int? cLimit = null) {
         CSelectQuery query = null;
@@ -945,9 +921,7 @@ namespace ObdaLor.DrataRa {
         __Global.__Current.CloseRS(ref this.rsList);
       }
       internal Plugins.Entity.CAttachment GetProxy() {
-        Plugins.Entity.CAttachment functionReturnValue = default(Plugins.Entity.CAttachment);
-        functionReturnValue = WrapWithProxy(this);
-        return functionReturnValue;
+        return WrapWithProxy(this);
       }
       internal void LoadQueryFields(ADO.RecordSet rs) {
           ADO.Field oField = default(ADO.Field);
@@ -1110,11 +1084,9 @@ namespace ObdaLor.DrataRa {
       }
 
       internal static Plugins.Entity.CAttachment WrapWithProxy(CAttachment entity) {
-        Plugins.Entity.CAttachment functionReturnValue = default(Plugins.Entity.CAttachment);
         // Readability is worked out for the current person at the moment the entity is wrapped,
         // and is not rechecked later.
-        functionReturnValue = new Plugins.Entity.CAttachment(entity, entity.IsReadable(), null);
-        return functionReturnValue;
+        return new Plugins.Entity.CAttachment(entity, entity.IsReadable(), null);
       }
       
       // end of class

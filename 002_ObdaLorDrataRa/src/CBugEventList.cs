@@ -42,9 +42,7 @@ namespace ObdaLor.DrataRa {
 		/// <value>0-N integer</value>
 		public int Count {
 			get {
-				int function_result = 0;
-				function_result = (Information.UBound(rgBugEvents)) + 1;
-				return function_result;
+				return (Information.UBound(rgBugEvents)) + 1;
 			}
 		}
 

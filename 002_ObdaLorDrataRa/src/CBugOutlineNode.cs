@@ -55,9 +55,7 @@ namespace ObdaLor.DrataRa {
 
 	public CBugOutlineNode Parent {
 	    get {
-		CBugOutlineNode result = null;
-		result = this.nodeParent;
-		return result;
+		return this.nodeParent;
 	    }
 	    // Assigning a parent also rewrites ixParent and the depth of the whole subtree; null makes
 	    // the node a root at depth 0.
@@ -75,9 +73,7 @@ namespace ObdaLor.DrataRa {
 
 	public int Depth {
 	    get {
-                int result = 0;
-                result = cDepth;
-                return result;
+                return cDepth;
 	    }
 	    set {
 		this.cDepth = value;
@@ -89,9 +85,7 @@ namespace ObdaLor.DrataRa {
 
 	public bool IsExpanded {
 	    get {
-                bool result = false;
-                result = fExpanded;
-                return result;
+                return fExpanded;
 	    }
 		
 	    set {
@@ -101,9 +95,7 @@ namespace ObdaLor.DrataRa {
 
 	public bool IsUnderCollapsedTree {
 	    get {
-                bool result = false;
-                result = fUnderCollapsedTree;
-                return result;
+                return fUnderCollapsedTree;
 	    }
 	    set {
                 fUnderCollapsedTree = value;
@@ -112,9 +104,7 @@ namespace ObdaLor.DrataRa {
 
 	public bool ContainsSubtreeMatch {
 	    get {
-                bool result = false;
-                result = fContainsSubtreeMatch;
-                return result;
+                return fContainsSubtreeMatch;
 	    }
 	    // Setting true also sets every ancestor; it stops at the first ancestor already set.
 	    // Setting false never clears ancestors.
@@ -128,9 +118,7 @@ namespace ObdaLor.DrataRa {
 
 	public bool ContainsSubtreeListGroupMatch {
 	    get {
-                bool result = false;
-                result = fContainsSubtreeListGroupMatch;
-                return result;
+                return fContainsSubtreeListGroupMatch;
 	    }
 	    set {
                 this.fContainsSubtreeListGroupMatch = value;
@@ -142,34 +130,26 @@ namespace ObdaLor.DrataRa {
 
 	public object[] Children {
 	    get {
-		object[] result = null;
-		result = this.listChildren.ToArray();
-		return result;
+		return this.listChildren.ToArray();
 	    }
 	}
 
 	public bool HasChildren {
 	    get {
-                bool result = false;
-                result = (listChildren.Count > 0);
-                return result;
+                return (listChildren.Count > 0);
 	    }
 	}
 
 	public bool MatchesQuery {
 	    get {
-                bool result = false;
                 // A match needs the match column to convert to exactly 1.
-                result = ((data != null) && (Wasabi.Runtime.Conversion.CLng(data[CBugOutlineQuery.sColumnMatchesQuery]) == 1));
-                return result;
+                return ((data != null) && (Wasabi.Runtime.Conversion.CLng(data[CBugOutlineQuery.sColumnMatchesQuery]) == 1));
 	    }
 	}
 
 	public bool MatchesListGroup {
 	    get {
-                bool result = false;
-                result = fMatchesListGroup;
-                return result;
+                return fMatchesListGroup;
 	    }
 	    set {
                 this.fMatchesListGroup = value;
@@ -208,9 +188,7 @@ namespace ObdaLor.DrataRa {
 	/// yet.
 	/// </summary>
 	public CBugOutlineNode DeepTreeCopyForListGroup(CListGroup listGroup) {
-	    CBugOutlineNode result = default(CBugOutlineNode);
-	    result = this.DeepTreeCopyForListGroupHelper(null, listGroup);
-	    return result;
+	    return this.DeepTreeCopyForListGroupHelper(null, listGroup);
 	}
 
 	private CBugOutlineNode DeepTreeCopyForListGroupHelper(CBugOutlineNode parentNodeCopy, CListGroup listGroup) {

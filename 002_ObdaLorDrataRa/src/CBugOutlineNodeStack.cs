@@ -15,9 +15,7 @@ namespace ObdaLor.DrataRa {
 	public int Count {
 	    
 	    get {
-                int result = 0;
-		result = this.stack.Count;
-		return result;
+		return this.stack.Count;
 	    }
 	}
 
@@ -25,15 +23,11 @@ namespace ObdaLor.DrataRa {
 	/// Peek and Pop throw InvalidOperationException on an empty stack, as the generic stack does.
 	/// </summary>
 	public CBugOutlineNode Peek() {
-	    CBugOutlineNode result = default(CBugOutlineNode);
-	    result = this.stack.Peek();
-	    return result;
+	    return this.stack.Peek();
 	}
 	
 	public CBugOutlineNode Pop() {
-	    CBugOutlineNode result = default(CBugOutlineNode);
-	    result = this.stack.Pop();
-	    return result;
+	    return this.stack.Pop();
 	}
 	
 	public void Push(CBugOutlineNode node) {

@@ -27,9 +27,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool PreserveOriginalQuery {
 			get {
-				bool fValue = false;
-				fValue = this.fPreserveOriginalQuery;
-				return fValue;
+				return this.fPreserveOriginalQuery;
 			}
 			set {
 				fPreserveOriginalQuery = value;
@@ -38,9 +36,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool EnforceReadPermissionsForWholeOutline {
 			get {
-				bool fValue = false;
-				fValue = this.fEnforceReadPermissionsForWholeOutline;
-				return fValue;
+				return this.fEnforceReadPermissionsForWholeOutline;
 			}
 			set {
 				fEnforceReadPermissionsForWholeOutline = value;
@@ -49,9 +45,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool IncludeAncestorsAndDescendents {
 			get {
-				bool fValue = false;
-				fValue = this.fIncludeAncestorsAndDescendents;
-				return fValue;
+				return this.fIncludeAncestorsAndDescendents;
 			}
 			set {
 				fIncludeAncestorsAndDescendents = value;
@@ -60,9 +54,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool IncludeAncestors {
 			get {
-				bool fValue = false;
-				fValue = this.fIncludeAncestors;
-				return fValue;
+				return this.fIncludeAncestors;
 			}
 			set {
 				fIncludeAncestors = value;
@@ -71,9 +63,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool IncludeDescendents {
 			get {
-				bool fValue = false;
-				fValue = this.fIncludeDescendents;
-				return fValue;
+				return this.fIncludeDescendents;
 			}
 			set {
 				fIncludeDescendents = value;
@@ -82,9 +72,7 @@ namespace ObdaLor.DrataRa {
 
 		public bool IncludeEntireFamily {
 			get {
-				bool fValue = false;
-				fValue = this.fIncludeEntireFamily;
-				return fValue;
+				return this.fIncludeEntireFamily;
 			}
 			set {
 				fIncludeEntireFamily = value;
@@ -347,29 +335,23 @@ namespace ObdaLor.DrataRa {
 
 		public int Root {
 			get {
-				int iRoot = 0;
-				iRoot = ixBugRoot;
-				return iRoot;
+				return ixBugRoot;
 			}
 		}
 
 		public bool HasAncestors {
 			get {
-				bool fHasAncestors = false;
 				// A root always starts at iSetLeft 0, since regeneration and detaching both assign
 				// 0. Any positive left therefore means the node sits under another.
-				fHasAncestors = iSetLeft > 0;
-				return fHasAncestors;
+				return iSetLeft > 0;
 			}
 		}
 
 		public bool HasDescendents {
 			get {
-				bool fHasDescendents = false;
 				// A leaf spans exactly two slots, e.g. left 3, right 4, so a width above 1 means
 				// children exist.
-				fHasDescendents = iSetRight - iSetLeft > 1;
-				return fHasDescendents;
+				return iSetRight - iSetLeft > 1;
 			}
 		}
 

@@ -127,9 +127,7 @@ namespace ObdaLor.DrataRa
         public bool fLoaded
         {
             get {
-                bool returnFunc = false;
-                returnFunc = this.m_fLoaded;
-                return returnFunc;
+                return this.m_fLoaded;
             }
             set {
                 this.m_fLoaded = (bool)value;
@@ -309,9 +307,7 @@ namespace ObdaLor.DrataRa
         public bool Commit()
         {
             // Public commit path; it clears all cache levels after the write.
-            bool returnFunc = false;
-            returnFunc = this.Commit(CacheClear.All);
-            return returnFunc;
+            return this.Commit(CacheClear.All);
         }
 
         internal bool Commit(CacheClear nCacheClearLevel)
@@ -571,9 +567,7 @@ namespace ObdaLor.DrataRa
         [ProxyRequireIgnore()]
         public object QueryField(string sFieldName)
         {
-            object returnFunc = null;
-            returnFunc = this.dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
-            return returnFunc;
+            return this.dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
         }
 
         /// <summary>

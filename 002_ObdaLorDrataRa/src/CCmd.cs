@@ -436,9 +436,7 @@ namespace ObdaLor.DrataRa {
         [Wasabi.Runtime.SuppressUsageWarningAttribute()]
 		public object ExecuteScalarRaiseError()
 		{
-			object RetVal = null;
-			RetVal = ExecuteScalar();
-			return RetVal;
+			return ExecuteScalar();
 		}
 
 		// Returns 0 for NULL (assuming that's what you want or don't care)

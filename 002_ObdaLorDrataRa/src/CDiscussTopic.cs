@@ -1062,9 +1062,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireFunction("AssertDiscussAdmin", "Requires that the current user be an administrator for this discussion group.")]
 		public bool MarkSpam()
 		{
-			bool MarkSpam = false;
-			MarkSpam = SetDeleted(true);
-			return MarkSpam;
+			return SetDeleted(true);
 		}
 		
 		//MarkNonSpam
@@ -1072,9 +1070,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireFunction("AssertDiscussAdmin", "Requires that the current user be an administrator for this discussion group.")]
 		public bool MarkNonSpam()
 		{
-			bool MarkNonSpam = false;
-			MarkNonSpam = SetDeleted(false);
-			return MarkNonSpam;
+			return SetDeleted(false);
 		}
 		
 		//SetDeleted
@@ -1697,9 +1693,7 @@ namespace ObdaLor.DrataRa
 		//Return Value          Boolean
 		public bool IsReadable()
 		{
-			bool IsReadable = false;
-			IsReadable = IsReadableByPerson(__Global.__Current.GetPersonID());
-			return IsReadable;
+			return IsReadableByPerson(__Global.__Current.GetPersonID());
 		}
 
 		//IsReadableByPerson
@@ -1709,20 +1703,16 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireCanSee("ixPerson")]
 		public bool IsReadableByPerson(int ixPerson)
 		{
-			bool IsReadableByPerson = false;
 			// A topic with no group (below 1) can be read by anyone. Otherwise the reader must be
 			// an admin or hold group permission 1; writing needs 2.
-			IsReadableByPerson = ixDiscussGroup < 1 || __Global.__Current.IsAdmin(ixPerson) || __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 1);
-			return IsReadableByPerson;
+			return ixDiscussGroup < 1 || __Global.__Current.IsAdmin(ixPerson) || __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 1);
 		}
 
 		//IsWritable
 		//Return Value          Boolean
 		public bool IsWritable()
 		{
-			bool IsWritable = false;
-			IsWritable = IsWritableByPerson(__Global.__Current.GetPersonID());
-			return IsWritable;
+			return IsWritableByPerson(__Global.__Current.GetPersonID());
 		}
 
 		//IsWritableByPerson
@@ -1732,18 +1722,14 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireCanSee("ixPerson")]
 		public bool IsWritableByPerson(int ixPerson)
 		{
-			bool IsWritableByPerson = false;
-			IsWritableByPerson = ixDiscussGroup < 1 || __Global.__Current.IsAdmin(ixPerson) || __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 2);
-			return IsWritableByPerson;
+			return ixDiscussGroup < 1 || __Global.__Current.IsAdmin(ixPerson) || __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 2);
 		}
 
 		//GetProxy
 		//Returns an Object Model proxy for this topic
 		internal ObdaLor.DrataRa.Plugins.Entity.CDiscussTopic GetProxy()
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CDiscussTopic GetProxy = null;
-			GetProxy = WrapWithProxy(this);
-			return GetProxy;
+			return WrapWithProxy(this);
 		}
 
 		//XmlSerialize
@@ -1792,9 +1778,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireRead]
 		public object GetPluginField(string sPluginId, string sKey)
 		{
-			object GetPluginField = null;
-			GetPluginField = pluginJoin.GetField(sPluginId, sKey);
-			return GetPluginField;
+			return pluginJoin.GetField(sPluginId, sKey);
 		}
 
 		//SetPluginField
@@ -1815,18 +1799,14 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireRead]
 		public object GetPluginFieldOrig(string sPluginId, string sKey)
 		{
-			object GetPluginFieldOrig = null;
-			GetPluginFieldOrig = pluginJoin.GetOrigField(sPluginId, sKey);
-			return GetPluginFieldOrig;
+			return pluginJoin.GetOrigField(sPluginId, sKey);
 		}
 
 		//GetAllPluginFields
 		[ProxyRequireRead]
 		public ObdaLor.Core.CStrStrObjTuple[] GetAllPluginFields()
 		{
-			ObdaLor.Core.CStrStrObjTuple[] GetAllPluginFields = null;
-			GetAllPluginFields = pluginJoin.GetAll();
-			return GetAllPluginFields;
+			return pluginJoin.GetAll();
 		}
 
 		//RollbackCommit
@@ -1922,9 +1902,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore]
 		public object QueryField(string sFieldName)
 		{
-			object QueryField = null;
-			QueryField = dictQueryFields[Strings.LCase(sFieldName)];
-			return QueryField;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		//RawEmailSubscribers()

@@ -77,9 +77,7 @@ namespace ObdaLor.DrataRa
 		public System.DateTime notzdtHoliday
 		{
 			get {
-				System.DateTime notzdtHoliday = default(System.DateTime);
-				notzdtHoliday = dtHoliday;
-				return notzdtHoliday;
+				return dtHoliday;
 			}
 			set {
 				dtHoliday = value;
@@ -88,9 +86,7 @@ namespace ObdaLor.DrataRa
 		public System.DateTime notzdtHolidayEnd
 		{
 			get {
-				System.DateTime notzdtHolidayEnd = default(System.DateTime);
-				notzdtHolidayEnd = dtHolidayEnd;
-				return notzdtHolidayEnd;
+				return dtHolidayEnd;
 			}
 			set {
 				dtHolidayEnd = value;
@@ -144,9 +140,7 @@ namespace ObdaLor.DrataRa
 		public bool fLoaded
 		{
 			get {
-				bool fLoaded = false;
-				fLoaded = m_fLoaded;
-				return fLoaded;
+				return m_fLoaded;
 			}
 			set {
 				m_fLoaded = value;
@@ -179,25 +173,19 @@ namespace ObdaLor.DrataRa
 
 		private bool ActiveRecord_BeforeCommit()
 		{
-			bool ActiveRecord_BeforeCommit = false;
-			ActiveRecord_BeforeCommit = CheckFields(ref __Global.__Current.errName, ref __Global.__Current.errDate2);
-			return ActiveRecord_BeforeCommit;
+			return CheckFields(ref __Global.__Current.errName, ref __Global.__Current.errDate2);
 		}
 
 		internal bool CheckFields(ref string errName, ref string errDate2)
 		{
-			bool CheckFields = false;
 			// Checks run in order and stop at the first failure. Authorization sets no message,
 			// and errName is only set once the dates pass.
-			CheckFields = CheckAuth() && CheckDates(ref errDate2) && CheckName(ref errName);
-			return CheckFields;
+			return CheckAuth() && CheckDates(ref errDate2) && CheckName(ref errName);
 		}
 		internal bool CheckAuth()
 		{
-			bool CheckAuth = false;
 			// The owner of the record or an administrator may change it.
-			CheckAuth = __Global.__Current.GetPersonID() == ixPerson || __Global.__Current.IsAdmin();
-			return CheckAuth;
+			return __Global.__Current.GetPersonID() == ixPerson || __Global.__Current.IsAdmin();
 		}
 		internal bool CheckDates(ref string errDate2)
 		{
@@ -405,9 +393,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal bool List(ObdaLor.DrataRa.Database.CSelectQuery query)
 		{
-			bool List = false;
-			List = InternalList(query.GetCommand().Execute());
-			return List;
+			return InternalList(query.GetCommand().Execute());
 		}
 		internal bool ListNow(
 			[Optional] string sOrderBy, [Optional] string sConditions,
@@ -557,10 +543,8 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore()]
 		public object QueryField(string sFieldName)
 		{
-			object QueryField = null;
 			// The name is lower-cased to match the stored keys, so lookups ignore case.
-			QueryField = dictQueryFields[Strings.LCase(sFieldName)];
-			return QueryField;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		internal static System.Collections.ArrayList ListArray([Optional] string sConditions

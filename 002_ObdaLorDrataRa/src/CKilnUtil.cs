@@ -64,16 +64,12 @@ namespace ObdaLor.DrataRa
 
 		public string CodeReviewUrlForEmail(int ixBug)
 		{
-			string functionReturnValue = null;
-			functionReturnValue = __Global.__Current.Apps().Kiln.UrlForEmail + "/Review/" + ixBug;
-			return functionReturnValue;
+			return __Global.__Current.Apps().Kiln.UrlForEmail + "/Review/" + ixBug;
 		}
 
 		public string UnsubscribeUrl(int ixBug)
 		{
-			string functionReturnValue = null;
-			functionReturnValue = __Global.__Current.Apps().Kiln.Url + "/Review/UnsubscribeCase/" + ixBug;
-			return functionReturnValue;
+			return __Global.__Current.Apps().Kiln.Url + "/Review/UnsubscribeCase/" + ixBug;
 		}
 
 		/// <summary>

@@ -426,9 +426,7 @@ namespace ObdaLor.DrataRa
 		#region "Plugin Support"
 		internal ObdaLor.DrataRa.Plugins.Entity.CNotification GetProxy()
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CNotification functionReturnValue = null;
-			functionReturnValue = WrapWithProxy(this);
-			return functionReturnValue;
+			return WrapWithProxy(this);
 		}
 
 		/// <summary>
@@ -436,9 +434,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal bool IsReadable()
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = __Global.__Current.IsAdmin();
-			return functionReturnValue;
+			return __Global.__Current.IsAdmin();
 		}
 
 		internal void FillQuery(CSelectQuery query)
@@ -470,9 +466,7 @@ namespace ObdaLor.DrataRa
 
 		internal static ObdaLor.DrataRa.Plugins.Entity.CNotification WrapWithProxy(CNotification entity)
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CNotification functionReturnValue = null;
-			functionReturnValue = new ObdaLor.DrataRa.Plugins.Entity.CNotification(entity, entity.IsReadable(), null);
-			return functionReturnValue;
+			return new ObdaLor.DrataRa.Plugins.Entity.CNotification(entity, entity.IsReadable(), null);
 		}
 		#endregion
 

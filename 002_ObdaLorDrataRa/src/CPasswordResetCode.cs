@@ -114,9 +114,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool functionReturnValue = false;
-				functionReturnValue = this.m_fLoaded;
-				return functionReturnValue;
+				return this.m_fLoaded;
 			}
 			set
 			{
@@ -173,9 +171,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal bool ActiveRecord_BeforeCommit()
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = this.ixPerson > 1;
-			return functionReturnValue;
+			return this.ixPerson > 1;
 		}
 
 		/// <summary>
@@ -296,9 +292,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireWrite()]
 		public bool Commit()
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = Commit(CacheClear.All);
-			return functionReturnValue;
+			return Commit(CacheClear.All);
 		}
 
 		/// <summary>
@@ -396,9 +390,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool List(ObdaLor.DrataRa.Database.CSelectQuery query)
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = InternalList(query.GetCommand().Execute(null));
-			return functionReturnValue;
+			return InternalList(query.GetCommand().Execute(null));
 		}
 
 		/// <summary>
@@ -568,9 +560,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore()]
 		public object QueryField(string sFieldName)
 		{
-			object functionReturnValue = null;
-			functionReturnValue = dictQueryFields[Strings.LCase(sFieldName)];
-			return functionReturnValue;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		/// <summary>

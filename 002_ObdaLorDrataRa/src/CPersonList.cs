@@ -137,9 +137,7 @@ namespace ObdaLor.DrataRa
 
         internal static string[][] ListCommunityFilterOptions()
         {
-            string[][] rgrgAll = null;
-            rgrgAll = ObdaLor.Core.Arrays.ArrayFromICollectionStringArray(FilterOptionsFromRS(ListNow(true, true, false, true, false)));
-            return rgrgAll;
+            return ObdaLor.Core.Arrays.ArrayFromICollectionStringArray(FilterOptionsFromRS(ListNow(true, true, false, true, false)));
         }
 
         static ArrayList FilterOptionsFromRS(RecordSet rs)

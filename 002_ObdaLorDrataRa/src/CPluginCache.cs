@@ -183,9 +183,7 @@ namespace ObdaLor.DrataRa
         
         internal bool UploadDirDisabled()
         {
-            bool there = false;
-            there = fUploadDirDisabled;
-            return there;
+            return fUploadDirDisabled;
         }
 
 
@@ -469,10 +467,8 @@ namespace ObdaLor.DrataRa
 
         internal static bool DisabledInRegistry()
         {
-            bool there = false;
             // Static and read fresh on every call, so it needs no cache instance.
-            there = __Global.__Current.ReadSpecialConfigFlag(DISABLE_PLUGINS_REGISTRY_KEY);
-            return there;
+            return __Global.__Current.ReadSpecialConfigFlag(DISABLE_PLUGINS_REGISTRY_KEY);
         }
 
         internal class Lambda_PluginsForInterface_8 {

@@ -79,18 +79,14 @@ namespace ObdaLor.DrataRa
 
         internal string GetReadableWhere()
         {
-            string sWhere = null;
             // This becomes "1 = 1" for an admin and "1 = 0" otherwise. It is worked out when the
             // SQL is built, so it reflects the user who is current at that moment.
-            sWhere = "1 = " + __Global.__Current.IntFromBool(__Global.__Current.IsAdmin());
-            return sWhere;
+            return "1 = " + __Global.__Current.IntFromBool(__Global.__Current.IsAdmin());
         }
 
         internal string GetWritableWhere()
         {
-            string sWhere = null;
-            sWhere = "1 = " + __Global.__Current.IntFromBool(__Global.__Current.IsAdmin());
-            return sWhere;
+            return "1 = " + __Global.__Current.IntFromBool(__Global.__Current.IsAdmin());
         }
 
         internal override string BuildWhereClause()

@@ -107,9 +107,7 @@ namespace ObdaLor.DrataRa {
 		}
 		public bool fLoaded {
 			get {
-				bool functionReturnValue = false;
-				functionReturnValue = m_fLoaded;
-				return functionReturnValue;
+				return m_fLoaded;
 			}
 			set {
 				m_fLoaded = value;
@@ -347,9 +345,7 @@ namespace ObdaLor.DrataRa {
 		[ProxyRequireWrite]
 		[ProxyForceReload]
 		public bool Commit() {
-			bool functionReturnValue = false;
-			functionReturnValue = Commit(CacheClear.All);
-			return functionReturnValue;
+			return Commit(CacheClear.All);
 		}
 
 		/// <summary>
@@ -469,9 +465,7 @@ namespace ObdaLor.DrataRa {
 
 		internal bool List(ObdaLor.DrataRa.Database.CSelectQuery query)
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = InternalList(query.GetCommand().Execute());
-			return functionReturnValue;
+			return InternalList(query.GetCommand().Execute());
 		}
 		internal bool ListNow(
 			[Optional]
@@ -624,9 +618,7 @@ namespace ObdaLor.DrataRa {
 		[ProxyRequireIgnore]
 		public object QueryField(string sFieldName)
 		{
-			object functionReturnValue = null;
-			functionReturnValue = dictQueryFields[Strings.LCase(sFieldName)];
-			return functionReturnValue;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 

@@ -228,35 +228,27 @@ namespace ObdaLor.DrataRa
 
         internal string ProjectPercentTimePageUrl ()
         {
-            string url = null;
-            url = "default.asp?pg=pgWorkingSchedule&ixPerson=" + ixPerson;
-            return url;
+            return "default.asp?pg=pgWorkingSchedule&ixPerson=" + ixPerson;
         }
 
 
         internal string CreateProjectPercentTimeUrl ()
         {
-            string url = null;
             // -1 is the marker for a new share, matching the template and footer links in the
             // table.
-            url = EditProjectPercentTimeUrl(-1);
-            return url;
+            return EditProjectPercentTimeUrl(-1);
         }
 
 
         internal string EditProjectPercentTimeUrl (int ixProjectPercentTime)
         {
-            string url = null;
-            url = "default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=" + ixProjectPercentTime;
-            return url;
+            return "default.asp?pg=pgEditProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=" + ixProjectPercentTime;
         }
 
 
         internal string DeleteProjectPercentTimeUrl (int ixProjectPercentTime)
         {
-            string url = null;
-            url = "default.asp?pg=pgDeleteProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=" + ixProjectPercentTime;
-            return url;
+            return "default.asp?pg=pgDeleteProjectPercentTime&ixPerson=" + ixPerson + "&ixProjectPercentTime=" + ixProjectPercentTime;
         }
 
 

@@ -134,9 +134,7 @@ namespace ObdaLor.DrataRa {
 		{
 			get 
 			{
-				bool __fLoaded = false;
-				__fLoaded = m_fLoaded;
-				return __fLoaded;
+				return m_fLoaded;
 			}
 			set
 			{
@@ -365,9 +363,7 @@ namespace ObdaLor.DrataRa {
 		[ProxyForceReload]
 		public bool Commit() 
 		{
-			bool __Commit = false;
-			__Commit = this.Commit(CacheClear.All);
-			return __Commit;
+			return this.Commit(CacheClear.All);
 		}
 		
 		internal bool Commit(CacheClear nCacheClearLevel) 
@@ -680,9 +676,7 @@ namespace ObdaLor.DrataRa {
 		[ProxyRequireIgnore]
 		public object QueryField( string sFieldName )
 		{
-			object __QueryField = null;
-			__QueryField = dictQueryFields[Strings.LCase(sFieldName)];
-			return __QueryField;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		/* Static members */

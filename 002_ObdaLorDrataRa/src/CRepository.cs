@@ -167,9 +167,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool fDeleted = false;
-				fDeleted = (m_fDeleted);
-				return fDeleted;
+				return (m_fDeleted);
 			}
 		}
 
@@ -181,9 +179,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool fLoaded = false;
-				fLoaded = (m_fLoaded);
-				return fLoaded;
+				return (m_fLoaded);
 			}
 			set
 			{
@@ -480,16 +476,12 @@ namespace ObdaLor.DrataRa
 
 		public bool IsReadable()
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = __Global.__Current.IsAdmin();
-			return functionReturnValue;
+			return __Global.__Current.IsAdmin();
 		}
 
 		public bool IsWritable()
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = __Global.__Current.IsAdmin();
-			return functionReturnValue;
+			return __Global.__Current.IsAdmin();
 		}
 
 
@@ -781,9 +773,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool List(CSelectQuery query)
 		{
-			bool functionReturnValue = false;
-			functionReturnValue = this.InternalList(query.GetCommand().Execute());
-			return functionReturnValue;
+			return this.InternalList(query.GetCommand().Execute());
 		}
 
 

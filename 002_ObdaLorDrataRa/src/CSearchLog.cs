@@ -266,9 +266,7 @@ namespace ObdaLor.DrataRa
 	[ProxyForceReload]
 		public bool Commit()
 		{
-			bool retval = false;
-			retval = Commit(CacheClear.All);
-			return retval;
+			return Commit(CacheClear.All);
 		}
 		internal bool Commit(CacheClear nCacheClearLevel)
 		{
@@ -482,9 +480,7 @@ namespace ObdaLor.DrataRa
 	[ProxyRequireIgnore]
 	public object QueryField(string sFieldName)
 	{
-		object retval = null;
-		retval = dictQueryFields[Strings.LCase(sFieldName)];
-		return retval;
+		return dictQueryFields[Strings.LCase(sFieldName)];
 	}
 
 #region Arrays

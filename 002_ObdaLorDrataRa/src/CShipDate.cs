@@ -797,9 +797,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool List(Database.CSelectQuery query)
 		{
-			bool fReturn = false;
-			fReturn = InternalList(query.GetCommand().Execute(null));
-			return fReturn;
+			return InternalList(query.GetCommand().Execute(null));
 		}
 
 		#region ListNow
@@ -994,9 +992,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore]
 		public object QueryField(string sFieldName)
 		{
-			object value = null;
-			value = dictQueryFields[sFieldName.ToLower()];
-			return value;
+			return dictQueryFields[sFieldName.ToLower()];
 		}
 
 		#endregion

@@ -155,9 +155,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool result = default(bool);
-				result = __Global.__Current.IsLDAPAuthType(this.iAuthType);
-				return result;
+				return __Global.__Current.IsLDAPAuthType(this.iAuthType);
 			}
 		}
 
@@ -165,9 +163,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				string result = null;
-				result = this.sURL;
-				return result;
+				return this.sURL;
 			}
 		}
 
@@ -239,11 +235,9 @@ namespace ObdaLor.DrataRa
 
 		internal bool fODBC()
 		{
-			bool result = default(bool);
 			// Any connection string that is neither Access nor SQL counts as ODBC, including the
 			// "undefined" default.
-			result = !this.fAccess() && !this.fSQL();
-			return result;
+			return !this.fAccess() && !this.fSQL();
 		}
 
 		internal string GetsAccessFile()
@@ -1028,9 +1022,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal bool Available()
 		{
-			bool result = default(bool);
-			result = (this.sRegistryVersion == "3" || this.sRegistryVersion == "4");
-			return result;
+			return (this.sRegistryVersion == "3" || this.sRegistryVersion == "4");
 		}
 
 		/// <summary>
@@ -1969,9 +1961,7 @@ namespace ObdaLor.DrataRa
 
 		internal ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration GetProxy()
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration result = null;
-			result = CSiteConfiguration.WrapWithProxy(this);
-			return result;
+			return CSiteConfiguration.WrapWithProxy(this);
 		}
 
 		/// <summary>
@@ -2052,9 +2042,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore]
 		public object QueryField(string sFieldName)
 		{
-			object result = null;
-			result = this.dictQueryFields[Strings.LCase(sFieldName)];
-			return result;
+			return this.dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		/// <summary>
@@ -2063,9 +2051,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal static ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration WrapWithProxy(CSiteConfiguration config_ignore)
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration result = null;
-			result = new ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration(__Global.__Current.g_config, __Global.__Current.IsAdmin(default(int?)), null);
-			return result;
+			return new ObdaLor.DrataRa.Plugins.Entity.CSiteConfiguration(__Global.__Current.g_config, __Global.__Current.IsAdmin(default(int?)), null);
 		}
 	}
 }

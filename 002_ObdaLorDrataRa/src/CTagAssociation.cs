@@ -453,9 +453,7 @@ namespace ObdaLor.DrataRa
 		[ProxyForceReload, ProxyRequireWrite]
 		public bool Commit()
 		{
-            bool retval = false;
-            retval = Commit(CacheClear.All);
-            return retval;
+            return Commit(CacheClear.All);
 		}
 
 	    /// <summary>
@@ -554,11 +552,9 @@ namespace ObdaLor.DrataRa
         /// <returns></returns>
 	    internal bool List(CSelectQuery query)
         {
-            bool retval = false;
             // The command's result set is held open in rsList until MoveNext runs off the end or
             // CloseList is called.
-            retval = InternalList(query.GetCommand().Execute());
-            return retval;
+            return InternalList(query.GetCommand().Execute());
         }
         
         /// <summary>
@@ -767,11 +763,9 @@ namespace ObdaLor.DrataRa
 	    [ProxyRequireIgnore]
 	    public object QueryField(string sFieldName)
 	    {
-	        object retval = null;
 	        // A name that was not in the loaded row or dictionary gives whatever the indexer
 	        // returns for a missing key, which may be an error, not null.
-	        retval = this.dictQueryFields[sFieldName.ToLower()];
-	        return retval;
+	        return this.dictQueryFields[sFieldName.ToLower()];
 	    }
 
         #endregion

@@ -88,9 +88,7 @@ namespace ObdaLor.DrataRa
         {
             get
             {
-                string[] command = null;
-                command = __Global.__Current.SplitTags(sTags, ":", true);
-                return command;
+                return __Global.__Current.SplitTags(sTags, ":", true);
             }
             set
             {
@@ -138,9 +136,7 @@ namespace ObdaLor.DrataRa
         {
             get
             {
-                bool command = false;
-                command = this.m_fLoaded;
-                return command;
+                return this.m_fLoaded;
             }
             set { this.m_fLoaded = value; }
         }
@@ -372,9 +368,7 @@ namespace ObdaLor.DrataRa
 
         internal bool List(CSelectQuery query)
         {
-            bool List = false;
-            List = InternalList(query.GetCommand().Execute(null));
-            return List;
+            return InternalList(query.GetCommand().Execute(null));
         }
 
         /// <summary>
@@ -539,9 +533,7 @@ namespace ObdaLor.DrataRa
         [ProxyRequireIgnore]
         public object QueryField(string sFieldName)
         {
-            object QueryField = null;
-            QueryField = m_dictQueryFields[Strings.LCase(sFieldName)];
-            return QueryField;
+            return m_dictQueryFields[Strings.LCase(sFieldName)];
         }
 
         internal static ArrayList ListArray([Optional] string sConditions, [Optional] string sOrderBy)

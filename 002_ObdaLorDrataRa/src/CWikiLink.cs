@@ -115,9 +115,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool fLoadedRet = false;
-				fLoadedRet = m_fLoaded;
-				return fLoadedRet;
+				return m_fLoaded;
 			}
 			set
 			{

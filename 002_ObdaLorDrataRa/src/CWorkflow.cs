@@ -100,9 +100,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireRead]
 		public DrataRaException[] CommitExceptions()
 		{
-			DrataRaException[] rtn = null;
-			rtn = CommitExceptions(false);
-			return rtn;
+			return CommitExceptions(false);
 		}
 		/// <summary>
 		/// With fThrow false every failed rule is collected and returned, so an empty name yields
@@ -149,9 +147,7 @@ namespace ObdaLor.DrataRa
 		/// <summary>See IsReadable(int ixPerson)</summary>
 		public bool IsReadable()
 		{
-			bool rtn = false;
-			rtn = IsReadableByPerson(__Global.__Current.GetPersonID());
-			return rtn;
+			return IsReadableByPerson(__Global.__Current.GetPersonID());
 		}
 		/// <summary>Returns a Boolean indicating whether this entity is readable by the specified person.</summary>
 		[ProxyRequireCanSee("ixPerson")]
@@ -177,9 +173,7 @@ namespace ObdaLor.DrataRa
 		/// <summary>See IsWritable(int ixPerson)</summary>
 		public bool IsWritable()
 		{
-			bool rtn = false;
-			rtn = IsWritableByPerson(__Global.__Current.GetPersonID());
-			return rtn;
+			return IsWritableByPerson(__Global.__Current.GetPersonID());
 		}
 		/// <summary>Returns a Boolean indicating whether this entity is writable by the specified person.</summary>
 		[ProxyRequireCanSee("ixPerson")]
@@ -537,11 +531,9 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore]
 		public Object QueryField(String sFieldName)
 		{
-			Object rtn = null;
 			// A name that was not in the loaded row gives whatever the dictionary returns for a
 			// missing key.
-			rtn = dictQueryFields[Strings.LCase(sFieldName)];
-			return rtn;
+			return dictQueryFields[Strings.LCase(sFieldName)];
 		}
 
 		// End WorkflowList

@@ -230,9 +230,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool localReturn = false;
-				localReturn = this.m_fLoaded;
-				return localReturn;
+				return this.m_fLoaded;
 			}
 			set
 			{
@@ -291,9 +289,7 @@ namespace ObdaLor.DrataRa
 		
 		public bool IsReadable()
 		{
-			bool localReturn = false;
-			localReturn = this.IsReadableByPerson(__Global.__Current.GetPersonID());
-			return localReturn;
+			return this.IsReadableByPerson(__Global.__Current.GetPersonID());
 		}
 		
 		[ProxyRequireCanSee("ixPerson")]
@@ -335,9 +331,7 @@ namespace ObdaLor.DrataRa
 		
 		public bool IsWritable()
 		{
-			bool localReturn = false;
-			localReturn = this.IsWritableByPerson(__Global.__Current.GetPersonID());
-			return localReturn;
+			return this.IsWritableByPerson(__Global.__Current.GetPersonID());
 		}
 		
 		[ProxyRequireCanSee("ixPerson")]
@@ -477,9 +471,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireWrite()]
 		public bool Commit()
 		{
-			bool localReturn = false;
-			localReturn = this.Commit(ObdaLor.DrataRa.CacheClear.@All);
-			return localReturn;
+			return this.Commit(ObdaLor.DrataRa.CacheClear.@All);
 		}
 		
 		internal bool Commit(ObdaLor.DrataRa.CacheClear nCacheClearLevel)
@@ -704,9 +696,7 @@ namespace ObdaLor.DrataRa
 		
 		internal ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule GetProxy()
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule localReturn = default(ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule);
-			localReturn = ObdaLor.DrataRa.CWorkflowRule.WrapWithProxy(this);
-			return localReturn;
+			return ObdaLor.DrataRa.CWorkflowRule.WrapWithProxy(this);
 		}
 		
 		internal void LoadQueryFields(Wasabi.Runtime.ADO.RecordSet rs)
@@ -743,10 +733,8 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore()]
 		public object QueryField(string sFieldName)
 		{
-			object localReturn = null;
 			// The lookup name is lower-cased to match the keys stored by LoadQueryFields.
-			localReturn = this.dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
-			return localReturn;
+			return this.dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
 		}
 		
 		[PictureAttribute()]
@@ -783,46 +771,34 @@ namespace ObdaLor.DrataRa
 		
 		internal static CWorkflowRule GetWorkflowRule(int ixWorkflow, int ixStatus, ObdaLor.DrataRa.BugAction nBugAction)
 		{
-			CWorkflowRule localReturn = default(CWorkflowRule);
 			// The rule key stores the workflow action number, so the bug action is translated
 			// first. The translation takes the status into account.
-			localReturn = CWorkflowRule.GetWorkflowRule(ixWorkflow, ixStatus, __Global.__Current.WorkflowActionFromBugAction(nBugAction, ixStatus));
-			return localReturn;
+			return CWorkflowRule.GetWorkflowRule(ixWorkflow, ixStatus, __Global.__Current.WorkflowActionFromBugAction(nBugAction, ixStatus));
 		}
 		
 		internal static CWorkflowRule GetWorkflowRule(int ixWorkflow, int ixStatus, ObdaLor.DrataRa.WorkflowAction nWorkflowAction)
 		{
-			CWorkflowRule localReturn = default(CWorkflowRule);
-			localReturn = CWorkflowRule.GetWorkflowRule(ixWorkflow, ixStatus, Wasabi.Runtime.Conversion.CLng(nWorkflowAction));
-			return localReturn;
+			return CWorkflowRule.GetWorkflowRule(ixWorkflow, ixStatus, Wasabi.Runtime.Conversion.CLng(nWorkflowAction));
 		}
 		
 		internal static CWorkflowRule GetWorkflowRule(int ixWorkflow, int ixStatus, int nAction)
 		{
-			CWorkflowRule localReturn = default(CWorkflowRule);
-			localReturn = __Global.__Current.GetCWorkflowRule(ixWorkflow, ixStatus, nAction);
-			return localReturn;
+			return __Global.__Current.GetCWorkflowRule(ixWorkflow, ixStatus, nAction);
 		}
 		
 		internal static CWorkflowRule DefaultWorkflowRule(ObdaLor.DrataRa.BugAction nBugAction, int ixStatus)
 		{
-			CWorkflowRule localReturn = default(CWorkflowRule);
-			localReturn = CWorkflowRule.DefaultWorkflowRule(__Global.__Current.WorkflowActionFromBugAction(nBugAction, ixStatus));
-			return localReturn;
+			return CWorkflowRule.DefaultWorkflowRule(__Global.__Current.WorkflowActionFromBugAction(nBugAction, ixStatus));
 		}
 		
 		internal static CWorkflowRule DefaultWorkflowRule(ObdaLor.DrataRa.WorkflowAction nWorkflowAction)
 		{
-			CWorkflowRule localReturn = default(CWorkflowRule);
-			localReturn = __Global.__Current.DefaultWorkflowRule(Wasabi.Runtime.Conversion.CLng(nWorkflowAction));
-			return localReturn;
+			return __Global.__Current.DefaultWorkflowRule(Wasabi.Runtime.Conversion.CLng(nWorkflowAction));
 		}
 		
 		internal static string WorkflowAssignToString(ObdaLor.DrataRa.WorkflowAssignTo nWorkflowAssignTo)
 		{
-			string localReturn = null;
-			localReturn = __Global.__Current.WorkflowAssignToString(Wasabi.Runtime.Conversion.CLng(nWorkflowAssignTo));
-			return localReturn;
+			return __Global.__Current.WorkflowAssignToString(Wasabi.Runtime.Conversion.CLng(nWorkflowAssignTo));
 		}
 		
 		internal static bool AllRulesAssignTo(int ixWorkflow, ObdaLor.DrataRa.WorkflowAction nWorkflowAction, ObdaLor.DrataRa.WorkflowAssignTo nWorkflowAssignTo)
@@ -943,11 +919,9 @@ namespace ObdaLor.DrataRa
 		
 		internal static ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule WrapWithProxy(ObdaLor.DrataRa.CWorkflowRule entity)
 		{
-			ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule localReturn = default(ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule);
 			// The proxy records readability and writability once, when it is created. Later
 			// permission changes don't update an existing proxy.
-			localReturn = new ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule(entity, entity.IsReadable(), entity.IsWritable(), null);
-			return localReturn;
+			return new ObdaLor.DrataRa.Plugins.Entity.CWorkflowRule(entity, entity.IsReadable(), entity.IsWritable(), null);
 		}
 	}
 }

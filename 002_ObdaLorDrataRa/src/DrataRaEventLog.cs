@@ -45,9 +45,7 @@ namespace ObdaLor.DrataRa {
     }
 
     internal static bool TryWriteError(string sMessage, EventLogCode? nEventCode = EventLogCode.Unknown) {
-      bool returnFunc = false;
-      returnFunc = TryWriteError("DrataRa", sMessage, nEventCode ?? EventLogCode.Unknown);
-      return returnFunc;
+      return TryWriteError("DrataRa", sMessage, nEventCode ?? EventLogCode.Unknown);
     }
   }
 }

@@ -41,9 +41,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				string lReturn_12 = null;
-				lReturn_12 = __Global.__Current.Request.Files[sKey].FileName;
-				return lReturn_12;
+				return __Global.__Current.Request.Files[sKey].FileName;
 			}
 		}
 
@@ -51,9 +49,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool lReturn_9 = false;
-				lReturn_9 = __Global.__Current.Request.Files[sKey].ContentLength > cMaxBytes;
-				return lReturn_9;
+				return __Global.__Current.Request.Files[sKey].ContentLength > cMaxBytes;
 			}
 		}
 
@@ -61,11 +57,9 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool lReturn_10 = false;
 				// A name with zero bytes means the browser sent a file it could not read; no name
 				// and no bytes means no file was chosen.
-				lReturn_10 = Strings.Len(__Global.__Current.Request.Files[sKey].FileName) > 0 && __Global.__Current.Request.Files[sKey].ContentLength == 0;
-				return lReturn_10;
+				return Strings.Len(__Global.__Current.Request.Files[sKey].FileName) > 0 && __Global.__Current.Request.Files[sKey].ContentLength == 0;
 			}
 		}
 
@@ -73,9 +67,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool lReturn_11 = false;
-				lReturn_11 = !__Global.__Current.IsNothingOrEmpty(sFullPath);
-				return lReturn_11;
+				return !__Global.__Current.IsNothingOrEmpty(sFullPath);
 			}
 		}
 
@@ -83,9 +75,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				string lReturn_13 = null;
-				lReturn_13 = sFullPath;
-				return lReturn_13;
+				return sFullPath;
 			}
 		}
 	
@@ -93,9 +83,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				string lReturn_14 = null;
-				lReturn_14 = sErrorLast;
-				return lReturn_14;
+				return sErrorLast;
 			}
 		}
 
@@ -178,9 +166,7 @@ namespace ObdaLor.DrataRa
 		}
 	
 		public string FormInput(string sFormInput) {
-			string lReturn_16 = null;
-			lReturn_16 = __Global.__Current.Request[sFormInput];
-			return lReturn_16;
+			return __Global.__Current.Request[sFormInput];
 		}
 
 	}

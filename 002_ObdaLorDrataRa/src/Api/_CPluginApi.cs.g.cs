@@ -163,9 +163,7 @@ namespace ObdaLor.DrataRa.Api {
 		/// </summary>
 		public string PluginPrefix {
 			get {
-				string result = null;
-				result = __Global.__Current.PluginPrefix(ixPlugin);
-				return result;
+				return __Global.__Current.PluginPrefix(ixPlugin);
 			}
 		}
 
@@ -801,9 +799,7 @@ namespace ObdaLor.DrataRa.Api {
 		}
 
 		public string AddPluginPrefix(string s) {
-			string result = null;
-			result = (PluginPrefix + s);
-			return result;
+			return (PluginPrefix + s);
 		}
 
 		public string AddPluginPrefix(string sPluginId, string s) {

@@ -28,9 +28,7 @@ namespace ObdaLor.DrataRa.Database
         /// </summary>
         internal override string ToStringSafe()
         {
-            string functionReturnValue = null;
-            functionReturnValue = BuildDeleteClause() + BuildWhereClause();
-            return functionReturnValue;
+            return BuildDeleteClause() + BuildWhereClause();
         }
         public void Execute()
         {
@@ -40,9 +38,7 @@ namespace ObdaLor.DrataRa.Database
         }
         private string BuildDeleteClause()
         {
-            string functionReturnValue = null;
-            functionReturnValue = " DELETE FROM " + BaseTable + " ";
-            return functionReturnValue;
+            return " DELETE FROM " + BaseTable + " ";
         }
     }
 }

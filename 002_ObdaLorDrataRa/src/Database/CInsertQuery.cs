@@ -115,9 +115,7 @@ namespace ObdaLor.DrataRa.Database
         }
         internal string BuildInsertClause()
         {
-            string functionReturnValue = null;
-            functionReturnValue = Strings.FormatString(" INSERT INTO {0} ", BaseTable);
-            return functionReturnValue;
+            return Strings.FormatString(" INSERT INTO {0} ", BaseTable);
         }
         internal string BuildValuesClause()
         {

@@ -23,9 +23,7 @@ namespace ObdaLor.DrataRa.Database
         {
             get
             {
-                CSelectQuery functionReturnValue = null;
-                functionReturnValue = oSelectQuery;
-                return functionReturnValue;
+                return oSelectQuery;
             }
             set
             {
@@ -78,9 +76,7 @@ namespace ObdaLor.DrataRa.Database
         }
         internal string BuildInsertClause()
         {
-            string functionReturnValue = null;
-            functionReturnValue = Strings.FormatString(" INSERT INTO {0} ", BaseTable);
-            return functionReturnValue;
+            return Strings.FormatString(" INSERT INTO {0} ", BaseTable);
         }
         internal string BuildColumnsClause()
         {

@@ -26,9 +26,7 @@ namespace ObdaLor.DrataRa.Database
         /// </summary>
         internal CNamedQueryParam Clone()
         {
-            CNamedQueryParam functionReturnValue = null;
-            functionReturnValue = new CNamedQueryParam(this.sName, this.value, this.sType);
-            return functionReturnValue;
+            return new CNamedQueryParam(this.sName, this.value, this.sType);
         }
     }
 }

@@ -159,9 +159,7 @@ namespace ObdaLor.DrataRa.EBS
 		/// </summary>
 		public static CDelay Max(CDelay delay1, CDelay delay2)
 		{
-			CDelay functionReturnValue = null;
-			functionReturnValue = (delay1.CompareTo(delay2) >= 0) ? delay1 : delay2;
-			return functionReturnValue;
+			return (delay1.CompareTo(delay2) >= 0) ? delay1 : delay2;
 		}
 	}
 }

@@ -30,9 +30,7 @@ namespace ObdaLor.DrataRa.Plugins
     
     internal object GetField(string sPluginId, string sKey)
     {
-      object Return = null;
-      Return = this.dict[this.FieldName(sPluginId, sKey)];
-      return Return;
+      return this.dict[this.FieldName(sPluginId, sKey)];
     }
     
     internal void SetField(string sPluginId, string sKey, object vValue)
@@ -47,9 +45,7 @@ namespace ObdaLor.DrataRa.Plugins
     /// </summary>
     private string FieldName(string sPluginId, string sKey)
     {
-      string Return = null;
-      Return = Strings.LCase("Plugin_" + sPluginId + "_" + sKey);
-      return Return;
+      return Strings.LCase("Plugin_" + sPluginId + "_" + sKey);
     }
   }
 }

@@ -65,9 +65,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        bool Return = false;
-        Return = this.inner.IsLocal;
-        return Return;
+        return this.inner.IsLocal;
       }
     }
     
@@ -92,9 +90,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        bool Return = false;
-        Return = this.inner.IsAjax;
-        return Return;
+        return this.inner.IsAjax;
       }
     }
     

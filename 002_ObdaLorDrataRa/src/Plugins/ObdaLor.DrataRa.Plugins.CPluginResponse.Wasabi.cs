@@ -24,9 +24,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        string Return = null;
-        Return = this.inner.ContentType;
-        return Return;
+        return this.inner.ContentType;
       }
       set
       {
@@ -38,9 +36,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        Encoding Return = null;
-        Return = this.inner.ContentEncoding;
-        return Return;
+        return this.inner.ContentEncoding;
       }
       set
       {

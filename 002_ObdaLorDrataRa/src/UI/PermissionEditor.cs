@@ -838,9 +838,7 @@ namespace ObdaLor.DrataRa.UI
 		}
 
 		private static string HiddenInputString(ACLSection aclSect, int ixSection, string sAction, bool fCommunity, bool fAlaCartePost) {
-			string sRet = null;
-			sRet = Strings.Join(ActionHiddenInputs(aclSect, ixSection, sAction, fCommunity, fAlaCartePost), " ");
-			return sRet;
+			return Strings.Join(ActionHiddenInputs(aclSect, ixSection, sAction, fCommunity, fAlaCartePost), " ");
 		}
 		private static CDialog Dialog(ACLSection aclSect, int ixSection, string sAction, bool fCommunity, bool fAlaCartePost) {
 			CDialog dlg = null;
@@ -1193,24 +1191,16 @@ namespace ObdaLor.DrataRa.UI
 		}
 
 		private static string GetSIxPerson(int ixPerson) {
-			string sRet = null;
-			sRet = PERSON_PREFIX + ixPerson;
-			return sRet;
+			return PERSON_PREFIX + ixPerson;
 		}
 		private static string GetSIxPermissionGroup(int ixGroup) {
-			string sRet = null;
-			sRet = PERMISSION_GROUP_PREFIX + ixGroup;
-			return sRet;
+			return PERMISSION_GROUP_PREFIX + ixGroup;
 		}
 		private static int IxPersonFromMulti(string sixPersonOrGroup) {
-			int ixPerson = 0;
-			ixPerson = IxEntityFromMulti(PERSON_PREFIX, sixPersonOrGroup);
-			return ixPerson;
+			return IxEntityFromMulti(PERSON_PREFIX, sixPersonOrGroup);
 		}
 		private static int IxPermissionGroupFromMulti(string sixPersonOrGroup) {
-			int ixPermissionGroup = 0;
-			ixPermissionGroup = IxEntityFromMulti(PERMISSION_GROUP_PREFIX, sixPersonOrGroup);
-			return ixPermissionGroup;
+			return IxEntityFromMulti(PERMISSION_GROUP_PREFIX, sixPersonOrGroup);
 		}
 		private static int IxEntityFromMulti(string sPrefix, string sixPersonOrGroup) {
 			int ixRet = 0;
@@ -1224,48 +1214,32 @@ namespace ObdaLor.DrataRa.UI
 		}
 
 		private static string Url(ACLSection aclSect) {
-			string sRet = null;
-			sRet = Strings.FormatString("default.asp?pg={0}&aclSect={1}", PG, Conversion.CLng(aclSect));
-			return sRet;
+			return Strings.FormatString("default.asp?pg={0}&aclSect={1}", PG, Conversion.CLng(aclSect));
 		}
 		private static string ActionUrl(ACLSection aclSect, string sAction, string sView) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&{1}&{2}={3}&{4}={5}", Url(aclSect), __Global.__Current.ProtectedURLPre(PRE), KEY_ACTION, sAction, KEY_VIEW, sView);
-			return sRet;
+			return Strings.FormatString("{0}&{1}&{2}={3}&{4}={5}", Url(aclSect), __Global.__Current.ProtectedURLPre(PRE), KEY_ACTION, sAction, KEY_VIEW, sView);
 		}
 		private static string ViewUrl(ACLSection aclSect, string sView, int ixSection) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&{1}={2}&ixSection={3}", Url(aclSect), KEY_VIEW, sView, ixSection);
-			return sRet;
+			return Strings.FormatString("{0}&{1}={2}&ixSection={3}", Url(aclSect), KEY_VIEW, sView, ixSection);
 		}
 		private static string AddMemberUrl(ACLSection aclSect, int ixSection, bool fCommunity) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&fCommunity={1}", ViewUrl(aclSect, VIEW_ADD_MEMBER, ixSection), __Global.__Current.IntFromBool(fCommunity));
-			return sRet;
+			return Strings.FormatString("{0}&fCommunity={1}", ViewUrl(aclSect, VIEW_ADD_MEMBER, ixSection), __Global.__Current.IntFromBool(fCommunity));
 		}
 
 		private static string RemoveMemberUrl(ACLSection aclSect, int ixSection, string sixPersonOrGroup) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&{1}={2}", ViewUrl(aclSect, VIEW_REMOVE_MEMBER, ixSection), "sixPersonOrGroup", sixPersonOrGroup);
-			return sRet;
+			return Strings.FormatString("{0}&{1}={2}", ViewUrl(aclSect, VIEW_REMOVE_MEMBER, ixSection), "sixPersonOrGroup", sixPersonOrGroup);
 		}
 
 		private static string ViewBackfillUrl() {
-			string sUrlBackfill = null;
-			sUrlBackfill = Strings.FormatString("default.asp?pg={0}&{1}={2}", PG, KEY_VIEW, VIEW_GROUP_ADMIN_BACKFILL);
-			return sUrlBackfill;
+			return Strings.FormatString("default.asp?pg={0}&{1}={2}", PG, KEY_VIEW, VIEW_GROUP_ADMIN_BACKFILL);
 		}
 
 		private static string SetPermissionUrl(ACLSection aclSect, int ixSection, string sixPersonOrGroup, int iPermission, bool fCommunity, string sView) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&ixSection={1}&sixPersonOrGroup={2}&iPermission={3}&fCommunity={4}", ActionUrl(aclSect, ACTION_SET_PERMISSION, sView), ixSection, sixPersonOrGroup, iPermission, __Global.__Current.IntFromBool(fCommunity));
-			return sRet;
+			return Strings.FormatString("{0}&ixSection={1}&sixPersonOrGroup={2}&iPermission={3}&fCommunity={4}", ActionUrl(aclSect, ACTION_SET_PERMISSION, sView), ixSection, sixPersonOrGroup, iPermission, __Global.__Current.IntFromBool(fCommunity));
 		}
 
 		private static string RefreshTableUrl(ACLSection aclSect, int ixSection, bool fCommunity, string sView) {
-			string sRet = null;
-			sRet = Strings.FormatString("{0}&fCommunity={1}", ViewUrl(aclSect, sView, ixSection), __Global.__Current.IntFromBool(fCommunity));
-			return sRet;
+			return Strings.FormatString("{0}&fCommunity={1}", ViewUrl(aclSect, sView, ixSection), __Global.__Current.IntFromBool(fCommunity));
 		}
 
 		private static string PageNextFromSection(ACLSection aclSect, int ixSection) {

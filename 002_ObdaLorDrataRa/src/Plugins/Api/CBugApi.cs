@@ -53,9 +53,7 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns></returns>
         public string GetBugList()
         {
-            string bugs = null;
-            bugs = __Global.__Current.sBugs;
-            return bugs;
+            return __Global.__Current.sBugs;
         }
 
         /// <summary>
@@ -84,10 +82,8 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A Collection of matching bugs</returns>
         public ObdaLor.DrataRa.Plugins.Entity.CBug[] SearchBugs(string sQuery)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CBug[] bugs = null;
             // -1 means no limit on the number of results.
-            bugs = this.SearchBugs(sQuery, -1);
-            return bugs;
+            return this.SearchBugs(sQuery, -1);
         }
 
         /// <summary>
@@ -98,11 +94,9 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A Collection of matching bugs</returns>
         public ObdaLor.DrataRa.Plugins.Entity.CBug[] SearchBugs(string sQuery, int nMax)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CBug[] bugs = null;
             // The raw search results are wrapped in proxies before they are returned to the
             // plugin.
-            bugs = CBug.WrapWithProxyArray(CBugEnumerator.EnumerateSearch(sQuery, nMax, null));
-            return bugs;
+            return CBug.WrapWithProxyArray(CBugEnumerator.EnumerateSearch(sQuery, nMax, null));
         }
 
         /// <summary>
@@ -112,10 +106,8 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A Collection of matching bugs</returns>
         public ObdaLor.DrataRa.Plugins.Entity.CBug[] FilterBugs(ObdaLor.DrataRa.Plugins.Entity.CFilter filter)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CBug[] bugs = null;
             // -1 means no limit on the number of results.
-            bugs = this.FilterBugs(filter, -1);
-            return bugs;
+            return this.FilterBugs(filter, -1);
         }
 
         /// <summary>
@@ -126,11 +118,9 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A Collection of matching bugs</returns>
         public ObdaLor.DrataRa.Plugins.Entity.CBug[] FilterBugs(ObdaLor.DrataRa.Plugins.Entity.CFilter filter, int nMax)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CBug[] bugs = null;
             // The plugin-facing filter is unwrapped to its inner filter for the enumerator. A null
             // filter fails here.
-            bugs = CBug.WrapWithProxyArray(CBugEnumerator.EnumerateFilter(filter.inner, nMax, null));
-            return bugs;
+            return CBug.WrapWithProxyArray(CBugEnumerator.EnumerateFilter(filter.inner, nMax, null));
         }
 
         /// <summary>

@@ -73,11 +73,9 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns></returns>
         public string PluginTableName(string sTable)
         {
-            string _PluginTableName = null;
             // The name is qualified for this plugin, so a plugin refers to its own tables by a
             // short name.
-            _PluginTableName = this.plugin.PluginTableName(sTable);
-            return _PluginTableName;
+            return this.plugin.PluginTableName(sTable);
         }
 
         /// <summary>
@@ -106,10 +104,8 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// </summary>
         public CPluginKeyValueTable GetKeyValueTable()
         {
-            CPluginKeyValueTable KeyValueTable = null;
             // The table is bound to this plugin's index, so a plugin reaches only its own keys.
-            KeyValueTable = new CPluginKeyValueTable(this.ixPlugin);
-            return KeyValueTable;
+            return new CPluginKeyValueTable(this.ixPlugin);
         }
 
         /// <summary>

@@ -46,9 +46,7 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// </summary>
         public bool IsTextToImageEnabled()
         {
-            bool returnvalue = false;
-            returnvalue = __Global.__Current.TextToImageEnabled();
-            return returnvalue;
+            return __Global.__Current.TextToImageEnabled();
         }
 
         /// <summary>
@@ -57,11 +55,9 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <param name="sText">The text to transform into an image.</param>
         public byte[] TextToImage(string sText)
         {
-            byte[] returnvalue = null;
             // This does not check IsTextToImageEnabled; callers are expected to check it
             // themselves.
-            returnvalue = DrawingUtil.TextToImage(sText);
-            return returnvalue;
+            return DrawingUtil.TextToImage(sText);
         }
     }
 }

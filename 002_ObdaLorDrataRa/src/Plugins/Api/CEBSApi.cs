@@ -112,9 +112,7 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A CEstimator object containing the data</returns>
         public ObdaLor.DrataRa.EBS.CEstimator GetEstimator(int ixPerson)
         {
-            ObdaLor.DrataRa.EBS.CEstimator estimator = null;
-            estimator = new ObdaLor.DrataRa.EBS.CEstimator(ixPerson, null);
-            return estimator;
+            return new ObdaLor.DrataRa.EBS.CEstimator(ixPerson, null);
         }
 
         /// <summary>
@@ -124,10 +122,8 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// <returns>A CFilter object bound to the given person</returns>
         public ObdaLor.DrataRa.Plugins.Entity.CFilter GetEstimationHistoryFilter(int ixPerson)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CFilter estimationFilter = null;
             // The estimator's filter is wrapped in a proxy before it is returned to the plugin.
-            estimationFilter = CFilter.WrapWithProxy(ObdaLor.DrataRa.EBS.CEstimator.FilterEstHistory(ixPerson));
-            return estimationFilter;
+            return CFilter.WrapWithProxy(ObdaLor.DrataRa.EBS.CEstimator.FilterEstHistory(ixPerson));
         }
 
 

@@ -38,23 +38,17 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// </summary>
         public string GetLock(string sLock, int cSecondsValid, ref bool fBrokeLock, bool fForceTake)
         {
-            string functionReturnValue = null;
-            functionReturnValue = CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, fForceTake);
-            return functionReturnValue;
+            return CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, fForceTake);
         }
         public string GetLock(string sLock, int cSecondsValid, ref bool fBrokeLock)
         {
-            string functionReturnValue = null;
             // This overload passes null for the force flag instead of false, so the lock layer
             // picks the default.
-            functionReturnValue = CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, null);
-            return functionReturnValue;
+            return CLock.GetLock(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, null);
         }
         public string GetLockOrSpin(string sLock, int cSecondsValid, ref bool fBrokeLock, int cSecondsSpin)
         {
-            string functionReturnValue = null;
-            functionReturnValue = CLock.GetLockOrSpin(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, cSecondsSpin);
-            return functionReturnValue;
+            return CLock.GetLockOrSpin(__Global.__Current.PluginPrefix(ixPlugin) + sLock, cSecondsValid, ref fBrokeLock, cSecondsSpin);
         }
         /// <summary>
         /// Pass the unprefixed name together with the key that GetLock returned. The prefix is

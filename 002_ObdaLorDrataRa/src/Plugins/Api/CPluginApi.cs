@@ -715,9 +715,7 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// </summary>
         public string AddPluginPrefix(string s)
         {
-            string functionReturnValue = null;
-            functionReturnValue = PluginPrefix + s;
-            return functionReturnValue;
+            return PluginPrefix + s;
         }
         private void InitFields()
         {

@@ -33,16 +33,12 @@ namespace ObdaLor.DrataRa.Plugins.Api
         }
         public string TimeZoneDisplayName()
         {
-            string functionReturnValue = null;
             // Uses the time zone key of the current user.
-            functionReturnValue = __Global.__Current.GetTimeZoneDisplayName(__Global.__Current.GetMe().sTimeZoneKey);
-            return functionReturnValue;
+            return __Global.__Current.GetTimeZoneDisplayName(__Global.__Current.GetMe().sTimeZoneKey);
         }
         public string TimeZoneDisplayName(string sTimeZoneKey)
         {
-            string functionReturnValue = null;
-            functionReturnValue = __Global.__Current.GetTimeZoneDisplayName(sTimeZoneKey);
-            return functionReturnValue;
+            return __Global.__Current.GetTimeZoneDisplayName(sTimeZoneKey);
         }
         public DateTime UTCFromCTZ(DateTime ctzdt)
         {
@@ -74,21 +70,15 @@ namespace ObdaLor.DrataRa.Plugins.Api
         /// </summary>
         public int CTZOffsetFromUTCSeconds()
         {
-            int functionReturnValue = 0;
-            functionReturnValue = __Global.__Current.GetClientTimeZoneOffsetAdjusted(Wasabi.Runtime.Dates.UTCNow(), true);
-            return functionReturnValue;
+            return __Global.__Current.GetClientTimeZoneOffsetAdjusted(Wasabi.Runtime.Dates.UTCNow(), true);
         }
         public int STZOffsetFromUTCSeconds()
         {
-            int functionReturnValue = 0;
-            functionReturnValue = __Global.__Current.GetServerTimeZoneOffset();
-            return functionReturnValue;
+            return __Global.__Current.GetServerTimeZoneOffset();
         }
         public string DateDecorator(DateTime ctzdt)
         {
-            string functionReturnValue = null;
-            functionReturnValue = DateDecorator(ctzdt, false);
-            return functionReturnValue;
+            return DateDecorator(ctzdt, false);
         }
         /// <summary>
         /// The invalid-date sentinel is rejected with ArgumentException before anything is
@@ -106,15 +96,11 @@ namespace ObdaLor.DrataRa.Plugins.Api
         }
         public string DateTimeString(DateTime ctzdt)
         {
-            string functionReturnValue = null;
-            functionReturnValue = DateTimeString(ctzdt, true);
-            return functionReturnValue;
+            return DateTimeString(ctzdt, true);
         }
         public string DateTimeString(DateTime ctzdt, bool fIncludeDecorator)
         {
-            string functionReturnValue = null;
-            functionReturnValue = DateTimeString(ctzdt, fIncludeDecorator, false);
-            return functionReturnValue;
+            return DateTimeString(ctzdt, fIncludeDecorator, false);
         }
         /// <summary>
         /// The result is the date part, then a single space, then the time part, and the decorator,
@@ -132,15 +118,11 @@ namespace ObdaLor.DrataRa.Plugins.Api
         }
         public string DateString(DateTime ctzdt)
         {
-            string functionReturnValue = null;
-            functionReturnValue = DateString(ctzdt, true);
-            return functionReturnValue;
+            return DateString(ctzdt, true);
         }
         public string DateString(DateTime ctzdt, bool fIncludeDecorator)
         {
-            string functionReturnValue = null;
-            functionReturnValue = DateString(ctzdt, fIncludeDecorator, false);
-            return functionReturnValue;
+            return DateString(ctzdt, fIncludeDecorator, false);
         }
         /// <summary>
         /// The decorator is added in parentheses only when it is requested and is not empty.

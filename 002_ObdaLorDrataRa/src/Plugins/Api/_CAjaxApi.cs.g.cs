@@ -35,9 +35,7 @@ namespace ObdaLor.DrataRa.Plugins.Api {
 		/// <p>Returns the given XML wrapped as an a la carte response.</p>
 		/// </summary>
 		public string AjaxResponse(string sXml) {
-			string result = default(string);
-			result = __Global.__Current.Response.PictureOf<string,bool>(WrapAlaCarte,sXml, true);
-			return result;
+			return __Global.__Current.Response.PictureOf<string,bool>(WrapAlaCarte,sXml, true);
 		}
 
 		[PictureAttribute]

@@ -27,9 +27,7 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected override string GetDialogClass() {
-          string getDialogClass = null;
-          getDialogClass = (base.GetDialogClass() + " dialog-bugedit");
-          return getDialogClass;
+          return (base.GetDialogClass() + " dialog-bugedit");
         }
 
         protected override string RenderItem(CDialogItem item, string sClass) {

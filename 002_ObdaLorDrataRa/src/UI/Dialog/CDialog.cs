@@ -132,17 +132,13 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         /// </summary>
         public ArrayList Items {
           get {
-            ArrayList Items = null;
-            Items = listItems;
-            return Items;
+            return listItems;
           }
         }
 
         public ArrayList Errors {
           get {
-            ArrayList Errors = null;
-            Errors = listErrors;
-            return Errors;
+            return listErrors;
           }
         }
 
@@ -167,16 +163,12 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected virtual string RenderDialogBegin() {
-          string renderDialogBegin = null;
           // Blank style or id attributes are left out, leaving only extra spaces inside the tag.
-          renderDialogBegin = " <div class=\"{0}\" {1} {2}> ".Inf(GetDialogClass(), ObdaLor.DrataRa.UI.CUI.AttrIfNotBlank("style", GetDialogStyle()), ObdaLor.DrataRa.UI.CUI.AttrIfNotBlank("id", sId));
-          return renderDialogBegin;
+          return " <div class=\"{0}\" {1} {2}> ".Inf(GetDialogClass(), ObdaLor.DrataRa.UI.CUI.AttrIfNotBlank("style", GetDialogStyle()), ObdaLor.DrataRa.UI.CUI.AttrIfNotBlank("id", sId));
         }
 
         protected virtual string RenderDialogEnd() {
-          string renderDialogEnd = null;
-          renderDialogEnd = "</div>";
-          return renderDialogEnd;
+          return "</div>";
         }
 
         /// <summary>
@@ -192,29 +184,21 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected virtual string RenderItemsBegin() {
-          string renderItemsBegin = null;
-          renderItemsBegin = "";
-          return renderItemsBegin;
+          return "";
         }
 
         protected virtual string RenderItemsEnd() {
-          string renderItemsEnd = null;
-          renderItemsEnd = "";
-          return renderItemsEnd;
+          return "";
         }
 
         protected abstract string RenderItem(CDialogItem item, string sClass);
 
         protected virtual string GetDialogClass() {
-          string getDialogClass = null;
-          getDialogClass = CSS_DIALOG;
-          return getDialogClass;
+          return CSS_DIALOG;
         }
 
         protected virtual string GetDialogStyle() {
-          string getDialogStyle = null;
-          getDialogStyle = (!sWidth.IsNothingOrEmpty()).sIif("width: {0};".Inf(sWidth), "");
-          return getDialogStyle;
+          return (!sWidth.IsNothingOrEmpty()).sIif("width: {0};".Inf(sWidth), "");
         }
 
         /// <summary>

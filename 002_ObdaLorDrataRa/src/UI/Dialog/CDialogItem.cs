@@ -230,9 +230,7 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         /// the hidden class.
         /// </summary>
         public static CDialogItem HiddenInput(string sInputName, string sInputValue) {
-          CDialogItem hiddenInput = null;
-          hiddenInput = HiddenItem(ObdaLor.DrataRa.UI.Forms.HiddenInput(sInputName, sInputValue, null));
-          return hiddenInput;
+          return HiddenItem(ObdaLor.DrataRa.UI.Forms.HiddenInput(sInputName, sInputValue, null));
         }
     }
 }

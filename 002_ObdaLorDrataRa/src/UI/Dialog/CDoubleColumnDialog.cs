@@ -37,9 +37,7 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected override string GetDialogClass() {
-          string getDialogClass = null;
-          getDialogClass = (base.GetDialogClass() + " dialog-double-col");
-          return getDialogClass;
+          return (base.GetDialogClass() + " dialog-double-col");
         }
 
         /// <summary>
@@ -47,15 +45,11 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         /// markup.
         /// </summary>
         protected override string RenderItemsBegin() {
-          string renderItemsBegin = null;
-          renderItemsBegin = "<table cellspacing=\"0\" width=\"100%\"><tbody>";
-          return renderItemsBegin;
+          return "<table cellspacing=\"0\" width=\"100%\"><tbody>";
         }
 
         protected override string RenderItemsEnd() {
-          string renderItemsEnd = null;
-          renderItemsEnd = "</tbody></table>";
-          return renderItemsEnd;
+          return "</tbody></table>";
         }
 
         protected override string RenderItem(CDialogItem item, string sClass) {

@@ -21,9 +21,7 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected override string GetDialogClass() {
-          string getDialogClass = null;
-          getDialogClass = (base.GetDialogClass() + " dialog-single-col");
-          return getDialogClass;
+          return (base.GetDialogClass() + " dialog-single-col");
         }
 
         /// <summary>

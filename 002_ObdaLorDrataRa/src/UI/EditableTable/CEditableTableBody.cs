@@ -32,9 +32,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                IList result = null;
-                result = this.listRows;
-                return result;
+                return this.listRows;
             }
         }
 

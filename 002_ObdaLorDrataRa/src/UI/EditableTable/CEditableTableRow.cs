@@ -60,9 +60,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                IList result = null;
-                result = this.listCells;
-                return result;
+                return this.listCells;
             }
         }
 
