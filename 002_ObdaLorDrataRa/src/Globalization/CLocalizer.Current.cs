@@ -20,9 +20,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_EXPIRE_TODAY;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_EXPIRE_TODAY;
       }
     }
 
@@ -30,9 +28,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_EXPIRE_TOMORROW;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_EXPIRE_TOMORROW;
       }
     }
 
@@ -40,9 +36,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_FIRST_BILLED;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_FIRST_BILLED;
       }
     }
 
@@ -50,9 +44,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_HAS_EXPIRED;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_HAS_EXPIRED;
       }
     }
 
@@ -60,9 +52,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_HAS_EXPIRED_NO_DATE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_HAS_EXPIRED_NO_DATE;
       }
     }
 
@@ -70,9 +60,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_ID;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_ID;
       }
     }
 
@@ -80,9 +68,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT;
       }
     }
 
@@ -90,9 +76,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT_INSTRUCTIONS;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT_INSTRUCTIONS;
       }
     }
 
@@ -100,9 +84,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT_NONE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT_NONE;
       }
     }
 
@@ -110,9 +92,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT_USED;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT_USED;
       }
     }
 
@@ -120,9 +100,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT_USED_INSTRUCTIONS;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT_USED_INSTRUCTIONS;
       }
     }
 
@@ -130,9 +108,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_LIMIT_VIEW_USAGE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_LIMIT_VIEW_USAGE;
       }
     }
 
@@ -140,9 +116,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_OR_SWITCH_TO_FREE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_OR_SWITCH_TO_FREE;
       }
     }
 
@@ -150,9 +124,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_SET_LIMIT;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_SET_LIMIT;
       }
     }
 
@@ -160,9 +132,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_SWITCH_TO_FREE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_SWITCH_TO_FREE;
       }
     }
 
@@ -170,9 +140,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_TITLE;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_TITLE;
       }
     }
 
@@ -180,9 +148,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_TO_CONTINUE_ENTER_CC;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_TO_CONTINUE_ENTER_CC;
       }
     }
 
@@ -190,9 +156,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_USING_FREE_VERSION;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_USING_FREE_VERSION;
       }
     }
 
@@ -200,9 +164,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_VIEW_STATEMENT;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_VIEW_STATEMENT;
       }
     }
 
@@ -210,9 +172,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_ACCOUNT_VIEW_STATEMENT_FREE_ACCOUNT;
-        return str;
+        return this.sFB_YOUR_ACCOUNT_VIEW_STATEMENT_FREE_ACCOUNT;
       }
     }
 
@@ -220,9 +180,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_CHANGES_ARE_HIGHLIGHTED_IN;
-        return str;
+        return this.sFB_YOUR_CHANGES_ARE_HIGHLIGHTED_IN;
       }
     }
 
@@ -230,9 +188,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_EMAIL;
-        return str;
+        return this.sFB_YOUR_EMAIL;
       }
     }
 
@@ -240,9 +196,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_DRATARA_ON_DEMAND_ACCOUNT;
-        return str;
+        return this.sFB_YOUR_DRATARA_ON_DEMAND_ACCOUNT;
       }
     }
 
@@ -250,9 +204,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_DRATARA_ON_DEMAND_ACCOUNT_TITLE;
-        return str;
+        return this.sFB_YOUR_DRATARA_ON_DEMAND_ACCOUNT_TITLE;
       }
     }
 
@@ -260,9 +212,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_OD_ACCOUNT;
-        return str;
+        return this.sFB_YOUR_OD_ACCOUNT;
       }
     }
 
@@ -270,9 +220,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_OD_ACCOUNT_TITLE;
-        return str;
+        return this.sFB_YOUR_OD_ACCOUNT_TITLE;
       }
     }
 
@@ -280,9 +228,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_OTHER_CASES;
-        return str;
+        return this.sFB_YOUR_OTHER_CASES;
       }
     }
 
@@ -290,9 +236,7 @@ namespace ObdaLor.DrataRa.Globalization
     {
       get
       {
-        string str = null;
-        str = this.sFB_YOUR_PLAN;
-        return str;
+        return this.sFB_YOUR_PLAN;
       }
     }
 
