@@ -453,9 +453,7 @@ namespace ObdaLor.DrataRa
         /// </summary>
         internal bool FilterViewsEqual(CFilter filterPerson, CFilter filterSaved)
         {
-            bool retval = false;
-            retval = filterPerson.fFlatView == filterSaved.fFlatView && CGridColumnList.IsViewEqual(filterPerson.ixPerson, filterSaved.ixFilter);
-            return retval;
+            return filterPerson.fFlatView == filterSaved.fFlatView && CGridColumnList.IsViewEqual(filterPerson.ixPerson, filterSaved.ixFilter);
         }
         /// <summary>
         /// Returns the first view with exactly this name, or null when none matches.

@@ -9,17 +9,13 @@ namespace ObdaLor.DrataRa
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal bool IsAuthenticated()
 		{
-			bool IsAuthenticated = false;
-			IsAuthenticated = IsAnyUser();
-			return IsAuthenticated;
+			return IsAnyUser();
 		}
 		[Wasabi.Runtime.SuppressUsageWarning]
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal bool IsAnyUser()
 		{
-			bool IsAnyUser = false;
-			IsAnyUser = IsLoggedIn();
-			return IsAnyUser;
+			return IsLoggedIn();
 		}
 		internal bool IsCommunityLicensed()
 		{
@@ -321,44 +317,32 @@ namespace ObdaLor.DrataRa
 		}
 		internal bool PasswordsOrLDAP()
 		{
-			bool PasswordsOrLDAP = false;
-			PasswordsOrLDAP = g_config.fPasswordEnable || IsLDAPAuthType(g_config.iAuthType);
-			return PasswordsOrLDAP;
+			return g_config.fPasswordEnable || IsLDAPAuthType(g_config.iAuthType);
 		}
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string GetPerson(int ix)
 		{
-			string GetPerson = null;
-			GetPerson = s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Html));
-			return GetPerson;
+			return s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Html));
 		}
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string GetPersonName(int ix)
 		{
-			string GetPersonName = null;
-			GetPersonName = s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Normal));
-			return GetPersonName;
+			return s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Normal));
 		}
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string GetPersonRawName(int ix)
 		{
-			string GetPersonRawName = null;
-			GetPersonRawName = s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Tooltip));
-			return GetPersonRawName;
+			return s_ccc.GetPersonLinkByIxPerson(ix, ((int) CContactCache.FLink.Tooltip));
 		}
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string GetPersonRSSURL(int ixPerson, string sPhone, string sEmail, string sFullName)
 		{
-			string GetPersonRSSURL = null;
-			GetPersonRSSURL = s_ccc.GetPersonLink(ixPerson, sPhone, sEmail, sFullName, ((int) CContactCache.FLink.Raw));
-			return GetPersonRSSURL;
+			return s_ccc.GetPersonLink(ixPerson, sPhone, sEmail, sFullName, ((int) CContactCache.FLink.Raw));
 		}
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string GetPersonURL(int ixPerson, string sPhone, string sEmail, string sFullName)
 		{
-			string GetPersonURL = null;
-			GetPersonURL = s_ccc.GetPersonLink(ixPerson, sPhone, sEmail, sFullName, ((int) CContactCache.FLink.Html));
-			return GetPersonURL;
+			return s_ccc.GetPersonLink(ixPerson, sPhone, sEmail, sFullName, ((int) CContactCache.FLink.Html));
 		}
 		internal void WritePerson(int ix)
 		{
@@ -561,27 +545,21 @@ namespace ObdaLor.DrataRa
 		[Wasabi.Runtime.CodeGenerator("memoizable", "Project,Person")]
 		internal bool RawCanReadAtLeastOneProject()
 		{
-			bool RawCanReadAtLeastOneProject = false;
-			RawCanReadAtLeastOneProject = GetSecurityToken().AssertAny(ACLSection.Project, ((int) ACLPermission.Read));
-			return RawCanReadAtLeastOneProject;
+			return GetSecurityToken().AssertAny(ACLSection.Project, ((int) ACLPermission.Read));
 		}
 		[Wasabi.Runtime.UseAlias]
 		[Wasabi.Runtime.CodeGenerator("memoizable", "Project,Person")]
 		internal bool RawCanWriteAtLeastOneProject()
 		{
-			bool RawCanWriteAtLeastOneProject = false;
-			RawCanWriteAtLeastOneProject = GetSecurityToken().AssertAny(ACLSection.Project, ((int) ACLPermission.Write));
-			return RawCanWriteAtLeastOneProject;
+			return GetSecurityToken().AssertAny(ACLSection.Project, ((int) ACLPermission.Write));
 		}
 		[Wasabi.Runtime.UseAlias]
 		[Wasabi.Runtime.CodeGenerator("memoizable", "Project,Person")]
 		internal bool RawCanCreateInAtLeastOneProject()
 		{
-			bool RawCanCreateInAtLeastOneProject = false;
 			// Creating is allowed through write access, public submission, or community write
 			// access on any project.
-			RawCanCreateInAtLeastOneProject = (CanWriteAtLeastOneProject() || AllowPublicSubmission(- 1) || CProject.AllowAnyCommunityAccess(GetPersonID(), ((int) ACLPermission.Write)));
-			return RawCanCreateInAtLeastOneProject;
+			return (CanWriteAtLeastOneProject() || AllowPublicSubmission(- 1) || CProject.AllowAnyCommunityAccess(GetPersonID(), ((int) ACLPermission.Write)));
 		}
 		[Wasabi.Runtime.UseAlias]
 		[Wasabi.Runtime.CodeGenerator("memoizable", "Project,Person")]
@@ -669,21 +647,15 @@ namespace ObdaLor.DrataRa
 		}
 		internal bool IsProjectAdmin(int ixProject, int? ixPerson = null)
 		{
-			bool IsProjectAdmin = false;
-			IsProjectAdmin = IsSectionAdmin(ACLSection.Project, ixProject, ixPerson);
-			return IsProjectAdmin;
+			return IsSectionAdmin(ACLSection.Project, ixProject, ixPerson);
 		}
 		internal bool IsDiscussGroupAdmin(int ixDiscussGroup, int? ixPerson = null)
 		{
-			bool IsDiscussGroupAdmin = false;
-			IsDiscussGroupAdmin = IsSectionAdmin(ACLSection.DiscussGroup, ixDiscussGroup, ixPerson);
-			return IsDiscussGroupAdmin;
+			return IsSectionAdmin(ACLSection.DiscussGroup, ixDiscussGroup, ixPerson);
 		}
 		internal bool IsWikiAdmin(int ixWiki, int? ixPerson = null)
 		{
-			bool IsWikiAdmin = false;
-			IsWikiAdmin = IsSectionAdmin(ACLSection.Wiki, ixWiki, ixPerson);
-			return IsWikiAdmin;
+			return IsSectionAdmin(ACLSection.Wiki, ixWiki, ixPerson);
 		}
 		internal bool IsTemplateAdmin(int ixTemplate, int? ixPerson = null)
 		{
@@ -719,10 +691,8 @@ namespace ObdaLor.DrataRa
 		}
 		internal bool IsMailboxAdmin(int ixMailbox, int? ixPerson = null)
 		{
-			bool IsMailboxAdmin = false;
             // Only site administrators can administer a mailbox.
-            IsMailboxAdmin = IsSiteAdmin(ixPerson);
-			return IsMailboxAdmin;
+            return IsSiteAdmin(ixPerson);
 		}
 		[Wasabi.Runtime.UseAlias]
 		[Wasabi.Runtime.CodeGenerator("memoizable", "Person,Project,Wiki,DiscussGroup,Group")]
@@ -844,9 +814,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal Wasabi.Runtime.ADO.RecordSet GetRS()
 		{
-			Wasabi.Runtime.ADO.RecordSet GetRS = null;
-			GetRS = new Wasabi.Runtime.ADO.RecordSet();
-			return GetRS;
+			return new Wasabi.Runtime.ADO.RecordSet();
 		}
 		internal void BeginTransaction(Wasabi.Runtime.ADO.Connection db)
 		{
@@ -857,43 +825,31 @@ namespace ObdaLor.DrataRa
 		[Wasabi.Runtime.ExecuteAnywhere]
 		internal string FBUrlPathEncode(string s)
 		{
-			string FBUrlPathEncode = null;
-			FBUrlPathEncode = UrlEncode(s);
-			return FBUrlPathEncode;
+			return UrlEncode(s);
 		}
 		internal string FBUrlPathUnencode(string s)
 		{
-			string sDecoded = null;
 			// Only these six escapes are turned back into characters. Any other escape, such as
 			// %20, stays as it is.
-			sDecoded = Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(s, "%3F", "?"), "%23", "#"), "%26", "&"), "%2B", "+"), "%3A", ":"), "%40", "@");
-			return sDecoded;
+			return Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(Wasabi.Runtime.Strings.Replace(s, "%3F", "?"), "%23", "#"), "%26", "&"), "%2B", "+"), "%3A", ":"), "%40", "@");
 		}
 		internal string UrlPathEncodeBroken(string s)
 		{
-			string UrlPathEncodeBroken = null;
-			UrlPathEncodeBroken = Server.UrlPathEncode(s);
-			return UrlPathEncodeBroken;
+			return Server.UrlPathEncode(s);
 		}
 		internal string RemoveInvalidPathAndFileNameChars(string s)
 		{
-			string RemoveInvalidPathAndFileNameChars = null;
 			// File-name characters are removed first, then path characters, so the result has
 			// neither.
-			RemoveInvalidPathAndFileNameChars = RemoveInvalidPathChars(RemoveInvalidFileNameChars(s));
-			return RemoveInvalidPathAndFileNameChars;
+			return RemoveInvalidPathChars(RemoveInvalidFileNameChars(s));
 		}
 		internal string RemoveInvalidPathChars(string s)
 		{
-			string RemoveInvalidPathChars = null;
-			RemoveInvalidPathChars = RemoveCharsFromString(s, System.IO.Path.GetInvalidPathChars());
-			return RemoveInvalidPathChars;
+			return RemoveCharsFromString(s, System.IO.Path.GetInvalidPathChars());
 		}
 		internal string RemoveInvalidFileNameChars(string s)
 		{
-			string RemoveInvalidFileNameChars = null;
-			RemoveInvalidFileNameChars = RemoveCharsFromString(s, System.IO.Path.GetInvalidFileNameChars());
-			return RemoveInvalidFileNameChars;
+			return RemoveCharsFromString(s, System.IO.Path.GetInvalidFileNameChars());
 		}
 	}
 }

@@ -274,9 +274,7 @@ namespace ObdaLor.DrataRa {
 		}
 
 		internal bool LDAPExists() {
-			bool LDAPExists = false;
-			LDAPExists = true;
-			return LDAPExists;
+			return true;
 		}
 
 		internal void siteconfigure_was() {

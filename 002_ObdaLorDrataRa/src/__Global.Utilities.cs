@@ -209,9 +209,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal string NoFollow()
 		{
-			string rtn = null;
-			rtn = "rel=\"nofollow\"";
-			return rtn;
+			return "rel=\"nofollow\"";
 		}
 		[ExecuteAnywhere()]
 		internal string DisabledIfTrue(bool f, [Optional] string sDisabledBackwardCompat)
@@ -287,10 +285,8 @@ namespace ObdaLor.DrataRa
 		}
 		internal string ImpossibleGroupHeading()
 		{
-			string rtn = null;
 			// Chr(1) is used as a group heading that real data cannot equal.
-			rtn = Strings.Chr(1);
-			return rtn;
+			return Strings.Chr(1);
 		}
 		internal int GetSortState(int iColType, int ixPlugin)
 		{
@@ -333,9 +329,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal string CancelIEDrags()
 		{
-			string rtn = null;
-			rtn = @"ondragstart=""return false;"" ondrag=""return false;"" ondragend=""return false;""";
-			return rtn;
+			return @"ondragstart=""return false;"" ondrag=""return false;"" ondragend=""return false;""";
 		}
 		[Picture()]
 		internal void ClickMask(string sId, string sOnClick)
@@ -383,9 +377,7 @@ namespace ObdaLor.DrataRa
 		[ExecuteAnywhere()]
 		internal string CSSClickMask()
 		{
-			string rtn = null;
-			rtn = "display:none;position:absolute;top:0px;left:0px;height:0px;width:0px;z-index:1;";
-			return rtn;
+			return "display:none;position:absolute;top:0px;left:0px;height:0px;width:0px;z-index:1;";
 		}
 		internal void PopupMgrValue(string sVal)
 		{
@@ -396,9 +388,7 @@ namespace ObdaLor.DrataRa
 		[ExecuteAnywhere()]
 		internal string InlineStyleLoadingDiv(bool bVisible, int iZIndex)
 		{
-			string rtn = null;
-			rtn = "position:absolute;" + ObdaLor.Core.Css.StyleOpacity(0.4) + "z-index:" + iZIndex + ";" + sIif(bVisible, "", "display:none;");
-			return rtn;
+			return "position:absolute;" + ObdaLor.Core.Css.StyleOpacity(0.4) + "z-index:" + iZIndex + ";" + sIif(bVisible, "", "display:none;");
 		}
 		internal void NextPage(string pgNext, string sArgs = "", bool fRedir = true)
 		{
@@ -448,9 +438,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal string Underscores(int n)
 		{
-			string rtn = null;
-			rtn = RepeatingChar("_", n);
-			return rtn;
+			return RepeatingChar("_", n);
 		}
 		internal string RepeatingChar(string c, int n)
 		{
@@ -515,15 +503,11 @@ namespace ObdaLor.DrataRa
 		[ExecuteAnywhere()]
 		internal string JsFxn(string[] c)
 		{
-			string rtn = null;
-			rtn = c[1];
-			return rtn;
+			return c[1];
 		}
 		internal string GenJsFxnMapString()
 		{
-			string rtn = null;
-			rtn = this.Response.PictureOf(new Sub(GenJsFxnMap));
-			return rtn;
+			return this.Response.PictureOf(new Sub(GenJsFxnMap));
 		}
 		[Picture()]
 		internal void GenJsFxnMap()
@@ -591,9 +575,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal string GenJSGlobalsString()
 		{
-			string rtn = null;
-			rtn = this.Response.PictureOf(new Sub(GenJSGlobals));
-			return rtn;
+			return this.Response.PictureOf(new Sub(GenJSGlobals));
 		}
 		internal string GetSortArrowSrc(int iSortState, int iColType)
 		{
@@ -609,9 +591,7 @@ namespace ObdaLor.DrataRa
 		}
 		internal string FixSlashes(string s)
 		{
-			string rtn = null;
-			rtn = Strings.Replace(s, "\\", "/");
-			return rtn;
+			return Strings.Replace(s, "\\", "/");
 		}
 		internal bool IsPathUnderParentPath(string sPath, string sParentPath)
 		{
@@ -635,42 +615,30 @@ namespace ObdaLor.DrataRa
 		}
 		internal bool StartsWith(string s, string sStart)
 		{
-			bool rtn = false;
 			// A null s gives false instead of throwing.
-			rtn = (null != s) && s.StartsWith(sStart);
-			return rtn;
+			return (null != s) && s.StartsWith(sStart);
 		}
 		internal bool EndsWith(string s, string sEnd)
 		{
-			bool rtn = false;
-			rtn = (null != s) && s.EndsWith(sEnd);
-			return rtn;
+			return (null != s) && s.EndsWith(sEnd);
 		}
 		[ExecuteAnywhere()]
 		internal double dblMax(double a, double b)
 		{
-			double rtn = 0;
-			rtn = (double)((a > b) ? a : b);
-			return rtn;
+			return (double)((a > b) ? a : b);
 		}
 		internal DateTime DateMax(DateTime a, DateTime b)
 		{
-			DateTime rtn = default(DateTime);
-			rtn = (a > b) ? a : b;
-			return rtn;
+			return (a > b) ? a : b;
 		}
 		[ExecuteAnywhere()]
 		internal double dblMin(double a, double b)
 		{
-			double rtn = 0;
-			rtn = (double)((a < b) ? a : b);
-			return rtn;
+			return (double)((a < b) ? a : b);
 		}
 		internal DateTime DateMin(DateTime a, DateTime b)
 		{
-			DateTime rtn = default(DateTime);
-			rtn = (a < b) ? a : b;
-			return rtn;
+			return (a < b) ? a : b;
 		}
 		/// <summary>
 		/// n is clamped to [nLower, nUpper], e.g. (1, 10, 15) gives 10. If nLower is greater than
@@ -678,9 +646,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal int LimitToRange(int nLower, int nUpper, int n)
 		{
-			int rtn = 0;
-			rtn = Wasabi.Runtime.Math.Max(nLower, Wasabi.Runtime.Math.Min(nUpper, n));
-			return rtn;
+			return Wasabi.Runtime.Math.Max(nLower, Wasabi.Runtime.Math.Min(nUpper, n));
 		}
 		internal bool IsValidWikiName(string sName)
 		{
@@ -705,10 +671,8 @@ namespace ObdaLor.DrataRa
 		}
 		internal string EscapeForVBRegExpVars(string s)
 		{
-			string rtn = null;
 			// Doubles "$" so the replacement text is not read as a $1-style group reference.
-			rtn = Strings.Replace(s, "$", "$$");
-			return rtn;
+			return Strings.Replace(s, "$", "$$");
 		}
 		internal string LeadingZeros(string s, int nDigits)
 		{
@@ -840,9 +804,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal bool IsTypeName(object o, string sType)
 		{
-			bool rtn = false;
-			rtn = Strings.LCase(Information.TypeName(o)) == Strings.LCase(sType);
-			return rtn;
+			return Strings.LCase(Information.TypeName(o)) == Strings.LCase(sType);
 		}
 		internal bool ContainsAdvancedTables(string sHTML)
 		{
@@ -935,9 +897,7 @@ namespace ObdaLor.DrataRa
 		[ExecuteAnywhere()]
 		internal string AttrIfNotBlank(string sAttr, string sValue)
 		{
-			string rtn = null;
-			rtn = sIif(!IsNothingOrEmpty(sValue), sAttr + "=\"" + sValue + "\" ", "");
-			return rtn;
+			return sIif(!IsNothingOrEmpty(sValue), sAttr + "=\"" + sValue + "\" ", "");
 		}
 		#endregion
 	}
