@@ -77,44 +77,32 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		internal string CreateMilestoneUrl()
 		{
-			string CreateMilestoneUrlReturn = null;
-			CreateMilestoneUrlReturn = EditMilestoneUrl(-1);
-			return CreateMilestoneUrlReturn;
+			return EditMilestoneUrl(-1);
 		}
 
 		internal string EditMilestoneUrl(int ixFixFor)
 		{
-			string EditMilestoneUrlReturn = null;
-			EditMilestoneUrlReturn = "default.asp?pg=pgEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
-			return EditMilestoneUrlReturn;
+			return "default.asp?pg=pgEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
 		}
 
 		internal string CantEditMilestoneUrl(int ixFixFor)
 		{
-			string CantEditMilestoneUrlReturn = null;
-			CantEditMilestoneUrlReturn = "default.asp?pg=pgCantEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
-			return CantEditMilestoneUrlReturn;
+			return "default.asp?pg=pgCantEditFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
 		}
 
 		internal string CantDeleteMilestoneUrl(int ixFixFor)
 		{
-			string CantDeleteMilestoneUrlReturn = null;
-			CantDeleteMilestoneUrlReturn = "default.asp?pg=pgCantDeleteFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
-			return CantDeleteMilestoneUrlReturn;
+			return "default.asp?pg=pgCantDeleteFixFor&ixProjectEditing=" + ixProject + "&fAnyProject=" + FB.SFromBool(fAnyProject) + "&ixFixForEditing=" + ixFixFor;
 		}
 
 		internal string DeleteMilestoneUrl(int ixFixFor)
 		{
-			string DeleteMilestoneUrlReturn = null;
-			DeleteMilestoneUrlReturn = MilestonePageUrl() + "&pre=preDeleteFixFor&ixFixForEditing=" + ixFixFor + "&fAnyProject=" + FB.SFromBool(fAnyProject);
-			return DeleteMilestoneUrlReturn;
+			return MilestonePageUrl() + "&pre=preDeleteFixFor&ixFixForEditing=" + ixFixFor + "&fAnyProject=" + FB.SFromBool(fAnyProject);
 		}
 
 		internal string UndeleteMilestoneUrl(int ixFixFor)
 		{
-			string UndeleteMilestoneUrlReturn = null;
-			UndeleteMilestoneUrlReturn = MilestonePageUrl() + "&pre=preUndeleteFixFor&ixFixForEditing=" + ixFixFor + "&fAnyProject=" + FB.SFromBool(fAnyProject);
-			return UndeleteMilestoneUrlReturn;
+			return MilestonePageUrl() + "&pre=preUndeleteFixFor&ixFixForEditing=" + ixFixFor + "&fAnyProject=" + FB.SFromBool(fAnyProject);
 		}
 
 		/// <summary>
@@ -158,9 +146,7 @@ namespace ObdaLor.DrataRa
 
 		private string ProjectName()
 		{
-			string ProjectNameReturn = null;
-			ProjectNameReturn = FB.UnicodeClean(FB.GetProjectName((fAnyProject ? -1 : ixProject)));
-			return ProjectNameReturn;
+			return FB.UnicodeClean(FB.GetProjectName((fAnyProject ? -1 : ixProject)));
 		}
 
 		/// <summary>
@@ -417,9 +403,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		private string JsSubmitDialog(string sTableId, bool? fDependencies = false)
 		{
-			string JsSubmitDialogReturn = null;
-			JsSubmitDialogReturn = Strings.FormatString(" MilestoneEditableTable.submitDialog(\"{0}\", {1}); ", JavaScript.JsStringEncode(sTableId), FB.SerializeBool(fDependencies.GetValueOrDefault()));
-			return JsSubmitDialogReturn;
+			return Strings.FormatString(" MilestoneEditableTable.submitDialog(\"{0}\", {1}); ", JavaScript.JsStringEncode(sTableId), FB.SerializeBool(fDependencies.GetValueOrDefault()));
 		}
 
 		/// <summary>
@@ -965,23 +949,17 @@ namespace ObdaLor.DrataRa
 
 		private string DeleteFixForLink(int ixFixFor)
 		{
-			string DeleteFixForLinkReturn = null;
-			DeleteFixForLinkReturn = FB.Response.PictureOf<string, string, string, string>(FB.DeleteIconJS, FB.HtmlAttributeEncode(DeleteMilestoneUrl(ixFixFor)), "DeleteFixFor('" + sIdTable + "',this," + ixFixFor + "," + ixProject + "," + FB.SFromBool(fAnyProject) + ");return false;\" ", null, null);
-			return DeleteFixForLinkReturn;
+			return FB.Response.PictureOf<string, string, string, string>(FB.DeleteIconJS, FB.HtmlAttributeEncode(DeleteMilestoneUrl(ixFixFor)), "DeleteFixFor('" + sIdTable + "',this," + ixFixFor + "," + ixProject + "," + FB.SFromBool(fAnyProject) + ");return false;\" ", null, null);
 		}
 
 		private string UndeleteFixForLink(int ixFixFor)
 		{
-			string UndeleteFixForLinkReturn = null;
-			UndeleteFixForLinkReturn = FB.Response.PictureOf<string, string, string, string>(FB.UndeleteIconJS, FB.HtmlAttributeEncode(UndeleteMilestoneUrl(ixFixFor)), "UndeleteFixFor('" + sIdTable + "',this," + ixFixFor + "," + ixProject + "," + FB.SFromBool(fAnyProject) + ");return false;\" ", null, null);
-			return UndeleteFixForLinkReturn;
+			return FB.Response.PictureOf<string, string, string, string>(FB.UndeleteIconJS, FB.HtmlAttributeEncode(UndeleteMilestoneUrl(ixFixFor)), "UndeleteFixFor('" + sIdTable + "',this," + ixFixFor + "," + ixProject + "," + FB.SFromBool(fAnyProject) + ");return false;\" ", null, null);
 		}
 
 		private string WidthDiv(string s, string width)
 		{
-			string WidthDivReturn = null;
-			WidthDivReturn = "<div style=\"width:" + width + "\">" + s + "</div>";
-			return WidthDivReturn;
+			return "<div style=\"width:" + width + "\">" + s + "</div>";
 		}
 
 		/// <summary>
@@ -1381,9 +1359,7 @@ namespace ObdaLor.DrataRa
 		/// </summary>
 		private string TableExpandedVarJS(CEditableTable table)
 		{
-			string TableExpandedVarJSReturn = null;
-			TableExpandedVarJSReturn = "g_f" + table.sId + "Expanded";
-			return TableExpandedVarJSReturn;
+			return "g_f" + table.sId + "Expanded";
 		}
 
 		[Picture]

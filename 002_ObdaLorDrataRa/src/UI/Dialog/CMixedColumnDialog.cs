@@ -60,21 +60,15 @@ namespace ObdaLor.DrataRa.UI.Dialog {
         }
 
         protected override string GetDialogClass() {
-          string getDialogClass = null;
-          getDialogClass = (base.GetDialogClass() + " dialog-mixed-col");
-          return getDialogClass;
+          return (base.GetDialogClass() + " dialog-mixed-col");
         }
 
         protected override string RenderItemsBegin() {
-          string renderItemsBegin = null;
-          renderItemsBegin = "<table cellspacing=\"0\" width=\"100%\"><tbody>";
-          return renderItemsBegin;
+          return "<table cellspacing=\"0\" width=\"100%\"><tbody>";
         }
 
         protected override string RenderItemsEnd() {
-          string renderItemsEnd = null;
-          renderItemsEnd = "</tbody></table>";
-          return renderItemsEnd;
+          return "</tbody></table>";
         }
 
         protected override string RenderItem(CDialogItem item, string sClass) {

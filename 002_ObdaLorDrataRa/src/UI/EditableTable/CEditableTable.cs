@@ -64,9 +64,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                string result = null;
-                result = this.m_sId;
-                return result;
+                return this.m_sId;
             }
             set
             {
@@ -78,9 +76,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                CEditableTableRow result = null;
-                result = this.rowHeader;
-                return result;
+                return this.rowHeader;
             }
         }
 
@@ -88,9 +84,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                CEditableTableBody result = null;
-                result = this.bodyRows;
-                return result;
+                return this.bodyRows;
             }
         }
 
@@ -98,9 +92,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                CEditableTableRow result = null;
-                result = this.rowFooter;
-                return result;
+                return this.rowFooter;
             }
         }
 
@@ -108,9 +100,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                IDictionary result = null;
-                result = this.dictTemplates;
-                return result;
+                return this.dictTemplates;
             }
         }
 
@@ -118,11 +108,9 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         {
             get
             {
-                string result = null;
                 // The client-side result callback is named from the table id, so a table with id
                 // "users" uses "usersResultCallback".
-                result = this.sId + "ResultCallback";
-                return result;
+                return this.sId + "ResultCallback";
             }
         }
 
@@ -205,24 +193,18 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         protected virtual string RenderTableStart()
         {
-            string result = null;
             // The width is passed through as given and may be null.
-            result = __Global.__Current.Response.PictureOf<string, object>(new Sub<string, object>(__Global.__Current.EditableTableBodyBegin), this.sId, this.sWidth);
-            return result;
+            return __Global.__Current.Response.PictureOf<string, object>(new Sub<string, object>(__Global.__Current.EditableTableBodyBegin), this.sId, this.sWidth);
         }
 
         protected virtual string RenderTableEnd()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(__Global.__Current.EditableTableBodyEnd));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(__Global.__Current.EditableTableBodyEnd));
         }
 
         protected virtual string RenderTableHeader()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(this.TableHeader));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(this.TableHeader));
         }
 
         [Picture]
@@ -250,9 +232,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         protected virtual string RenderTableBody()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(this.TableBody));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(this.TableBody));
         }
 
         [Picture]
@@ -301,9 +281,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         protected virtual string RenderTableFooter()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(this.TableFooter));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(this.TableFooter));
         }
 
         [Picture]
@@ -336,9 +314,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         /// </summary>
         protected virtual string RenderTableCell(string sTag, CEditableTableCell cell)
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf<string, CEditableTableCell>(new Sub<string, CEditableTableCell>(this.TableCell), sTag, cell);
-            return result;
+            return __Global.__Current.Response.PictureOf<string, CEditableTableCell>(new Sub<string, CEditableTableCell>(this.TableCell), sTag, cell);
         }
 
         [Picture]
@@ -371,9 +347,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         internal string RenderDialogData()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(this.DialogData));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(this.DialogData));
         }
 
         [Picture]
@@ -406,9 +380,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         internal string RenderInlineFormData()
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf(new Sub(this.InlineFormData));
-            return result;
+            return __Global.__Current.Response.PictureOf(new Sub(this.InlineFormData));
         }
 
         [Picture]
@@ -445,9 +417,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         public virtual string RenderXml([Optional] string sRowIdChanged)
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf<string>(new Sub<string>(this.Xml), sRowIdChanged);
-            return result;
+            return __Global.__Current.Response.PictureOf<string>(new Sub<string>(this.Xml), sRowIdChanged);
         }
 
         /// <summary>
@@ -555,37 +525,27 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         public static string LinkShowDialog(string sTableId, string sDialogId, string sDataId, string sUrl, string sContent)
         {
-            string result = null;
-            result = HtmlLink(sUrl, JsShowDialog(sTableId, sDialogId, sDataId), sContent);
-            return result;
+            return HtmlLink(sUrl, JsShowDialog(sTableId, sDialogId, sDataId), sContent);
         }
 
         public static string LinkShowDialogEditIcon(string sTableId, string sDialogId, string sDataId, string sUrl)
         {
-            string result = null;
-            result = LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.EditIconOnly(null));
-            return result;
+            return LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.EditIconOnly(null));
         }
 
         public static string LinkShowDialogDisabledEditIcon(string sTableId, string sDialogId, string sDataId, string sUrl)
         {
-            string result = null;
-            result = LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, Icons.EditDisabledIcon(__Global.__Current.FB_NOT_EDITABLE));
-            return result;
+            return LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, Icons.EditDisabledIcon(__Global.__Current.FB_NOT_EDITABLE));
         }
 
         public static string LinkShowDialogNewIcon(string sTableId, string sDialogId, string sDataId, string sUrl)
         {
-            string result = null;
-            result = LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.NewIconOnly(null));
-            return result;
+            return LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.NewIconOnly(null));
         }
 
         public static string LinkShowDialogDeleteIcon(string sTableId, string sDialogId, string sDataId, string sUrl)
         {
-            string result = null;
-            result = LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.DeleteIconOnly(null));
-            return result;
+            return LinkShowDialog(sTableId, sDialogId, sDataId, sUrl, __Global.__Current.DeleteIconOnly(null));
         }
 
         public static string LinkInlineAdder(string sTableId, string sUrl, string sContent, string sIdFormContainer, string sInlineFormId)
@@ -603,48 +563,36 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         public static string LinkSubmitRequest(string sTableId, string sUrl, string sContent)
         {
-            string result = null;
-            result = HtmlLink(sUrl, JsSubmitRequest(sTableId, sUrl), sContent);
-            return result;
+            return HtmlLink(sUrl, JsSubmitRequest(sTableId, sUrl), sContent);
         }
 
         internal static string JsSubmitRequest(string sTableId, string sUri)
         {
-            string result = null;
-            result = Strings.FormatString(" EditableTableManager.submitRequest('{0}', '{1}'); ", JavaScript.JsStringEncode(sTableId), JavaScript.JsStringEncode(sUri));
-            return result;
+            return Strings.FormatString(" EditableTableManager.submitRequest('{0}', '{1}'); ", JavaScript.JsStringEncode(sTableId), JavaScript.JsStringEncode(sUri));
         }
 
         internal static string JsShowDialog(string sTableId, string sDialogId, string sDataId)
         {
-            string result = null;
             // The clicked element is passed as "this" so the client can tie the dialog to the link
             // that opened it.
-            result = Strings.FormatString(" EditableTableManager.showDialog('{0}', this, '{1}', '{2}'); ", JavaScript.JsStringEncode(sTableId), JavaScript.JsStringEncode(sDialogId), JavaScript.JsStringEncode(sDataId));
-            return result;
+            return Strings.FormatString(" EditableTableManager.showDialog('{0}', this, '{1}', '{2}'); ", JavaScript.JsStringEncode(sTableId), JavaScript.JsStringEncode(sDialogId), JavaScript.JsStringEncode(sDataId));
         }
 
         internal static string JsSubmitDialog(string sTableId)
         {
-            string result = null;
-            result = Strings.FormatString(" EditableTableManager.submitDialog('{0}'); ", JavaScript.JsStringEncode(sTableId));
-            return result;
+            return Strings.FormatString(" EditableTableManager.submitDialog('{0}'); ", JavaScript.JsStringEncode(sTableId));
         }
 
         internal static string JsHideAllDialogs(string sTableId)
         {
-            string result = null;
-            result = Strings.FormatString(" EditableTableManager.hidePane('{0}'); ", JavaScript.JsStringEncode(sTableId));
-            return result;
+            return Strings.FormatString(" EditableTableManager.hidePane('{0}'); ", JavaScript.JsStringEncode(sTableId));
         }
 
         private static string HtmlLink(string sUrl, string sJs, string sContent)
         {
-            string result = null;
             // The appended "return false;" stops navigation when the script runs. The href is
             // still used when script is unavailable.
-            result = Strings.FormatString(" <a href=\"{0}\" onclick=\"{1} return false;\">{2}</a> ", __Global.__Current.HtmlAttributeEncode(sUrl), __Global.__Current.HtmlAttributeEncode(sJs), sContent);
-            return result;
+            return Strings.FormatString(" <a href=\"{0}\" onclick=\"{1} return false;\">{2}</a> ", __Global.__Current.HtmlAttributeEncode(sUrl), __Global.__Current.HtmlAttributeEncode(sJs), sContent);
         }
 
         public static string RenderDialogXml(CDialog dialog)
@@ -654,9 +602,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
 
         public static string RenderDialogXml(CDialog dialog, [Optional] IDictionary data)
         {
-            string result = null;
-            result = __Global.__Current.Response.PictureOf<CDialog, IDictionary>(new Sub<CDialog, IDictionary>(DialogXml), dialog, data);
-            return result;
+            return __Global.__Current.Response.PictureOf<CDialog, IDictionary>(new Sub<CDialog, IDictionary>(DialogXml), dialog, data);
         }
 
         public static string RenderErrorDialogXml(CDialog dialog)
@@ -670,9 +616,7 @@ namespace ObdaLor.DrataRa.UI.EditableTable
         /// </summary>
         public static string RenderErrorDialogXml(CDialog dialog, [Optional] IDictionary data)
         {
-            string result = null;
-            result = CDialogTemplate.RenderDialogXml(dialog, data);
-            return result;
+            return CDialogTemplate.RenderDialogXml(dialog, data);
         }
 
         [Picture]
