@@ -46,42 +46,32 @@ namespace ObdaLor.DrataRa {
 
 	public object[] Roots {
 	    get {
-		object[] a = null;
-		a = listRoots.ToArray();
-		return a;
+		return listRoots.ToArray();
 	    }
 	}
 
        public int Count {
             get {
-                int result = 0;
-                result = cCount;
-                return result;
+                return cCount;
 	    }
 	}
 
 	public int CountInQuery {
 	    get {
-                int result = 0;
-                result = cCountQuery;
-                return result;
+                return cCountQuery;
 	    }
 	}
 
 	public bool EOF {
 	    get {
-                bool result = false;
                 // An empty outline is always at EOF, whatever the cursor holds.
-                result = (this.cCount == 0) || !(this.ixNodeFlat < cCount);
-                return result;
+                return (this.cCount == 0) || !(this.ixNodeFlat < cCount);
 	    }
 	}
 
 	public object Current {
 	    get {
-		object result = null;
-		result = rgNodesFlat[ixNodeFlat];
-		return result;
+		return rgNodesFlat[ixNodeFlat];
 	    }
 	}
 

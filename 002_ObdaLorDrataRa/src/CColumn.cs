@@ -178,9 +178,7 @@ namespace ObdaLor.DrataRa {
 		/// </summary>
 		internal bool MySQLDefault() {
 			// text columns cannot have defaults, because MySQL is lame, so special case them here, plus default they can be empty.
-			bool fRet = false;
-			fRet = !("text" == sType || "image" == sType || "binary" == sType || ("varchar" == sType && 512 <= nLength));
-			return fRet;
+			return !("text" == sType || "image" == sType || "binary" == sType || ("varchar" == sType && 512 <= nLength));
 		}
 
 		internal string GenerateCreateString() {

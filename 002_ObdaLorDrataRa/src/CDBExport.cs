@@ -65,11 +65,9 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				long ixBytesRet = 0;
 				// The size is stored as text in sixBytes. An empty string, which is both the
 				// default and what a null column loads as, reads as zero.
-				ixBytesRet = System.String.IsNullOrEmpty(sixBytes) ? 0 : System.Convert.ToInt64(sixBytes);
-				return ixBytesRet;
+				return System.String.IsNullOrEmpty(sixBytes) ? 0 : System.Convert.ToInt64(sixBytes);
 			}
 			set
 			{
@@ -128,9 +126,7 @@ namespace ObdaLor.DrataRa
 		{
 			get
 			{
-				bool fLoadedRet = false;
-				fLoadedRet = m_fLoaded;
-				return fLoadedRet;
+				return m_fLoaded;
 			}
 			set
 			{
@@ -167,9 +163,7 @@ namespace ObdaLor.DrataRa
 		#region *** METHODS
 		public string Size()
 		{
-			string SizeRet = null;
-			SizeRet = FormatSize(ixBytes);
-			return SizeRet;
+			return FormatSize(ixBytes);
 		}
 		//This is an internal method. There may be other literature for this method elsewhere.
 		internal void FillQuery(ObdaLor.DrataRa.Database.CSelectQuery query)
@@ -282,9 +276,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireWrite()]
 		public bool Commit()
 		{
-			bool CommitRet = false;
-			CommitRet = Commit(ObdaLor.DrataRa.CacheClear.All);
-			return CommitRet;
+			return Commit(ObdaLor.DrataRa.CacheClear.All);
 		}
 		internal bool Commit(ObdaLor.DrataRa.CacheClear nCacheClearLevel)
 		{
@@ -376,9 +368,7 @@ namespace ObdaLor.DrataRa
 		//This is an internal method. There may be other literature for this method elsewhere.
 		internal bool List(ObdaLor.DrataRa.Database.CSelectQuery query)
 		{
-			bool ListRet = false;
-			ListRet = InternalList(query.GetCommand().Execute());
-			return ListRet;
+			return InternalList(query.GetCommand().Execute());
 		}
 		internal bool ListNow(
 		[System.Runtime.InteropServices.OptionalAttribute()]  string sOrderBy
@@ -546,10 +536,8 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireIgnore()]
 		public object QueryField(string sFieldName)
 		{
-			object QueryFieldRet = null;
 			// Names are lower-cased here and when stored, so the lookup ignores case.
-			QueryFieldRet = dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
-			return QueryFieldRet;
+			return dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
 		}
 		#endregion
 		

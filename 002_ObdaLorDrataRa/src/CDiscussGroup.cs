@@ -590,19 +590,15 @@ namespace ObdaLor.DrataRa {
         [ProxyRequireCanSee("ixPerson")]
         public bool IsReadableByPerson(int ixPerson)
         {
-            bool functionReturnValue = false;
-            functionReturnValue = __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, ACLPermission.Read);
-            return functionReturnValue;
+            return __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, ACLPermission.Read);
         }
 
         [ProxyRequireCanSee("ixPerson")]
         public bool IsWritableByPerson(int ixPerson)
         {
-            bool functionReturnValue = false;
             // Writable means level 3 here, the same level IsModerator uses, not
             // ACLPermission.Write.
-            functionReturnValue = __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 3);
-            return functionReturnValue;
+            return __Global.__Current.PersonHasPermission(ixPerson, ixDiscussGroup, ACLSection.DiscussGroup, 3);
         }
 
         internal void BackFillPermissions()
@@ -653,40 +649,30 @@ namespace ObdaLor.DrataRa {
 
         public bool IsReadable()
         {
-            var functionReturnValue = false;
-            functionReturnValue = IsReadableByPerson(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return IsReadableByPerson(__Global.__Current.GetPersonID());
         }
 
         public bool IsWritable()
         {
-            var functionReturnValue = false;
-            functionReturnValue = IsWritableByPerson(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return IsWritableByPerson(__Global.__Current.GetPersonID());
         }
 
         internal bool CanRead()
         {
-            var functionReturnValue = false;
-            functionReturnValue = PermissionsOk(ACLPermission.Read);
-            return functionReturnValue;
+            return PermissionsOk(ACLPermission.Read);
         }
 
         internal bool CanWrite()
         {
-            var functionReturnValue = false;
-            functionReturnValue = PermissionsOk(ACLPermission.Write);
-            return functionReturnValue;
+            return PermissionsOk(ACLPermission.Write);
         }
 
         // I really wish I could call this IsReadable, but it will break pages that use CDiscussGroup
         internal bool PermissionsOk(int iPermissionRequested)
         {
-            var functionReturnValue = false;
             // Checks the current request's security token, unlike IsReadable and IsWritable, which
             // query by person id.
-            functionReturnValue = __Global.__Current.GetSecurityToken().Assert(ACLSection.DiscussGroup, ixDiscussGroup, iPermissionRequested);
-            return functionReturnValue;
+            return __Global.__Current.GetSecurityToken().Assert(ACLSection.DiscussGroup, ixDiscussGroup, iPermissionRequested);
         }
 
         private void InternalLoadPermissions()
@@ -715,9 +701,7 @@ namespace ObdaLor.DrataRa {
 
         internal int CountReadable()
         {
-            int functionReturnValue = 0;
-            functionReturnValue = CountReadable(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return CountReadable(__Global.__Current.GetPersonID());
         }
         
         internal int CountReadable(int ixPerson)
@@ -735,9 +719,7 @@ namespace ObdaLor.DrataRa {
 
         internal int CountWritable()
         {
-            int functionReturnValue = 0;
-            functionReturnValue = CountWritable(__Global.__Current.GetPersonID());
-            return functionReturnValue;
+            return CountWritable(__Global.__Current.GetPersonID());
         }
         
         internal int CountWritable(int ixPerson)

@@ -196,16 +196,12 @@ namespace ObdaLor.DrataRa
 		
 		private bool UpdateIfCheckFails(CCmd cmdCheck, CCmd cmdUpdate)
 		{
-			bool fReturn = false;
-			fReturn = UpdateIfCheck(cmdCheck, cmdUpdate, false);
-			return fReturn;
+			return UpdateIfCheck(cmdCheck, cmdUpdate, false);
 		}
 	
 		private bool UpdateIfCheckSucceeds(CCmd cmdCheck, CCmd cmdUpdate)
 		{
-			bool fReturn = false;
-			fReturn = UpdateIfCheck(cmdCheck, cmdUpdate, true);
-			return fReturn;
+			return UpdateIfCheck(cmdCheck, cmdUpdate, true);
 		}
 			
 		/// <summary>

@@ -50,9 +50,7 @@ namespace ObdaLor.DrataRa
         {
             get
             {
-            bool retVal = default(bool);
-                retVal = m_fDeleted;
-                return retVal;
+                return m_fDeleted;
             }        }
         [ConvertToProperty]
         private bool m_fCommunity=false; public bool fCommunity{get{return m_fCommunity;} set{ m_fCommunity = value; }}
@@ -61,9 +59,7 @@ namespace ObdaLor.DrataRa
         {
             get
             {
-            bool retVal = default(bool);
-                retVal = m_fLoaded;
-                return retVal;
+                return m_fLoaded;
             }
             set
             {
@@ -139,9 +135,7 @@ namespace ObdaLor.DrataRa
         /// </summary>
         internal bool ActiveRecord_BeforeCommit()
         {
-            bool retVal = default(bool);
-            retVal = NameIsOK();
-            return retVal;
+            return NameIsOK();
         }
                 /// <summary>
         /// Called by the Commit method to insure that:
@@ -406,9 +400,7 @@ namespace ObdaLor.DrataRa
         [ProxyRequireWrite, ProxyForceReload]
         public bool Commit()
         {
-            bool retVal = default(bool);
-            retVal = this.Commit(CacheClear.All);            
-            return retVal;
+            return this.Commit(CacheClear.All);            
         }    
         
         
@@ -533,9 +525,7 @@ namespace ObdaLor.DrataRa
         
         internal bool List(CSelectQuery query)
         {
-            bool retVal = default(bool);
-            retVal = this.InternalList(query.GetCommand().Execute());
-            return retVal;
+            return this.InternalList(query.GetCommand().Execute());
         }
         
         // Returns true on success, false on failure.
@@ -620,9 +610,7 @@ namespace ObdaLor.DrataRa
         // ---------------------------------------------------------------------
         internal int Count()
         {
-            int retVal = default(int);
-            retVal = this.Count(false, null, null);
-            return retVal;
+            return this.Count(false, null, null);
         }
         
         internal int Count(
@@ -768,10 +756,8 @@ namespace ObdaLor.DrataRa
         [ProxyRequireIgnore]
         public object QueryField(string sFieldName)
         {
-            object retVal = default(object);
             // The name is lower-cased to match the keys stored by LoadQueryFields.
-            retVal = dictQueryFields[Strings.LCase(sFieldName)];
-            return retVal;
+            return dictQueryFields[Strings.LCase(sFieldName)];
         }
         
         // ---------------------------------------------------------------------
@@ -1111,10 +1097,8 @@ namespace ObdaLor.DrataRa
             Function<int, bool> fxnHasCommunityOrAnonSubmit = new Function<int, bool>(
                 delegate(int ixProject)
                 {
-                    bool retVal = default(bool);
-                    retVal = fxnPublicOrCommunitySubmitCheck("Public", ixProject) 
+                    return fxnPublicOrCommunitySubmitCheck("Public", ixProject) 
                                 || fxnPublicOrCommunitySubmitCheck("Community", ixProject);
-                    return retVal;
                 });
 
             string sDisplayName = null;

@@ -123,9 +123,7 @@ namespace ObdaLor.DrataRa {
         // -------------------------------------------------------------
 
         public bool IsReadable () {
-            bool IsReadable = false;
-            IsReadable = IsReadableByPerson(__Global.__Current.GetPersonID());
-            return IsReadable;
+            return IsReadableByPerson(__Global.__Current.GetPersonID());
         }
 
         [ProxyRequireCanSee("ixPerson")]
@@ -136,9 +134,7 @@ namespace ObdaLor.DrataRa {
         }
 
         public bool IsWritable () {
-            bool IsWritable = false;
-            IsWritable = IsWritableByPerson(__Global.__Current.GetPersonID());
-            return IsWritable;
+            return IsWritableByPerson(__Global.__Current.GetPersonID());
         }
 
         [ProxyRequireCanSee("ixPerson")]
@@ -243,11 +239,9 @@ namespace ObdaLor.DrataRa {
         [ProxyRequireWrite()]
         [ProxyForceReload()]
         public bool Commit () {
-            bool _ = false;
             // The public Commit always clears every cache level. Internal callers can choose a
             // narrower level.
-            _ = Commit(CacheClear.All);
-            return _;
+            return Commit(CacheClear.All);
         }
 
         internal bool Commit(CacheClear nCacheClearLevel) {
@@ -335,11 +329,7 @@ namespace ObdaLor.DrataRa {
         }
 
         internal bool List (CSelectQuery query) {
-            bool _ = false;
-            _ = InternalList(query.GetCommand().Execute());
-            
-            
-            return _;
+            return InternalList(query.GetCommand().Execute());
         }
 
         internal bool ListNow (string sOrderBy = "", string sConditions = "", CNamedQueryParam[] rgNamedParams = null, int? cLimit = null)  {
@@ -459,9 +449,7 @@ namespace ObdaLor.DrataRa {
 
         // return a proxied version of this entity
         internal ObdaLor.DrataRa.Plugins.Entity.CPriority GetProxy () {
-            ObdaLor.DrataRa.Plugins.Entity.CPriority _ = null;
-            _ = WrapWithProxy(this);
-            return _;
+            return WrapWithProxy(this);
         }
 
         // -------------------------------------------------------------
@@ -630,14 +618,12 @@ namespace ObdaLor.DrataRa {
         
         /// wrap this entity with a proxy object
         internal static ObdaLor.DrataRa.Plugins.Entity.CPriority WrapWithProxy(CPriority entity) {
-            ObdaLor.DrataRa.Plugins.Entity.CPriority _ = null;
             // The proxy is given the read and write rights of the current person, checked at the
             // moment of wrapping.
-            _ = new ObdaLor.DrataRa.Plugins.Entity.CPriority( entity,
+            return new ObdaLor.DrataRa.Plugins.Entity.CPriority( entity,
                                           entity.IsReadable(),
                                           entity.IsWritable(),
                                           null);
-            return _;
         }
     }
 }

@@ -239,9 +239,7 @@ namespace ObdaLor.DrataRa
 		public bool fLoaded
 		{
 			get{
-				bool b = false;
-				b = this.m_fLoaded;
-				return b;
+				return this.m_fLoaded;
 			}
 			set{this.m_fLoaded = value;}
 		}
@@ -272,11 +270,7 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireRead]
 		public String EditorLink()
 		{
-			String sEd = null;
-
-
-			sEd = this.Editor;
-			return sEd;
+			return this.Editor;
 		}
 
         /// <summary>
@@ -328,9 +322,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool LoadLatest(int ix, bool fWikiPage)
 		{
-			bool b = false;
-			b = Load(GetLatestRevision(ix, fWikiPage));
-			return b;
+			return Load(GetLatestRevision(ix, fWikiPage));
 		}
 
 		internal bool LoadByNRevision(int ix, int nRevisionInit,
@@ -462,12 +454,8 @@ namespace ObdaLor.DrataRa
 		[ProxyRequireRead]
 		public String StrengthIcon()
 		{
-			String s = null;
-
-
 			// A negative strength means the value was never computed, so no icon is drawn.
-			s = this.dblStrength >= 0 ? Icons.StrengthIcon(this.dblStrength) : "";
-			return s;
+			return this.dblStrength >= 0 ? Icons.StrengthIcon(this.dblStrength) : "";
 		}
 
 		internal String StrengthDisplay()
@@ -689,11 +677,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool ListRecent(int ixSubject, bool fWikiPage)
 		{
-			bool fReturnValue = false;
-
-
-			fReturnValue = ListRecent(ixSubject, fWikiPage, 5);
-			return fReturnValue;
+			return ListRecent(ixSubject, fWikiPage, 5);
 		}
 
 		internal bool ListRecent(int ixSubject, bool fWikiPage, int cResult)
@@ -988,12 +972,7 @@ namespace ObdaLor.DrataRa
         [ProxyForceReload, ProxyRequireWrite]
         public bool Commit() // Overloads must be public
         {
-            bool bReturnValue = false;
-
-
-
-            bReturnValue = Commit(CacheClear.All);
-            return bReturnValue;
+            return Commit(CacheClear.All);
         }
         /// <summary>
         /// This function commits the current contents of the CRevision
@@ -1077,9 +1056,7 @@ namespace ObdaLor.DrataRa
 
 		internal bool List(CSelectQuery query)
 		{
-			bool bRet = false;
-			bRet = InternalList (query.GetCommand().Execute());
-			return bRet;
+			return InternalList (query.GetCommand().Execute());
 		}
 
 		internal bool ListNow(
@@ -1320,9 +1297,7 @@ namespace ObdaLor.DrataRa
         
         internal static ObdaLor.DrataRa.Plugins.Entity.CRevision WrapWithProxy(CRevision entity)
         {
-            ObdaLor.DrataRa.Plugins.Entity.CRevision returnValue = null;
-            returnValue = new ObdaLor.DrataRa.Plugins.Entity.CRevision(entity, entity.IsReadable(), null);
-            return returnValue;
+            return new ObdaLor.DrataRa.Plugins.Entity.CRevision(entity, entity.IsReadable(), null);
         }
 
 #endregion

@@ -184,11 +184,7 @@ namespace ObdaLor.DrataRa {
         public bool fLoaded {
             get
             {
-                bool returnValue = false;
-                
-                returnValue = m_fLoaded;
-                
-                return returnValue;
+                return m_fLoaded;
             }
             set
             {
@@ -333,39 +329,25 @@ namespace ObdaLor.DrataRa {
 		}
 	
         public bool IsReadable() {
-            bool returnValue = false;
-            
-            returnValue = IsReadableByPerson(__Global.__Current.GetPersonID());
-            
-            return returnValue;
+            return IsReadableByPerson(__Global.__Current.GetPersonID());
         }
         
         [ProxyRequireCanSee("ixPerson")]
         public bool IsReadableByPerson(int ixPerson) {
-            bool returnValue = false;
             // Records never saved (ix below 1) are readable by anyone; saved ones need Read rights
             // on the wiki that owns their page.
-            returnValue = ixWikiExternalLink < 1 || __Global.__Current.PersonHasPermission(ixPerson, ixWiki, ACLSection.Wiki, ACLRight.Read);
-            
-            return returnValue;
+            return ixWikiExternalLink < 1 || __Global.__Current.PersonHasPermission(ixPerson, ixWiki, ACLSection.Wiki, ACLRight.Read);
         }
         
         public bool IsWritable() {
-            bool returnValue = false;
-            
-            returnValue = IsWritableByPerson(__Global.__Current.GetPersonID());
-            
-            return returnValue;
+            return IsWritableByPerson(__Global.__Current.GetPersonID());
         }
         
         [ProxyRequireCanSee("ixPerson")]
         public bool IsWritableByPerson(int ixPerson) {
-            bool returnValue = false;
             // Same rule as reading, but against Write rights, so unsaved records can always be
             // committed through the proxy.
-            returnValue = ixWikiExternalLink < 1 || __Global.__Current.PersonHasPermission(ixPerson, ixWiki, ACLSection.Wiki, ACLRight.Write);
-            
-            return returnValue;
+            return ixWikiExternalLink < 1 || __Global.__Current.PersonHasPermission(ixPerson, ixWiki, ACLSection.Wiki, ACLRight.Write);
         }
 
         internal void ActiveRecord_FillQuery(CSelectQuery query)
@@ -487,9 +469,7 @@ namespace ObdaLor.DrataRa {
         [ProxyForceReload]
         public bool Commit()
         {
-            bool returnValue = false;
-            returnValue = this.Commit(CacheClear.All);
-            return returnValue;            
+            return this.Commit(CacheClear.All);
         }
         
         internal bool Commit(CacheClear nCacheClearLevel)
@@ -594,11 +574,7 @@ namespace ObdaLor.DrataRa {
         }
         internal bool List(CSelectQuery query)
         {
-            bool returnValue = false;
-
-            returnValue = this.InternalList(query.GetCommand().Execute());
-
-            return returnValue;
+            return this.InternalList(query.GetCommand().Execute());
         }
         internal bool ListNow(
             string sOrderBy = "", 
@@ -707,9 +683,7 @@ namespace ObdaLor.DrataRa {
         }
         
         internal ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink GetProxy() {
-            ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink returnValue = null;
-            returnValue = WrapWithProxy(this);
-            return returnValue;
+            return WrapWithProxy(this);
         }
         
         internal void LoadQueryFields(RecordSet rs)
@@ -740,13 +714,9 @@ namespace ObdaLor.DrataRa {
         [ProxyRequireIgnore]
         public object QueryField(string sFieldName)
         {
-            object returnValue = null;
-            
             // Lookup is case-insensitive because keys were stored lower-cased; a field absent from
             // the last load is looked up in a freshly created dictionary.
-            returnValue = dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
-            
-            return returnValue;
+            return dictQueryFields[Wasabi.Runtime.Strings.LCase(sFieldName)];
         }
         
         internal static bool IsExternal(string sHref)
@@ -834,14 +804,12 @@ namespace ObdaLor.DrataRa {
         }
         
         internal static ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink WrapWithProxy(CWikiExternalLink entity) {
-            ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink returnValue = null;
             // Read and write rights are evaluated once here for the current person and fixed into
             // the proxy.
-            returnValue = new ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink(
+            return new ObdaLor.DrataRa.Plugins.Entity.CWikiExternalLink(
                                 entity, 
                                 entity.IsReadable(),
                                 entity.IsWritable());                         
-            return returnValue;
         }
     }
 }

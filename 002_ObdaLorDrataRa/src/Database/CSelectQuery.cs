@@ -208,9 +208,7 @@ namespace ObdaLor.DrataRa.Database
         {
             get
             {
-                int nResult = 0;
-                nResult = this.nOffset;
-                return nResult;
+                return this.nOffset;
             }
             set
             {
@@ -222,9 +220,7 @@ namespace ObdaLor.DrataRa.Database
         {
             get
             {
-                int nResult = 0;
-                nResult = this.nLimit;
-                return nResult;
+                return this.nLimit;
             }
             set
             {
@@ -236,9 +232,7 @@ namespace ObdaLor.DrataRa.Database
         {
             get
             {
-                bool fResult = false;
-                fResult = this.fDistinct;
-                return fResult;
+                return this.fDistinct;
             }
             set
             {
@@ -410,9 +404,7 @@ namespace ObdaLor.DrataRa.Database
 
         public string BuildDateAddClause(DateAddInterval nIntervalType, string sCIntervals, DateTime dtBase)
         {
-            string sClause = null;
-            sClause = this.BuildDateAddClause(nIntervalType, sCIntervals, this.SqlStringFromDateTime(dtBase));
-            return sClause;
+            return this.BuildDateAddClause(nIntervalType, sCIntervals, this.SqlStringFromDateTime(dtBase));
         }
 
         public string BuildDateAddClause(DateAddInterval nIntervalType, string sCIntervals, string sDtBase)
@@ -688,9 +680,7 @@ namespace ObdaLor.DrataRa.Database
 
         internal override string ToStringSafe()
         {
-            string sQuery = null;
-            sQuery = this.QueryStringSafe();
-            return sQuery;
+            return this.QueryStringSafe();
         }
 
         internal string QueryStringSafe([Optional] string sSelect, [Optional] string sFrom, [Optional] string sWhere, [Optional] string sOrderBy, [Optional] string sGroupBy, [Optional] string sUnion, [Optional] int? nLimit, [Optional] int? nOffset)
@@ -783,9 +773,7 @@ namespace ObdaLor.DrataRa.Database
 
         internal override CCmd GetCommand()
         {
-            CCmd cmd = null;
-            cmd = this.InternalGetCommand();
-            return cmd;
+            return this.InternalGetCommand();
         }
 
         /// <summary>
@@ -871,10 +859,8 @@ namespace ObdaLor.DrataRa.Database
 
         internal CCmd GetCommandForSubquery()
         {
-            CCmd cmd = null;
             // ORDER BY is blanked so that the SQL can be embedded as a subquery.
-            cmd = this.InternalGetCommand(null, null, null, "");
-            return cmd;
+            return this.InternalGetCommand(null, null, null, "");
         }
 
         internal string BuildSelectClause()
@@ -966,9 +952,7 @@ namespace ObdaLor.DrataRa.Database
 
         internal string[] SelectClauses()
         {
-            string[] rgsSelect = null;
-            rgsSelect = Arrays.ArrayFromICollectionString(this.listSelect);
-            return rgsSelect;
+            return Arrays.ArrayFromICollectionString(this.listSelect);
         }
 
         internal string[] InnerJoinClauses()

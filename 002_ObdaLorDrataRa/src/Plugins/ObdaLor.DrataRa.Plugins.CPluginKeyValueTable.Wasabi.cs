@@ -252,9 +252,7 @@ namespace ObdaLor.DrataRa.Plugins
     
     private static string PluginLock(int ixPlugin)
     {
-      string Return = null;
-      Return = CPluginKeyValueTable.PLUGIN_KEY_VALUE_LOCK + "_" + ixPlugin;
-      return Return;
+      return CPluginKeyValueTable.PLUGIN_KEY_VALUE_LOCK + "_" + ixPlugin;
     }
     
     /// <summary>

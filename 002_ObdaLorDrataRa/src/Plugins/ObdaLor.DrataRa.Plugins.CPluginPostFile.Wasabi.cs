@@ -19,9 +19,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        string Return = null;
-        Return = this.file.FileName;
-        return Return;
+        return this.file.FileName;
       }
     }
     
@@ -29,9 +27,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        int Return = 0;
-        Return = this.file.ContentLength;
-        return Return;
+        return this.file.ContentLength;
       }
     }
     
@@ -39,9 +35,7 @@ namespace ObdaLor.DrataRa.Plugins
     {
       get
       {
-        string Return = null;
-        Return = this.file.ContentType;
-        return Return;
+        return this.file.ContentType;
       }
     }
     
