@@ -554,7 +554,7 @@ namespace ObdaLor.DrataRa
 			// newest-first ordering and a limit of 1, the result is that single row, or null when
 			// there is none in the window.
 			query = ObdaLor.DrataRa.Database.CSelectQuery.SimpleSelectWhere("DBExport", "@dt < DBExport.dt");
-			query.SetParamDate("dt", System.DateTime.UtcNow.AddDays(-((double)14)));
+			query.SetParamDate("dt", System.DateTime.UtcNow.AddDays(-14));
 			query.AddOrderBy("DBExport.dt DESC");
 			query.Limit = 1;
 			rgList = ListArray(query);
