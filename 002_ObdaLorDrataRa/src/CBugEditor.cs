@@ -3,7 +3,6 @@ namespace ObdaLor.DrataRa
 	using System.Web;
 	using System.Web.SessionState;
 	using ObdaLor.PluginLoader;
-	using ASPHtmlUtility = System.Web.HttpServerUtility;
 
 	// coupled with CBugEditorApp
 	class CBugEditor

@@ -1,11 +1,6 @@
 using System;
 
 namespace ObdaLor.DrataRa {
-    using _Lt = Lists<CBugRelation>;
-	using _Li = Lists<CFilter>;
-	using _Ls = Lists<String>;
-	using _Lo = Lists<object>;
-	using _Lk = Lists<CKeyValue<Object, Object>>;
 
 	/// <summary>
 	/// One link row: exactly one of ixBugFrom/ixWikiPageFrom and one of ixBugTo/ixWikiPageTo is

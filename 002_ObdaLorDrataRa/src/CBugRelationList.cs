@@ -3,11 +3,6 @@ using ObdaLor.DrataRa.Database;
 using Wasabi.Runtime.ADO;
 
 namespace ObdaLor.DrataRa {
-    using _Lt = Lists<CBugRelationList>;
-	using _Li = Lists<CFilter>;
-	using _Ls = Lists<String>;
-	using _Lo = Lists<object>;
-	using _Lk = Lists<CKeyValue<Object, Object>>;
 
 	class CBugRelationList {
 		public CBugRelationList() {

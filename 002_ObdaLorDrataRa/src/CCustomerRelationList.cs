@@ -2,11 +2,6 @@ using System;
 using Wasabi.Runtime.ADO;
 
 namespace ObdaLor.DrataRa {
-    using _Lt = Lists<CCustomerRelationList>;
-	using _Li = Lists<CFilter>;
-	using _Ls = Lists<String>;
-	using _Lo = Lists<object>;
-	using _Lk = Lists<CKeyValue<Object, Object>>;
 
 	/// <summary>
 	/// Finds cases tied to a customer e-mail address, restricted to projects visible to the current

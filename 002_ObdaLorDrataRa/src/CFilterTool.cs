@@ -1,10 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using Wasabi.Runtime;
-using InternalInformation = Wasabi.Runtime.Information;
-using InternalConversion = Wasabi.Runtime.Conversion;
-using InternalDates = Wasabi.Runtime.Dates;
-using InternalStrings = Wasabi.Runtime.Strings;
 namespace ObdaLor.DrataRa
 {
 	

@@ -7,7 +7,6 @@ using Wasabi.Runtime.Scripting;
 using ObdaLor.HtmlParser;
 using ObdaLor.Search;
 using ObdaLor.Utilities;
-using _System = System;
 
 namespace ObdaLor.DrataRa
 {

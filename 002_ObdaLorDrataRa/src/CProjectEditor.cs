@@ -3,7 +3,6 @@ namespace ObdaLor.DrataRa
 	using System.Web;
 	using System.Web.SessionState;
 	using ObdaLor.PluginLoader;
-	using ASPHtmlUtility = System.Web.HttpServerUtility;
 
 	/// <summary>
 	/// Holds per-request editor state for projects; fCommitFail starts false and stays so until a

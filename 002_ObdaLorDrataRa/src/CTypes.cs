@@ -8,10 +8,6 @@ using ObdaLor.DrataRa.Plugins.Api;
 using ObdaLor.DrataRa.Plugins.Entity;
 using ObdaLor.DrataRa.Plugins.Interfaces;
 using ObdaLor.DrataRa.UI.Dialog;
-using _Path = System.IO.Path;
-using _XmlElement = System.Xml.XmlElement;
-using _XmlNode = System.Xml.XmlNode;
-using _Convert = System.Convert;
 
 namespace ObdaLor.DrataRa
 {

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 using ObdaLor.DrataRa.Database;
 using System.Collections.Generic;
-using File = System.IO.File;
 using System.Linq.Expressions;
 using System.Web.UI;
 using Wasabi.Runtime;

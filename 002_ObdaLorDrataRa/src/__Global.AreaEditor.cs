@@ -4,8 +4,6 @@ namespace ObdaLor.DrataRa {
   using Wasabi.Runtime.ADO;
   using Conversion = Wasabi.Runtime.Conversion;
   using Information = Wasabi.Runtime.Information;
-  using FileIOPermissionAccess = System.Security.Permissions.FileIOPermissionAccess;
-  using Type = System.Type;
   
   
   internal partial class __Global : Wasabi.Runtime.GlobalBase {

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using Wasabi.Runtime;
 using Wasabi.Runtime.Functional;
-using SysIO = System.IO;
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.Plugins.Interfaces;
-using WeakReference = System.WeakReference;
 namespace ObdaLor.DrataRa
 {
 	using DateTime = System.DateTime;

@@ -1,9 +1,7 @@
 using Wasabi.Runtime;
 using _WSF = Wasabi.Runtime.Functional;
-using _WSM = Wasabi.Runtime.Math;
 using _WSS = Wasabi.Runtime.Strings;
 using _CV = Wasabi.Runtime.Conversion;
-using _Global = ObdaLor.DrataRa.__Global;
 #pragma warning disable 108, 162, 219, 414
 
 namespace ObdaLor

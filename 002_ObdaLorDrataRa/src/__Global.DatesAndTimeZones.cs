@@ -13,7 +13,6 @@ using System.IO.Compression;
 using ObdaLor.Plugins;
 using Licensing = ObdaLor.Licensing;
 using DateTimeLib = ObdaLor.DateTime;
-using FB = ObdaLor.DrataRa;
 using System.CodeDom;
 using System.Xml.Xsl;
 

@@ -18,7 +18,6 @@ using ObdaLor.Search;
 
 using Wasabi.Runtime;
 
-using File = System.IO.File;
 
 namespace ObdaLor.DrataRa
 {

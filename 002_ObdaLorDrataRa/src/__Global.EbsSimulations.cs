@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Hashtable = System.Collections.Hashtable;
 
 using Wasabi.Runtime;
 using ObdaLor.DateTime;

@@ -15,8 +15,6 @@ using Strings = Wasabi.Runtime.Strings;
 using Wasabi.Runtime.ADO;
 using Wasabi.Runtime.Functional;
 using Wasabi.Runtime.Xml;
-using ArrayList = System.Collections.ArrayList;
-using HashTable = System.Collections.Hashtable;
 
 namespace ObdaLor.DrataRa {
 	using DateTime = System.DateTime;

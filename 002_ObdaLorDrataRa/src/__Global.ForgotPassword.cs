@@ -6,7 +6,6 @@ using ObdaLor.Plugins;
 
 using Person = ObdaLor.DrataRa.CPerson;
 using PasswordResetCode = ObdaLor.DrataRa.CPasswordResetCode;
-using SiteConfig = ObdaLor.DrataRa.CSiteConfiguration;
 
 namespace ObdaLor.DrataRa
 {

@@ -22,7 +22,6 @@ using Wasabi.Runtime.Web;
 using ObdaLor.Ferret;
 using ObdaLor.AppDomainTools;
 
-using Exception=System.Exception;
 using ObdaLor.DrataRa.UI;
 
 namespace ObdaLor.DrataRa

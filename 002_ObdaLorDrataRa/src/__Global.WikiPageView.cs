@@ -3,7 +3,6 @@ using System.DirectoryServices;
 using System.Text.RegularExpressions;
 
 using WRuntimeM = Wasabi.Runtime;
-using FCSearch = ObdaLor.Search;
 
 using ObdaLor.DrataRa.UI;
 using ObdaLor.DrataRa.Database;

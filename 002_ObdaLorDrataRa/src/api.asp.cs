@@ -12,7 +12,6 @@ using ArgumentsMapping = System.Collections.Generic.ICollection<System.Collectio
 
 using System.Net.Mail;
 
-using CommandDispatcher = System.Collections.Generic.Dictionary<string, ObdaLor.DrataRa.__Global.TryCommand_delegate>;
 
 using System.Web;
 

@@ -2,8 +2,6 @@ using ObdaLor.Utilities;
 using Wasabi.Runtime;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using FieldNameToValueDictionary = System.Collections.Generic.Dictionary<string, object>;
-using OrderedFieldNameToValueSet = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>;
 
 namespace ObdaLor.DrataRa
 {

@@ -1,8 +1,6 @@
 using System;
 using Wasabi.Runtime;
 using ObdaLor.DrataRa.Database.Entity;
-using fcu = ObdaLor.Utilities;
-using _Convert = System.Convert;
 
 namespace ObdaLor.DrataRa.EBS
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.DirectoryServices;
-using ADAM = System.DirectoryServices;
 using Microsoft.Win32;
 using System.Web;
 using System.Web.Caching;

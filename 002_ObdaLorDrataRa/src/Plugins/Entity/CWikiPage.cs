@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.DirectoryServices;
-using ADAM = System.DirectoryServices;
 using System.Collections;
 using Microsoft.Win32;
 using System.Web;
