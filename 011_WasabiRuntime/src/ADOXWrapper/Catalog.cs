@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Security;
 using System.Security.Principal;
 using System.Security.Permissions;
-using WRT = Wasabi.Runtime;
 
 namespace Wasabi.Runtime.ADOXWrapper
 {
