@@ -176,18 +176,9 @@ namespace ObdaLor.Database {
 		The query is executed immediately.
 		</summary>
 		<param name="sConditions">Conditions to match, or empty string to match all rows. Must not contain the "WHERE" keyword</param>
+		<param name="sParams">The parameter type string, as for GetCmd, of the values bound to @1, @2... of sConditions</param>
 		*/
-		public void ListNow(string sConditions) {
-			this.ListNow(sConditions, "");
-		}
-
-		/**
-		<summary>
-		As ListNow(sConditions), with values bound to the parameters @1, @2... of sConditions.
-		</summary>
-		<param name="sParams">The parameter type string, as for GetCmd</param>
-		*/
-		public void ListNow(string sConditions, string sParams, params object[] rgValues) {
+		public void ListNow(string sConditions, string sParams = "", params object[] rgValues) {
 			// sConditions is raw SQL; callers must escape any literal themselves.
 			string sql = string.Format("SELECT * FROM {0}", this.sTable);
 			if (!string.IsNullOrEmpty(sConditions)) {
