@@ -374,13 +374,14 @@ internal partial class __Global : WRuntimeM::GlobalBase
 
 
 		sBody = oWikiPage.BodyForEdit;
-		// The textarea body is cut short by any closing textarea tag, so such tags are escaped
-		// first, case-insensitively and with whitespace allowed, as in "< / TEXTAREA".
-		sBody = Regex.Replace(sBody, "&lt;/textarea");
-
-		// Amperands are escaped after the tag replacement so that the inserted "&lt;" comes out as
-		// "&amp;lt;" and the editor sees the literal text back; "a&b" becomes "a&amp;b".
+		// Ampersands are escaped first, so that the browser's one decoding of the textarea gives
+		// the body back; "a&b" becomes "a&amp;b".
 		sBody = WRuntimeM::Strings.Replace(sBody, "&", "&amp;");
+
+		// The textarea body is cut short by any closing textarea tag, so such tags are escaped
+		// after the ampersands, case-insensitively and with whitespace allowed, as in "< / TEXTAREA";
+		// each is written as "&lt;/textarea", which reaches the editor as "</textarea".
+		sBody = Regex.Replace(sBody, "&lt;/textarea");
 
 		Response.Write(sBody);
 

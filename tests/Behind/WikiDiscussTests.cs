@@ -142,6 +142,18 @@ namespace Tests.Behind
 		}
 
 		[Fact]
+		public void TheEditorHoldsABodyWithAClosingTextareaTagAndAnAmpersandAsSaved()
+		{
+			BehindSite site = BehindSite.Admin();
+			string sRoot = NewWiki(site, Unique("Wiki"));
+			string sBody = "Tom & Jerry</textarea> end";
+			SaveWikiPage(site, sRoot, "Edit " + sRoot, sBody);
+			site.Get("default.asp?pg=pgWiki&command=edit&ixWikiPage=" + sRoot.Substring("default.asp?W".Length));
+			object[] rg = Form(site, "preSaveWikiPage");
+			Assert.Equal(sBody, rg[Array.IndexOf(rg, "sBody") + 1]);
+		}
+
+		[Fact]
 		public void PagesAndWikisAreDeletedAndWikisUndeleted()
 		{
 			BehindSite site = BehindSite.Admin();
