@@ -36,14 +36,15 @@ namespace Wasabi.Runtime {
       if (IgnoreCase) options |= RegexOptions.IgnoreCase;
       if (Multiline) options |= RegexOptions.Multiline;
       if (Singleline) options |= RegexOptions.Singleline;
-      // The snapshot is taken before construction, so a pattern that fails to parse leaves re
-      // holding the earlier regex while the snapshot says it is current.
+      // The snapshot is taken only once the regex is built, so a pattern that fails to parse
+      // leaves the snapshot stale and the next call tries (and fails) again.
+      re = new Regex(Pattern, options);
       _Global = Global;
       _IgnoreCase = IgnoreCase;
       _Multiline = Multiline;
       _Singleline = Singleline;
       _Pattern = Pattern;
-      return re = new Regex(Pattern, options);
+      return re;
     }
     [AlsoExistsOnClient]
     public MatchCollection Execute(string sourceString) {

@@ -97,6 +97,16 @@ namespace Tests.Runtime
 			Assert.Equal(3, mc[0].FirstIndex);
 			Assert.Equal("1", mc[0].SubMatches[1].Value);
 		}
+
+		[Fact]
+		public void AnInvalidPatternFailsOnEveryCall()
+		{
+			RegExp re = new RegExp("o");
+			Assert.Equal("f0o", re.Replace("foo", "0"));
+			re.Pattern = "(";
+			Assert.ThrowsAny<ArgumentException>(() => re.Replace("foo", "0"));
+			Assert.ThrowsAny<ArgumentException>(() => re.Replace("foo", "0"));
+		}
 	}
 
 	public class FileSystemTests
