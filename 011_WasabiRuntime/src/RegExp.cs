@@ -54,10 +54,10 @@ namespace Wasabi.Runtime {
     public string Replace(string sourceString, object replaceVar) {
       sourceString = Conversion.CStr(sourceString);
       // Any delegate is cast to a Match-to-string function, and a delegate of another type throws
-      // here; the function is called once for every match, whatever Global says.
+      // here; the function is called for every match with Global, else for the first only.
       if (replaceVar is Delegate) {
         var func = (Functional.Function<Match, string>) replaceVar;
-        return Build().Replace(sourceString, m => func(new Match(m)));
+        return Build().Replace(sourceString, m => func(new Match(m)), Global ? -1 : 1);
       } else if (Global) {
         return Build().Replace(sourceString, Conversion.CStr(replaceVar));
       } else {

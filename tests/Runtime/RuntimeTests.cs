@@ -99,6 +99,16 @@ namespace Tests.Runtime
 		}
 
 		[Fact]
+		public void AFunctionReplacesTheFirstMatchOnlyUnlessGlobal()
+		{
+			RegExp re = new RegExp("o");
+			Wasabi.Runtime.Functional.Function<Match, string> fxn = m => "0";
+			Assert.Equal("f0o", re.Replace("foo", fxn));
+			re.Global = true;
+			Assert.Equal("f00", re.Replace("foo", fxn));
+		}
+
+		[Fact]
 		public void AnInvalidPatternFailsOnEveryCall()
 		{
 			RegExp re = new RegExp("o");
