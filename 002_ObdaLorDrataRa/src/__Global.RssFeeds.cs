@@ -501,7 +501,7 @@ WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Lambda_RssForT
 					} else {
 						// The same placeholder entry serves for a missing case and a denied one,
 						// so a request can't tell whether the case exists.
-						FeedEntry(Request["feed"] == "atom", FB_CASE + " " + IntRequest("ixBug", null) + ": <" + this.FB_INVALID_CASE + ">", "", "", "", "", GetURLPrefix() + "/default.asp?e3", Dates.UTCNow(), Dates.UTCNow(), Dates.UTCNow(), "", "", "");
+						FeedEntry(Request["feed"] == "atom", UnicodeClean(FB_CASE + " " + IntRequest("ixBug", null) + ": <" + this.FB_INVALID_CASE + ">"), "", "", "", "", GetURLPrefix() + "/default.asp?e3", Dates.UTCNow(), Dates.UTCNow(), Dates.UTCNow(), "", "", "");
 					}
 				}));
 			}

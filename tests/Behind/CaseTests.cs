@@ -427,6 +427,16 @@ namespace Tests.Behind
 			Assert.Contains("Invalid URL", site.sBody);
 		}
 
+		// The feed of a case that is not there says so in its one item.
+		[Fact]
+		public void TheFeedOfACaseThatIsNotThereIsWellFormed()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgRss&ixBug=99999999");
+			new System.Xml.XmlDocument().LoadXml(site.sBody);
+			Assert.Contains("<title>Case 99999999: &lt;Invalid case&gt;</title>", site.sBody);
+		}
+
 		[Fact]
 		public void TheApiListsTheMailOfACaseEventForAToken()
 		{
