@@ -587,7 +587,7 @@ WrapAsFeed(Swap1(FB_TAG_HISTORY_FOR, UnicodeClean(tag.sTag)), new Lambda_RssForT
 			this.WrapAsFeed(sFilterName, new Sub(delegate()
 			{
 				// If they're running a real search, we don't ever want to give out more than CIndexerInterop.knMaxBugFeedResults
-				if (fSearchingFor && (Wasabi.Runtime.Dynamic.Invoke<int>("method", curResultsIn[0], "GetSavedResultsCount", new object[0]) > CIndexerInterop.knMaxBugFeedResults)) {
+				if (fSearchingFor && (Wasabi.Runtime.Dynamic.Invoke<int>("property", curResultsIn[0], "Count", new object[0]) > CIndexerInterop.knMaxBugFeedResults)) {
 					// Only show that many bugs
 					outline.ExceedsLimit(CIndexerInterop.knMaxBugFeedResults);
 				}

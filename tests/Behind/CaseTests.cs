@@ -427,6 +427,17 @@ namespace Tests.Behind
 			Assert.Contains("Invalid URL", site.sBody);
 		}
 
+		// The feed of a search that finds no case is a feed with no item.
+		[Fact]
+		public void TheFeedOfASearchThatFindsNoCaseIsAnEmptyFeed()
+		{
+			BehindSite site = BehindSite.Admin();
+			site.Get("default.asp?pg=pgRss&searchFor=nomatch" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			Assert.Equal(200, site.nStatus);
+			new System.Xml.XmlDocument().LoadXml(site.sBody);
+			Assert.DoesNotContain("<item>", site.sBody);
+		}
+
 		// The feed of a case that is not there says so in its one item.
 		[Fact]
 		public void TheFeedOfACaseThatIsNotThereIsWellFormed()
