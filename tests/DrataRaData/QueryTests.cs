@@ -116,6 +116,20 @@ namespace Tests.DrataRaData
 		}
 
 		[Fact]
+		public void InsertSettingAColumnAgainKeepsTheValueOfEachColumn()
+		{
+			DataLayer.G();
+			CInsertQuery insert = new CInsertQuery("Status");
+			insert.InsertString("sStatus", "Fixed");
+			insert.InsertString("sStatus", "Done");
+			insert.InsertInt("iOrder", 4);
+			CCmd cmd = insert.GetCommand();
+			Assert.Equal(" INSERT INTO Status  ( iOrder, sStatus )  VALUES ( ?, ? ) ", cmd.sSQL);
+			Assert.Equal("IS", cmd.sParamTypes);
+			Assert.Equal("Done", cmd.GetCommand().Parameters[1].Value);
+		}
+
+		[Fact]
 		public void QueryTouchingASchemaTableRunsOnlyWithIgnorePermissions()
 		{
 			DataLayer.G();

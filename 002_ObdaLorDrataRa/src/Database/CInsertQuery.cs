@@ -49,10 +49,9 @@ namespace ObdaLor.DrataRa.Database
         {
             string sParamName = null;
 
-            // Parameter names are numbered from the current map size. For example, with 2 columns
-            // set, the next name is "__Param_3". Re-inserting an existing column leaves the count
-            // unchanged, so a later new column reuses a name that may already be set.
-            sParamName = "__Param_" + (dictValues.Count + 1);
+            // The parameter name comes from the column name. For example, column "sTitle" gives
+            // "__Param_sTitle", so re-inserting a column replaces its own value and no other.
+            sParamName = "__Param_" + sColumn;
 
             // The column name is still checked through InsertValue. Only the data travels as a
             // parameter.
