@@ -23,13 +23,15 @@ namespace ObdaLor.DrataRa {
 		/// </summary>
 		/// <param name="ixBug">The child to append</param>
 		/// <param name="ixBugParent">The parent to append to</param>
-		/// <remarks>Since moving the bug changes the nested set for all bugs in both nested sets, we take a lock
+		/// <remarks>Since moving the bug changes the nested set for all bugs in both nested sets, we take the locks of both
 		/// and then requery the bugs to ensure that they haven't changed while we're updating them.</remarks>
 		public static void AppendToParent(int ixBug, int ixBugParent) {
 			CBug bugChild = null;
 			CBug bugParent = null;
 			int ixBugRoot = 0;
+			int ixBugRootOther = 0;
 			String keyLock = null;
+			String keyLockOther = null;
 
 			if (ixBug == ixBugParent) {
 				return;
@@ -42,12 +44,23 @@ namespace ObdaLor.DrataRa {
 			if (!bugParent.LoadNonEditable(Conversion.CStr(ixBugParent))) {
 				return;
 			}
-			ixBugRoot = bugChild.ixBugRoot;
-			// The lock is keyed on the child's current root. It is taken before the re-check in
-			// CanAppendToParent, so that check sees a stable tree.
+			// The append shifts the parent's tree too, so the locks are keyed on the child's current
+			// root and on the parent's (a top-level parent with no stored root is its own root). They
+			// are taken before the re-check in CanAppendToParent, so that check sees stable trees,
+			// and the lower root first, so that two appends between the same two trees cannot wait
+			// on each other.
+			ixBugRoot = System.Math.Min(bugChild.ixBugRoot, bugParent.ixBugRoot > 0 ? bugParent.ixBugRoot : bugParent.ixBug);
+			ixBugRootOther = System.Math.Max(bugChild.ixBugRoot, bugParent.ixBugRoot > 0 ? bugParent.ixBugRoot : bugParent.ixBug);
 			keyLock = GetLockForRoot(ixBugRoot);
 			if (Strings.Len(keyLock) == 0) {
-				throw new System.Exception("Unable to get lock for update of nested set with root: " + bugChild.ixBugRoot + ".");
+				throw new System.Exception("Unable to get lock for update of nested set with root: " + ixBugRoot + ".");
+			}
+			if (ixBugRootOther != ixBugRoot) {
+				keyLockOther = GetLockForRoot(ixBugRootOther);
+				if (Strings.Len(keyLockOther) == 0) {
+					ReleaseLockForRoot(ixBugRoot, keyLock);
+					throw new System.Exception("Unable to get lock for update of nested set with root: " + ixBugRootOther + ".");
+				}
 			}
 			if (CanAppendToParent(bugChild, bugParent)) {
 				// If it already exists in one, remove it temporarily.
@@ -65,6 +78,9 @@ namespace ObdaLor.DrataRa {
 			}
 
 			ReleaseLockForRoot(ixBugRoot, keyLock);
+			if (ixBugRootOther != ixBugRoot) {
+				ReleaseLockForRoot(ixBugRootOther, keyLockOther);
+			}
 		}
 
 		/// <summary>

@@ -225,5 +225,40 @@ namespace Tests.DrataRaData
 			while (list.MoveNext()) sNames += list.sFixFor + (list.dt == Wasabi.Runtime.Information.vbInvalidDate ? "(undated) " : " ");
 			Assert.Equal("0.9(undated) 1.0 ", sNames);
 		}
+
+		[Fact]
+		public void CasesMovedAtOnceUnderOneParentKeepItsNestedSetWhole()
+		{
+			__Global g = G();
+			CSchema schema = new CSchema();
+			schema.LoadTables();
+			foreach (CTable table in schema.Tables)
+				table.Create(schema.dispatch);
+			Func<int> newBug = () => { CInsertQuery insert = new CInsertQuery("Bug"); insert.InsertString("sTitle", "Family"); return insert.Execute(); };
+			int ixParent = newBug();
+			BugOutlineUpdate.AppendToParent(newBug(), ixParent);
+			// Eight subcases, each in a family of its own, move under ixParent at the same time.
+			int[] rgixChild = new int[8];
+			for (int i = 0; i < rgixChild.Length; i++)
+			{
+				rgixChild[i] = newBug();
+				BugOutlineUpdate.AppendToParent(rgixChild[i], newBug());
+			}
+			int cMoved = 0;
+			System.Threading.Thread[] rgThread = rgixChild.Select(ix => new System.Threading.Thread(() =>
+			{
+				// A move the database refuses (a deadlock on the lock table) leaves that case where it was.
+				try { DataLayer.G(); BugOutlineUpdate.AppendToParent(ix, ixParent); System.Threading.Interlocked.Increment(ref cMoved); }
+				catch (System.Exception) { }
+				finally { DataLayer.Reset(); }
+			})).ToArray();
+			foreach (System.Threading.Thread thread in rgThread) thread.Start();
+			foreach (System.Threading.Thread thread in rgThread) thread.Join();
+			string sFamily = "FROM Bug WHERE ixBug = " + ixParent + " OR ixBugRoot = " + ixParent;
+			// The family's n cases have 2n ends, 0 to 2n - 1, each once.
+			string sEnds = Convert.ToString(2 * (2 + cMoved));
+			Assert.Equal(sEnds + " " + sEnds + " " + sEnds, Convert.ToString(g.dbGlobal.ExecuteScalar("SELECT CONCAT(COUNT(*), ' ', COUNT(DISTINCT n), ' ', MAX(n) + 1) FROM (SELECT iSetLeft AS n "
+				+ sFamily + " UNION ALL SELECT iSetRight " + sFamily + ") AS t", null)));
+		}
 	}
 }
