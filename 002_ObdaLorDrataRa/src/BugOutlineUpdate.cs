@@ -67,11 +67,12 @@ namespace ObdaLor.DrataRa {
 				if (bugChild.ixBugParent > 0) {
 					// Removing first turns the child into a root at 0..width-1, which
 					// InternalAppendToParent relies on. Removal also shifts coordinates in the old
-					// tree, so both bugs are reloaded before use.
+					// tree, so the child is reloaded before use.
 					InternalRemoveFromParent(bugChild);
 					bugChild.LoadNonEditable(Conversion.CStr(bugChild.ixBug));
-					bugParent.LoadNonEditable(Conversion.CStr(bugParent.ixBug));
 				}
+				// The parent was read before the locks were held, so it is reloaded as well.
+				bugParent.LoadNonEditable(Conversion.CStr(bugParent.ixBug));
 
 				// Now append to the new one.
 				InternalAppendToParent(bugChild, bugParent);
@@ -305,9 +306,11 @@ namespace ObdaLor.DrataRa {
 			// the wrong root, so nothing is rewritten.
 			bugCheckMembership = new CBug();
 			if (!bugCheckMembership.LoadNonEditable(Conversion.CStr(ixBug))) {
+				ReleaseLockForRoot(bug.ixBugRoot, keyLock);
 				return;
 			}
 			if (!(bugCheckMembership.ixBugRoot == bug.ixBugRoot)) {
+				ReleaseLockForRoot(bug.ixBugRoot, keyLock);
 				return;
 			}
 			squery = new CBugOutlineQuery();

@@ -237,12 +237,13 @@ namespace Tests.DrataRaData
 			Func<int> newBug = () => { CInsertQuery insert = new CInsertQuery("Bug"); insert.InsertString("sTitle", "Family"); return insert.Execute(); };
 			int ixParent = newBug();
 			BugOutlineUpdate.AppendToParent(newBug(), ixParent);
-			// Eight subcases, each in a family of its own, move under ixParent at the same time.
+			// Eight cases, half of them subcases each in a family of its own, half on their own,
+			// move under ixParent at the same time.
 			int[] rgixChild = new int[8];
 			for (int i = 0; i < rgixChild.Length; i++)
 			{
 				rgixChild[i] = newBug();
-				BugOutlineUpdate.AppendToParent(rgixChild[i], newBug());
+				if (i % 2 == 0) BugOutlineUpdate.AppendToParent(rgixChild[i], newBug());
 			}
 			int cMoved = 0;
 			System.Threading.Thread[] rgThread = rgixChild.Select(ix => new System.Threading.Thread(() =>
