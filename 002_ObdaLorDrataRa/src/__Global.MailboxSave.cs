@@ -235,11 +235,10 @@ namespace ObdaLor.DrataRa {
 					ar.LoadSingleFromType(2, proj.ixProject);
 					mbox.ixArea = ar.ixArea;
 				} else {
-					// An ixProject of -1 here means the inbox project. If that project already
-					// exists by name, proj has not been loaded, so ixProject is taken from a fresh
-					// CProject.
+					// An ixProject of -1 here means the inbox project: the project named FB_INBOX,
+					// loaded by name, or created when no project has that name.
 					if (IntRequest("ixProject", null) == - 1) {
-						if (!CProject.ExistsWithName(FB_INBOX)) {
+						if (!proj.LoadByName(FB_INBOX)) {
 							proj.CreateNewProject(FB_INBOX, GetPersonID(), false, "", ref errName, ref errMain);
 						}
 						mbox.ixProject = proj.ixProject;

@@ -164,6 +164,18 @@ namespace Tests.Behind
 			Assert.DoesNotContain(sAccount, site.Get("default.asp?pg=pgDispatcho"));
 		}
 
+		// A manual mailbox's form opened while the site had no Inbox project offers it (-1); saved
+		// once the Inbox project exists, the mailbox goes to that project.
+		[Fact]
+		public void AManualMailboxSavedForTheInboxOnceItExistsGoesToTheInboxProject()
+		{
+			BehindSite site = BehindSite.Admin();
+			NewMailbox(site, "ixProject", "-1");
+			string sAccount = NewMailbox(site, "ixProject", "-1");
+			site.Get("default.asp?pg=pgEditDispatcho&pgBack=pgDispatcho&ixMailbox=" + IxMailbox(site, sAccount));
+			Assert.Matches("<option selected value=\"\\d+\">Inbox<", Regex.Match(site.sBody, "name=\"ixProject\".*?</select>", RegexOptions.Singleline).Value);
+		}
+
 		[Fact]
 		public void MailBecomesACaseWithAnAutoReplyAndAReplyJoinsIt()
 		{
