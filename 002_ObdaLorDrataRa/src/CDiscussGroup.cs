@@ -637,10 +637,10 @@ namespace ObdaLor.DrataRa {
                     }
                     else
                     {
-                        pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionCollection.PUBLIC, ix, ACLPermission.Write);
+                        pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionCollection.PUBLIC, ix, ACLPermission.None);
                     }
-                    pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionCollection.PUBLIC, ix, ACLPermission.Write);
-                    pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionCollection.PUBLIC, ix, ACLPermission.Write);
+                    pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionCollection.COMMUNITY, ix, ACLPermission.Write);
+                    pm.SetPermissionForGroup(ACLSection.DiscussGroup, CPermissionGroup.IxHavePermProject, ix, ACLPermission.Write);
                 }
                 rsGroups.MoveNext();
             }
